@@ -1,0 +1,578 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Resources;
+using System.Drawing;
+using System.Xml.Schema;
+using System.Data;
+using System.ComponentModel;
+using ICSharpCode.SharpZipLib.Zip;
+using ICSharpCode.SharpZipLib.Core;
+using AIWar;
+
+namespace AIWar
+{
+  /// <summary>
+  /// Handles animation logic for things like the enemy counter, where you always need states 1-X cycled, but do so
+  /// without tracking all that yourself.
+  /// </summary>
+  public class OtherAnimator
+  {
+    public GameImage[] Images = null;
+    public string BaseImageName = "";
+    public int LastAnimation = 0;
+    public int MaxAnimationIndex = 0;
+
+    public int MaxAnimationSkipCount = 6; //Animation will cycle every Nth frame, assuming each animation indexes have 1/N the playtime as the global framerate
+    public int AnimationSkipCount = 0;
+
+    /// <summary>
+    /// Used by the animations that need to bounce back and forth
+    /// </summary>
+    public bool IsAnimationUp = true;
+    /// <summary>
+    /// Used by the animations that need to not bounce back and forth
+    /// </summary>
+    public bool IsAnimationLooping = false;
+
+    public GameImage Image = null;
+
+    /// <summary>
+    /// Frames are loaded as BaseImageName followed by 1..MaxAnimationIndex; a MaxAnimationIndex
+    /// below 1 loads the single image named BaseImageName itself. An empty BaseImageName loads
+    /// nothing and leaves Images and Image null. Any missing frame throws.
+    /// </summary>
+    public OtherAnimator(string BaseImageName, int MaxAnimationIndex, int MaxAnimationSkipCount,bool IsAnimationLooping)
+    {
+      this.BaseImageName = BaseImageName;
+      this.MaxAnimationIndex = MaxAnimationIndex;
+      this.MaxAnimationSkipCount = MaxAnimationSkipCount;
+      this.IsAnimationLooping = IsAnimationLooping;
+      if (BaseImageName != "")
+      {
+        if (MaxAnimationIndex >= 1)
+        {
+          Images = new GameImage[MaxAnimationIndex];
+          for (int i = 0; i < Images.Length; i++)
+          {
+            GameImage ga = Game.Instance.GetGameImage(BaseImageName + (i + 1));
+            if (ga == null)
+            {
+              throw new Exception(Language.Current.GetValue("CouldNotLoadImage") + " " + this.BaseImageName + (i + 1));
+            }
+            Images[i] = ga;
+          }
+        }
+        else
+        {
+          Images = new GameImage[1];
+          GameImage ga = Game.Instance.GetGameImage(BaseImageName);
+          if (ga == null)
+          {
+            throw new Exception(Language.Current.GetValue("CouldNotLoadImage") + " " + BaseImageName);
+          }
+          Images[0] = ga;
+        }
+        Image = Images[0];
+      }
+      GameImage[] AllParticleImages = Images;
+      if (Images != null)
+      {
+        // Every frame gets the same shared array as its RelatedImages, so each frame can reach its
+        // siblings.
+        foreach (GameImage ga in Images)
+          ga.RelatedImages = AllParticleImages;
+      }
+    }
+
+    /// <summary>
+    /// Call once per frame. The frame advances only on every (MaxAnimationSkipCount + 1)th call,
+    /// because the counter runs 0..MaxAnimationSkipCount before resetting. With 6, that is every
+    /// 7th call.
+    /// </summary>
+    public void SetAnimation()
+    {
+      // The empty-name test comes first so a null Images is never dereferenced. A single frame has
+      // nothing to cycle.
+      if (BaseImageName == "" || Images.Length == 1)
+      {
+        return; //drop out early
+      }
+      if (AnimationSkipCount < MaxAnimationSkipCount)
+      {
+        AnimationSkipCount++;
+        return;
+      }
+      AnimationSkipCount = 0;
+      if (IsAnimationUp)
+      {
+        LastAnimation++;
+        if (LastAnimation >= Images.Length)
+        {
+          // Looping wraps to the first frame. Otherwise the animation bounces: with 4 frames the
+          // order is 0,1,2,3,2,1,0,1...
+          if(IsAnimationLooping)
+          {
+            LastAnimation = 0;
+          }
+          else
+          {
+          IsAnimationUp = false;
+          // Stepping back 2 from one past the end lands on the second-to-last frame, so the last
+          // frame is not shown twice in a row.
+          LastAnimation -= 2;
+        }
+      }
+      }
+      else
+      {
+        LastAnimation--;
+        if (LastAnimation < 0)
+        {
+          IsAnimationUp = true;
+          // From -1 this lands on frame 1, so frame 0 is not repeated at the turn.
+          LastAnimation += 2;
+        }
+      }
+
+      Image = Images[LastAnimation];
+    }
+  }
+
+  /// <summary>
+  /// An offset on a parent ship where a module may mount, limited to the listed module types.
+  /// </summary>
+  public class ShipAttachmentPoint
+  {
+    public readonly int XOffset;
+    public readonly int YOffset;
+
+    public readonly ForegroundObjectType[] AllowedObjectTypes;
+
+    public ShipAttachmentPoint(int XOffset, int YOffset, ForegroundObjectType[] AllowedObjectTypes)
+    {
+      this.XOffset = XOffset;
+      this.YOffset = YOffset;
+      this.AllowedObjectTypes = AllowedObjectTypes;
+    }
+
+    /// <summary>
+    /// This is a linear scan. An empty AllowedObjectTypes accepts nothing.
+    /// </summary>
+    public bool CanMountModule(ForegroundObjectType moduleType)
+    {
+      for (int i = 0; i < AllowedObjectTypes.Length; i++)
+      {
+        if (AllowedObjectTypes[i] == moduleType)
+        {
+          return true;
+        }
+      }
+      return false;
+    }
+  }
+
+  public class ModularShipTemplate
+  {
+    public const int NO_TEMPLATE = -1;
+
+    public readonly string DisplayName;
+    public readonly string Description;
+    public readonly string Abbreviation;
+
+    public readonly ForegroundObjectType[] ModuleTypes;
+
+    /// <summary>
+    /// Text is looked up under keys built as
+    /// "&lt;parentShipType&gt;_Template_&lt;templateIndex&gt;_" plus "Full", "Desc" or "Abbr", so
+    /// each template index needs all three entries in the language data.
+    /// </summary>
+    public ModularShipTemplate(ForegroundObjectType parentShipType, int templateIndex, ForegroundObjectType[] ModuleTypes)
+    {
+      this.DisplayName = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Full");
+      this.Description = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Desc");
+      this.Abbreviation = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Abbr");
+
+      this.ModuleTypes = ModuleTypes;
+    }
+  }
+}
+
+namespace AIWar
+{
+  /// <summary>
+  /// The menu that allows one to select percentage of a currently control-grouped set of ships
+  /// </summary>
+  public class SelectionManipulationMenuDisplay : FloatingInGameDisplay
+  {
+    public static SelectionManipulationMenuDisplay Instance;
+
+    private SelectionManipulationMenuDisplay()
+      : base(Language.Current.GetValue("ContextMenu_Selection"), 200, 200)
+    {
+    }
+
+    /// <summary>
+    /// Must be called before use!
+    /// </summary>
+    public static void Initialize()
+    {
+      Instance = new SelectionManipulationMenuDisplay();
+      FloatingInGameDisplay.AllDisplays.Add(Instance);
+      FloatingInGameDisplay.ContextMenuDisplays.Add(Instance);
+    }
+
+    protected override void OnShow_Subclass()
+    {
+      AddTextLine(Language.Current.GetValue("ContextMenu_SelectPercentageByType") + " >", false,
+        delegate(MouseButtons Buttons)
+        {
+          if (Buttons == MouseButtons.Left)
+          {
+            SwitchToDisplay(SelectPercentageByTypeMenuDisplay.Instance);
+          }
+          return null;
+        });
+
+      AddTextLine(Language.Current.GetValue("ContextMenu_SplitSelectionAcrossControlGroups") + " >", false,
+        delegate(MouseButtons Buttons)
+        {
+          if (Buttons == MouseButtons.Left)
+          {
+            SwitchToDisplay(SplitSelectionAcrossControlGroupsMenuDisplay.Instance);
+          }
+          return null;
+        });
+
+      //only show the "Select Ship Modules" button if we actually have ships that have module bays
+      bool showSelectModulesButton = false;
+
+      // The scan stops at the first selected object that carries at least one non-null module or
+      // is itself a ship module.
+      foreach (ForegroundObject fg in Game.Instance.selectedObjs)
+      {
+        if (fg.Modules != null)
+        {
+          foreach (ForegroundObject module in fg.Modules)
+          {
+            if (module != null)
+            {
+              showSelectModulesButton = true;
+            }
+          }
+        }
+        if (fg.UnitData.ShipType == ShipType.ShipModule)
+        {
+          showSelectModulesButton = true;
+        }
+        if (showSelectModulesButton)
+          break;
+      }
+
+      if (showSelectModulesButton)
+      {
+        AddTextLine(Language.Current.GetValue("ContextMenu_SelectShipModules"), false, delegate(MouseButtons Buttons)
+        {
+          if (Buttons == MouseButtons.Left)
+          {
+            foreach (ForegroundObject fg in Game.Instance.selectedObjs)
+            {
+              if (fg.Modules != null)
+              {
+                foreach (ForegroundObject module in fg.Modules)
+                {
+                  if (module != null)
+                  {
+                    // Holding Alt removes modules from the selection instead of adding them.
+                    if (DirectInputWrapper.KeyDownAlt)
+                    {
+                      module.IsSelected = false;
+                    }
+                    else
+                    {
+                      module.IsSelected = true;
+                    }
+                  }
+                }
+              }
+              //Deselect the module that was used to get here
+              if (!DirectInputWrapper.KeyDownShift)
+              {
+                fg.IsSelected = false;
+              }
+            }
+          }
+          return null;
+        });
+      }
+
+      AddTextLine(Language.Current.GetValue("ContextMenu_Back"), false, delegate(MouseButtons Buttons)
+      {
+        if (Buttons == MouseButtons.Left)
+        {
+          SwitchToDisplay(ContextMenuDisplay.Instance);
+        }
+        return null;
+      });
+    }
+
+    protected override void OnHide_Subclass()
+    {
+    }
+  }
+}
+
+namespace AIWar
+{
+  /// <summary>
+  /// The menu that allows a construction template to be generated and saved from whatever was currently selected
+  /// </summary>
+  public class CreateConstructionTemplateMenuDisplay : FloatingInGameDisplay
+  {
+    public static CreateConstructionTemplateMenuDisplay Instance;
+
+    public string TemplateTitle = "";
+
+    private CreateConstructionTemplateMenuDisplay()
+      : base(Language.Current.GetValue("ContextMenu_CreateConstructionTemplate"), 200, 200)
+    {
+    }
+
+    /// <summary>
+    /// Must be called before use!
+    /// </summary>
+    public static void Initialize()
+    {
+      Instance = new CreateConstructionTemplateMenuDisplay();
+      FloatingInGameDisplay.AllDisplays.Add(Instance);
+      FloatingInGameDisplay.ContextMenuDisplays.Add(Instance);
+    }
+
+    protected override void OnShow_Subclass()
+    {
+      AddTextLine(Language.Current.GetValue("ContextMenu_SetTitle") + ": " + TemplateTitle, false, delegate(MouseButtons Buttons)
+      {
+        if (Buttons == MouseButtons.Left)
+        {
+          ContextMenuDisplay.TextReceivingPrompt = Language.Current.GetValue("ContextMenu_PleaseEnterANameForTheNewTemplate");
+          ContextMenuCaptureTextInputDelegate runThis = null;
+          if (runThis == null)
+          {
+            // The delegate clears itself after the first submitted text, so each click on the
+            // title line accepts exactly one name.
+            runThis = delegate(string Input)
+            {
+              TemplateTitle = Input;
+              ReloadDisplay();
+              ContextMenuDisplay.TextReceivingDelegate = null;
+            };
+          }
+          ContextMenuDisplay.TextReceivingDelegate = runThis;
+          AIWar.Windows.SendInGameMessage.Instance.StartDisplay();
+        }
+        return null;
+      });
+
+      AddTextLine(Language.Current.GetValue("ContextMenu_Execute"), false, delegate(MouseButtons Buttons)
+      {
+        if (Buttons == MouseButtons.Left)
+        {
+          //place all the construction units into a construction order
+          List<ForegroundObject> storedUnits = new List<ForegroundObject>();
+          List<ForegroundObject> storedNodes = Game.Instance.CurrentPlanet.FgPlayerUnits;
+
+          Dictionary<ForegroundObjectType, int> usedTypes = new Dictionary<ForegroundObjectType, int>();
+
+          // The sums are long so that adding many coordinates cannot overflow int before the
+          // average is taken.
+          long totalX = 0;
+          long totalY = 0;
+          foreach (ForegroundObject unit in storedNodes)
+          {
+            if (unit.IsSelected && unit.UnitData.IsEligibleForConstructionTemplates)
+            {
+              storedUnits.Add(unit);
+              totalX += unit.LocationCenter.X;
+              totalY += unit.LocationCenter.Y;
+            }
+          }
+
+          // An empty selection returns here, before the division by storedUnits.Count, and saves
+          // nothing.
+          if (storedUnits.Count == 0)
+            return null;
+
+          // The integer division truncates, so the centroid may sit up to one unit off the true
+          // mean.
+          int averageX = (int)(totalX / storedUnits.Count);
+          int averageY = (int)(totalY / storedUnits.Count);
+
+          ConstructionTemplate template = new ConstructionTemplate();
+          template.Title = this.TemplateTitle;
+
+          foreach (ForegroundObject unit in storedUnits)
+          {
+            ZenmevelPoint localPoint = unit.LocationCenter;
+
+            // Placements are stored relative to the selection's centroid. For units at (100,0) and
+            // (300,0), the average is 200 and the offsets are -100 and +100.
+            localPoint.X -= averageX;
+            localPoint.Y -= averageY;
+            RefPair<ZenmevelPoint, ForegroundObjectType> pair = new RefPair<ZenmevelPoint, ForegroundObjectType>(localPoint, unit.Type);
+            template.UnitPlacements.Add(pair);
+          }
+
+          // The template is written to disk right away, so it is kept even if the game later exits
+          // without saving.
+          Game.Instance.GameSettings.ConstructionTemplates.Add(template);
+          Game.Instance.GameSettings.SaveToDisk();
+
+          // The title is cleared so the next template starts unnamed.
+          this.TemplateTitle = "";
+          FloatingInGameDisplay.HideDisplay(this);
+        }
+        return null;
+      });
+      AddTextLine(Language.Current.GetValue("ContextMenu_Back"), false, delegate(MouseButtons Buttons)
+      {
+        if (Buttons == MouseButtons.Left)
+        {
+          SwitchToDisplay(ContextMenuDisplay.Instance);
+        }
+        return null;
+      });
+    }
+
+    protected override void OnHide_Subclass()
+    {
+      // This drops any pending title prompt, so text typed after the menu closes does not rename a
+      // template.
+      ContextMenuDisplay.TextReceivingDelegate = null;
+    }
+  }
+}
+
+namespace AIWar
+{
+  /// <summary>
+  /// The menu that allows one to clear a construction template out to be rebuilt
+  /// </summary>
+  public class DeleteConstructionTemplateMenuDisplay : FloatingInGameDisplay
+  {
+    public static DeleteConstructionTemplateMenuDisplay Instance;
+
+    private DeleteConstructionTemplateMenuDisplay()
+      : base(Language.Current.GetValue("ContextMenu_Delete"), 200, 200)
+    {
+    }
+
+    /// <summary>
+    /// Must be called before use!
+    /// </summary>
+    public static void Initialize()
+    {
+      Instance = new DeleteConstructionTemplateMenuDisplay();
+      FloatingInGameDisplay.AllDisplays.Add(Instance);
+      FloatingInGameDisplay.ContextMenuDisplays.Add(Instance);
+    }
+
+    protected override void OnShow_Subclass()
+    {
+      for(int i=0;i<Game.Instance.GameSettings.ConstructionTemplates.Count;i++)
+      {
+        ConstructionTemplate template = Game.Instance.GameSettings.ConstructionTemplates[i];
+        int indexForDelegate = i; //copied so that each delegate captures its own index rather than the shared loop variable
+        this.AddTextLine(Language.Current.GetValue("ContextMenu_Template") + " " + template.Title, false, delegate(MouseButtons Buttons)
+        {
+          if (Buttons == MouseButtons.Left)
+          {
+            // The index was fixed when the menu was built. This check skips a removal if the list
+            // has since shrunk below it.
+            if (indexForDelegate < Game.Instance.GameSettings.ConstructionTemplates.Count)
+            {
+              Game.Instance.GameSettings.ConstructionTemplates.RemoveAt(indexForDelegate);
+              Game.Instance.GameSettings.SaveToDisk();
+              // Rebuilding the menu renumbers the remaining lines, so their indices match the list
+              // again.
+              ReloadDisplay();
+            }
+          }
+          return null;
+        });
+      }
+
+      AddTextLine(Language.Current.GetValue("ContextMenu_Back"), false, delegate(MouseButtons Buttons)
+        {
+          if (Buttons == MouseButtons.Left)
+          {
+            SwitchToDisplay(ContextMenuDisplay.Instance);
+          }
+          return null;
+        });
+    }
+
+    protected override void OnHide_Subclass()
+    {
+    }
+  }
+}
+
+// Included here because a separate download of the DLLs could not be found
+
+namespace ICSharpCode.SharpZipLib.Core
+{
+  /// <summary>
+  /// Event arguments for scan failures.
+  /// </summary>
+  public class ScanFailureEventArgs : EventArgs
+  {
+    #region Constructors
+    /// <summary>
+    /// Initialise a new instance of <see cref="ScanFailureEventArgs"></see>
+    /// </summary>
+    /// <param name="name">The name to apply.</param>
+    /// <param name="e">The exception to use.</param>
+    public ScanFailureEventArgs(string name, Exception e)
+    {
+      name_ = name;
+      exception_ = e;
+      // Scanning continues by default. A handler sets ContinueRunning to false to stop after this
+      // failure.
+      continueRunning_ = true;
+    }
+    #endregion
+
+    #region Properties
+    /// <summary>
+    /// The applicable name.
+    /// </summary>
+    public string Name
+    {
+      get { return name_; }
+    }
+
+    /// <summary>
+    /// The applicable exception.
+    /// </summary>
+    public Exception Exception
+    {
+      get { return exception_; }
+    }
+
+    /// <summary>
+    /// Get / set a value indicating wether scanning should continue.
+    /// </summary>
+    public bool ContinueRunning
+    {
+      get { return continueRunning_; }
+      set { continueRunning_ = value; }
+    }
+    #endregion
+
+    #region Instance fields
+    string name_;
+    Exception exception_;
+    bool continueRunning_;
+    #endregion
+  }
+}

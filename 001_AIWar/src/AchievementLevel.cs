@@ -1,0 +1,12 @@
+namespace AIWar
+{
+    /// <summary>
+    /// Levels ascend from Bronze at 0; no Length member.
+    /// </summary>
+    public enum AchievementLevel : int
+    {
+        Bronze = 0,
+        Silver,
+        Gold,
+    }
+}

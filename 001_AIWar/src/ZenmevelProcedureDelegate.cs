@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless, valueless callback type.
+/// </summary>
+public delegate void ZenmevelProcedureDelegate();

@@ -1,0 +1,4 @@
+/// <summary>
+/// All click details come in one ContextMenuClickData argument.
+/// </summary>
+public delegate void ContextMenuClickDelegate( ContextMenuClickData ClickData );

@@ -1,0 +1,1125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+public partial class Game
+{
+    private void FinishExportUnitRelativeChart()
+    {
+        // Guards against running the export twice; the flag is set before any file work, so a
+        // failure partway through is not retried.
+        if (UnitRelativeHasFinished)
+        {
+            return;
+        }
+        UnitRelativeHasFinished = true;
+        // Cores above 1 only write their own results to their part file and quit the application;
+        // only core 1 merges the parts and builds the chart and data file.
+        if (UnitTypesCoreIndex > 1)
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            foreach (UnitRelativeStrengthResult unitRelativeStrengthResult in UnitRelativeStrengthResults)
+            {
+                unitRelativeStrengthResult.CreateStateString(stringBuilder);
+            }
+            // AppendAllText would add to an existing file, so it is deleted first to make the
+            // write a full replacement.
+            if (File.Exists(UnitTypesCoreFilename))
+            {
+                File.Delete(UnitTypesCoreFilename);
+            }
+            File.AppendAllText(UnitTypesCoreFilename, stringBuilder.ToString());
+            Application.Quit();
+            return;
+        }
+        if (UnitTypesCoreIndex == 1)
+        {
+            string[] array = new string[UnitTypesNumberOfCores - 1];
+            for (int i = 0; i < array.Length; i++)
+            {
+                array[i] = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeDataPart" + (i + 2) + ".dat";
+            }
+            bool[] array2 = new bool[UnitTypesNumberOfCores - 1];
+            string text = "2";
+            // Polls until every part file from cores 2..N has been read; text starts non-empty
+            // only to enter the loop, and each pass rebuilds it as the list of still-missing part
+            // numbers (e.g. "3, 5"). If a part file never appears, this loop never ends.
+            while (text != string.Empty)
+            {
+                text = string.Empty;
+                for (int j = 0; j < array2.Length; j++)
+                {
+                    if (array2[j])
+                    {
+                        continue;
+                    }
+                    if (!File.Exists(array[j]))
+                    {
+                        if (text != string.Empty)
+                        {
+                            text += ", ";
+                        }
+                        text += (j + 2);
+                        continue;
+                    }
+                    string[] array3 = File.ReadAllLines(array[j]);
+                    // Marked as read only after ReadAllLines succeeds, so a file that throws while
+                    // being read is not skipped silently on later passes.
+                    array2[j] = true;
+                    string[] array4 = array3;
+                    foreach (string text2 in array4)
+                    {
+                        // Lines that do not parse come back as null and are dropped, so blank or
+                        // partial lines in a part file do not stop the merge.
+                        UnitRelativeStrengthResult unitRelativeStrengthResult = UnitRelativeStrengthResult.CreateFromStateString(text2);
+                        if (unitRelativeStrengthResult != null)
+                        {
+                            UnitRelativeStrengthResults.Add(unitRelativeStrengthResult);
+                        }
+                    }
+                }
+                Thread.Sleep(200);
+            }
+        }
+        // Collects every type that took part on either side of any result, so the chart has a
+        // column even for types that only ever defended.
+        Dictionary<ForegroundObjectType, bool> dictionary = new Dictionary<ForegroundObjectType, bool>();
+        foreach (UnitRelativeStrengthResult unitRelativeStrengthResult2 in UnitRelativeStrengthResults)
+        {
+            dictionary[unitRelativeStrengthResult2.AttackingType] = true;
+            dictionary[unitRelativeStrengthResult2.DefendingType] = true;
+        }
+        List<ForegroundUnitType> list = new List<ForegroundUnitType>();
+        Dictionary<ForegroundObjectType, ForegroundUnitType> unitTypes = players[0].UnitTypes;
+        foreach (ForegroundObjectType key in dictionary.Keys)
+        {
+            // Types the first player has no unit data for are left out of the chart and the data
+            // file entirely.
+            if (unitTypes.ContainsKey(key))
+            {
+                list.Add(unitTypes[key]);
+            }
+        }
+        // Orders by short name, then by enum name as a tie-break, so the column order is stable
+        // when two types share a short name.
+        list.Sort(delegate (ForegroundUnitType r1, ForegroundUnitType r2)
+        {
+            int num = r1.ShortName.CompareTo(r2.ShortName);
+            if (num == 0)
+            {
+                num = r1.Type.ToString().CompareTo(r2.Type.ToString());
+            }
+            return num;
+        }
+        );
+        Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>> dictionary2 = new Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>>();
+        foreach (UnitRelativeStrengthResult unitRelativeStrengthResult3 in UnitRelativeStrengthResults)
+        {
+            if (!dictionary2.ContainsKey(unitRelativeStrengthResult3.AttackingType))
+            {
+                dictionary2[unitRelativeStrengthResult3.AttackingType] = new Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>();
+            }
+            // Indexes results by attacker then defender; a later duplicate pair overwrites the
+            // earlier one, so the last result read wins.
+            dictionary2[unitRelativeStrengthResult3.AttackingType][unitRelativeStrengthResult3.DefendingType] = unitRelativeStrengthResult3;
+        }
+        string text3 = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeChart.xls";
+        ExcelDataTable excelDataTable = new ExcelDataTable();
+        excelDataTable.TableName = "Relative Ship Strengths " + GameVersionString;
+        ExcelDataRow excelDataRow = excelDataTable.AddRow();
+        excelDataRow.AddCell("Attacking --&gt;", "s22");
+        foreach (ForegroundUnitType item in list)
+        {
+            excelDataRow.AddCell(item.ShortName, "s22");
+        }
+        bool flag = false;
+        UnitRelativeStrengthResult unitRelativeStrengthResult5 = null;
+        foreach (ForegroundUnitType item2 in list)
+        {
+            // Only types with attack power that have at least one result as attacker get a row;
+            // every type still gets a column.
+            if (item2.AttackPower <= 0 || !dictionary2.ContainsKey(item2.Type))
+            {
+                continue;
+            }
+            excelDataRow = excelDataTable.AddRow();
+            // The flag alternates the style of each row so neighbouring attacker rows are shaded
+            // differently.
+            excelDataRow.AddCell(item2.ShortName, flag ? "s27" : "s22");
+            string styleID;
+            foreach (ForegroundUnitType item3 in list)
+            {
+                if (flag)
+                {
+                    styleID = "s26";
+                }
+                else
+                {
+                    styleID = "s23";
+                }
+                if (dictionary2.ContainsKey(item2.Type) && dictionary2[item2.Type].ContainsKey(item3.Type))
+                {
+                    unitRelativeStrengthResult5 = dictionary2[item2.Type][item3.Type];
+                }
+                else
+                {
+                    unitRelativeStrengthResult5 = null;
+                }
+                // Cells at or above the time cap show the cap rather than the time, e.g. ">" + cap
+                // + "s". This test comes before the ships-remaining test, so a capped fight shows
+                // the cap even when ships survived.
+                if (unitRelativeStrengthResult5 != null && unitRelativeStrengthResult5.TimeTaken >= MAX_RELATIVE_TIME)
+                {
+                    excelDataRow.AddCell("&gt;" + MAX_RELATIVE_TIME + "s", styleID);
+                }
+                else if (unitRelativeStrengthResult5 != null && unitRelativeStrengthResult5.ShipsRemaining > 0)
+                {
+                    // Time is shown with thousands separators and health as a whole percent, e.g.
+                    // 1234.6 seconds and 57.4% gives "1,235s 57%".
+                    excelDataRow.AddCell(unitRelativeStrengthResult5.TimeTaken.ToString("#,##0") + "s " + unitRelativeStrengthResult5.HealthPercentRemaining.ToString("##0") + "%", styleID);
+                }
+                else
+                {
+                    // A pair with no result, or with no attacking ships left, gets an empty cell
+                    // that keeps the row's style, so the columns stay lined up.
+                    excelDataRow.AddCell(string.Empty, styleID);
+                }
+            }
+            flag = !flag;
+        }
+        ExcelExport.ExportExcel(text3, excelDataTable);
+        list.Sort(delegate (ForegroundUnitType r1, ForegroundUnitType r2)
+        {
+            int num = r1.ShortName.CompareTo(r2.ShortName);
+            if (num == 0)
+            {
+                num = r1.Type.ToString().CompareTo(r2.Type.ToString());
+            }
+            return num;
+        }
+        );
+        string text4 = Configuration.GetLocalApplicationDataFolder() + "UnitRelative.dat";
+        if (File.Exists(text4))
+        {
+            File.Delete(text4);
+        }
+        StringBuilder stringBuilder2 = new StringBuilder();
+        UnitRelativeStrengthResult unitRelativeStrengthResult7;
+        foreach (ForegroundUnitType item4 in list)
+        {
+            if (!dictionary2.ContainsKey(item4.Type))
+            {
+                continue;
+            }
+            // Each line is "attackerType|defender,health,time:defender,health,time…" using the
+            // enum's integer values. Lines are joined with "\n" and there is no trailing newline.
+            if (stringBuilder2.Length > 0)
+            {
+                stringBuilder2.Append("\n");
+            }
+            stringBuilder2.Append((int)item4.Type + "|");
+            bool flag2 = true;
+            foreach (ForegroundUnitType item5 in list)
+            {
+                if (dictionary2.ContainsKey(item4.Type) && dictionary2[item4.Type].ContainsKey(item5.Type))
+                {
+                    unitRelativeStrengthResult7 = dictionary2[item4.Type][item5.Type];
+                }
+                else
+                {
+                    unitRelativeStrengthResult7 = null;
+                }
+                // Only pairs that have a result are written, unlike the chart, and that includes
+                // fights that ran to the time cap or left no ships.
+                if (unitRelativeStrengthResult7 != null)
+                {
+                    if (flag2)
+                    {
+                        flag2 = false;
+                    }
+                    else
+                    {
+                        stringBuilder2.Append(":");
+                    }
+                    stringBuilder2.Append((int)item5.Type + "," + unitRelativeStrengthResult7.HealthPercentRemaining + "," + unitRelativeStrengthResult7.TimeTaken);
+                }
+            }
+        }
+        File.AppendAllText(text4, stringBuilder2.ToString());
+        Instance.DebugText = "Export Completed Successfully for " + UnitRelativeStrengthResults.Count.ToString("#,##0") + " combat scenarios.";
+    }
+
+    /// <summary>
+    /// Appends to whatever is already in the builder, adding a comma only when it is non-empty. The
+    /// slowest speed is kept through ref, so a value of 0 or less means no speed has been set yet.
+    /// </summary>
+    public void GetSelectedShipsAsCommaDelimitedFGObjectNumberList(StringBuilder stringBuilder, ref int SlowestMovementOfSelectedShips, bool IncludeStationaryShips, bool IncludeModulesOfShips)
+    {
+        foreach (ForegroundObject fgPlayerUnit in CurrentPlanet.FgPlayerUnits)
+        {
+            if (!fgPlayerUnit.IsSelected || !fgPlayerUnit.CanBeSelected || fgPlayerUnit.MoveSpeed == 0 && !IncludeStationaryShips)
+            {
+                continue;
+            }
+            if (stringBuilder.Length != 0)
+            {
+                stringBuilder.Append(",");
+            }
+            stringBuilder.Append(fgPlayerUnit.FGObjectNumber);
+            // Ships that teleport or have no move speed do not count toward the slowest speed, so
+            // they never slow down a grouped move.
+            if (fgPlayerUnit.UnitData.MoveSpeed >= 1 && !fgPlayerUnit.UnitData.UsesTeleportation)
+            {
+                if (SlowestMovementOfSelectedShips <= 0)
+                {
+                    SlowestMovementOfSelectedShips = fgPlayerUnit.UnitData.MoveSpeed;
+                }
+                else if (fgPlayerUnit.UnitData.MoveSpeed < SlowestMovementOfSelectedShips)
+                {
+                    SlowestMovementOfSelectedShips = fgPlayerUnit.UnitData.MoveSpeed;
+                }
+            }
+            if (!IncludeModulesOfShips || fgPlayerUnit.Modules == null)
+            {
+                continue;
+            }
+            foreach (ForegroundObject module in fgPlayerUnit.Modules)
+            {
+                if (module != null)
+                {
+                    // Modules always add a comma because their parent ship was appended just
+                    // before them.
+                    stringBuilder.Append(",").Append(module.FGObjectNumber);
+                }
+            }
+        }
+    }
+
+    public void SetMoveFlagsFromSelectedShips(out bool IsGroupMove, out bool IsFormationMove, out bool IsAttackMove, out bool IsFreeRoamingDefenderMove)
+    {
+        IsGroupMove = false;
+        IsFormationMove = false;
+        IsAttackMove = false;
+        IsFreeRoamingDefenderMove = false;
+        foreach (ForegroundObject fgPlayerUnit in CurrentPlanet.FgPlayerUnits)
+        {
+            if (fgPlayerUnit.IsSelected && fgPlayerUnit.CanBeSelected && fgPlayerUnit.MoveSpeed != 0)
+            {
+                if (fgPlayerUnit.OverridingSpeed > 0)
+                {
+                    IsGroupMove = true;
+                }
+                if (fgPlayerUnit.FormationOffsetX != 0 || fgPlayerUnit.FormationOffsetY != 0)
+                {
+                    IsFormationMove = true;
+                }
+                // Free roaming takes priority: once any free-roaming ship is found, attack-move is
+                // cleared and stays off for later ships.
+                if (fgPlayerUnit.IsFreeRoaming)
+                {
+                    IsFreeRoamingDefenderMove = true;
+                    IsAttackMove = false;
+                }
+                else if (fgPlayerUnit.IsAttackMoving && !IsFreeRoamingDefenderMove)
+                {
+                    IsAttackMove = true;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Splits the selection three ways. Movers are sent to transport, assist or move; stationary
+    /// units with a build queue and buy categories are given gather points; other stationary units
+    /// are dropped.
+    /// </summary>
+    public void SendMoveCommand(ZenmevelPoint CommandPoint, ForegroundObject ClickedAlly)
+    {
+        List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
+        List<ForegroundObject> list = new List<ForegroundObject>();
+        List<ForegroundObject> list2 = new List<ForegroundObject>();
+        List<ForegroundObject> list3 = new List<ForegroundObject>();
+        foreach (ForegroundObject item in fgPlayerUnits)
+        {
+            if (item.IsSelected && item.CanBeSelected)
+            {
+                if (item.MoveSpeed == 0)
+                {
+                    if (item.UnitData.HasBuildQueue && item.UnitData.BuyCategories.Length > 0)
+                    {
+                        list3.Add(item);
+                    }
+                    list2.Add(item);
+                }
+                else
+                {
+                    list.Add(item);
+                }
+            }
+        }
+        // With no movers and no builders, a buzz plays only if something stationary was selected.
+        // An empty selection returns without any sound.
+        if (list.Count == 0 && list3.Count == 0)
+        {
+            if (list2.Count > 0)
+            {
+                PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
+            }
+            return;
+        }
+        // When any mover is selected, builders do not get gather points, so a mixed selection only
+        // moves the ships.
+        if (list.Count > 0)
+        {
+            foreach (ForegroundObject item2 in list2)
+            {
+                list.Remove(item2);
+            }
+            SetSelectedCenter();
+            list3.Clear();
+        }
+        bool flag = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
+        // This key binding flips the player's grouped-movement setting for this one order.
+        if (ActiveKeyBinds[119])
+        {
+            flag = !flag;
+        }
+        // -1 means ungrouped; otherwise this holds the slowest real move speed among the movers,
+        // and that speed is sent with the order.
+        int num = -1;
+        if (flag)
+        {
+            foreach (ForegroundObject item3 in list)
+            {
+                if (item3.UnitData.MoveSpeed >= 1 && !item3.UnitData.UsesTeleportation)
+                {
+                    if (num <= 0)
+                    {
+                        num = item3.UnitData.MoveSpeed;
+                    }
+                    else if (item3.UnitData.MoveSpeed < num)
+                    {
+                        num = item3.UnitData.MoveSpeed;
+                    }
+                }
+            }
+        }
+        bool flag2 = ActiveKeyBinds[120];
+        // Attack-move mode: 2 if the first binding is held, 1 if only the second is held,
+        // otherwise 0.
+        int num2 = (ActiveKeyBinds[121] ? 2 : (ActiveKeyBinds[122] ? 1 : 0));
+        int attackQueue = (ActiveKeyBinds[123] ? 1 : 0);
+        bool flag3 = true;
+        StringBuilder stringBuilder = new StringBuilder();
+        bool flag4 = true;
+        StringBuilder stringBuilder2 = new StringBuilder();
+        bool flag5 = true;
+        StringBuilder stringBuilder3 = new StringBuilder(list.Count * 7);
+        foreach (ForegroundObject item4 in list)
+        {
+            // Transport takes priority over assist: a transportable ship clicked onto an ally that
+            // can take it, is not self-building and does not block ships from entering, boards it.
+            // Otherwise a ship with an engineering range that does not repair everything nearby
+            // assists the ally. Any other ship moves. A unit never targets itself.
+            if (item4.UnitData.CanBeTransported && ClickedAlly != null && ClickedAlly != item4 && ClickedAlly.UnitData.TransportCapacity > 0 && !ClickedAlly.IsSelfBuilding && !ClickedAlly.UnitData.BlocksShipsFromEnteringTransport)
+            {
+                if (flag3)
+                {
+                    flag3 = false;
+                }
+                else
+                {
+                    stringBuilder.Append(",");
+                }
+                stringBuilder.Append(item4.FGObjectNumber);
+            }
+            else if (item4.UnitData.EngineeringRange > 0 && !item4.UnitData.RepairsAllNearby && ClickedAlly != null && ClickedAlly != item4)
+            {
+                if (flag4)
+                {
+                    flag4 = false;
+                }
+                else
+                {
+                    stringBuilder2.Append(",");
+                }
+                stringBuilder2.Append(item4.FGObjectNumber);
+            }
+            else
+            {
+                if (flag5)
+                {
+                    flag5 = false;
+                }
+                else
+                {
+                    stringBuilder3.Append(",");
+                }
+                stringBuilder3.Append(item4.FGObjectNumber);
+            }
+        }
+        if (stringBuilder.Length > 0 && ClickedAlly != null)
+        {
+            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetTransportTarget, false);
+            gameCommand.Fill(stringBuilder, ClickedAlly.FGObjectNumber, num2, attackQueue, num);
+            RequestGameCommand(gameCommand);
+        }
+        if (stringBuilder2.Length > 0 && ClickedAlly != null)
+        {
+            GameCommand gameCommand2 = GameCommand.Create(GameCommandType.SetAssistTarget, false);
+            gameCommand2.Fill(stringBuilder2, ClickedAlly.FGObjectNumber, num2, attackQueue, num);
+            RequestGameCommand(gameCommand2);
+        }
+        if (stringBuilder3.Length > 0)
+        {
+            ZenmevelPoint zenmevelPoint = CommandPoint;
+            GameCommand gameCommand3;
+            // The formation order sends the same arguments as a plain move plus a trailing 1.
+            if (flag2)
+            {
+                gameCommand3 = GameCommand.Create(GameCommandType.SetFormation, false);
+                gameCommand3.Fill(stringBuilder3, zenmevelPoint.X, zenmevelPoint.Y, num2, attackQueue, num, flag2 ? 1 : 0);
+            }
+            else
+            {
+                gameCommand3 = GameCommand.Create(GameCommandType.SetMoveDestination, false);
+                gameCommand3.Fill(stringBuilder3, zenmevelPoint.X, zenmevelPoint.Y, num2, attackQueue, num);
+            }
+            RequestGameCommand(gameCommand3);
+        }
+        foreach (ForegroundObject item5 in list3)
+        {
+            GameCommand gameCommand4 = GameCommand.Create(GameCommandType.SetGatherPoint, false);
+            // A builder that was itself the clicked unit gets a gather point of (0,0); every other
+            // builder gets the clicked point.
+            gameCommand4.Fill(item5.FGObjectNumber, (item5 != ClickedAlly) ? CommandPoint.X : 0, (item5 != ClickedAlly) ? CommandPoint.Y : 0, num2);
+            RequestGameCommand(gameCommand4);
+        }
+        // Recomputed after the orders are sent; SetSelectedCenter also runs earlier, when any
+        // mover is selected.
+        SetSelectedCenter();
+    }
+
+    /// <summary>
+    /// Finds the mean position of the selected units. It sums into longs so the totals cannot
+    /// overflow int, then divides, e.g. X values 100 and 301 give 200. An empty selection gives
+    /// (0,0), and if the conversion throws, the previous centre is kept.
+    /// </summary>
+    public void SetSelectedCenter()
+    {
+        List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
+        long num = 0L;
+        long num2 = 0L;
+        int num3 = 0;
+        foreach (ForegroundObject item in fgPlayerUnits)
+        {
+            if (item.IsSelected && item.CanBeSelected)
+            {
+                num += item.LocationCenter.X;
+                num2 += item.LocationCenter.Y;
+                num3++;
+            }
+        }
+        try
+        {
+            if (num3 > 0)
+            {
+                SelectedCenter = ZenmevelPoint.Create(Convert.ToInt32(num / num3), Convert.ToInt32(num2 / num3));
+            }
+            else
+            {
+                SelectedCenter = ZenmevelPoint.Create(0, 0);
+            }
+        }
+        catch
+        {
+        }
+    }
+
+    public void SetViewportCenteredOnWormhole(Planet WormholeFrom)
+    {
+        ZenmevelPoint zenmevelPoint = ZenmevelPoint.Create(0, 0);
+        foreach (OtherObject fgWormhole in CurrentPlanet.FgWormholes)
+        {
+            if (fgWormhole.WormholeEndpoint == WormholeFrom)
+            {
+                zenmevelPoint = fgWormhole.LocationCenter;
+                break;
+            }
+        }
+        // If no wormhole leads to the given planet, or that wormhole sits at (0,0), the view
+        // centres on friendly units instead.
+        if (Mat.IsPointEmpty(zenmevelPoint))
+        {
+            zenmevelPoint = GetFriendlyUnitCenterAtPlanet(CurrentPlanet, LocalPlayerNumber);
+        }
+        SetViewportCenter(zenmevelPoint.X, zenmevelPoint.Y);
+    }
+
+    public void SetViewportCenteredOnFriendlyUnits()
+    {
+        if (CurrentPlanet == null)
+        {
+            return;
+        }
+        ZenmevelPoint zenmevelPoint = GetFriendlyUnitCenterAtPlanet(CurrentPlanet, LocalPlayerNumber);
+        // The orbital command station is used only when it is on the local player's team and there
+        // is no friendly centre to use.
+        if (Mat.IsPointEmpty(zenmevelPoint) && CurrentPlanet.OrbitalCommandStation != null && Player.AreSameTeam(CurrentPlanet.OrbitalCommandStation.PlayerNumber, LocalPlayerNumber))
+        {
+            zenmevelPoint = CurrentPlanet.OrbitalCommandStation.LocationCenter;
+        }
+        if (Mat.IsPointEmpty(zenmevelPoint))
+        {
+            zenmevelPoint = ZenmevelPoint.Create(0, 0);
+        }
+        SetViewportCenter(zenmevelPoint.X, zenmevelPoint.Y);
+    }
+
+    public void SetViewportCenteredOnSelectedUnits()
+    {
+        if (CurrentPlanet == null)
+        {
+            return;
+        }
+        ZenmevelPoint selectedUnitCenterAtPlanet = GetSelectedUnitCenterAtPlanet(CurrentPlanet, LocalPlayerNumber);
+        if (!Mat.IsPointEmpty(selectedUnitCenterAtPlanet))
+        {
+            SetViewportCenter(selectedUnitCenterAtPlanet.X, selectedUnitCenterAtPlanet.Y);
+        }
+    }
+
+    /// <summary>
+    /// Returns a position in this order of preference: own command station, own constructor, ally
+    /// command station, ally constructor, then the mean of own combat ships, then the mean of ally
+    /// combat ships. When there are several of one type, the last one seen wins. A position at
+    /// (0,0) counts as empty and falls through to the next choice.
+    /// </summary>
+    public ZenmevelPoint GetFriendlyUnitCenterAtPlanet(Planet P, int PlayerNumber)
+    {
+        if (P == null)
+        {
+            return ZenmevelPoint.Create(0, 0);
+        }
+        List<ForegroundObject> fgPlayerUnits = P.FgPlayerUnits;
+        long num = 0L;
+        long num2 = 0L;
+        int num3 = 0;
+        long num4 = 0L;
+        long num5 = 0L;
+        int num6 = 0;
+        ZenmevelPoint zenmevelPoint = ZenmevelPoint.Create(0, 0);
+        ZenmevelPoint zenmevelPoint2 = ZenmevelPoint.Create(0, 0);
+        ZenmevelPoint zenmevelPoint3 = ZenmevelPoint.Create(0, 0);
+        ZenmevelPoint zenmevelPoint4 = ZenmevelPoint.Create(0, 0);
+        foreach (ForegroundObject item in fgPlayerUnits)
+        {
+            // Minor-faction units are never counted, whichever player number they carry.
+            if (item.ActionStatus == ActionStatus.MinorFaction)
+            {
+                continue;
+            }
+            if (item.PlayerNumber == PlayerNumber)
+            {
+                // Counts units that can attack or move; constructors are excluded because they
+                // have a fallback of their own.
+                if (item.UnitData.AttackPower > 0 || item.UnitData.MoveSpeed > 0)
+                {
+                    if (item.UnitData.ShipType != ShipType.Constructor)
+                    {
+                        num4 += item.LocationCenter.X;
+                        num5 += item.LocationCenter.Y;
+                        num6++;
+                    }
+                }
+                if (item.UnitData.ShipType == ShipType.Constructor)
+                {
+                    zenmevelPoint2 = item.LocationCenter;
+                }
+                if (item.UnitData.ShipType == ShipType.Command_Station)
+                {
+                    zenmevelPoint = item.LocationCenter;
+                }
+            }
+            else
+            {
+                if (!Player.AreSameTeam(item.PlayerNumber, PlayerNumber))
+                {
+                    continue;
+                }
+                if (item.UnitData.AttackPower > 0 || item.UnitData.MoveSpeed > 0)
+                {
+                    if (item.UnitData.ShipType != ShipType.Constructor)
+                    {
+                        num += item.LocationCenter.X;
+                        num2 += item.LocationCenter.Y;
+                        num3++;
+                    }
+                }
+                if (item.UnitData.ShipType == ShipType.Constructor)
+                {
+                    zenmevelPoint3 = item.LocationCenter;
+                }
+                if (item.UnitData.ShipType == ShipType.Command_Station)
+                {
+                    zenmevelPoint4 = item.LocationCenter;
+                }
+            }
+        }
+        if (!Mat.IsPointEmpty(zenmevelPoint))
+        {
+            return zenmevelPoint;
+        }
+        if (!Mat.IsPointEmpty(zenmevelPoint2))
+        {
+            return zenmevelPoint2;
+        }
+        if (!Mat.IsPointEmpty(zenmevelPoint4))
+        {
+            return zenmevelPoint4;
+        }
+        if (!Mat.IsPointEmpty(zenmevelPoint3))
+        {
+            return zenmevelPoint3;
+        }
+        try
+        {
+            if (num6 > 0)
+            {
+                return ZenmevelPoint.Create(Convert.ToInt32(num4 / num6), Convert.ToInt32(num5 / num6));
+            }
+            if (num3 > 0)
+            {
+                return ZenmevelPoint.Create(Convert.ToInt32(num / num3), Convert.ToInt32(num2 / num3));
+            }
+        }
+        catch
+        {
+        }
+        return ZenmevelPoint.Create(0, 0);
+    }
+
+    /// <summary>
+    /// Unlike SetSelectedCenter, this does not check whether a unit can be selected, and it filters
+    /// by player number.
+    /// </summary>
+    public ZenmevelPoint GetSelectedUnitCenterAtPlanet(Planet P, int PlayerNumber)
+    {
+        if (P == null)
+        {
+            return ZenmevelPoint.Create(0, 0);
+        }
+        List<ForegroundObject> fgPlayerUnits = P.FgPlayerUnits;
+        long num = 0L;
+        long num2 = 0L;
+        int num3 = 0;
+        foreach (ForegroundObject item in fgPlayerUnits)
+        {
+            if (item.PlayerNumber != PlayerNumber || !item.IsSelected)
+            {
+                continue;
+            }
+            num += item.LocationCenter.X;
+            num2 += item.LocationCenter.Y;
+            num3++;
+        }
+        try
+        {
+            if (num3 > 0)
+            {
+                return ZenmevelPoint.Create(Convert.ToInt32(num / num3), Convert.ToInt32(num2 / num3));
+            }
+        }
+        catch
+        {
+        }
+        return ZenmevelPoint.Create(0, 0);
+    }
+
+    /// <summary>
+    /// Works out the unit under the cursor. An enemy takes priority over an ally; if only an ally
+    /// is under the cursor, the order turns into a move. The last matching unit in the list wins.
+    /// </summary>
+    private void SendAttackCommand(ZenmevelPoint CommandPoint)
+    {
+        List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
+        List<ForegroundObject> list = new List<ForegroundObject>();
+        ForegroundObject foregroundObject = null;
+        bool isFarZoom = GetIsFarZoom();
+        ForegroundObject foregroundObject2 = null;
+        foreach (ForegroundObject item in fgPlayerUnits)
+        {
+            // Modules of selected ships are added after their parent. The Contains check keeps a
+            // selected module from being listed twice when it comes after its parent.
+            if (item.IsSelected && item.CanBeSelected && (item.UnitData.ShipType != ShipType.ShipModule || !list.Contains(item)))
+            {
+                list.Add(item);
+                if (item.Modules != null)
+                {
+                    foreach (ForegroundObject module in item.Modules)
+                    {
+                        if (module != null && !module.ToBeRemoved && module.Health > 0 && !list.Contains(module))
+                        {
+                            list.Add(module);
+                        }
+                    }
+                }
+            }
+            // Runs for every unit, whether selected or not, so the hover state is refreshed as a
+            // side effect.
+            item.SetCursorIsOver(isFarZoom, true);
+            if (!item.CursorIsOver)
+            {
+                continue;
+            }
+            if (item.ActionStatus == ActionStatus.MinorFaction)
+            {
+                switch (item.UnitData.MinorFactionStance)
+                {
+                case MinorFactionStance.PlayerAlly:
+                case MinorFactionStance.AllyToAll:
+                    foregroundObject2 = item;
+                    break;
+                case MinorFactionStance.EnemyToAll:
+                case MinorFactionStance.AIAlly:
+                    // Fully cloaked hostile minor-faction units cannot be targeted by clicking on
+                    // them.
+                    if (item.CloakingLevel != CloakingLevel.Full)
+                    {
+                        foregroundObject = item;
+                    }
+                    break;
+                }
+            }
+            else if (!Player.AreSameTeam(item.PlayerNumber, LocalPlayerNumber))
+            {
+                foregroundObject = item;
+            }
+            else
+            {
+                foregroundObject2 = item;
+            }
+        }
+        if (foregroundObject == null && foregroundObject2 != null)
+        {
+            SendMoveCommand(CommandPoint, foregroundObject2);
+            return;
+        }
+        if (list.Count == 0 || foregroundObject == null)
+        {
+            PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
+            return;
+        }
+        bool flag = false;
+        foreach (ForegroundObject item2 in list)
+        {
+            if (!flag)
+            {
+                flag = item2.UnitData.AttackPower > 0;
+            }
+        }
+        if (!flag)
+        {
+            PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
+            return;
+        }
+        // A target that does not allow player targeting is refused with a buzz when the planet has
+        // no controller, or the controller number falls outside 0..7.
+        if (foregroundObject != null && foregroundObject.UnitData.PlayerAutoTargetLevel != 0 && foregroundObject.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None && (CurrentPlanet.ControllingPlayer < 0 || CurrentPlanet.ControllingPlayer >= 8))
+        {
+            PlaySound("Buzz", SoundType.Interface);
+            return;
+        }
+        bool flag2 = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
+        if (ActiveKeyBinds[119])
+        {
+            flag2 = !flag2;
+        }
+        int slowestMove = -1;
+        if (flag2)
+        {
+            foreach (ForegroundObject item3 in list)
+            {
+                if (item3.UnitData.MoveSpeed >= 1 && !item3.UnitData.UsesTeleportation)
+                {
+                    if (slowestMove <= 0)
+                    {
+                        slowestMove = item3.UnitData.MoveSpeed;
+                    }
+                    else if (item3.UnitData.MoveSpeed < slowestMove)
+                    {
+                        slowestMove = item3.UnitData.MoveSpeed;
+                    }
+                }
+            }
+        }
+        int attackMove = (ActiveKeyBinds[121] ? 2 : (ActiveKeyBinds[122] ? 1 : 0));
+        // Queueing uses binding 9 here, while the move order uses binding 123.
+        int attackQueue = (ActiveKeyBinds[9] ? 1 : 0);
+        bool flag3 = true;
+        StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
+        foreach (ForegroundObject item4 in list)
+        {
+            if (flag3)
+            {
+                flag3 = false;
+            }
+            else
+            {
+                stringBuilder.Append(",");
+            }
+            stringBuilder.Append(item4.FGObjectNumber);
+        }
+        if (stringBuilder.Length > 0)
+        {
+            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetAttackTarget, false);
+            gameCommand.Fill(stringBuilder, foregroundObject.FGObjectNumber, attackMove, attackQueue, slowestMove, 0);
+            RequestGameCommand(gameCommand);
+        }
+    }
+
+    /// <summary>
+    /// Removes from the caller's Targets list, in place, any target that does not allow player
+    /// targeting.
+    /// </summary>
+    public void SendAttackCommand(List<ForegroundObject> Targets, int AttackMove, int AttackQueue, int SlowestMove, bool RequestAutoTargetSort)
+    {
+        List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
+        List<ForegroundObject> list = new List<ForegroundObject>();
+        bool isFarZoom = GetIsFarZoom();
+        foreach (ForegroundObject item in fgPlayerUnits)
+        {
+            if (item.IsSelected && item.CanBeSelected && (item.UnitData.ShipType != ShipType.ShipModule || !list.Contains(item)))
+            {
+                list.Add(item);
+                if (item.Modules != null)
+                {
+                    foreach (ForegroundObject module in item.Modules)
+                    {
+                        if (module != null && !module.ToBeRemoved && module.Health > 0 && !list.Contains(module))
+                        {
+                            list.Add(module);
+                        }
+                    }
+                }
+            }
+        }
+        if (list.Count == 0 || Targets.Count == 0)
+        {
+            PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
+            return;
+        }
+        bool flag = false;
+        foreach (ForegroundObject item2 in list)
+        {
+            if (!flag)
+            {
+                flag = item2.UnitData.AttackPower > 0;
+            }
+            if (flag)
+            {
+                break;
+            }
+        }
+        if (!flag)
+        {
+            PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
+            return;
+        }
+        for (int num = 0; num < Targets.Count; num++)
+        {
+            if (Targets[num].UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None)
+            {
+                Targets.RemoveAt(num);
+                // The index steps back after each removal so the next element is not skipped.
+                num--;
+            }
+        }
+        if (Targets.Count == 0)
+        {
+            return;
+        }
+        bool flag2 = true;
+        StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
+        foreach (ForegroundObject item3 in list)
+        {
+            if (flag2)
+            {
+                flag2 = false;
+            }
+            else
+            {
+                stringBuilder.Append(",");
+            }
+            stringBuilder.Append(item3.FGObjectNumber);
+        }
+        flag2 = true;
+        StringBuilder stringBuilder2 = new StringBuilder(Targets.Count * 7);
+        foreach (ForegroundObject target in Targets)
+        {
+            if (flag2)
+            {
+                flag2 = false;
+            }
+            else
+            {
+                stringBuilder2.Append(",");
+            }
+            stringBuilder2.Append(target.FGObjectNumber);
+        }
+        if (stringBuilder.Length > 0 && stringBuilder2.Length > 0)
+        {
+            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetAttackTarget, false);
+            gameCommand.Fill(stringBuilder, stringBuilder2, AttackMove, AttackQueue, SlowestMove, 0, RequestAutoTargetSort ? 1 : 0);
+            RequestGameCommand(gameCommand);
+        }
+    }
+
+    private void SendWormholeCommand(Planet DestinationPlanet, bool IsImplicitWormholeChoice)
+    {
+        List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
+        bool attackQueue = ActiveKeyBinds[9];
+        List<ForegroundObject> list = new List<ForegroundObject>();
+        int num = -1;
+        bool flag = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
+        if (ActiveKeyBinds[119])
+        {
+            flag = !flag;
+        }
+        foreach (ForegroundObject item in fgPlayerUnits)
+        {
+            // Ships are sent only to a planet the player knows about, unless the ship is a scout.
+            if (item.IsSelected && item.CanBeSelected && (DestinationPlanet.KnownToHumans() || item.UnitData.IsScout))
+            {
+                list.Add(item);
+                if (flag && item.UnitData.MoveSpeed >= 1 && !item.UnitData.UsesTeleportation)
+                {
+                    if (num <= 0)
+                    {
+                        num = item.UnitData.MoveSpeed;
+                    }
+                    else if (item.UnitData.MoveSpeed < num)
+                    {
+                        num = item.UnitData.MoveSpeed;
+                    }
+                }
+            }
+        }
+        int attackMove = (ActiveKeyBinds[121] ? 2 : (ActiveKeyBinds[122] ? 1 : 0));
+        StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
+        bool flag2 = true;
+        foreach (ForegroundObject item2 in list)
+        {
+            if (flag2)
+            {
+                flag2 = false;
+            }
+            else
+            {
+                stringBuilder.Append(",");
+            }
+            stringBuilder.Append(item2.FGObjectNumber);
+        }
+        if (stringBuilder.Length > 0)
+        {
+            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetWormholePath, false);
+            // The destination is sent as "A" followed by the planet number.
+            gameCommand.Fill(stringBuilder, "A" + DestinationPlanet.PlanetNumber, attackMove, attackQueue ? 1 : 0, num, IsImplicitWormholeChoice ? 1 : 0);
+            RequestGameCommand(gameCommand);
+        }
+    }
+
+    /// <summary>
+    /// Builds the route back from the destination by following the distance values, which the map
+    /// generator fills in starting from the start planet. The result never includes the start
+    /// planet, and it is empty if no linked route is found.
+    /// </summary>
+    public List<Planet> FindShortestPathBetweenPlanetsNonSim(Planet StartPlanet, Planet DestPlanet, bool PreferFriendliness, bool RequireVisibility)
+    {
+        List<Planet> list = new List<Planet>();
+        // A planet next to the start returns straight away without running the distance search.
+        if (DestPlanet.LinkedPlanets.Contains(StartPlanet) && (!RequireVisibility || StartPlanet.HumansCanSeeLinkTo(DestPlanet)))
+        {
+            list.Add(DestPlanet);
+            return list;
+        }
+        MapGenerator.FindDistancesFromOtherPlanetsNonSim(Instance.LocalPlayerNumber, PreferFriendliness, RequireVisibility, new Planet[] { StartPlanet });
+        Planet planet = DestPlanet;
+        list.Add(DestPlanet);
+        Planet planet2 = null;
+        while (planet != StartPlanet)
+        {
+            planet2 = null;
+            foreach (Planet linkedPlanet in planet.LinkedPlanets)
+            {
+                if (RequireVisibility && !planet.HumansCanSeeLinkTo(linkedPlanet))
+                {
+                    continue;
+                }
+                if (planet2 == null)
+                {
+                    planet2 = linkedPlanet;
+                }
+                else
+                {
+                    // The start planet, when it is linked, is taken at once. Otherwise a planet
+                    // with a friendly path is preferred, then one that is closer.
+                    if (linkedPlanet == StartPlanet)
+                    {
+                        planet2 = linkedPlanet;
+                        break;
+                    }
+                    if (linkedPlanet.HasFriendlyPathToOtherPlanet && !planet2.HasFriendlyPathToOtherPlanet && !list.Contains(linkedPlanet))
+                    {
+                        planet2 = linkedPlanet;
+                    }
+                    else if (linkedPlanet.DistanceFromOtherPlanet < planet.DistanceFromOtherPlanet && (!planet2.HasFriendlyPathToOtherPlanet || linkedPlanet.HasFriendlyPathToOtherPlanet))
+                    {
+                        planet2 = linkedPlanet;
+                    }
+                }
+            }
+            // Stops if there is no step, or if the step would revisit a planet already on the
+            // route, so a cycle cannot loop forever.
+            if (planet2 != null && !list.Contains(planet2))
+            {
+                planet = planet2;
+                list.Add(planet2);
+                continue;
+            }
+            break;
+        }
+        list.Reverse();
+        if (list.Count > 0)
+        {
+            if (list[0] == StartPlanet)
+            {
+                list.RemoveAt(0);
+            }
+            else if (RequireVisibility)
+            {
+                list.Clear();
+                return list;
+            }
+            if (list.Count > 0)
+            {
+                Planet linkingPlanet = StartPlanet;
+                foreach (Planet item in list)
+                {
+                    // Checks that each step is linked to the one before it; if any step is not, an
+                    // empty route is returned.
+                    if (!linkingPlanet.LinkedPlanets.Contains(item))
+                    {
+                        list.Clear();
+                        return list;
+                    }
+                    linkingPlanet = item;
+                }
+            }
+        }
+        return list;
+    }
+}

@@ -1,0 +1,65 @@
+/// <summary>
+/// Places a single button that opens the chat tab of the stats window.
+/// </summary>
+public class MessageLogButtonWindow : AbstractZenmevelWindow
+{
+	private MessageLogButtonWindow()
+		: base(WindowOrderTier.Bottom)
+	{
+		base.IsPaletteStyleWindow = true;
+		base.AllowsDragging = false;
+	}
+
+	public static MessageLogButtonWindow Instance = new MessageLogButtonWindow();
+
+	protected override void SubclassReinitializeForNewGame()
+	{
+	}
+
+	protected override void SubclassInit()
+	{
+		AddButton(100, 26, Language.Current.GetValue("OpenMessageLog"), delegate
+		{
+			InGameStatsWindow.Instance.Show(InGameStatsWindow.StatsWindowTab.Chat);
+		});
+		SetFromControls();
+	}
+
+	public override void PerformPreGUILogic()
+	{
+		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.None || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
+		{
+			base.ShouldBeDrawnNextGUIFrame = false;
+		}
+		else
+		{
+			base.ShouldBeDrawnNextGUIFrame = true;
+		}
+	}
+
+	protected override bool SubclassPreRender()
+	{
+		// Right-aligned with a 10-pixel margin; if that would overlap the resource window, it
+		// drops below it or moves off-screen to y = -400.
+		float num = Game.Instance.ActualWidth - base.Bounds.width - 10f;
+		float num2 = 10f;
+		if (num < ResourceWindow.Instance.Bounds.xMax)
+		{
+			if (Game.Instance.ShowGalaxyView)
+			{
+				num2 = -400f;
+			}
+			else
+			{
+				num2 = ResourceWindow.Instance.Bounds.yMax + 15f;
+				// Moved off-screen when it would cover the visible message list.
+				if (MessagesWindow.Instance.ShouldBeDrawnNextGUIFrame && num2 + base.Bounds.height > MessagesWindow.Instance.Bounds.yMin)
+				{
+					num2 = -400f;
+				}
+			}
+		}
+		SetPosition(num, num2);
+		return true;
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the whole batch of AI commands in a single array.
+/// </summary>
+public delegate void RequestAICommandsQueueItemMethod( GameCommand[] Commands );

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+/// <summary>
+/// A delegate that will allow converting each item into a guistyle to use when rendering them.
+/// </summary>
+public delegate GUIStyle ZenmevelGetGUIStyleForItemDelegate<ItemType>( ItemType Item );

@@ -1,0 +1,4 @@
+/// <summary>
+/// Returns the text shown for one slider item.
+/// </summary>
+public delegate string ZenmevelHorizontalSliderItemDelegate<ItemType>( ItemType Item );

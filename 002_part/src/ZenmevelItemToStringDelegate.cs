@@ -1,0 +1,1 @@
+public delegate string ZenmevelItemToStringDelegate<ItemType>( ItemType Item );

@@ -1,0 +1,4 @@
+/// <summary>
+/// General no-argument, no-result callback.
+/// </summary>
+public delegate void ZenmevelProcedureDelegate();
