@@ -27,17 +27,6 @@ public partial class Game
     public const int STYLE_SINGLE_SELECT_LABEL = 9;
     public const int MAX_INPROGRESS_WWW = 12;
 
-    public InputMode InputMode
-	{
-		get
-		{
-			return inputMode;
-		}
-		set
-		{
-            inputMode = value;
-		}
-    }
     /// <summary>
     /// Keyed by foreground object number; TryGetFgObject is the lookup. DoFullAISync enumerates it,
     /// so it must not change during that sync.

@@ -614,7 +614,7 @@ public class UnitCommand
   }
 
 
-  public void Fill(params Object[] FillData)
+  public void Fill(params object[] FillData)
   {
     this.Data = FillData;
   }

@@ -1,0 +1,1 @@
+// Stand-in for ExcelLibrary: see the README's section on stubs/.

@@ -1,0 +1,1 @@
+// Stand-in for Lidgren.Network: see the README's section on stubs/.

@@ -1,0 +1,1 @@
+// Stand-in for Steamworks: see the README's section on stubs/.
