@@ -80,7 +80,7 @@ namespace AIWar
             // placement carries over between blocks. The first ARS placement passes it to
             // AIBuyShip without setting it first, so it holds whatever point an earlier block
             // left.
-            ArcenPoint placement = ArcenPoint.Create(0, 0);
+            ZenmevelPoint placement = ZenmevelPoint.Create(0, 0);
             #endregion
 
             #region OCSs
@@ -121,7 +121,7 @@ namespace AIWar
                             {
                                 // The candidate point lies at a radius between 600 and 51100 from
                                 // the planet origin.
-                                placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ArcenPoint.Create(0, 0), 600, 51100);
+                                placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ZenmevelPoint.Create(0, 0), 600, 51100);
                                 first = false;
 
                                 foreach (OtherObject o in otherObjects)
@@ -194,7 +194,7 @@ namespace AIWar
                                         // The outer ring runs from 45600 to 55100. A point is
                                         // rejected if it is within 600 of a resource, or within
                                         // 4000 of the command station or of any command post.
-                                        placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ArcenPoint.Create(0, 0), 45600, 55100);
+                                        placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ZenmevelPoint.Create(0, 0), 45600, 55100);
                                         //They can be bunched this time, since they will generally need multiple per planet if any.  But they should be away from the primary stuff...
                                         //Or other planets!
 
@@ -390,7 +390,7 @@ namespace AIWar
                                                 // The leftover points use the inner ring, 600 to
                                                 // 51100, with the same 600 and 4000 spacing rules as
                                                 // the command posts.
-                                                placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ArcenPoint.Create(0, 0), 600, 51100);
+                                                placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ZenmevelPoint.Create(0, 0), 600, 51100);
                                                 first = false;
 
                                                 foreach (OtherObject o in otherObjects)
@@ -528,7 +528,7 @@ namespace AIWar
                                     {
                                         // Stations use the outer-ring rejection sampling, the same
                                         // as the special forces posts.
-                                        placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ArcenPoint.Create(0, 0), 45600, 55100);
+                                        placement = Mat.GetRandomPointFromCircleCenter(mapRandom, ZenmevelPoint.Create(0, 0), 45600, 55100);
                                         //They can be bunched this time, since they will generally need multiple per planet if any.  But they should be away from the primary stuff...
                                         //Or other planets!
 
@@ -2910,7 +2910,7 @@ namespace AIWar
                                         // its position does not follow the map seed.
                                         int min = 80000;
                                         FInt angle = Mat.DegreesToRadiansF((FInt)Configuration.PermanentRandom.Next(0, 360));
-                                        placement = ArcenPoint.Create(0, 0);
+                                        placement = ZenmevelPoint.Create(0, 0);
                                         placement.Y += (min * Mat.Sin(angle)).IntValue;
                                         placement.X += (min * Mat.Cos(angle)).IntValue;
                                         AIBuyShip(ForegroundObjectType.DysonSphereGolem, 0, p.PlanetNumber, placement, -97, true);
@@ -2939,7 +2939,7 @@ namespace AIWar
                     {
                         if (!player.AIUnitCapturablePopulation.ContainsKey(ForegroundObjectType.SubroutineAvatarSpawner))
                         {
-                            ArcenPoint placement2;
+                            ZenmevelPoint placement2;
                             ForegroundObjectType type;
                             ForegroundObjectType type2;
                             // babbleFactor = difficulty / 2.75. For example, 7 / 2.75 is about
@@ -3282,7 +3282,7 @@ namespace AIWar
                                     else if (num <= p.CommandPosts.Count + p.FgWormholes.Count)
                                         placement = p.FgWormholes[num - 1 - p.CommandPosts.Count].LocationCenter;
                                     else
-                                        placement = ArcenPoint.Create(4000, 4000);
+                                        placement = ZenmevelPoint.Create(4000, 4000);
 
                                     // Home and core planets use tier V. Other planets use their
                                     // original tech level capped at 4. Anything else, including 0,
@@ -3355,7 +3355,7 @@ namespace AIWar
                                         else if (num <= p.CommandPosts.Count + p.FgWormholes.Count)
                                             placement = p.FgWormholes[num - 1 - p.CommandPosts.Count].LocationCenter;
                                         else
-                                            placement = ArcenPoint.Create(4000, 4000);
+                                            placement = ZenmevelPoint.Create(4000, 4000);
 
                                         if (p.WasOriginallyHomePlanet || p.IsCoreAIPlanet)
                                             availableTechLevel = 5;
@@ -3479,7 +3479,7 @@ namespace AIWar
                                             else if (num <= p.CommandPosts.Count + p.FgWormholes.Count)
                                                 placement = p.FgWormholes[num - 1 - p.CommandPosts.Count].LocationCenter;
                                             else
-                                                placement = ArcenPoint.Create(4000, 4000);
+                                                placement = ZenmevelPoint.Create(4000, 4000);
                                             AIBuyShip(ForegroundObjectType.NeinzulRegenerationChamber, player.Number, p.PlanetNumber, placement, -1, true);
                                         }
                                     }
@@ -3511,7 +3511,7 @@ namespace AIWar
                                         else if (num <= p.CommandPosts.Count + p.FgWormholes.Count)
                                             placement = p.FgWormholes[num - 1 - p.CommandPosts.Count].LocationCenter;
                                         else
-                                            placement = ArcenPoint.Create(4000, 4000);
+                                            placement = ZenmevelPoint.Create(4000, 4000);
 
                                         if (p.WasOriginallyHomePlanet || p.IsCoreAIPlanet)
                                             availableTechLevel = 5;

@@ -21,9 +21,9 @@ namespace AIWar
 		private static char[] characterBufferForAIThread_AIPlanetListToColonDelimitedString = new char[1200 + 1];
 		public static List<AIUnit> ShipsAlreadyWaitingReady = new List<AIUnit>();
 		public static List<AIUnit> ShipsWorking = new List<AIUnit>();
-		public static Dictionary<ArcenPoint, int> ShipsWaitingPointsReady = new Dictionary<ArcenPoint, int>();
-		public static Dictionary<ArcenPoint, int> ShipsWaitingPointsNotReady = new Dictionary<ArcenPoint, int>();
-		public static Dictionary<ArcenPoint, bool> ShipsWaitingPointsToHuman = new Dictionary<ArcenPoint, bool>();
+		public static Dictionary<ZenmevelPoint, int> ShipsWaitingPointsReady = new Dictionary<ZenmevelPoint, int>();
+		public static Dictionary<ZenmevelPoint, int> ShipsWaitingPointsNotReady = new Dictionary<ZenmevelPoint, int>();
+		public static Dictionary<ZenmevelPoint, bool> ShipsWaitingPointsToHuman = new Dictionary<ZenmevelPoint, bool>();
 		private static List<AIUnit> workingCleanup = new List<AIUnit>();
 
 		public static void ShipCombatTactics( int PlayerNumber, int AIAttackingThreateningAIUnits, int HumanMilitaryUnits )
@@ -89,7 +89,7 @@ namespace AIWar
 			FInt baseAttackRate;
 			int unitsDistracted;
 			int workingTargetValue;
-			ArcenPoint locationCenter;
+			ZenmevelPoint locationCenter;
 			List<AIUnit> unitsToChoose;
 
 			SpecialAISubroutineLogic.BuildCurrentOngoingMissionData( AILoop.Instance.globalPlanetsInternal );
@@ -1485,7 +1485,7 @@ namespace AIWar
 							}
 						}
 					}
-					foreach ( KeyValuePair<ArcenPoint, int> pair in ShipsWaitingPointsReady )
+					foreach ( KeyValuePair<ZenmevelPoint, int> pair in ShipsWaitingPointsReady )
 					{
 						// A wait point is released only when no unready ships head for it, or when
 						// three times their value is no more than the ready value. For example, a
@@ -1756,7 +1756,7 @@ namespace AIWar
 			}
 		}
 
-		public static void Move( AIUnit Unit, ArcenPoint LocationCenter, int MaxSpeedOrZero )
+		public static void Move( AIUnit Unit, ZenmevelPoint LocationCenter, int MaxSpeedOrZero )
 		{
 			// Units that cannot move and do not teleport are ignored silently.
 			if ( Unit.UnitType.MoveSpeed == 0 || Unit.EffectiveMoveSpeed == 0 )
@@ -1911,7 +1911,7 @@ namespace AIWar
 			AILoop.Instance.RequestCommand( gameCommand );
 		}
 
-		public static void SetWaitPoint( AIUnit Unit, ArcenPoint WaitPoint )
+		public static void SetWaitPoint( AIUnit Unit, ZenmevelPoint WaitPoint )
 		{
 			if ( Unit.UnitType.MoveSpeed == 0 || Unit.EffectiveMoveSpeed == 0 )
 			{

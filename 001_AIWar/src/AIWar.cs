@@ -4,138 +4,6 @@ using AIWar;
 
 namespace AIWar
 {
-	#region ShipTypeData
-
-	public class ShipTypeData
-	{
-		#region Instance Variables
-
-		public ShipType ShipType;
-
-		public int AssociatedExpansion = 0;
-
-		public string Name = "";
-
-		#endregion Instance Variables
-
-		#region Constructor
-
-		public ShipTypeData(ShipType Type)
-		{
-			this.ShipType = Type;
-
-			switch (this.ShipType)
-			{
-				// Expansion 1
-
-				case ShipType.ZenithBombardment:
-				case ShipType.ZenithAutoBomb:
-				case ShipType.GrenadeLauncher:
-				case ShipType.Golem:
-				case ShipType.BrokenGolem:
-				case ShipType.AlarmPost:
-				case ShipType.AlarmPostSpecial:
-				case ShipType.RaidEngine:
-				case ShipType.Cloaker_Starship:
-				case ShipType.ZenithElectricBomber:
-				case ShipType.SentinelFrigate:
-				case ShipType.ZenithMirror:
-				case ShipType.ZenithParalyzer:
-				case ShipType.ShieldBooster:
-				case ShipType.ZenithBeamFrigate:
-				case ShipType.ZenithChameleon:
-				case ShipType.ZenithPolarizer:
-				case ShipType.ZenithViralShredder:
-				case ShipType.ImpulseReactionEmitter:
-				case ShipType.AcidSprayer:
-				case ShipType.ZenithSpaceTime:
-				case ShipType.RadarJammer:
-				case ShipType.PlanetShieldBooster:
-				case ShipType.PlanetShieldInhibitor:
-				case ShipType.BlackHoleMachine:
-				case ShipType.GravityDrill:
-				case ShipType.InterplanetaryMunitions:
-				case ShipType.ZenithReserve:
-				case ShipType.DistributionNode:
-				case ShipType.AISuperTerminal:
-				case ShipType.AICoProcessor:
-                    AssociatedExpansion = 1;
-					break;
-
-				// Expansion 2
-
-				case ShipType.SubroutineAvatar:
-				case ShipType.SubroutineFacility:
-				case ShipType.YounglingCommando:
-				case ShipType.YounglingTiger:
-				case ShipType.EnclaveStarship:
-				case ShipType.RegenChamber:
-				case ShipType.YounglingVulture:
-				case ShipType.YounglingWeasel:
-				case ShipType.NeinzulHabitat:
-				case ShipType.YounglingNanoswarm:
-                    AssociatedExpansion = 2;
-					break;
-			}
-
-			ExpansionsStatus eps = ExpansionsStatus.Available;
-
-			if (AssociatedExpansion != 0)
-			{
-				if (Game.ExpansionStatuses.ContainsKey(AssociatedExpansion))
-				{
-					eps = Game.ExpansionStatuses[AssociatedExpansion];
-				}
-				else
-				{
-					eps = ExpansionsStatus.Missing;
-				}
-			}
-
-			// TrialOnly counts as installed for naming purposes; any other status, including
-			// Missing, yields the enum name with a trailing asterisk instead of a lookup.
-			if (eps == ExpansionsStatus.Available || eps == ExpansionsStatus.TrialOnly)
-			{
-				Name = Language.CurrentShipTypes.GetValue(ShipType.ToString());
-			}
-			else
-			{
-				Name = ShipType + "*";
-			}
-		}
-
-		#endregion Constructor
-
-		#region Static
-
-		public static Dictionary<ShipType, ShipTypeData> Dictionary = new Dictionary<ShipType, ShipTypeData>();
-
-		private static bool HasInitialized = false;
-
-		public static void Initialize()
-		{
-			if (HasInitialized)
-			{
-				return;
-			}
-			// The flag is set before the loop, so if a constructor throws part way, a later call
-			// returns early and leaves the dictionary partly filled.
-			HasInitialized = true;
-
-			// The range is inclusive of NeinzulPlusBattleship, so enum values declared after it
-			// get no entry; a new ship type must sit inside this range to be catalogued.
-			for (ShipType st = ShipType.Scout; st <= ShipType.NeinzulPlusBattleship; st++)
-			{
-				ShipTypeData std = new ShipTypeData(st);
-				Dictionary[st] = std;
-			}
-		}
-
-		#endregion Static
-	}
-
-	#endregion ShipTypeData
-
 	#region AITypeData
 
 	public class AITypeData
@@ -298,7 +166,7 @@ namespace AIWar
 
 			if (AssociatedExpansion != 0)
 			{
-				if (Game.ExpansionStatuses.ContainsKey(AssociatedExpansion))
+				if (AssociatedExpansion >= 0 && AssociatedExpansion < Game.ExpansionStatuses.Length)
 				{
 					eps = Game.ExpansionStatuses[AssociatedExpansion];
 				}
@@ -449,7 +317,7 @@ namespace AIWar
 				if (aitData.AssociatedExpansion > 0)
 				{
 					isIncluded = false;
-					if (Game.ExpansionStatuses.ContainsKey(aitData.AssociatedExpansion)) 
+					if (aitData.AssociatedExpansion < Game.ExpansionStatuses.Length) 
 					{
 						ExpansionsStatus eps = Game.ExpansionStatuses[aitData.AssociatedExpansion];
 						if ((eps == ExpansionsStatus.TrialOnly) || (eps == ExpansionsStatus.Available)) 
@@ -502,6 +370,8 @@ namespace AIWar
 
 		public string Name = "";
 
+		public string Description = "";
+
 		public int AssociatedExpansion = 0;
 
 		public int OrderIndex = 0;
@@ -538,7 +408,7 @@ namespace AIWar
 			ExpansionsStatus eps = AssociatedExpansion == 0 ? ExpansionsStatus.Available : ExpansionsStatus.Disabled;
 			if (AssociatedExpansion != 0)
 			{
-				if (Game.ExpansionStatuses.ContainsKey(AssociatedExpansion))
+				if (AssociatedExpansion >= 0 && AssociatedExpansion < Game.ExpansionStatuses.Length)
 				{
 					eps = Game.ExpansionStatuses[AssociatedExpansion];
 				}
@@ -551,10 +421,12 @@ namespace AIWar
 			if (eps == ExpansionsStatus.Available || eps == ExpansionsStatus.TrialOnly)
 			{
 				Name = Language.CurrentAIPlots.GetValue(AIPlot.ToString());
+				Description = Language.CurrentAIPlots.GetValue(AIPlot + "_Desc");
 			}
 			else
 			{
 				Name = AIPlot + "*";
+				Description = Name;
 			}
 
 			// Plot order follows enum declaration order; the name tiebreak in SortList only

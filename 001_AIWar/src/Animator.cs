@@ -1,6 +1,5 @@
 using System;
-using System.Drawing;
-using DiagnosticTools;
+using UnityEngine;
 
 namespace AIWar
 {
@@ -29,6 +28,18 @@ namespace AIWar
 		public GameImage FarZoomBorderImage;
 		public bool FarZoomImageRotates;
 		public FInt FarZoomImageRotationOffset = Mat.Zero;
+		/// <summary>
+		/// FarZoomImageRotationOffset is in radians, as InitializeAnimator is given it; these two
+		/// read it as radians and as degrees (a quarter turn gives 90).
+		/// </summary>
+		public FInt FarZoomImageRotationOffsetRadians
+		{
+			get { return FarZoomImageRotationOffset; }
+		}
+		public FInt FarZoomImageRotationOffsetDegrees
+		{
+			get { return FarZoomImageRotationOffset * 180 / Mat.PI; }
+		}
 		public GameImage FarZoomImageSmall;
 		public GameImage FarZoomBorderImageSmall;
 		public int SkipIfSmallerThan;
@@ -174,16 +185,16 @@ namespace AIWar
 	public class ForegroundObjectAnimatorDisplay
 	{
 		public ForegroundObjectAnimator Animator;
-		public string NicheText;
-		public int NicheTextHalfWidth;
-		public int DrawColor;
+		public GameImage NicheImage;
+		public int NicheImageYOffset;
+		public Color DrawColor;
 		public int Count;
 		public string ShortName = "";
-		public ForegroundObjectAnimatorDisplay(ForegroundObjectAnimator Animator, string NicheText, int NicheTextHalfWidth, int DrawColor, string ShortName)
+		public ForegroundObjectAnimatorDisplay(ForegroundObjectAnimator Animator, GameImage NicheImage, int NicheImageYOffset, Color DrawColor, string ShortName)
 		{
 			this.Animator = Animator;
-			this.NicheText = NicheText;
-			this.NicheTextHalfWidth = NicheTextHalfWidth;
+			this.NicheImage = NicheImage;
+			this.NicheImageYOffset = NicheImageYOffset;
 			this.DrawColor = DrawColor;
 			this.Count = 1;
 			this.ShortName = ShortName;

@@ -1,4 +1,3 @@
-namespace AIWar {
     public partial class ForegroundObject {
         public void InitializePlayerTypeAnimator(string FarZoomImageName, int MaxAnimationIndex, int MaxAnimationSkipCount) {
             InitializePlayerTypeAnimator(FarZoomImageName, MaxAnimationIndex, MaxAnimationSkipCount, false, Mat.Zero, false);
@@ -80,4 +79,3 @@ namespace AIWar {
             }
         }
     }
-}

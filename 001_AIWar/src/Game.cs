@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-namespace AIWar
-{
-    public partial class Game : System.Windows.Forms.Form
+    public partial class Game
     {
         private void LoadImageWithBorder(string ImageName, int SizeWidthHeight)
         {
@@ -53,15 +51,15 @@ namespace AIWar
                 this.LoadImage(ImageName + "ColorMask", SizeWidthHeight, ExpansionNumber);
             }
         }
-        public AIWar.GameImage LoadImage(string ImageName, int SizeWidthHeight)
+        public GameImage LoadImage(string ImageName, int SizeWidthHeight)
         {
             return this.LoadImage(ImageName, SizeWidthHeight, 0);
         }
-        public AIWar.GameImage LoadImage(string ImageName, int SizeWidthHeight, int ExpansionNumber)
+        public GameImage LoadImage(string ImageName, int SizeWidthHeight, int ExpansionNumber)
         {
             return null;
         }
-        public AIWar.GameImage TryLoadImageFromBase(string ImageName, int SizeWidthHeight)
+        public GameImage TryLoadImageFromBase(string ImageName, int SizeWidthHeight)
         {
             return null;
         }
@@ -91,20 +89,11 @@ namespace AIWar
         }
         public void ClearEntireGame(bool ResetPlayers, bool ResetEverything)
         {
-            if (ResetPlayers)
-            {
-                AIWar.Windows.LobbySidebar.Instance.txtChat.Text = Language.Current.GetValue("WelcomeLobby");
-                AIWar.Windows.LobbySidebar.Instance.txtChatEntry.Text = "";
-            }
             this.incomingWaveInfo.Clear();
             this.CurrentTutorial = null;
             this.GameSpeed = 1;
             this.ServerNextGameSpeedOffset = 0;
             this.AddedNetworkCycles = 0;
-            this.FrameSkip = this.GameSettings.DefaultFrameSkip;
-            this.YesNoText = "";
-            this.YesNoCallback = null;
-            this.YesNoTextSize = ZenmevelSize.Create(0, 0);
             this.WaitingOnNextTurn = false;
             this.DisconnectedFromServer = false;
             this.ConsecutiveTurnCount = 0;
@@ -146,12 +135,12 @@ namespace AIWar
             this.LastScoreGameSecond = -1;
             this.HasToggledCombatStyle = false;
             this.missingTurnCount = 0;
-            if (!this.IsUILess)
+            if (!IsUILess)
             {
-                AIWar.Windows.PopupListbox.ClearItems();
+                this.PopupListbox.ClearItems();
             }
             this.MiniMapDisplay = MiniMapDisplayMode.Normal;
-            Player.UseAltColorForBuilding = false;
+            Circle.UseAltColorForBuilding = false;
             this.removingFG.Clear();
             this.NumberOtherMovingObjects = 0;
             this.HasCheckedForTagTeamerAI = false;
@@ -174,9 +163,9 @@ namespace AIWar
                 this.GameSecond = 0;
                 this.NextServerGameSecond = 0;
                 this.GameSecondCycleCount = 0;
-                this.CommandSentCount = 0;
-                this.AICommandSentCount = 0;
-                this.RedundantCommandCount = 0;
+                CommandSentCount = 0;
+                AICommandSentCount = 0;
+                RedundantCommandCount = 0;
                 // NextTurns was already cleared above, so clearing it again here does nothing
                 // further. The game clock and command counters are kept while the unit chart is
                 // being exported, so an export is not reset to second zero.
@@ -184,13 +173,13 @@ namespace AIWar
             }
             // Every player's ships are cleared on each reset. Other player state is reset only
             // when ResetPlayers or ResetEverything is set.
-            foreach (AIWar.Player player in this.players)
+            foreach (Player player in this.players)
             {
                 player.ResetShips();
             }
             if (ResetPlayers || ResetEverything)
             {
-                foreach (AIWar.Player player in this.players)
+                foreach (Player player in this.players)
                 {
                     player.Reset(ResetEverything);
                 }
@@ -206,12 +195,12 @@ namespace AIWar
             }
             this.NumberOfHumanControlledExtractors = 0;
             this.LastNumberOfHumanControlledExtractors = 0;
-            AIWar.FloatingInGameDisplay.ReinitializeForNewGame();
-            AIWar.AutoExploration.ReinitializeForNewGame();
-            AIWar.PerformanceThrottling.Initialize();
+            ZenmevelGUIManager.Instance.ReinitializeForNewGame();
+            AutoExploration.ReinitializeForNewGame();
+            PerformanceThrottling.Initialize();
             // The raw indices are rebuilt only after planets, objects and players have been
             // cleared, so they index the empty state rather than leftovers from the old match.
-            this.ReinitializeRawIndicesPostFullSync();
+            ReinitializeRawIndicesPostFullSync();
             AILoop.Instance.IsAIRunning = false;
             DatabaseContent.ReusableObjects.Clear();
             DatabaseContent.NewReusableObjects = 0;
@@ -253,7 +242,7 @@ namespace AIWar
                 }
             }
             Player player = (PlayerNumber >= 0) ? this.players[PlayerNumber] : null;
-            bool isHumanBuying = IsPlayerBuying && player != null && player.Type != AIWar.PlayerType.AI;
+            bool isHumanBuying = IsPlayerBuying && player != null && player.Type != PlayerType.AI;
             if (player != null && player.UnitTypes.ContainsKey(Type))
             {
                 ForegroundUnitType unitType = player.UnitTypes[Type];
@@ -482,7 +471,7 @@ namespace AIWar
                         // example, 3 metal harvesters on 3 capsules means a fourth is refused.
                         if (buyingUnitType.Type == ForegroundObjectType.MetalHarvester || buyingUnitType.Type == ForegroundObjectType.MetalHarvesterII || buyingUnitType.Type == ForegroundObjectType.MetalHarvesterIII || buyingUnitType.Type == ForegroundObjectType.CrystalHarvester || buyingUnitType.Type == ForegroundObjectType.CrystalHarvesterII || buyingUnitType.Type == ForegroundObjectType.CrystalHarvesterIII)
                         {
-                            if (!AIWar.Player.AreSameTeam(Planet.ControllingPlayer, PlayerNumber))
+                            if (!Player.AreSameTeam(Planet.ControllingPlayer, PlayerNumber))
                             {
                                 if (PlayerNumber == this.LocalPlayerNumber)
                                 {
@@ -699,7 +688,7 @@ namespace AIWar
                 ForegroundUnitType builtUnitType = player.UnitTypes[Type];
                 player.Score = checked(player.Score + builtUnitType.BuildScore);
             }
-            if (player != null && player.Type != AIWar.PlayerType.AI && !this.IsExportingUnitRelativeChart && player.UnitTypes.ContainsKey(Type))
+            if (player != null && player.Type != PlayerType.AI && !this.IsExportingUnitRelativeChart && player.UnitTypes.ContainsKey(Type))
             {
                 ForegroundUnitType humanUnitType = this.players[PlayerNumber].UnitTypes[Type];
                 if (!IgnoreCaps && humanUnitType.ShipCapRemaining <= 0 && this.Options.UseShipCap)
@@ -734,8 +723,6 @@ namespace AIWar
                     // Other purchased units fade in from zero, unless all processing is skipped
                     // for them.
                     newObject.IsSelfBuilding = true;
-                    newObject.Health = 1;
-                    newObject.BuildPointsGathered = Mat.One;
                     if (newObject.PlayerNumber == this.LocalPlayerNumber)
                     {
                         if (PlaySound)
@@ -767,7 +754,7 @@ namespace AIWar
             }
             if (newObject.UnitData.ExoShieldTypes.Count > 0)
             {
-                newObject.SetGuardingObject(collidingObject);
+                newObject.SetGuardingObject(collidingObject, false);
                 // Exo-shields always run collision handling, even when an earlier step (a module
                 // slot or resource snap) asked to skip it.
                 SkipCollisionDetection = false;
@@ -781,7 +768,7 @@ namespace AIWar
             }
             else if (!ScheduleCollisionDetection)
             {
-                newObject.RunCollisionDetection(isHumanBuying, true, newObject.Player != null && newObject.Player.Type != AIWar.PlayerType.AI);
+                newObject.RunCollisionDetection(isHumanBuying, true, newObject.Player != null && newObject.Player.Type != PlayerType.AI);
             }
             newObject.IsAIRefreshNeeded = true;
             if (newObject != null && newObject.Player != null && newObject.CurrentPlanet != null)
@@ -789,7 +776,7 @@ namespace AIWar
                 // Default module loadouts are added for AI units, and for any unit given a
                 // non-default ActionStatus. Modules are requested through AIBuyShip commands
                 // rather than attached here, so they arrive later.
-                if (newObject.Player.Type == AIWar.PlayerType.AI || newObject.ActionStatus != default(AIWar.ActionStatus))
+                if (newObject.Player.Type == PlayerType.AI || newObject.ActionStatus != default(AIWar.ActionStatus))
                 {
                     if (newObject.UnitData.DifficultyLevelToDefaultConfigurationListMappings != null)
                     {
@@ -838,7 +825,7 @@ namespace AIWar
                 {
                     if (moduleType != ForegroundObjectType.NoType)
                     {
-                        gameCommand = AIWar.GameCommand.Create(GameCommandType.AIBuyShip, false);
+                        gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
                         gameCommand.Fill(new object[]
                         {
                             -1, 
@@ -871,13 +858,13 @@ namespace AIWar
                 this.globalFgObjectsInternal.Remove(obj.FGObjectNumber);
                 // The AI loop is told about the removal so it drops the unit. The AI does this on
                 // its own queue, not right away.
-                AILoop.Instance.QueueAICommand(AICommand.Create("RemoveUnit", "", obj.FGObjectNumber));
+                AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.RemoveUnit, obj.FGObjectNumber));
                 this.GlobalShipCount = checked(this.GlobalShipCount - 1);
                 this.players[obj.PlayerNumber].RemoveShip(obj);
             }
             // Health is set to 0 before cleanup runs, so any removal events fired by the cleanup
             // see the object as dead.
-            obj.Health = 0;
+            obj.SetHealth(0, false, false, null);
             obj.RemovalEventCleanup(TriggerEvents);
         }
         public OtherObject AddOtherObject(int CenterX, int CenterY, Planet Planet, ForegroundObjectType Type)
@@ -896,4 +883,3 @@ namespace AIWar
             DatabaseContent.ReplaceReusableObject(obj);
         }
     }
-}

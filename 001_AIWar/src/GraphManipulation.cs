@@ -122,6 +122,21 @@ namespace AIWar
     {
         public List<TemporaryGraphNode> AllNodes = new List<TemporaryGraphNode>();
         public List<TemporaryGraphNode> NonFoldedNonPrunedNodes = new List<TemporaryGraphNode>();
+
+        /// <summary>
+        /// The live nodes (neither folded nor pruned) with exactly Cardinality live links, in
+        /// NonFoldedNonPrunedNodes order. The list is new on each call, so folding or pruning while
+        /// walking it does not change it.
+        /// </summary>
+        public List<TemporaryGraphNode> GetNodesOfCardinality(int Cardinality)
+        {
+            List<TemporaryGraphNode> Result = new List<TemporaryGraphNode>();
+            foreach (TemporaryGraphNode node in NonFoldedNonPrunedNodes)
+            {
+                if (node.NonFoldedNonPrunedConnectedNodes.Count == Cardinality) Result.Add(node);
+            }
+            return Result;
+        }
     }
 
     public class TemporaryGraphNode
@@ -132,5 +147,34 @@ namespace AIWar
         public List<TemporaryGraphNode> NonFoldedNonPrunedConnectedNodes = new List<TemporaryGraphNode>();
         public List<TemporaryGraphNode> EnfoldedNodes = new List<TemporaryGraphNode>();
         public Dictionary<TemporaryGraphNode, TemporaryGraphNode> PrunedNodes = new Dictionary<TemporaryGraphNode, TemporaryGraphNode>();
+
+        /// <summary>
+        /// Folds Node, a live neighbour, into this node: Node goes to EnfoldedNodes and leaves the
+        /// live links of both nodes and the graph's live nodes. AllConnectedNodes is kept as it was.
+        /// </summary>
+        public void Enfold(TemporaryGraphNode Node)
+        {
+            EnfoldedNodes.Add(Node);
+            NonFoldedNonPrunedConnectedNodes.Remove(Node);
+            Node.NonFoldedNonPrunedConnectedNodes.Remove(this);
+            Graph.NonFoldedNonPrunedNodes.Remove(Node);
+        }
+
+        /// <summary>
+        /// Prunes Node, which sits between this node and OtherEnd: the path this - Node - OtherEnd
+        /// becomes one live link this - OtherEnd (not doubled if they were linked already), and both
+        /// ends remember Node in PrunedNodes under the other end.
+        /// </summary>
+        public void Prune(TemporaryGraphNode Node, TemporaryGraphNode OtherEnd)
+        {
+            PrunedNodes[OtherEnd] = Node;
+            OtherEnd.PrunedNodes[this] = Node;
+            NonFoldedNonPrunedConnectedNodes.Remove(Node);
+            OtherEnd.NonFoldedNonPrunedConnectedNodes.Remove(Node);
+            if (!NonFoldedNonPrunedConnectedNodes.Contains(OtherEnd)) NonFoldedNonPrunedConnectedNodes.Add(OtherEnd);
+            if (!OtherEnd.NonFoldedNonPrunedConnectedNodes.Contains(this)) OtherEnd.NonFoldedNonPrunedConnectedNodes.Add(this);
+            Node.NonFoldedNonPrunedConnectedNodes.Clear();
+            Graph.NonFoldedNonPrunedNodes.Remove(Node);
+        }
     }
 }

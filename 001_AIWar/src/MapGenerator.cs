@@ -12,7 +12,7 @@ namespace AIWar
     /// </summary>
     public class MapGenerator
     {
-        private ArcenPoint lastPoint = ArcenPoint.Create(-1,-1);
+        private ZenmevelPoint lastPoint = ZenmevelPoint.Create(-1,-1);
         private int imageTypeAddendum = 1;
         
         private int distanceBetween;
@@ -21,7 +21,7 @@ namespace AIWar
         private Planet shortestDistPlanet2;
         private Planet shortestDistPlanet3;
         private List<Planet> planets;
-        private ArcenPoint randPoint;
+        private ZenmevelPoint randPoint;
         private List<Planet> obstacles = new List<Planet>();
         private int planetNumber;
         private bool hadHit;
@@ -97,7 +97,7 @@ namespace AIWar
                         // Every pass starts from a fresh random point. A branch therefore grows
                         // from wherever the last planet was placed, or from this point if nothing
                         // was placed yet.
-                        lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                        lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                             mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                         Planet lastPlanet = null;
                         // The new branch is grown from the newest real planet. If the list is
@@ -136,7 +136,7 @@ namespace AIWar
                      oldPlanetNumber = planetNumber;
                     while (planetNumber < NumberOfPlanets + oldPlanetNumber && numberOfAllowedFailures < 100)
                     {
-                        lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                        lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                             mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                         Planet lastPlanet = null;
                         while (lastPlanet == null)
@@ -175,7 +175,7 @@ namespace AIWar
                     // and the loop then starts it again from a new random point.
                     while (planetNumber < NumberOfPlanets + oldPlanetNumber)
                     {
-                        lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                        lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                             mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                         Planet lastPlanet = null;
                         while (lastPlanet == null)
@@ -207,7 +207,7 @@ namespace AIWar
                  oldPlanetNumber = planetNumber;
                     while (planetNumber < NumberOfPlanets + oldPlanetNumber)
                     {
-                        lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                        lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                             mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                         Planet lastPlanet = null;
                         while (lastPlanet == null)
@@ -654,14 +654,14 @@ namespace AIWar
         /// </summary>
         private void RenderMethodGrid()
         {
-            lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+            lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                 mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
             while (planetNumber < NumberOfPlanets)
             {
                 // lastPoint.Y changes on a row wrap, but randPoint was already built from the old
                 // Y. The point that wraps to X = 40 therefore keeps the previous row's Y, and the
                 // new row starts on the next placement.
-                randPoint = ArcenPoint.Create(lastPoint.X + 48, lastPoint.Y);
+                randPoint = ZenmevelPoint.Create(lastPoint.X + 48, lastPoint.Y);
                 if (randPoint.X > GALAXY_MAP_MAX_X_BASE_COORDINATE)
                 {
                     randPoint.X = 40;
@@ -702,7 +702,7 @@ namespace AIWar
                     }
                     else if (hitCount > 8)
                     {
-                        lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                        lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                             mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                     }
                 }
@@ -785,7 +785,7 @@ namespace AIWar
                 xOffset = xOffsetF.IntValue;
                 yOffset = (48 * Mat.Sin(Mat.PI * angle / 180)).IntValue;
 
-                randPoint = ArcenPoint.Create(lastPoint.X + xOffset,
+                randPoint = ZenmevelPoint.Create(lastPoint.X + xOffset,
                     lastPoint.Y + yOffset);
                 hadHit = false;
                 imageTypeAddendum = 1;
@@ -851,7 +851,7 @@ namespace AIWar
                         // After 8 failed tries from the same point, a fresh random anchor is used.
                         // The next planet is still linked to LastPlanet, even though it may be far
                         // away.
-                        lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                        lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                             mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                     }
                 }
@@ -916,7 +916,7 @@ namespace AIWar
                 xOffset = xOffsetF.IntValue;
                 yOffset = (48*Mat.Sin(Mat.PI*angle/180) ).IntValue;
 
-                randPoint = ArcenPoint.Create(lastPoint.X + xOffset,
+                randPoint = ZenmevelPoint.Create(lastPoint.X + xOffset,
                     lastPoint.Y + yOffset);
                 hadHit = false;
                 imageTypeAddendum = 1;
@@ -979,7 +979,7 @@ namespace AIWar
                     }
                     else if (hitCount > 4)
                     {
-                        lastPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                        lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                             mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                     }
                 }
@@ -1131,7 +1131,7 @@ namespace AIWar
 
             //                     Circle, Number
             Dictionary<int, List<Planet>> planetsPerCircle = new Dictionary<int, List<Planet>>();
-            ArcenPoint centerPoint = ArcenPoint.Create(512, 383);
+            ZenmevelPoint centerPoint = ZenmevelPoint.Create(512, 383);
             //Place the very center planet
             Planet centerPlanet = PlacePlanet(centerPoint);
             FInt currentCircleSize = Mat.Zero;
@@ -1150,7 +1150,7 @@ namespace AIWar
                     // 0, 30, 60 and so on.
                     FInt degreesFromCurrentPoint = (FInt)360 / (FInt)NumberPerCircle[l] * (FInt)index;
 
-                    ArcenPoint nextPoint = Mat.GetPointFromCircleCenter(centerPoint, currentCircleSize, degreesFromCurrentPoint);
+                    ZenmevelPoint nextPoint = Mat.GetPointFromCircleCenter(centerPoint, currentCircleSize, degreesFromCurrentPoint);
                     Planet planet = PlacePlanet(nextPoint);
                     planetsPerCircle[l].Add(planet);
                     
@@ -1257,7 +1257,7 @@ namespace AIWar
         /// Places one ordinary planet at Location and assigns it the next planetNumber. There is no
         /// collision check, so the caller's geometry alone decides the spacing.
         /// </summary>
-        private Planet PlacePlanet(ArcenPoint Location)
+        private Planet PlacePlanet(ZenmevelPoint Location)
         {
             rotates = true;
 
@@ -1290,7 +1290,7 @@ namespace AIWar
         private void RenderMethodXShaped()
         {
             List<Pair<Planet, int>> previousPlanets = new List<Pair<Planet,int>>();
-            ArcenPoint centerPoint = ArcenPoint.Create(512,383);
+            ZenmevelPoint centerPoint = ZenmevelPoint.Create(512,383);
             Planet centerPlanet = PlacePlanet(centerPoint);
             // The centre is seeded with -45 degrees. With 4 children at 90-degree spacing this
             // gives directions of 45, 135, 225 and 315, which form the X.
@@ -1367,8 +1367,8 @@ namespace AIWar
 
                         FInt angleRad = Mat.DegreesToRadiansF((FInt)nodeAngle);
 
-                        ArcenPoint pP = 
-                            ArcenPoint.Create(
+                        ZenmevelPoint pP = 
+                            ZenmevelPoint.Create(
                                 curPlanet.GalaxyLocationOriginal.X + (Mat.Cos(angleRad)*distance).IntValue,
                                 curPlanet.GalaxyLocationOriginal.Y + (Mat.Sin(angleRad)*distance).IntValue
                                 );
@@ -1396,7 +1396,7 @@ namespace AIWar
         /// planets. It decrements the shared planet budget for every planet it places and sets
         /// DoneWithThisNode when the budget or the parent's quota runs out.
         /// </summary>
-        private Planet XShapedMap_PlaceNewNodeAndTryToPlaceConnectingNode(ArcenPoint PointForNewNode, ref int NumberOfPlanetsToAllocate, Planet UnbloomedNode, ref int SubNodesToPlace, ref bool DoneWithThisNode, int DepthOfQuadTree)
+        private Planet XShapedMap_PlaceNewNodeAndTryToPlaceConnectingNode(ZenmevelPoint PointForNewNode, ref int NumberOfPlanetsToAllocate, Planet UnbloomedNode, ref int SubNodesToPlace, ref bool DoneWithThisNode, int DepthOfQuadTree)
         {
             Planet newNode = PlacePlanet(PointForNewNode);
             NumberOfPlanetsToAllocate--;
@@ -1420,11 +1420,11 @@ namespace AIWar
                 {
                     // For example, parent (512, 383) and child (683, 554) give a connector at
                     // 341+227 = 568 and 255+184 = 439.
-                    ArcenPoint point2 = ArcenPoint.Create( (UnbloomedNode.GalaxyLocationOriginal.X*2)/3 + newNode.GalaxyLocationOriginal.X/3, (UnbloomedNode.GalaxyLocationOriginal.Y*2)/3 + newNode.GalaxyLocationOriginal.Y/3);
+                    ZenmevelPoint point2 = ZenmevelPoint.Create( (UnbloomedNode.GalaxyLocationOriginal.X*2)/3 + newNode.GalaxyLocationOriginal.X/3, (UnbloomedNode.GalaxyLocationOriginal.Y*2)/3 + newNode.GalaxyLocationOriginal.Y/3);
                     Planet connector1 = PlacePlanet(point2);
                     UnbloomedNode.AddLinkedPlanet(connector1);
 
-                    ArcenPoint point3 = ArcenPoint.Create(UnbloomedNode.GalaxyLocationOriginal.X/3 + (newNode.GalaxyLocationOriginal.X*2)/3, UnbloomedNode.GalaxyLocationOriginal.Y/3 + (newNode.GalaxyLocationOriginal.Y*2)/3);
+                    ZenmevelPoint point3 = ZenmevelPoint.Create(UnbloomedNode.GalaxyLocationOriginal.X/3 + (newNode.GalaxyLocationOriginal.X*2)/3, UnbloomedNode.GalaxyLocationOriginal.Y/3 + (newNode.GalaxyLocationOriginal.Y*2)/3);
                     Planet connector2 = PlacePlanet(point3);
                     connector1.AddLinkedPlanet(connector2);
                     connector2.AddLinkedPlanet(newNode);
@@ -1434,7 +1434,7 @@ namespace AIWar
                 }
                 else
                 {
-                    ArcenPoint point1 = ArcenPoint.Create((UnbloomedNode.GalaxyLocationOriginal.X + newNode.GalaxyLocationOriginal.X)/2, (UnbloomedNode.GalaxyLocationOriginal.Y + newNode.GalaxyLocationOriginal.Y)/2);
+                    ZenmevelPoint point1 = ZenmevelPoint.Create((UnbloomedNode.GalaxyLocationOriginal.X + newNode.GalaxyLocationOriginal.X)/2, (UnbloomedNode.GalaxyLocationOriginal.Y + newNode.GalaxyLocationOriginal.Y)/2);
                     Planet connector = PlacePlanet(point1);
                     UnbloomedNode.AddLinkedPlanet(connector);
                     connector.AddLinkedPlanet(newNode);
@@ -1519,7 +1519,7 @@ namespace AIWar
                 }
                 consecutiveFailedSpotTries = 0;
 
-                randPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                randPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                     mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
 
                 #region Boundary checking
@@ -1608,10 +1608,10 @@ namespace AIWar
                     xOffset = xOffsetF.IntValue;
                     yOffset = (48 * Mat.Sin(Mat.PI * angle / 180)).IntValue;
 
-                    randPoint = ArcenPoint.Create(lastPoint.X + xOffset,
+                    randPoint = ZenmevelPoint.Create(lastPoint.X + xOffset,
                                                   lastPoint.Y + yOffset );
                 } else
-                    randPoint = ArcenPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
+                    randPoint = ZenmevelPoint.Create(mapRandom.Next(40, GALAXY_MAP_MAX_X_BASE_COORDINATE),
                         mapRandom.Next(40, GALAXY_MAP_MAX_Y_BASE_COORDINATE));
                 hadHit = false;
                 imageTypeAddendum = 1;

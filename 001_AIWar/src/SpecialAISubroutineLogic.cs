@@ -336,7 +336,7 @@ namespace AIWar
                     }
 
                     //Place the stuff somewhere
-                    ArcenPoint destination = ArcenPoint.Create( 0, 0 );
+                    ZenmevelPoint destination = ZenmevelPoint.Create( 0, 0 );
                     bool DestinationSet = false;
                     if( ConstructionModule.CurrentPlanet != null && ConstructionModule.CurrentRollup != null )
                     {

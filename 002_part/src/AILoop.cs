@@ -701,6 +701,11 @@ public sealed class AILoop
             return;//forget collecting it when the AI isn't enabled, we would just have to clear it later
         QueuedUnitUpdates.Enqueue(UnitUpdate);
     }
+
+    public void SetDebugText(string Text)
+    {
+        Game.Instance.DebugText = DateTime.Now + " (AI):" + Text;
+    }
     #endregion
 
     public static bool LOG_AI_COMMANDS = false;//for exporting tests and debugging

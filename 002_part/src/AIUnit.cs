@@ -33,6 +33,15 @@ public class AIUnit : IAIData {
     public List<AIUnit> ObjectsGuardingThis;
     public AIPlanet NextWormholePathPlanet;
     public ForegroundUnitType UnitData;
+    /// <summary>
+    /// The AI files name the unit's type data UnitType; it is the same object as UnitData.
+    /// </summary>
+    public ForegroundUnitType UnitType { get { return this.UnitData; } }
+    /// <summary>
+    /// The AI files ask IsSpecialForces; a special forces unit is one whose AIBehaviorType is
+    /// SpecialForces.
+    /// </summary>
+    public bool IsSpecialForces { get { return this.AIBehaviorType == AIBehaviorType.SpecialForces; } }
     public bool IsProtectedByCounterMissiles = false;
     public bool IsProtectedByCounterSnipers = false;
     public bool IsProtectedByCounterDarkMatter = false;
@@ -74,6 +83,7 @@ public class AIUnit : IAIData {
     public List<AISubroutineMissionDescription> SubroutineMissions;
     public ForegroundObjectType[] ModuleTypes;
     public int WorkingRange;
+    public int WorkingHitChance;
     public int WorkingGuardianCount = 0;
     public int WorkingDistanceBetweenPart;
     public int WorkingDistanceBetweenFull;
@@ -261,6 +271,12 @@ public class AIUnit : IAIData {
                 this.NearbyMilitaryUnitPower.RawValue += otherObj.UnitData.BasicFirePower.RawValue;
             }
         }
+    }
+
+    public int GetHitPercent( AIUnit AttackingUnit ) {
+        return this.UnitType.GetHitPercent( AttackingUnit.UnitType, AttackingUnit.LocationCenter, this.LocationCenter, true, this.EffectiveArmorBoostedCount,
+            AttackingUnit.IsRadarJammed,
+            false, false );
     }
 
     public int GetAttackPowerAgainstThis(AIUnit AttackingObject, bool IncludeTypeBonuses) {

@@ -19,6 +19,7 @@ public class AIUnitRollup: IAIData
     public List<AIUnit> CommandPostsAll = new List<AIUnit>();
     public List<AIUnit> CommandPostsNonWormhole = new List<AIUnit>();
     public List<AIUnit> Guardians = new List<AIUnit>();
+    public List<AIUnit> AntiStarships = new List<AIUnit>();
     public List<AIUnit> MyStarships = new List<AIUnit>();
     public List<AIUnit> ColonyShips = new List<AIUnit>();
     public List<AIUnit> WarpGatesWave = new List<AIUnit>();
@@ -137,6 +138,9 @@ public class AIUnitRollup: IAIData
 
         if (unit.UnitData.IsStarship)
             MyStarships.Add(unit);
+
+        if (unit.Type == ForegroundObjectType.AntiStarshipArachnid)
+            AntiStarships.Add(unit);
 
         if (unit.UnitData.ShipType == ShipType.Guardian)
             Guardians.Add(unit);
@@ -433,6 +437,9 @@ public class AIUnitRollup: IAIData
 
         if (this.MyStarships.Contains(unit))
             this.MyStarships.Remove(unit);
+
+        if (AntiStarships.Contains(unit))
+            AntiStarships.Remove(unit);
 
         if (this.Guardians.Contains(unit))
             this.Guardians.Remove(unit);

@@ -4,10 +4,7 @@ using System.CodeDom;
 using System.CodeDom.Compiler;
 using Ionic.Zip;
 using System.Security.Cryptography;
-using ExcelLibrary.SpreadSheet;
-using ExcelLibrary.CompoundDocumentFormat;
 using Lidgren.Network;
-using lttl = Lidgren.Network.InlinedTypeLookup;
 
 /// <summary>
 /// Lobby-only tooltip describing a bonus ship type, drawn over the lobby options window.

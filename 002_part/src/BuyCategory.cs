@@ -117,6 +117,12 @@ public enum BuyCategory
     AIGuardiansIV,
     AIGuardiansV,
 
+    TurretI,
+    TurretII,
+    TurretIII,
+    TurretIV,
+    TurretCore,
+
     /// <summary>
     /// Count marker, so it can size arrays indexed by this enum. It is not a purchase category.
     /// </summary>

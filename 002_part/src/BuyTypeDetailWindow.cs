@@ -5,10 +5,7 @@ using System.CodeDom;
 using System.CodeDom.Compiler;
 using Ionic.Zip;
 using System.Security.Cryptography;
-using ExcelLibrary.SpreadSheet;
-using ExcelLibrary.CompoundDocumentFormat;
 using Lidgren.Network;
-using lttl = Lidgren.Network.InlinedTypeLookup;
 
 /// <summary>
 /// In-game tooltip for a buyable unit type: stats, caps, placement problems and reactor efficiency.

@@ -141,7 +141,7 @@ public class Cheats
         // Ships are placed at (500, 500) unless the planet has an orbital command station on the
         // caller's team, then at its center.
         Player player = Game.Instance.players[PlayerNumber];
-        ArcenPoint placementLocation = ArcenPoint.Create(500, 500);
+        ZenmevelPoint placementLocation = ZenmevelPoint.Create(500, 500);
         if(Planet.OrbitalCommandStation != null &&
             Player.AreSameTeam(Planet.OrbitalCommandStation.PlayerNumber, PlayerNumber))
         {
@@ -632,7 +632,7 @@ public class Cheats
     /// Issue a manual request to the Game Commander to buy a ship.
     /// </summary>
     public static void BuyShip(ForegroundObjectType BuyType, int PlayerNumber,
-        int PlanetNumber, ArcenPoint PlacementLocation)
+        int PlanetNumber, ZenmevelPoint PlacementLocation)
     { // BuyShip
         // Only the host issues the buy command, so running the cheat on every client still creates
         // one ship.
@@ -657,7 +657,7 @@ public class Cheats
     /// situations?  Whatever.
     /// </summary>
     public static void BuyShipMinorFaction(ForegroundObjectType BuyType, int PlayerNumber,
-    int PlanetNumber, ArcenPoint PlacementLocation)
+    int PlanetNumber, ZenmevelPoint PlacementLocation)
     { // BuyShipMinorFaction
         if (!Game.Instance.IsGameHost)
             return;

@@ -94,6 +94,7 @@ public class Circle
     public static FInt Offset50NonSim = Mat.Zero;
     public static bool IsOffset50NonSimUp = true;
 
+    public static FInt Rotation = Mat.Zero;
     private static FInt rotationDegreesNonSim = Mat.Zero;
     private static FInt inverseRotationDegreesNonSim = Mat.Zero;
     private static FInt inverseRotationDegreesNonSim2 = Mat.Zero;
@@ -192,22 +193,22 @@ public class Circle
     /// Force and stealth renders need a circle built with HasStealth and an image size, or the
     /// image is null.
     /// </summary>
-    public void RenderForce(UnityRenderer R, ArcenPoint Center, UnityEngine.Color Diffuse, DrawFrom DrawFrom)
+    public void RenderForce(UnityRenderer R, ZenmevelPoint Center, UnityEngine.Color Diffuse, DrawFrom DrawFrom)
     {
         R.DrawImage(ImageForce, Center.X, Center.Y, Diffuse, ShaderType.Normal, RotationDegreesFloatNonSim, DrawFrom);
     }
 
-    public void RenderStealth(UnityRenderer R, ArcenPoint Center, UnityEngine.Color Diffuse, DrawFrom DrawFrom)
+    public void RenderStealth(UnityRenderer R, ZenmevelPoint Center, UnityEngine.Color Diffuse, DrawFrom DrawFrom)
     {
         R.DrawImage(ImageStealth, Center.X, Center.Y, Diffuse, ShaderType.Normal, RotationDegreesFloatNonSim, DrawFrom);
     }
 
-    public void Render(UnityRenderer R, ArcenPoint Center, UnityEngine.Color Diffuse, bool IsFilled, DrawFrom DrawFrom)
+    public void Render(UnityRenderer R, ZenmevelPoint Center, UnityEngine.Color Diffuse, bool IsFilled, DrawFrom DrawFrom)
     {
         R.DrawImage(IsFilled ? ImageFill : Image, Center.X, Center.Y, Diffuse, ShaderType.Normal, RotationDegreesFloatNonSim, DrawFrom);
     }
 
-    public void RenderScaled(UnityRenderer R, ArcenPoint Center, UnityEngine.Color Diffuse, bool IsFilled, float Scale, DrawFrom DrawFrom)
+    public void RenderScaled(UnityRenderer R, ZenmevelPoint Center, UnityEngine.Color Diffuse, bool IsFilled, float Scale, DrawFrom DrawFrom)
     {
         R.DrawImageScaled(IsFilled ? ImageFill : Image, Center.X, Center.Y, Diffuse, ShaderType.Normal, RotationDegreesFloatNonSim, Scale, DrawFrom);
     }

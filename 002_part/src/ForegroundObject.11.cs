@@ -6,7 +6,6 @@ using System.IO;
 using Ionic.Zip;
 using System.Linq;
 using Zenmevel.Universal;
-using ExcelLibrary.SpreadSheet;
 
 public partial class ForegroundObject {
     /// <summary>

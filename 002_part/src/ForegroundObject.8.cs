@@ -318,7 +318,7 @@ public partial class ForegroundObject
                                        oldPlanet.OrbitalCommandStation.Player.Type == PlayerType.AI ) )
                                 {
                                     ZenmevelPoint where = oldPlanet.OrbitalCommandStation.LocationCenter;
-                                    BuyCategory category = oldPlanet.OrbitalCommandStation.Player.AIBuyCategoriesBase[BuyCategory.TradersAI];
+                                    Buy category = oldPlanet.OrbitalCommandStation.Player.AIBuyCategoriesBase[BuyCategory.TradersAI];
                                     if ( category.SubTypes.Count > 0 &&
                                          Game.Instance.GameRandom.Next( 0, 1000 ) <= 10 )
                                     {
@@ -908,10 +908,10 @@ public partial class ForegroundObject
 
                     switch ( Game.Instance.Options.CurrentCombatStyle )
                     {
-                        case Zenmevel.HotM.ExternalVis.CombatStyle.FastAndDangerous:
+                        case CombatStyle.FastAndDangerous:
                             speed *= 2;
                             break;
-                        case Zenmevel.HotM.ExternalVis.CombatStyle.Blitz:
+                        case CombatStyle.Blitz:
                             speed *= 4;
                             break;
                     }

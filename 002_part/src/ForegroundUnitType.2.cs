@@ -15,6 +15,10 @@ public partial class ForegroundUnitType {
     public int AttackRangeQuarter = 100;
 
     public int AttackRechargeSeconds = 2;
+    /// <summary>
+    /// The number of cycles it takes to charge up and fire (or reload).
+    /// </summary>
+    public int AttackRecharge = 40;
 
     public int ShipLevel = -1;
 

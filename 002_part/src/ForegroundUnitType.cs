@@ -50,6 +50,7 @@ public partial class ForegroundUnitType
     public int LoneUnitRadiusTimes100;
     public int LoneUnitCircularAreaForPurposesOfBoostCapacityCalculation;
     public int ClosesAttackDistanceTo;
+    public int ShieldRating;
 
     public int ArmorRating;
     /// <summary>
@@ -303,6 +304,8 @@ public partial class ForegroundUnitType
     public bool UnlocksShipTypeOnCapture;
 
     public bool BeginsAsPlanetaryRoamer;
+    public bool IsPlanetaryRoamer;
+    public bool PenetrateHighShields;
     public int ArmorPiercing;
 
     public bool IsWarpGateWave;

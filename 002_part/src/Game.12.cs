@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Diagnostics;
 using Lidgren.Network;
 using System.IO;
-using ExcelLibrary.BinaryFileFormat;
 // This is the main game object that encompasses everything. It's a singleton.
 
 public partial class Game {

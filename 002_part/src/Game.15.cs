@@ -1,7 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using ExcelLibrary.CompoundDocumentFormat;
-using ExcelLibrary.SpreadSheet;
 using Ionic.Zip;
 using Microsoft.Win32;
 using Lidgren.Network;

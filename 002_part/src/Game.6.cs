@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Lidgren.Network;
-using ExcelLibrary.SpreadSheet;
 
 public partial class Game
 {

@@ -25,6 +25,11 @@ public class GameImage
 
 	public bool FailedToLoad = false;
 
+	/// <summary>
+	/// The frames of one animation share a single array here, set by the animator that loads them.
+	/// </summary>
+	public GameImage[] RelatedImages;
+
 	public int ID = -1;
 	private static int NextID = 1;
 	public ShaderType PreferredShader = ShaderType.Normal;

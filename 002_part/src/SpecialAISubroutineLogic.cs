@@ -546,6 +546,30 @@ public static class SpecialAISubroutineLogic
         }
     }
 
+    /// <summary>
+    /// This rebuilds the attack grouping for every planet. It reads the rollups of AI players 8
+    /// and 9.
+    /// </summary>
+    public static void BuildCurrentOngoingMissionData(Dictionary<int, AIPlanet> GlobalPlanetsDictionary)
+    {
+        OngoingHybridMissionData.Clear();
+        foreach (KeyValuePair<int, AIPlanet> KVP in GlobalPlanetsDictionary)
+        {
+            AIPlanet planet = KVP.Value;
+            // The Units array must have indexes 8 and 9. Null rollups are skipped.
+            AIUnitRollup rollup = planet.Units[8];
+            if (rollup != null)
+            {
+                BuildCurrentOngoingMissionData_Inner(rollup);
+            }
+            rollup = planet.Units[9];
+            if (rollup != null)
+            {
+                BuildCurrentOngoingMissionData_Inner(rollup);
+            }
+        }
+    }
+
     private static void BuildCurrentOngoingMissionData_Inner(AIUnitRollup rollup)
     {
         AISubroutineMissionDescription mission;

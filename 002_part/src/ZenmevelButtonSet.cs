@@ -217,7 +217,7 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
                 // A non-white diffuse colour draws a recoloured copy over the plain image.
                 if (content.BottomImageDiffuseColor != ColorMath.White)
                 {
-                    colorSwappedTexture = ZenmevelGUIContent.GetTextureByColorAndSideLength(content.BottomImage, content.BottomImageDiffuseColor, content.BottomImage.width);
+                    colorSwappedTexture = ZenmevelGUIContent.GetTextureByColorAndSideLength((Texture2D)content.BottomImage, content.BottomImageDiffuseColor, content.BottomImage.width);
                     GUI.DrawTexture(graphicsPosition, colorSwappedTexture, ScaleMode.ScaleAndCrop, true);
                 }
             }
@@ -229,7 +229,7 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
 
                 if (content.MiddleImageDiffuseColor != ColorMath.White)
                 {
-                    colorSwappedTexture = ZenmevelGUIContent.GetTextureByColorAndSideLength(content.MiddleImage, content.MiddleImageDiffuseColor, content.MiddleImage.width);
+                    colorSwappedTexture = ZenmevelGUIContent.GetTextureByColorAndSideLength((Texture2D)content.MiddleImage, content.MiddleImageDiffuseColor, content.MiddleImage.width);
                     GUI.DrawTexture(graphicsPosition, colorSwappedTexture, ScaleMode.ScaleAndCrop, true);
                 }
             }
@@ -241,7 +241,7 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
 
                 if (content.TopImageDiffuseColor != ColorMath.White)
                 {
-                    colorSwappedTexture = ZenmevelGUIContent.GetTextureByColorAndSideLength(content.TopImage, content.TopImageDiffuseColor, content.TopImage.width);
+                    colorSwappedTexture = ZenmevelGUIContent.GetTextureByColorAndSideLength((Texture2D)content.TopImage, content.TopImageDiffuseColor, content.TopImage.width);
                     GUI.DrawTexture(graphicsPosition, colorSwappedTexture, ScaleMode.ScaleAndCrop, true);
                 }
             }

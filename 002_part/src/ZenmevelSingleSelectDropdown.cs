@@ -251,7 +251,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
             Color textColor = ColorMath.White;
             if (this.ItemTextColors != null && this.ItemTextColors.ContainsKey( this.selectedIndex ) )
                 textColor = this.ItemTextColors[this.selectedIndex];
-            TextureRendererWrapper renderer = ZenmevelGUIManager.Instance.DrawTextViaRenderer( controlBounds, content.ToString(), FontType.LightNormalNowrap, true, true, textColor );
+            ZenmevelGUIManager.Instance.DrawTextViaRenderer( controlBounds, content.ToString(), FontType.LightNormalNowrap, true, true, textColor );
         }
 
         // Textures are drawn only on the final GUI pass before the real repaint, which avoids
@@ -440,7 +440,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
                 Color textColor = ColorMath.White;
                 if (this.ItemTextColors != null && this.ItemTextColors.ContainsKey(buttonIndex))
                     textColor = this.ItemTextColors[buttonIndex];
-                TextureRendererWrapper renderer = ZenmevelGUIManager.Instance.DrawTextViaRenderer(asDrawn, realContent.ToString(), FontType.LightNormalNowrap, true, true, textColor);
+                ZenmevelGUIManager.Instance.DrawTextViaRenderer(asDrawn, realContent.ToString(), FontType.LightNormalNowrap, true, true, textColor);
             }
             yCoord += asDrawn.height;
             if ( this.itemMouseoverDelegate != null ) //have to manually do this here

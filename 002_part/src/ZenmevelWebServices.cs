@@ -34,7 +34,7 @@ public class ZenmevelWebServices {
         // ServiceName and GameVersion go in first; entries in FormData are added after them under
         // their own keys.
         form.AddField("ServiceName", ServiceName);
-        form.AddField("GameVersion", GameVersion.CurrentMajor.ToString());
+        form.AddField("GameVersion", Game.GameVersion.ToString());
         if (FormData != null)
         {
             foreach (Pair<string, string> formDataEntry in FormData)

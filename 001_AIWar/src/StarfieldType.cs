@@ -1,0 +1,10 @@
+namespace AIWar
+{
+    /// <summary>
+    /// Starfield look chosen in the settings.
+    /// </summary>
+    public enum StarfieldType : int
+    {
+        Colored,
+    }
+}

@@ -1,0 +1,53 @@
+namespace AIWar
+{
+    /// <summary>
+    /// Which help text a control shows in the tip window.
+    /// </summary>
+    public enum Tip : int
+    {
+        LobbyMapSeed,
+        LobbyNumberOfPlanets,
+        LobbyHandicap,
+        LobbyAIDifficulty,
+        LobbyEnableCheats,
+        LobbyShowsNonScoutedWormholeLinks,
+        LobbyFow,
+        LobbyAIModifier,
+        LobbyAIPlot,
+        LobbyAIMinorFaction,
+        LobbyExpansions,
+        LobbyAvailableShips,
+        LobbyCombatStyle,
+        LobbyMapStyle,
+        LobbyAutoAIProgressAmount,
+        LobbyAutoAIProgressMinutes,
+        LobbyAstroTrains,
+        LobbyCloaking,
+        LobbyHeavyDefense,
+        LobbyMines,
+        LobbyParasites,
+        LobbyStarships,
+        LobbyTeleporting,
+        LobbyTractorBeams,
+        LobbyTurrets,
+        LobbyAIType,
+        LobbyShipType,
+        StartGameCheckForUpdates,
+        StartGameJoinMultiplayer,
+        StartGameLoadSaved,
+        StartGameTutorials,
+        StartGameHighScores,
+        StartGameAchievements,
+        StartGameHostNewGame,
+        StartGameQuit,
+        StartGameProfiles,
+        StartGameSettings,
+        UpdatesCheckForUpdates,
+        UpdatesAIWar,
+        UpdatesBeta,
+        UpdatesZenith,
+        UpdatesReleaseNotes,
+        UpdatesManualInstall,
+        SettingsNetworkHelp,
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// How one texture layer is combined into the texture under it.
+/// </summary>
+public enum TextureLayerType
+{
+    CopyOver,
+    Diffuse,
+    Lerp,
+    DiffuseLerp,
+}

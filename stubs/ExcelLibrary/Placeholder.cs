@@ -1,1 +1,0 @@
-// Stand-in for ExcelLibrary: see the README's section on stubs/.

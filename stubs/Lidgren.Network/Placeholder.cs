@@ -1,1 +1,0 @@
-// Stand-in for Lidgren.Network: see the README's section on stubs/.

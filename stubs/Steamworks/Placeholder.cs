@@ -1,1 +1,0 @@
-// Stand-in for Steamworks: see the README's section on stubs/.
