@@ -327,7 +327,7 @@ namespace AIWar {
                                     foreach (AIUnit aiu in globalUnitsInternal.Values) {
                                         // Guarding units are excluded from protection only for
                                         // player numbers 8 and above.
-                                        aiu.RecalculateIsProtectedBy(aiu.ActionStatus != UnitOrderState.Guarding || aiu.PlayerNumber < 8);
+                                        aiu.RecalculateIsProtectedBy(aiu.ActionStatus != ActionStatus.Normal || aiu.PlayerNumber < 8);
                                     }
                                     foreach (AIUnit aiu in globalUnitsInternal.Values) {
                                         if (aiu.ObjectToKill != null) {

@@ -1,5 +1,3 @@
-using Zenmevel.HotM.ExternalVis;
-
 namespace AIWar
 {
     /// <summary>

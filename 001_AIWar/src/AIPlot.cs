@@ -10,6 +10,7 @@ namespace AIWar
         WrathOfNature,
         EXP2_Subroutines,
         EXP2_AdvancedSubroutines,
+        AstroTrains,
 
         Length, //leave this at the end
     }

@@ -481,7 +481,7 @@ namespace AIWar
 				commandPostAccelerates *= unit.UnitType.AIReinforceBonus;
 			}
 
-			if ( commandPostAccelerates > 1 && Game.TestMode )
+			if ( commandPostAccelerates > 1 && Game.Instance.TestMode )
 				AILoop.Instance.SetDebugText( commandPostAccelerates + "X Reinforce at " + Planet.Name + " (" + rollup.ReinforceAccelerate.Count + ")" );
 			if ( commandPostAccelerates < 1 )
 				commandPostAccelerates = 1;

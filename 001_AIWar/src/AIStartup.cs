@@ -446,7 +446,7 @@ namespace AIWar
                     {
                         // When astro trains are off, nothing is placed, but the flag is still set
                         // below so this block will not run again.
-                        if (Game.Instance.Options.HasAstroTrains)
+                        if (Game.Instance.Options.GetPlayerHasPlot(player.Number, AIPlot.AstroTrains))
                         {
                             Configuration.Randomize(myPlanets, mapRandom);
                             Configuration.Randomize(myPlanets, mapRandom);
@@ -3368,22 +3368,22 @@ namespace AIWar
                                         switch (availableTechLevel)
                                         {
                                             case 1:
-                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulCluster : ForegroundObjectType.NeinzulFlakCluster);
+                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulCluster : ForegroundObjectType.NeinzulBomberCluster);
                                                 break;
                                             case 2:
-                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterII : ForegroundObjectType.NeinzulFlakClusterII);
+                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterII : ForegroundObjectType.NeinzulBomberClusterII);
                                                 break;
                                             case 3:
-                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterIII : ForegroundObjectType.NeinzulFlakClusterIII);
+                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterIII : ForegroundObjectType.NeinzulBomberClusterIII);
                                                 break;
                                             case 4:
-                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterIV : ForegroundObjectType.NeinzulFlakClusterIV);
+                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterIV : ForegroundObjectType.NeinzulBomberClusterIV);
                                                 break;
                                             case 5:
-                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterV : ForegroundObjectType.NeinzulFlakClusterV);
+                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulClusterV : ForegroundObjectType.NeinzulBomberClusterV);
                                                 break;
                                             default:
-                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulCluster : ForegroundObjectType.NeinzulFlakCluster);
+                                                type = (temp <= 10 ? ForegroundObjectType.NeinzulCluster : ForegroundObjectType.NeinzulBomberCluster);
                                                 break;
                                         }
                                     }

@@ -351,7 +351,7 @@ namespace AIWar
             // The expansion number is fixed for every type, so the branch below always runs the
             // expansion-status lookup.
             AssociatedExpansion = 2;
-            var howExpansionIsRequired = AssociatedExpansion == 0 ? ExpansionsStatus.None : ExpansionsStatus.Active;
+            var howExpansionIsRequired = AssociatedExpansion == 0 ? ExpansionsStatus.Available : ExpansionsStatus.Missing;
             // An expansion number missing from Game.ExpansionStatuses is treated as Missing.
             if (AssociatedExpansion != 0)
                 if (Game.ExpansionStatuses.ContainsKey(AssociatedExpansion))

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Arcen.Universal;
 
 namespace AIWar
 {
@@ -343,7 +342,7 @@ namespace AIWar
 						// cycle, because LastAICommand is stamped afterward.
 						if ( unit.LastAICommand < AILoop.Instance.LastAICommand || unit.LastAICommand <= 0 )
 						{
-							if ( unit.SubroutineType != SubroutineType.None )
+							if ( unit.SubroutineType != AISubroutineType.None )
 							{
 								SpecialAISubroutineLogic.PlanAndExecuteMissions( unit );
 								unit.LastAICommand = AILoop.Instance.LastAICommand;
@@ -392,7 +391,7 @@ namespace AIWar
 							// 60 / AttackRecharge) × the damage per hit against this field. For
 							// example, 4 cycles per second with a recharge of 12 gives 240 / 12 =
 							// 20 hits' worth of damage.
-							FInt cyclesPerSecond = (FInt)Configuration.CyclesPerSecond * 60;
+							FInt cyclesPerSecond = (FInt)Game.Instance.Options.Performance.CyclesPerSecond * 60;
 							attackPower = Mat.Zero;
 							foreach ( AIUnit workingPlanetUnit in planetUnits.AttacksForceFields )
 							{
@@ -571,7 +570,7 @@ namespace AIWar
 															// call is repeated before each read.
 															AIRouting.FindDistancesFromPlanets( true, workingPlanet );
 															unitsToChoose = player.UnitsByType[ForegroundObjectType.SpecialForcesCommandPost];
-															Arcen.Universal.Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
+															Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
 															workingShips.Clear();
 															foreach ( AIUnit potentialTargetUnit in unitsToChoose )
 															{
@@ -611,7 +610,7 @@ namespace AIWar
 
 														AIRouting.FindDistancesFromPlanets( false, workingPlanet );
 														unitsToChoose = player.UnitsByType[ForegroundObjectType.SpecialForcesCommandPost];
-														Arcen.Universal.Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
+														Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
 														workingShips.Clear();
 														foreach ( AIUnit potentialTargetUnit in unitsToChoose )
 														{
@@ -759,7 +758,7 @@ namespace AIWar
 														// The shared planets list is reshuffled in place
 														// before each sort, so its order changes between
 														// units.
-														Arcen.Universal.Configuration.Randomize( planets, AILoop.Instance.AIRandom );
+														Configuration.Randomize( planets, AILoop.Instance.AIRandom );
 														workingPlanets.Clear();
 														foreach(AIPlanet workingPlanet2 in planets)
 														{
@@ -834,7 +833,7 @@ namespace AIWar
 
 							AIRouting.FindDistancesFromPlanets( true, workingPlanet );
 							unitsToChoose = player.UnitsByType[ForegroundObjectType.SpecialForcesCommandPost];
-							Arcen.Universal.Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
+							Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
 							workingShips.Clear();
 							foreach ( AIUnit potentialTargetUnit in unitsToChoose )
 							{
@@ -1296,7 +1295,7 @@ namespace AIWar
 									bool useHistoricalData = ( player.AIDifficulty >= 5 || player.AIType == AIType.Train_Master);
 									AIRouting.FindDistancesFromPlanets( useHistoricalData, planet );
 									unitsToChoose = player.UnitsByType[ForegroundObjectType.AstroTrainStation];
-									Arcen.Universal.Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
+									Configuration.Randomize( unitsToChoose, AILoop.Instance.AIRandom );
 									workingUnits.Clear();
 									foreach ( AIUnit potentialTargetUnit in unitsToChoose )
 									{
@@ -1377,9 +1376,9 @@ namespace AIWar
 									}
 									if ( workingPlanets.Count > 0 )
 									{
-										Arcen.Universal.Configuration.Randomize( workingPlanets, AILoop.Instance.AIRandom );
-										Arcen.Universal.Configuration.Randomize( workingPlanets, AILoop.Instance.AIRandom );
-										Arcen.Universal.Configuration.Randomize( workingPlanets, AILoop.Instance.AIRandom );
+										Configuration.Randomize( workingPlanets, AILoop.Instance.AIRandom );
+										Configuration.Randomize( workingPlanets, AILoop.Instance.AIRandom );
+										Configuration.Randomize( workingPlanets, AILoop.Instance.AIRandom );
 										targetPlanet = workingPlanets[0];
 										pathToTargetPlanet = AIRouting.FindShortestPathBetweenPlanets( planet, targetPlanet , true );
 										debugText = "";
@@ -1558,7 +1557,7 @@ namespace AIWar
 											if ( planetUnits.ShipTypeCounts[unit.Type] >= 2 )
 											{
 												targetType = player.UpgradeType( unit.Type );
-												if ( targetType != ForegroundObjectType.Error )
+												if ( targetType != ForegroundObjectType.None )
 												{
 													foundIt = false;
 													foreach(AIUnit unit2 in planetUnits.ExtendedMobileMilitary)

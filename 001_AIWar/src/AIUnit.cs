@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Zenmevel.Universal;
 
 namespace AIWar
 {

@@ -259,9 +259,9 @@ namespace AIWar
 			}
 			HasInitialized = true;
 
-			// The loop stops before __First_AI_Chance_Deck_Slot, so values from that slot onward
-			// are not AI types and get no data.
-			for (AIType t = AIType.Entrenched_Homeworlder; t < AIType.__First_AI_Chance_Deck_Slot; t++)
+			// The loop stops before Length, which is a count and not an AI type, so it gets no
+			// data.
+			for (AIType t = AIType.Entrenched_Homeworlder; t < AIType.Length; t++)
 			{
 				AITypeData aitd = new AITypeData(t);
 				List.Add(aitd);
@@ -403,9 +403,9 @@ namespace AIWar
 					break;
 			}
 
-			// The Disabled default is always overwritten when the expansion is non-zero, so only
+			// The Missing default is always overwritten when the expansion is non-zero, so only
 			// base plots end up Available here.
-			ExpansionsStatus eps = AssociatedExpansion == 0 ? ExpansionsStatus.Available : ExpansionsStatus.Disabled;
+			ExpansionsStatus eps = AssociatedExpansion == 0 ? ExpansionsStatus.Available : ExpansionsStatus.Missing;
 			if (AssociatedExpansion != 0)
 			{
 				if (AssociatedExpansion >= 0 && AssociatedExpansion < Game.ExpansionStatuses.Length)

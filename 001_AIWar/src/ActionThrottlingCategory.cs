@@ -1,6 +1,3 @@
-using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalVis;
-
 namespace AIWar
 {
     /// <summary>

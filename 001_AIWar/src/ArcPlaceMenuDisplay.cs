@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Zenmevel.Universal;
-using Zenmevel.Universal.ForceFields;
 
 namespace AIWar
 {

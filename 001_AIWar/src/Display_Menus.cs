@@ -109,7 +109,7 @@ namespace AIWar {
                     foreach (ForegroundObjectType Type in Types) {
                         ForegroundUnitType UnitType = Builder.Player.UnitTypes[Type];
                         if (TechPrereqsMetForAll) {
-                            if (UnitType.Prerequisite != Tech.None) {
+                            if (UnitType.Prerequisite != TechType.None) {
                                 if (!Builder.Player.UnlockedTechTypes.ContainsKey(UnitType.Prerequisite) || !Builder.Player.UnlockedTechTypes[UnitType.Prerequisite]) {
                                     TechPrereqsMetForAll = false;
                                 }

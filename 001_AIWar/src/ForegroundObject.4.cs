@@ -102,7 +102,7 @@ namespace AIWar
           if (s2.ProtectingStrongForceField == null && s1.ProtectingStrongForceField != null)
             return 1;
         }
-        if (PreferredTargetType != ObjectType.None)
+        if (PreferredTargetType != ForegroundObjectType.None)
         {
           if (s1.Type == PreferredTargetType && s2.Type != PreferredTargetType)
             return -1;
@@ -148,7 +148,7 @@ namespace AIWar
           if (s2.ProtectingStrongForceField == null && s1.ProtectingStrongForceField != null)
             return 1;
         }
-        if (PreferredTargetType != ObjectType.None)
+        if (PreferredTargetType != ForegroundObjectType.None)
         {
           if (s1.Type == PreferredTargetType && s2.Type != PreferredTargetType)
             return -1;
@@ -353,7 +353,7 @@ namespace AIWar
                 // The unit patrols only when it has no destination, is owned by the AI or has
                 // ActionStatus off. It picks a random command post if there are two or more, or
                 // else a random point in ±60000 on each axis.
-                if ((this.Player.Type == PlayerType.AI || this.ActionStatus != NumberStatus.On) && Mat.IsPointEmpty(DestinationPoint))
+                if ((this.Player.Type == PlayerType.AI || this.ActionStatus != ActionStatus.Normal) && Mat.IsPointEmpty(DestinationPoint))
                 {
                     if (CurrentPlanet.CommandPosts.Count > 1)
                     {
@@ -603,7 +603,7 @@ namespace AIWar
                             // For human-controlled active units, bystanders take splash only if
                             // their PlayerAutoTargetLevel is None. The main target is hit
                             // separately below.
-                            if (enemy != ObjectToKill && enemy.CloakingLevel != CloakingLevel.Full && Mat.BasicRangeCheck(enemy.LocationCenter, LocationCenter, maxRange) && ((this.Player == null || this.Player.Type == PlayerType.AI || this.ActionStatus != NumberStatus.On || enemy.UnitData.PlayerAutoTargetLevel == AutoTargetLevel.None) && this.TryHitTargetWithAreaDamage(enemy, maxRange)))
+                            if (enemy != ObjectToKill && enemy.CloakingLevel != CloakingLevel.Full && Mat.BasicRangeCheck(enemy.LocationCenter, LocationCenter, maxRange) && ((this.Player == null || this.Player.Type == PlayerType.AI || this.ActionStatus != ActionStatus.Normal || enemy.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None) && this.TryHitTargetWithAreaDamage(enemy, maxRange)))
                                 hitAny = true;
                         }
                         if (this.TryHitTargetWithAreaDamage(ObjectToKill, maxRange))
@@ -611,7 +611,7 @@ namespace AIWar
                         if (hitAny)
                         {
                             PerformanceThrottling.DeductFromThrottle(playerNumber, ActionThrottlingCategory.FireExplosion);
-                            if (CurrentRollup != null && UnitData.AreaOfEffectPlanetChargeStaggerType != AreaOfEffectPlanetChargeStagger.ShareNothing)
+                            if (CurrentRollup != null && UnitData.AreaOfEffectPlanetChargeStaggerType != AreaOfEffectStaggerType.None)
                             {
                                 // The charge time is added to the shared delay slot so other units
                                 // in that stagger group wait as well.

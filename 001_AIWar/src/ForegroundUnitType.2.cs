@@ -423,16 +423,16 @@ namespace AIWar
 			if (ShipLevel <0)
 				throw new Exception("ShipLevel not set for "+Type);
 
-			if (ShipType == ShipType.Unset)
+			if (ShipType == ShipType.None)
 				throw new Exception("ShipType not set for "+Type);
 
-			if (SimulationType == ForegroundObjectType.Unset)
+			if (SimulationType == ForegroundObjectType.None)
 				SimulationType = Type;
 
-			if (LoadedDescriptionType == ForegroundObjectType.Unset)
+			if (LoadedDescriptionType == ForegroundObjectType.None)
 					LoadedDescriptionType = Type;
 			
-			if (LoadedNameType == ForegroundObjectType.Unset)
+			if (LoadedNameType == ForegroundObjectType.None)
 					LoadedNameType = Type;
 
 			switch (ShipType)
@@ -464,7 +464,7 @@ namespace AIWar
 			ExpansionsStatus ExpansionStatus = ExpansionsStatus.Available;
 			// An expansion not found in the status table counts as missing, and then no localized
 			// names are loaded. Types with no expansion are always treated as available.
-			if (AssociatedExpansion != Expansions.None)
+			if (AssociatedExpansion != 0)
 			{
 				if (Game.ExpansionStatuses.ContainsKey(AssociatedExpansion))
 				{
@@ -489,7 +489,7 @@ namespace AIWar
 					)
 				WaveName= Language.CurrentShips.GetValue(LoadedDescriptionType + "_Wave");
 
-				if (NameAddendumTextType != ForegroundObjectType.Unset)
+				if (NameAddendumTextType != ForegroundObjectType.None)
 				{
 					TypeName = Language.CurrentShips.GetValue(NameAddendumTextType + "_Full") + TypeName;
 					ShortName += Language.CurrentShips.GetValue(NameAddendumTextType + "_Short");
@@ -597,14 +597,14 @@ namespace AIWar
 				ImmuneToShieldBoosting = true;
 			}
 			
-			if (IntelShipTypeEnemyTeam == ShipType.Unset)
+			if (IntelShipTypeEnemyTeam == ShipType.None)
 			{
 				if (HasCloaking && !IsImmuneToTachyonBeams)
 					IntelShipTypeEnemyTeam= ShipType.Cloaked;
 				else
 					IntelShipTypeEnemyTeam= ShipType;
 			}
-			if (IntelShipTypeMyTeam == ShipType.Unset)
+			if (IntelShipTypeMyTeam == ShipType.None)
 				IntelShipTypeMyTeam = ShipType;
 	
 			switch (ShotType)
@@ -1290,7 +1290,7 @@ namespace AIWar
 				SetAttackBonus(ShipType.Raid_Starship, FInt.FromParts(0,200));
 			}
 
-			if (DropsOnDeath != ShipType.Unset)
+			if (DropsOnDeath != ForegroundObjectType.None)
 				IsImmuneToReclamation = true;
 
 			if (LoneUnitRadius >= 120 || ShipType == ShipType.Force_Field)
@@ -1396,8 +1396,8 @@ namespace AIWar
 			// These nested if statements apply only to units with at least one billion health,
 			// which auto-target only when fired on directly.
 			if (MaxHealth >= 1000000000)
-			if (PlayerAutoTargetLevel != AIWar.PlayerAutoTargetLevel.None)
-				PlayerAutoTargetLevel= AIWar.PlayerAutoTargetLevel.DirectOnly;
+			if (PlayerAutoTargetLevel != global::PlayerAutoTargetLevel.None)
+				PlayerAutoTargetLevel= global::PlayerAutoTargetLevel.DirectOnly;
 			
 			if (ShipType == ShipType.ShipModule)
 			{
@@ -1469,7 +1469,7 @@ namespace AIWar
 			
 			MayEmitSmoke = (LoneUnitRadius >= 60) && !IsUnofficialMobileMilitary;
 			
-			HasExoticMoveCase = InvisibilityCloakTimer > 0 || ShotIsBeamWeapon || ShotIsRailgun || RegenRate != 0 || (SelfAttritionIfNotNearThisType != ForegroundObjectType.Unset) || (ShotIsBlades)|| ExplosionsEqualsDeath;
+			HasExoticMoveCase = InvisibilityCloakTimer > 0 || ShotIsBeamWeapon || ShotIsRailgun || RegenRate != 0 || (SelfAttritionIfNotNearThisType != ForegroundObjectType.None) || (ShotIsBlades)|| ExplosionsEqualsDeath;
 			
 			HasExoticRunNextCycleCase = AICoordinatorPoints > 0 || IsScout || BaseKnowledgeProduction > 0 || ShipAttachmentPoints != null || TransportCapacity > 0 || AutoCreatesOutsidePossibilities != null || AutoCreatesShipsOfThisTechLevelForHybridHives != 0 || UsesAISubroutineLogic || AbstractedAutoFactoryBuildPointsPerShip > 0 || IsRoamingEnclave || IsPreservationWarden;
 			

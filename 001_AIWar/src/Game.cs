@@ -823,7 +823,7 @@ using System.Drawing;
                 ModularShipTemplate modularShipTemplate = obj.UnitData.ModularShipTemplates[templateIndex];
                 foreach (ForegroundObjectType moduleType in modularShipTemplate.ModuleTypes)
                 {
-                    if (moduleType != ForegroundObjectType.NoType)
+                    if (moduleType != ForegroundObjectType.None)
                     {
                         gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
                         gameCommand.Fill(new object[]

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using AIWar.Windows;
-using AIWar.MathMisc;
 
 namespace AIWar
 {

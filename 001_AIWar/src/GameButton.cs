@@ -892,12 +892,12 @@ namespace AIWar {
             if(IsPlayerClick)
                 Game.Instance.InputMode = InputMode.Normal;
 
-            // Unlike the other lookups, this one also requires ActionStatus.None before it takes a
+            // Unlike the other lookups, this one also requires ActionStatus.Normal before it takes a
             // selected object's owner.
             int playahToUse = Game.Instance.LocalPlayerNumber;
             foreach (ForegroundObject fg in Game.Instance.selectedObjs)
             {
-                if (fg.PlayerNumber >= 0 && fg.ActionStatus == ActionStatus.None)
+                if (fg.PlayerNumber >= 0 && fg.ActionStatus == ActionStatus.Normal)
                 {
                     playahToUse = fg.PlayerNumber;
                     break;
@@ -2114,9 +2114,9 @@ namespace AIWar {
                     break;
                 }
             }
-            // The object's owner is used only if it has ActionStatus.None; otherwise this falls
+            // The object's owner is used only if it has ActionStatus.Normal; otherwise this falls
             // back to the local player.
-            if (firstValidSelectedObj != null && firstValidSelectedObj.ActionStatus == ActionStatus.None)
+            if (firstValidSelectedObj != null && firstValidSelectedObj.ActionStatus == ActionStatus.Normal)
                 playahToUse = firstValidSelectedObj.PlayerNumber;
             if (PanelDisplay != ButtonPanel.None)
             {
@@ -2245,7 +2245,7 @@ namespace AIWar {
             int playahToUse = Game.Instance.LocalPlayerNumber;
             foreach (ForegroundObject fg in Game.Instance.selectedObjs)
             {
-                if (fg.PlayerNumber >= 0 && fg.ActionStatus == ActionStatus.None)
+                if (fg.PlayerNumber >= 0 && fg.ActionStatus == ActionStatus.Normal)
                 {
                     playahToUse = fg.PlayerNumber;
                     break;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 namespace AIWar {
     public class GameListboxItem {
         public string Text = "";

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.AIW2.Core;
 
 namespace AIWar
 {

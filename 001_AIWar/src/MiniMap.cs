@@ -7,7 +7,7 @@ namespace AIWar
     /// Circular minimap for the current planet. World positions map to a disc of radius radiusD
     /// pixels around miniMapCenter, with a world distance of 60000 from centerPoint at the rim.
     /// </summary>
-    public class MiniMap
+    public partial class MiniMap
     {
         private ZenmevelRectangle bounds;
         public ZenmevelRectangle Bounds { get { return this.bounds; } }
@@ -125,7 +125,7 @@ namespace AIWar
         /// </summary>
         private int NumberCalculationsSkipped = 0;
         private MiniMapDisplayMode lastMiniMapDisplayMode;
-        public void Render(Direct3DRenderer R)
+        public void Render(UnityRenderer R)
         {
             if (Game.Instance.CurrentPlanet == null)
                 return;
@@ -141,7 +141,7 @@ namespace AIWar
                 // The caches are dropped on a planet change, a display mode change, a size change,
                 // or after more than CyclesPerSecond frames. Between rebuilds, blips lag behind
                 // unit movement by up to about one second.
-                if (this.LastRenderedPlanet != Game.Instance.CurrentPlanet || this.NumberCalculationsSkipped > Configuration.CyclesPerSecond || this.lastMiniMapDisplayMode != mode || this.LastMinimapSize != size)
+                if (this.LastRenderedPlanet != Game.Instance.CurrentPlanet || this.NumberCalculationsSkipped > Game.Instance.Options.Performance.CyclesPerSecond || this.lastMiniMapDisplayMode != mode || this.LastMinimapSize != size)
                 {
                     this.LastRenderedPlanet = null;
                     this.NumberCalculationsSkipped = 0;
@@ -198,9 +198,9 @@ namespace AIWar
             {
                 // The frame image is drawn 16 pixels left of bounds. It is grayed when the planet
                 // is not visible now.
-                case 1: R.DrawImage(this.miniMapImage1, this.bounds.X - 16, this.bounds.Y, false, Game.Instance.currentVis != FoWVisibilityType.VisibleNow ? Configuration.ColorGray : Configuration.ColorWhite); break;
-                case 2: R.DrawImage(this.miniMapImage2, this.bounds.X - 16, this.bounds.Y, false, Game.Instance.currentVis != FoWVisibilityType.VisibleNow ? Configuration.ColorGray : Configuration.ColorWhite); break;
-                case 3: R.DrawImage(this.miniMapImage3, this.bounds.X - 16, this.bounds.Y, false, Game.Instance.currentVis != FoWVisibilityType.VisibleNow ? Configuration.ColorGray : Configuration.ColorWhite); break;
+                case 1: R.DrawImage(this.miniMapImage1, this.bounds.X - 16, this.bounds.Y, false, Game.Instance.currentVis != FoWVisibilityType.Normal ? ColorMath.Gray : ColorMath.White); break;
+                case 2: R.DrawImage(this.miniMapImage2, this.bounds.X - 16, this.bounds.Y, false, Game.Instance.currentVis != FoWVisibilityType.Normal ? ColorMath.Gray : ColorMath.White); break;
+                case 3: R.DrawImage(this.miniMapImage3, this.bounds.X - 16, this.bounds.Y, false, Game.Instance.currentVis != FoWVisibilityType.Normal ? ColorMath.Gray : ColorMath.White); break;
             }
             
             List<ForegroundObject>[] ListOfLists = Game.Instance.CurrentPlanet.AllUnitLists;
@@ -299,7 +299,7 @@ namespace AIWar
                                 // Enemies are listed only when the planet is visible now, they are
                                 // not fully cloaked, and the planet can be seen. Enemy harvesters
                                 // leave isResource false, so they appear as plain blips.
-                                if (Game.Instance.currentVis == FoWVisibilityType.VisibleNow && fg.CloakingLevel != CloakingLevel.Full && canSeeCurrent)
+                                if (Game.Instance.currentVis == FoWVisibilityType.Normal && fg.CloakingLevel != CloakingLevel.Full && canSeeCurrent)
                                 {
                                     switch (fg.Type)
                                     {
@@ -405,11 +405,11 @@ namespace AIWar
                         location.X += (int)Math.Round(index * Math.Cos(angleD));
 
                         if (fg.Type == ForegroundObjectType.CrystalDeposit)
-                            R.DrawImage(this.miniMapBlipCrystalImage, location.X - 4, location.Y - 4,false, Configuration.ColorWhite);
+                            R.DrawImage(this.miniMapBlipCrystalImage, location.X - 4, location.Y - 4,false, ColorMath.White);
                         else if (fg.Type == ForegroundObjectType.EnergyCapsule)
-                            R.DrawImage(this.miniMapBlipMetalImage,   location.X - 4, location.Y - 4,false, Configuration.ColorWhite);
+                            R.DrawImage(this.miniMapBlipMetalImage,   location.X - 4, location.Y - 4,false, ColorMath.White);
                         else
-                            R.DrawImage(this.miniMapBlipImage,        location.X - 4, location.Y - 4,false, Configuration.ColorWhite);
+                            R.DrawImage(this.miniMapBlipImage,        location.X - 4, location.Y - 4,false, ColorMath.White);
                     }
                 }
             }
@@ -419,11 +419,11 @@ namespace AIWar
             if (mode != MiniMapDisplayMode.MilitaryShips && mode != MiniMapDisplayMode.EnemyShips)
             {
                 foreach (var pair in this.friendlyResourcePoints)
-                    R.DrawImage(pair.Value.Image, pair.Key.X - 4, pair.Key.Y - 4,false, pair.Value.PlayerNumber < 0 ? Configuration.ColorWhite : Game.Instance.players[pair.Value.PlayerNumber].Color);
+                    R.DrawImage(pair.Value.Image, pair.Key.X - 4, pair.Key.Y - 4,false, pair.Value.PlayerNumber < 0 ? ColorMath.White : Game.Instance.players[pair.Value.PlayerNumber].Color);
             }
 
             foreach (var pair in this.friendlyPoints)
-                R.DrawImage(this.miniMapBlipImage, pair.Key.X - 4, pair.Key.Y - 4,false, pair.Value < 0 ? Configuration.ColorWhite : Game.Instance.players[pair.Value].Color);
+                R.DrawImage(this.miniMapBlipImage, pair.Key.X - 4, pair.Key.Y - 4,false, pair.Value < 0 ? ColorMath.White : Game.Instance.players[pair.Value].Color);
 
 
 
@@ -432,7 +432,7 @@ namespace AIWar
             if (canSeeCurrent)
             {
                 foreach (var pair in this.enemyPoints)
-                    R.DrawImage(this.miniMapBlipImage, pair.Key.X - 4, pair.Key.Y - 4,false, pair.Value < 0 ? Configuration.ColorWhite : Game.Instance.players[pair.Value].Color);
+                    R.DrawImage(this.miniMapBlipImage, pair.Key.X - 4, pair.Key.Y - 4,false, pair.Value < 0 ? ColorMath.White : Game.Instance.players[pair.Value].Color);
             }
 
             if (mode != MiniMapDisplayMode.MilitaryShips && mode != MiniMapDisplayMode.EnemyShips)
@@ -453,12 +453,12 @@ namespace AIWar
                     // The active icon appears only with alt colours and visibility. Otherwise a
                     // wormhole shows in its endpoint's colour when the planet is visible, when it
                     // has no endpoint, or when the local team controls the endpoint.
-                    if (wormhole.IsWormholeActive && Player.UseAltColorForBuilding && canSeeCurrent)
+                    if (wormhole.IsWormholeActive && Circle.UseAltColorForBuilding && canSeeCurrent)
                     {
-                        R.DrawImage(this.miniMapWormholeActiveImage, location.X - 8, location.Y - 8,false, Configuration.ColorWhite, this.WormholeRotation);
+                        R.DrawImage(this.miniMapWormholeActiveImage, location.X - 8, location.Y - 8,false, ColorMath.White, this.WormholeRotation);
                     }
                     else if (canSeeCurrent || wormhole.WormholeEndpoint == null || Player.AreSameTeam(wormhole.WormholeEndpoint.ControllingPlayer, localPlayerNumber))
-                        R.DrawImage(this.miniMapWormholeImage, location.X - 8, location.Y - 8,false, wormhole.WormholeEndpoint == null ? Configuration.ColorWhite : wormhole.WormholeEndpoint.ControllingPlayerColor, this.WormholeRotation);
+                        R.DrawImage(this.miniMapWormholeImage, location.X - 8, location.Y - 8,false, wormhole.WormholeEndpoint == null ? ColorMath.White : wormhole.WormholeEndpoint.ControllingPlayerColor, this.WormholeRotation);
 
                 }
                 foreach (ForegroundObject wormhole in Game.Instance.CurrentPlanet.FgAIWormholes)
@@ -484,13 +484,13 @@ namespace AIWar
             #region Green Section
             // Flares use the positions cached on first sight. They are drawn after the blips so
             // they stay on top.
-            if (Player.UseAltColorForBuilding)
+            if (Circle.UseAltColorForBuilding)
             {
                 foreach (Flare flare in flares)
                 {
                     if (flare.LocationCenter.X <= Planet.ARC_PER_PLANET && Player.AreSameTeam(flare.FromPlayer, localPlayerNumber))
                     {
-                        R.DrawImage(this.miniMapFlareBorderImage, flare.MiniMapBounds.X - 4, flare.MiniMapBounds.Y - 4,false, Configuration.ColorA140White, Circle.Rotation);
+                        R.DrawImage(this.miniMapFlareBorderImage, flare.MiniMapBounds.X - 4, flare.MiniMapBounds.Y - 4,false, ColorMath.A140White, Circle.Rotation);
                         R.DrawImage(this.miniMapFlareImage, flare.MiniMapBounds.X, flare.MiniMapBounds.Y,false, flare.FlareColor, Circle.Rotation);
                     }
                 }
@@ -506,7 +506,7 @@ namespace AIWar
         /// When the box center lies outside the square minimap bounds, an arrow is drawn on the rim
         /// pointing toward it. Otherwise the box outline is drawn in gray.
         /// </summary>
-        private void DrawViewRect(Direct3DRenderer R, System.Drawing.Rectangle viewRect)
+        private void DrawViewRect(UnityRenderer R, System.Drawing.Rectangle viewRect)
         {
             ZenmevelPoint centerViewpointPoint = ZenmevelPoint.Create(viewRect.Left + viewRect.Width / 2, viewRect.Top + viewRect.Height / 2);
             if (!this.Bounds.ContainsPoint(centerViewpointPoint))
@@ -518,14 +518,14 @@ namespace AIWar
                 drawViewPoint.Y += (int)(this.radiusF * Mat.Sin(angleF)).IntValue;
                 drawViewPoint.X += (int)(this.radiusF * Mat.Cos(angleF)).IntValue;
 
-                R.DrawImage(this.miniMapArrowImage, drawViewPoint.X - 8, drawViewPoint.Y - 8,false, Player.UseAltColorForBuilding ? Configuration.ColorGray : Configuration.ColorWhite, angleF);
+                R.DrawImage(this.miniMapArrowImage, drawViewPoint.X - 8, drawViewPoint.Y - 8,false, Circle.UseAltColorForBuilding ? ColorMath.Gray : ColorMath.White, angleF);
             }
             else
             {
-                R.DrawLineHorizontal(viewRect.Left - 1, viewRect.Right, viewRect.Top, 0.5f, Configuration.Color140Gray);
-                R.DrawLineHorizontal(viewRect.Left - 1, viewRect.Right, viewRect.Bottom, 0.5f, Configuration.Color140Gray);
-                R.DrawLineVertical(viewRect.Left, viewRect.Top, viewRect.Bottom, 0.5f, Configuration.Color140Gray);
-                R.DrawLineVertical(viewRect.Right, viewRect.Top, viewRect.Bottom, 0.5f, Configuration.Color140Gray);
+                R.DrawLineHorizontal(viewRect.Left - 1, viewRect.Right, viewRect.Top, 0.5f, ColorMath.A140Gray);
+                R.DrawLineHorizontal(viewRect.Left - 1, viewRect.Right, viewRect.Bottom, 0.5f, ColorMath.A140Gray);
+                R.DrawLineVertical(viewRect.Left, viewRect.Top, viewRect.Bottom, 0.5f, ColorMath.A140Gray);
+                R.DrawLineVertical(viewRect.Right, viewRect.Top, viewRect.Bottom, 0.5f, ColorMath.A140Gray);
             }
         }
 

@@ -104,7 +104,7 @@ namespace AIWar
 		public void Render(Direct3DRenderer R)
 		{
 			int x, max;
-			if (Game.Instance.RunStatus != GameRunStatus.Lost)
+			if (Game.Instance.RunStatus != RunStatus.GameStart)
 			{
 				R.DrawImage(resourceLeft,bounds.X, bounds.Y - 3);
 				x = bounds.X + 14;
@@ -127,7 +127,7 @@ namespace AIWar
 				R.DrawImage(resourceRight,bounds.Right - 14, bounds.Y - 3);
 			}
 
-			if (Game.Instance.RunStatus != GameRunStatus.Lost)
+			if (Game.Instance.RunStatus != RunStatus.GameStart)
 			{
 				if (Game.Instance.ShowGalaxyView)
 				{

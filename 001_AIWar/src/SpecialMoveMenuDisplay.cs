@@ -156,12 +156,12 @@ namespace AIWar
 							command = GameCommand.Create(GameCommandType.SetFormation, false);
 							// Formation command takes an extra trailing flag, always 1 on this
 							// branch.
-							command.Fill(sb, ContextMenuDisplay.DestinationPoint.X, ContextMenuDisplay.DestinationPoint.Y, isFreeRoamingDefenderMove ? FGObjectMoveCommand.MoveCommandType.FreeRoamingAttackMove : (isAttackMove ? FGObjectMoveCommand.MoveCommandType.AttackMove : FGObjectMoveCommand.MoveCommandType.RegularMove), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber, isFormationMove ? 1 : 0);
+							command.Fill(sb, ContextMenuDisplay.DestinationPoint.X, ContextMenuDisplay.DestinationPoint.Y, isFreeRoamingDefenderMove ? FormationEndOrderStance.FreeRoamingDefender : (isAttackMove ? FormationEndOrderStance.Attack : FormationEndOrderStance.FireWhileMoving), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber, isFormationMove ? 1 : 0);
 						}
 						else
 						{
 							command = GameCommand.Create(GameCommandType.SetMoveDestination, false);
-							command.Fill(sb, ContextMenuDisplay.DestinationPoint.X, ContextMenuDisplay.DestinationPoint.Y, isFreeRoamingDefenderMove ? FGObjectMoveCommand.MoveCommandType.FreeRoamingAttackMove : (isAttackMove ? FGObjectMoveCommand.MoveCommandType.AttackMove : FGObjectMoveCommand.MoveCommandType.RegularMove), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber);
+							command.Fill(sb, ContextMenuDisplay.DestinationPoint.X, ContextMenuDisplay.DestinationPoint.Y, isFreeRoamingDefenderMove ? FormationEndOrderStance.FreeRoamingDefender : (isAttackMove ? FormationEndOrderStance.Attack : FormationEndOrderStance.FireWhileMoving), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber);
 						}
 						Game.Instance.RequestGameCommand(command);
 					}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace AIWar {
 	/// <summary>
@@ -9,8 +10,7 @@ namespace AIWar {
 	public class TextLine {
 		public string DrawnText;
 		public FontType DrawnFontType;
-		public int InnerColor;
-		public int OuterColor;
+		public Color InnerColor;
 		/// <summary>
 		/// You have to create the system with MaxWidth==0 to make Size be the actual size of the
 		/// text.
@@ -35,12 +35,26 @@ namespace AIWar {
 		/// Width passed to the text renderer. 10000 means no limit, and 0 means it has not been
 		/// computed yet, which triggers a recompute in Render.
 		/// </summary>
-		private int LastEffectiveWidth;
+		public int LastActualWidth;
+		/// <summary>
+		/// Run when the line is clicked in a list of lines, and while the mouse is over it; null
+		/// for none.
+		/// </summary>
+		public ZenmevelButtonClickDelegate ClickDelegate;
+		public ZenmevelControlMouseoverDelegate MouseoverDelegate;
 
 		/// <summary>
 		/// Defaults DropsToNextLine to true.
 		/// </summary>
-		public TextLine( string Descriptor, string DrawnText, FontType DrawnFontType, int InnerColor, int OuterColor, Direct3DRenderer R ) : this( Descriptor, DrawnText, DrawnFontType, InnerColor, OuterColor, true, R ) {}
+		public TextLine( string Descriptor, string DrawnText, FontType DrawnFontType, Color InnerColor ) : this( Descriptor, DrawnText, DrawnFontType, InnerColor, true ) {}
+
+		/// <summary>
+		/// Measured with the given wrap width in place of the default 740.
+		/// </summary>
+		public TextLine( string Descriptor, string DrawnText, FontType DrawnFontType, Color InnerColor, int MaxTextWidth ) {
+			this.MaxTextWidth = MaxTextWidth;
+			this.Fill( Descriptor, DrawnText, DrawnFontType, InnerColor, true );
+		}
 
 		public string Descriptor = "";
 		/// <summary>
@@ -59,12 +73,19 @@ namespace AIWar {
 		/// </summary>
 		public string LastAddedText = "";
 
-		public TextLine( string Descriptor, string DrawnText, FontType DrawnFontType, int InnerColor, int OuterColor, bool DropsToNextLine, Direct3DRenderer R ) {
+		public TextLine( string Descriptor, string DrawnText, FontType DrawnFontType, Color InnerColor, bool DropsToNextLine ) {
+			this.Fill( Descriptor, DrawnText, DrawnFontType, InnerColor, DropsToNextLine );
+		}
+
+		/// <summary>
+		/// Sets the text and measures it with the game's renderer.
+		/// </summary>
+		private void Fill( string Descriptor, string DrawnText, FontType DrawnFontType, Color InnerColor, bool DropsToNextLine ) {
+			UnityRenderer R = Game.Instance.renderer;
 			this.Descriptor = Descriptor;
 			this.DrawnText = DrawnText;
 			this.DrawnFontType = DrawnFontType;
 			this.InnerColor = InnerColor;
-			this.OuterColor = OuterColor;
 			this.DropsToNextLine = DropsToNextLine;
 
 			// Empty text is not measured. It gets a fixed height of 24 for MediumInfo and 12
@@ -76,36 +97,35 @@ namespace AIWar {
 					this.TextSize = ZenmevelSize.Create( 0, 12 );
 				this.MaxTextWidth = 0;
 			} else if ( this.MaxTextWidth > 0 )
-				this.TextSize = R.MeasureText( this.DrawnText, this.DrawnFontType, this.MaxTextWidth );
+				this.TextSize = R.MeasureGUIText( this.DrawnText, this.MaxTextWidth, this.DrawnFontType );
 			else
-				this.TextSize = R.MeasureText( this.DrawnText, this.DrawnFontType );
+				this.TextSize = R.MeasureGUIText( this.DrawnText, this.DrawnFontType );
 			
 			// Computed after TextSize, because the default case reads TextSize.Width.
-			this.SetLastEffectiveWidth( R );
+			this.SetLastActualWidth();
 		}
 
 		/// <summary>
 		/// The cost line constructor fixes the size at 650 by 18 and does not call
-		/// SetLastEffectiveWidth. Render fills the width in on first use, since it starts at 0.
+		/// SetLastActualWidth. Render fills the width in on first use, since it starts at 0.
 		/// </summary>
-		public TextLine( ForegroundUnitType UnitType, int UnitTypePurposeID, int InnerColor, int OuterColor ) {
+		public TextLine( ForegroundUnitType UnitType, int UnitTypePurposeID, Color InnerColor ) {
 			this.UnitType = UnitType;
 			this.UnitTypePurposeID = UnitTypePurposeID;
 			this.TextSize = ZenmevelSize.Create( 650, 18 );
 
 			this.InnerColor = InnerColor;
-			this.OuterColor = OuterColor;
 		}
 
-		public int GetLastDisplayEffectiveWidth() {
+		public int GetLastDisplayActualWidth() {
 			// The 10000 "no limit" value is reported as the measured width.
-			if ( this.LastEffectiveWidth >= 10000 )
+			if ( this.LastActualWidth >= 10000 )
 				return this.TextSize.Width;
 			else
-				return this.LastEffectiveWidth;
+				return this.LastActualWidth;
 		}
 
-        private void SetLastEffectiveWidth( Direct3DRenderer R )
+        public void SetLastActualWidth()
         {
             var effectiveWidthIndex = UnitTypePurposeID;
             switch (effectiveWidthIndex)
@@ -113,33 +133,33 @@ namespace AIWar {
                 case 1:
                     // Cost lines always use a fixed 650 width, matching the size set in their
                     // constructor.
-                    this.LastEffectiveWidth = 650;
+                    this.LastActualWidth = 650;
                     break;
                 default:
-                    this.LastEffectiveWidth = 10000;
+                    this.LastActualWidth = 10000;
                     // With MaxTextWidth at 0 the width stays at 10000. Otherwise it is the text
                     // width plus the AddedText width plus a 30-pixel margin; for text 200 wide
                     // with 50 added, that gives 280.
                     if (this.MaxTextWidth > 0)
                     {
-                        this.LastEffectiveWidth = this.TextSize.Width;
+                        this.LastActualWidth = this.TextSize.Width;
                         if (this.AddedText != "")
                         {
-                            this.LastEffectiveWidth += R.MeasureText(this.AddedText, this.DrawnFontType).Width;
+                            this.LastActualWidth += Game.Instance.renderer.MeasureGUIText(this.AddedText, this.DrawnFontType).Width;
                         }
-                        this.LastEffectiveWidth += 30;
+                        this.LastActualWidth += 30;
                     }
                     break;
             }
         }
 
-		public void Render( Direct3DRenderer R, int X, int Y ) {
+		public void Render( UnityRenderer R, int X, int Y ) {
 			this.Render( R, X, Y, null );
 		}
-		public void Render( Direct3DRenderer R, int X, int Y, List<ForegroundObject> SelectedShips ) {
+		public void Render( UnityRenderer R, int X, int Y, List<ForegroundObject> SelectedShips ) {
 			// Recomputes the width on first render and whenever AddedText has changed.
-			if ( this.LastEffectiveWidth == 0 || this.LastAddedText != this.AddedText )
-				this.SetLastEffectiveWidth( R );
+			if ( this.LastActualWidth == 0 || this.LastAddedText != this.AddedText )
+				this.SetLastActualWidth();
 
 			var effectiveWidthIndex = UnitTypePurposeID;
 			switch ( effectiveWidthIndex ) {
@@ -150,9 +170,16 @@ namespace AIWar {
                 default:
 					// AddedText is drawn after DrawnText within the same width, and the 10000
 					// height leaves the height unbounded.
-					R.DrawTextBordered(this.DrawnText + AddedText, X, Y, this.LastEffectiveWidth, 10000, InnerColor, OuterColor, DrawnFontType, false);
+					R.DrawGUIText(this.DrawnText + AddedText, X, Y, this.LastActualWidth, 10000, InnerColor, DrawnFontType);
 					break;
 			}
+		}
+
+		/// <summary>
+		/// The text as shown: DrawnText followed by AddedText.
+		/// </summary>
+		public override string ToString() {
+			return this.DrawnText + this.AddedText;
 		}
 
 	}

@@ -48,14 +48,14 @@ public sealed class AILoop
         {
             // An AI that is already running is shut down if this machine is no longer host, the
             // client is dead, or tutorial level 0 is active.
-            if (!Game.Instance.IsGameHost || Game.Instance.RunStatus == ClientRunStatus.Dead ||
+            if (!Game.Instance.IsGameHost || Game.Instance.RunStatus == RunStatus.GameStart ||
                 (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0))
                 IsAIRunning = false;
             return;
         }
 
         if (!Game.Instance.IsGameHost || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0) ||
-            Game.Instance.RunStatus == ClientRunStatus.Dead || Game.Instance.FreezeGameLoop)
+            Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.FreezeGameLoop)
         {
             return;
         }
@@ -332,7 +332,7 @@ public sealed class AILoop
                                     // Units that are not waiting, or that belong to players below
                                     // 8, always recalculate. Waiting units of players 8 and 9 do
                                     // not.
-                                    globalUnit.RecalculateIsProtectedBy(globalUnit.ActionStatus != ActionType.Waiting || globalUnit.PlayerNumber < 8);
+                                    globalUnit.RecalculateIsProtectedBy(globalUnit.ActionStatus != ActionStatus.Normal || globalUnit.PlayerNumber < 8);
                                 }
                                 for (int i = 0; i < globalUnitsList.Count; i++)
                                 {

@@ -156,7 +156,7 @@ public class AIMinorFactionData
 
         // Both Available and TrialOnly get localized text. Only NotAvailable falls through to the
         // placeholder.
-        if (eStatus != ExpansionsStatus.NotAvailable)
+        if (eStatus != ExpansionsStatus.Missing)
         {
             this.Name = Language.CurrentMinorFactions.GetValue(this.Type.ToString());
             this.Description = Language.CurrentMinorFactions.GetValue(Type + "_Desc");

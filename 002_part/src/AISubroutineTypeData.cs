@@ -522,7 +522,7 @@ public class AISubroutineTypeData
 
         // Status stays Disabled unless AssociatedExpansion is non-zero and its status is read from
         // Game.ExpansionStatuses.
-        ExpansionsStatus Status = ExpansionsStatus.Disabled;
+        ExpansionsStatus Status = ExpansionsStatus.Missing;
         AssociatedExpansion = 2;
         if (AssociatedExpansion != 0)
         {
@@ -530,7 +530,7 @@ public class AISubroutineTypeData
         }
 
 
-        if (Status != ExpansionsStatus.Disabled)
+        if (Status != ExpansionsStatus.Missing)
         {
             // The localized key is built from the enum name, so renaming an enum member requires a
             // matching language entry.

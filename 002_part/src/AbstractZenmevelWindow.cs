@@ -767,6 +767,10 @@ public abstract class AbstractZenmevelWindow
         this.AddControl(NewControl, Width, Height);
         return NewControl;
     }
+    public ZenmevelTextbox AddTextbox(int Width, int Height)
+    {
+        return this.AddTextbox(Width, Height, String.Empty);
+    }
     public ZenmevelTextbox AddTextbox(int Width, int Height, string InitialText)
     {
         ZenmevelTextbox NewControl = new ZenmevelTextbox();
@@ -836,6 +840,10 @@ public abstract class AbstractZenmevelWindow
         this.AddControl(NewControl, Width, Height);
         return NewControl;
     }
+    public ZenmevelToggle AddToggle(int Width, int Height, string LabelText)
+    {
+        return this.AddToggle(Width, Height, LabelText, null);
+    }
     public ZenmevelToggle AddToggle(int Width, int Height, string LabelText, ZenmevelToggleChangedDelegate ChangedDelegate)
     {
         ZenmevelToggle NewControl = new ZenmevelToggle();
@@ -866,6 +874,10 @@ public abstract class AbstractZenmevelWindow
         NewControl.SetHeightPerItem(Height);
         this.AddControl(NewControl, Width, Height);
         return NewControl;
+    }
+    public ZenmevelHorizontalSlider<ItemType> AddHorizontalSlider<ItemType>(int Width, int Height, int ValueDisplayWidth, IEnumerable<ItemType> Items)
+    {
+        return this.AddHorizontalSlider(Width, Height, ValueDisplayWidth, Items, null, null);
     }
     public ZenmevelHorizontalSlider<ItemType> AddHorizontalSlider<ItemType>(int Width, int Height, int ValueDisplayWidth, IEnumerable<ItemType> Items,
         ZenmevelHorizontalSliderSelectionChangedDelegate<ItemType> SelectionChangedDelegate,

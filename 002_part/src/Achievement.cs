@@ -24,7 +24,7 @@ public class Achievement {
         Achievement achievement;
         // Every value between None and AchievementQuantity gets an instance, so the enum must stay
         // contiguous, with AchievementQuantity as its last member.
-        for ( AchievementType type = AchievementType.None; type < AchievementType.AchievementQuantity; type++ ) {
+        for ( AchievementType type = AchievementType.None; type < AchievementType.Length; type++ ) {
             if ( type == AchievementType.None ) continue;
             achievement = new Achievement( type );
             Achievements[type] = achievement;
@@ -97,7 +97,7 @@ public class Achievement {
 
         // A disabled expansion gets its type name plus "*" as its name and no description, so its
         // language entries are never read.
-        if ( Status != ExpansionsStatus.Disabled ) {
+        if ( Status != ExpansionsStatus.Missing ) {
             Name = Language.CurrentAchievements.GetValue( sType );
             Description = Language.CurrentAchievements.GetValue( sType + "_Desc" );
             OrderName = Name;

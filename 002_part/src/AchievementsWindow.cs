@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ZenmevelTypes;
 
 /// <summary>
 /// Window with two tabs: the player's best result per map, sorted best first, and every displayable
@@ -80,7 +79,7 @@ public class AchievementsWindow : AbstractZenmevelWindow
 
             this.currentTab = NewTab;
             tabButtons[(int)this.currentTab].TextColor = ColorMath.Yellow;
-            tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomSkinStyle.ButtonBig];
+            tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_BUTTON_HIGHLIGHTED];
 
             HideAllTabSpecificElements();
             ZenmevelGUIManager.Instance.CloseExpandedDropdown();

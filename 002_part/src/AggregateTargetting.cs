@@ -33,7 +33,7 @@ public static class AggregateTargetting {
     /// Indexed by player number, planet number and object type. Player numbers of 10 or more and
     /// planet numbers of 200 or more fall outside the array and throw.
     /// </summary>
-    private static readonly FastForegroundObjectDump[,,] targettingLeaderListsByPlayerPlanetAndType = new FastForegroundObjectDump[MAX_PLAYER_COUNT, MAX_PLANET_COUNT, (int)ObjectType.COUNT];
+    private static readonly FastForegroundObjectDump[,,] targettingLeaderListsByPlayerPlanetAndType = new FastForegroundObjectDump[MAX_PLAYER_COUNT, MAX_PLANET_COUNT, (int)ForegroundObjectType.Length];
 
 
     public static int Debug_TargetListRequests = 0;
@@ -275,7 +275,7 @@ public static class AggregateTargetting {
     public static void PerformCleanupForClearEntireGame() {
         for (int p = 0; p < MAX_PLAYER_COUNT; p++) {
             for (int i = 0; i < MAX_PLANET_COUNT; i++) {
-                for (int t = 0; t < (int)ObjectType.COUNT; t++) {
+                for (int t = 0; t < (int)ForegroundObjectType.Length; t++) {
                     FastForegroundObjectDump list=targettingLeaderListsByPlayerPlanetAndType[p,i,t];
                     if (list!=null) {
                         list.SlowClear();

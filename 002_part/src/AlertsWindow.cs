@@ -61,7 +61,7 @@ public class AlertsWindow : AbstractZenmevelWindow
         // Every row uses the same warning label style regardless of alert kind.
         this.buttonSet.SetGetGUIStyleForItemDelegate(delegate(IncomingWaveInfo a)
         {
-            return MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomGUIStyles.WarningLabel];
+            return MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_PANEL_YELLOW];
         });
 
 
@@ -78,7 +78,7 @@ public class AlertsWindow : AbstractZenmevelWindow
     public override void PerformPreGUILogic()
     {
         if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart
-            || Game.Instance.RunStatus == RunStatus.NotInGameRightNow || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
+            || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;

@@ -64,7 +64,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow
         // Hidden in lobby, galaxy view, with no item, or behind a HUD-suppressing window unless
         // that window is the stats reference tab.
         if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart
-            || Game.Instance.RunStatus == RunStatus.NotInGameRightNow || Game.Instance.ShowGalaxyView || this.Item == null
+            || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.ShowGalaxyView || this.Item == null
             || (ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() && !InGameStatsWindow.Instance.ShouldBeDrawnNextGUIFrame))
         {
             this.ShouldBeDrawnNextGUIFrame = false;

@@ -376,9 +376,9 @@ public class Cheats
             {
                 player.IsOmnipotent = true;
                 Game.Instance.Options.UseShipCap = false;
-                // Loops every tech from UnlockSensor up to, but not including, MAX_TYPES, so it
+                // Loops every tech from UnlockSensor up to, but not including, Length, so it
                 // depends on that enum order.
-                for (TechType type = TechType.UnlockSensor; type < TechType.MAX_TYPES; type++)
+                for (TechType type = TechType.UnlockSensor; type < TechType.Length; type++)
                 {
                     player.ResearchTech(type, true);
                 }

@@ -828,4 +828,26 @@ public class ColorMath
         T.Apply();
         return new GameImage(T);
     }
+
+    /// <summary>
+    /// The shorter call shapes used when composing icons: no compression, and layering keeps the
+    /// source's partial alpha at a layer factor of zero (the factor only matters to the Lerp
+    /// types).
+    /// </summary>
+    public static Texture2D CreateTextureColorMask(Texture2D Original, Color Color)
+    {
+        return CreateTextureColorMask(Original, Color, false);
+    }
+    public static Texture2D CreateColoredTexture(int Width, int Height, Color ColorToUse)
+    {
+        return CreateColoredTexture(Width, Height, ColorToUse, false);
+    }
+    public static void LayerTextureIntoTexture(Texture2D TextureToCopyFrom, Texture2D TextureToCopyOver, TextureLayerType LayerType)
+    {
+        LayerTextureIntoTexture(TextureToCopyFrom, TextureToCopyOver, LayerType, 0f, true, false);
+    }
+    public static void LayerTextureIntoTexture(Texture2D TextureToCopyFrom, Texture2D TextureToCopyOver, TextureLayerType LayerType, float LayerFactor, bool AllowPartialAlpha, int OffsetFromLeft, int OffsetFromBottom)
+    {
+        LayerTextureIntoTexture(TextureToCopyFrom, TextureToCopyOver, LayerType, LayerFactor, AllowPartialAlpha, OffsetFromLeft, OffsetFromBottom, false);
+    }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ZenmevelTypes;
 
 /// <summary>
 /// A modal OK/Cancel dialog with a single shared instance. It blocks other input and darkens the

@@ -1,4 +1,3 @@
-using ZenmevelTypes;
 using UnityEngine;
 
 #if NETCODE
@@ -66,7 +65,7 @@ public class ConnectionStatusWindow : AbstractZenmevelWindow
     {
         Game.Instance.PlaySound("TabChange", SoundType.Interface);
         ShouldBeDrawnNextGUIFrame = false;
-        if (Game.Instance.RunStatus == RunStatus.JoiningMidGame) //Break out of joining
+        if (Game.Instance.RunStatus == RunStatus.GameStart) //Break out of joining
         {
             NetworkClientWrapper.Instance.ShutDown(false);
             AILoop.Instance.IsAIRunning = false;

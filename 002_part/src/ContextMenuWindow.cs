@@ -92,7 +92,7 @@ public class ContextMenuWindow : AbstractZenmevelWindow
             if ( Game.Instance == null
                     || Game.Instance.InLobby
                     || Game.Instance.IsExportingUnitRelativeChart
-                    || Game.Instance.RunStatus == RunStatus.NotStarted
+                    || Game.Instance.RunStatus == RunStatus.GameStart
                     || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
             {
                 this.ShouldBeDrawnNextGUIFrame = false;
@@ -205,7 +205,7 @@ public class ContextMenuWindow : AbstractZenmevelWindow
         // ships are selected.
         if ( this.ShouldBeDrawnNextGUIFrame )
             return;
-        if ( Game.Instance.RunStatus == RunStatus.NotStarted )
+        if ( Game.Instance.RunStatus == RunStatus.GameStart )
             return;
 
         if ( Game.Instance.selectedObjs != null && Game.Instance.selectedObjs.Count > 0 )
@@ -339,7 +339,7 @@ public class ContextMenuWindow : AbstractZenmevelWindow
         Game.Instance.PopupListbox.StartAddingItems( Language.MMapModes, false, null );
         // Every value from the first one up to _MAX is listed, so enum order decides the order of
         // the list.
-        for ( GalaxyDisplayMode i = GalaxyDisplayMode.Normal; i < GalaxyDisplayMode._MAX; i++ )
+        for ( GalaxyDisplayMode i = GalaxyDisplayMode.Normal; i < GalaxyDisplayMode.Length; i++ )
         {
             Game.Instance.PopupListbox.AddItem( new GameListboxItem( ListboxItemType.ChangeGalaxyDisplay,
                         i, null, Language.CurrentGalaxyDisplay.GetValue( i.ToString() ) ) );
@@ -350,7 +350,7 @@ public class ContextMenuWindow : AbstractZenmevelWindow
     public void ShowGalaxyFilterContextMenu( ZenmevelPoint WindowOpeningPoint )
     {
         Game.Instance.PopupListbox.StartAddingItems( Language.MMapFilters, false, null );
-        for ( GalaxyDisplayFilter i = GalaxyDisplayFilter.All; i < GalaxyDisplayFilter._MAX; i++ )
+        for ( GalaxyDisplayFilter i = GalaxyDisplayFilter.All; i < GalaxyDisplayFilter.Length; i++ )
         {
             Game.Instance.PopupListbox.AddItem( new GameListboxItem( ListboxItemType.ChangeGalaxyFilter,
                         i, null, Language.CurrentGalaxyDisplayFilter.GetValue( i.ToString() ) ) );
@@ -743,7 +743,7 @@ public class SpecialMoveContextMenuItemSet : ContextMenuItemSet<ContextMenuItem>
                     command.Fill( sb, ContextMenuWindow.Instance.DestinationPoint.X, ContextMenuWindow.Instance.DestinationPoint.Y,
                                                  this.IsFreeRoamingDefenderMove ? (int)FormationEndOrderStance.FreeRoamingDefender :
                                                  ( this.IsAttackMove ? (int)FormationEndOrderStance.Attack : (int)FormationEndOrderStance.FireWhileMoving ),
-                                                 this.IsQueuedMove ? 1 : 0, fleetNumber, (int)DefinedFormation.Circular );
+                                                 this.IsQueuedMove ? 1 : 0, fleetNumber, 1 );
                 }
                 else
                 {

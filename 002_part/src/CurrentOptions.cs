@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-public class CurrentOptions
+public partial class CurrentOptions
 {
     public bool ParasitesSkipShipCap;
 

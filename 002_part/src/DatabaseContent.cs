@@ -85,10 +85,6 @@ public static class DatabaseContent
         {
             BonusShipTypeDictionary[type] = true;
             MobileMilitaryShipTypes[type] = true;
-            if ( new ShipTypeData( type ).AssociatedExpansion == 0 )
-                SimpleShipTypeList.Add( type );
-            else
-                ComplexShipTypeList.Add( type );
         }
         MobileMilitaryShipTypes[ShipType.Scout] = true;
         MobileMilitaryShipTypes[ShipType.Fighter] = true;
@@ -230,10 +226,19 @@ public static class DatabaseContent
     }
 
     /// <summary>
-    /// One prototype per bonus ship type: its lowest mark.
+    /// The bonus ships split by ship choice, and one prototype per bonus ship type: its lowest mark.
     /// </summary>
     private static void UpdateBonusShipTypes()
     {
+        SimpleShipTypeList.Clear();
+        ComplexShipTypeList.Clear();
+        foreach ( ShipType type in AllBonusShipTypes )
+        {
+            if ( ShipTypeData.Dictionary[type].AssociatedExpansion == 0 )
+                SimpleShipTypeList.Add( type );
+            else
+                ComplexShipTypeList.Add( type );
+        }
         FgBonusPrototypes.Clear();
         foreach ( KeyValuePair<ForegroundObjectType, ForegroundObject> pair in FgPrototypes )
         {
@@ -271,7 +276,7 @@ public static class DatabaseContent
         CurrentOptions options = Game.Instance.Options;
         if ( !IgnoreExpansions )
         {
-            int expansion = new ShipTypeData( Type ).AssociatedExpansion;
+            int expansion = ShipTypeData.Dictionary[Type].AssociatedExpansion;
             if ( expansion > 0 && !options.EnabledExpansions.ContainsKey( expansion ) )
                 return true;
         }

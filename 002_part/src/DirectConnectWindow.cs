@@ -1,5 +1,4 @@
 #if NETCODE
-using ZenmevelTypes;
 using System;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using System;
 using System.Collections.Generic;
 
@@ -515,7 +514,7 @@ public static class
     public static void
         RenderIconGroupHealthBars(UnityRenderer R)
     {
-        if (Game.Instance.currentVis != FoWVisibilityType.GoodVisibility)
+        if (Game.Instance.currentVis != FoWVisibilityType.Normal)
         {
             return;
         }

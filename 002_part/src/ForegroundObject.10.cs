@@ -561,7 +561,7 @@ public partial class ForegroundObject {
                   Planet plan = autoRoutePlanets[i];
 
                   UnitCommand command = UnitCommand.Create(UnitCommandType.Wormhole);
-                  command.Fill(new object[] { plan.PlanetNumber, WormholeType.Adjacent, -1 });
+                  command.Fill(new object[] { plan.PlanetNumber, 0, -1 });
                   this.AddCommand(command, false, false);
                 }
               }

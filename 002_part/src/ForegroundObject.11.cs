@@ -5,7 +5,6 @@ using System;
 using System.IO;
 using Ionic.Zip;
 using System.Linq;
-using Zenmevel.Universal;
 
 public partial class ForegroundObject {
     /// <summary>
@@ -104,7 +103,7 @@ public partial class ForegroundObject {
             }
 
             //Now some customized preferences
-            if (PreferredTargetType != ObjectType.Fow)
+            if (PreferredTargetType != ForegroundObjectType.None)
             {
                 if (s1.Type == PreferredTargetType && s2.Type != PreferredTargetType) return -1;
                 if (s2.Type == PreferredTargetType && s1.Type != PreferredTargetType) return 1;
@@ -142,7 +141,7 @@ public partial class ForegroundObject {
             }
 
             //Now some customized preferences
-            if (PreferredTargetType != ObjectType.Fow)
+            if (PreferredTargetType != ForegroundObjectType.None)
             {
                 if (s1.Type == PreferredTargetType && s2.Type != PreferredTargetType) return -1;
                 if (s2.Type == PreferredTargetType && s1.Type != PreferredTargetType) return 1;
@@ -376,7 +375,7 @@ public partial class ForegroundObject {
             UnitData.PatrolsAtRandomWhenNoTargets &&
             Player != null &&
             (Player.Type == PlayerType.AI ||
-            ActionStatus != UnitActionStatus.StandardAI) &&
+            ActionStatus != ActionStatus.Normal) &&
             Mat.IsPointEmpty(DestinationPoint))
         {
             if (CurrentPlanet.CommandPosts.Count > 1)
@@ -764,8 +763,8 @@ public partial class ForegroundObject {
                         // manual.
                         if (Player != null && //so we're autonomous
                             Player.Type != PlayerType.AI &&
-                        ActionStatus == UnitActionStatus.StandardAI &&
-                        eachUnit.UnitData.PlayerAutoTargetLevel != TargetPriority.Automatic //and the target has manual set on it
+                        ActionStatus == ActionStatus.Normal &&
+                        eachUnit.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Normal //and the target has manual set on it
                         )
                         continue;
                     if (TryHitTargetWithAreaDamage(eachUnit, maxRange))
@@ -779,7 +778,7 @@ public partial class ForegroundObject {
                     // hit.
                     PerformanceThrottling.DeductFromThrottle(playerNumber, ActionThrottlingCategory.FireExplosion);
                     if (CurrentRollup != null &&
-                        UnitData.AreaOfEffectPlanetChargeStaggerType != AreaOfEffectPlanetChargeStaggerType.None)
+                        UnitData.AreaOfEffectPlanetChargeStaggerType != AreaOfEffectStaggerType.None)
                         CurrentRollup.CurrentAreaOfEffectPlanetDelay[(int)UnitData.AreaOfEffectPlanetChargeStaggerType] += UnitData.AreaOfEffectPlanetChargeTime;
 
                     SetRecharge(true); //Here we're doing the cooldown for explosion after it has launched, so the animation won't involve a cooldown

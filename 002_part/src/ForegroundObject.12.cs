@@ -302,7 +302,7 @@ public partial class ForegroundObject
             // Without full visibility, enemy units that move, ship modules, and units that
             // appeared after both their current and cold-storage planets were last scouted are not
             // hoverable, so the cursor cannot reveal unseen units.
-            if (Game.Instance.currentVis != Vis.Full_Visibility && (this.UnitData.MoveSpeed > 0 || this.UnitData.ShipType == ShipType.ShipModule || ((this.CurrentPlanet == null || this.ExistedSinceGameSecond > this.CurrentPlanet.LastScoutedGameSecond) && (this.ColdStoragePlanet == null || this.ExistedSinceGameSecond > this.ColdStoragePlanet.LastScoutedGameSecond))))
+            if (Game.Instance.currentVis != FoWVisibilityType.Normal && (this.UnitData.MoveSpeed > 0 || this.UnitData.ShipType == ShipType.ShipModule || ((this.CurrentPlanet == null || this.ExistedSinceGameSecond > this.CurrentPlanet.LastScoutedGameSecond) && (this.ColdStoragePlanet == null || this.ExistedSinceGameSecond > this.ColdStoragePlanet.LastScoutedGameSecond))))
             {
                 this.CursorIsOver = false;
                 return;
@@ -529,7 +529,7 @@ public partial class ForegroundObject
                         break;
                 }
             }
-            else if (Player.AreSameTeam(this.PlayerNumber, Game.Instance.LocalPlayerNumber) && this.ActionStatus == ActionStatus.Standard)
+            else if (Player.AreSameTeam(this.PlayerNumber, Game.Instance.LocalPlayerNumber) && this.ActionStatus == ActionStatus.Normal)
             {
                 if (!this.IsSettledAtLocation && Game.Instance.DebugOutputOn)
                 {

@@ -10,13 +10,13 @@ public partial class ForegroundObject {
 			// whether or not the HUD is on.
 			R.UseRenderScale = false;
 			//orders
-			if (Game.Instance.ActiveKeyBinds[(int)KeyBindType.ForceAllRenderingWhenHUDIsOnInDebug] || (Game.Instance.ActiveKeyBinds[(int)KeyBindType.ShowSelectedObjectQueuesInsideHUD] && this.IsSelected)) {
+			if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowAllMyShipPathLines] || (Game.Instance.ActiveKeyBinds[(int)KeyBind.WaypointMoveModifier] && this.IsSelected)) {
 				// Order lines show only for own-team units, excluding minor factions unless they
 				// are player allies, or for any unit in test mode.
 				if (((Player.AreSameTeam(this.PlayerNumber, Game.Instance.LocalPlayerNumber) && (this.ActionStatus != ActionStatus.MinorFaction || this.UnitData.MinorFactionStance == MinorFactionStance.PlayerAlly)) || Game.Instance.TestMode)) {
 					//attack move line
 					if (this.IsAttackMoving || this.IsFreeRoaming) {
-						if (this.ActionStatus == ActionStatus.Idle) {
+						if (this.ActionStatus == ActionStatus.Normal) {
 							ZenmevelPoint FromPoint = Game.Instance.PointToCursor(this.LocationCenter);
 							ZenmevelPoint ToPoint = Game.Instance.PointToCursor(this.AttackMovePoint);
 							// Points are converted to cursor space first, so the clip test runs
@@ -37,7 +37,7 @@ public partial class ForegroundObject {
 				}
 			}
 			//now with the movements queue crap
-			if (Game.Instance.ActiveKeyBinds[(int)KeyBindType.ForceAllRenderingWhenHUDIsOnInDebug] || (Game.Instance.ActiveKeyBinds[(int)KeyBindType.ShowSelectedObjectQueuesInsideHUD] && this.IsSelected)) {
+			if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowAllMyShipPathLines] || (Game.Instance.ActiveKeyBinds[(int)KeyBind.WaypointMoveModifier] && this.IsSelected)) {
 				if (this.UnitData.MoveSpeed > 0) {
 					if (((Player.AreSameTeam(this.PlayerNumber, Game.Instance.LocalPlayerNumber) && (this.ActionStatus != ActionStatus.MinorFaction || this.UnitData.MinorFactionStance == MinorFactionStance.PlayerAlly)) || Game.Instance.TestMode)) {
 						//now most movements
@@ -337,7 +337,7 @@ public partial class ForegroundObject {
 
 		if (HasCounterShot) {
 			// While the key is held, the circle is drawn at the mouse world point.
-			ZenmevelPoint DrawLocation = Game.Instance.ActiveKeyBinds[(int)KeyBindType.DisplayNonReachableMouseMoveTarget] == true ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
+			ZenmevelPoint DrawLocation = Game.Instance.ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] == true ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
 			// The scale is relative to 512, so a radius of 1024 draws at twice the image size.
 			FInt FactorOfKnown = (FInt)this.UnitData.CounterShooterRadius / (FInt)512;
 			R.DrawImageScaled(Filled ? ForegroundObject.CounterShotImage : Circle.RangeImage,
@@ -345,7 +345,7 @@ public partial class ForegroundObject {
 				this.playerColorPartTrans,
 				ShaderType.Normal, Filled ? 0 : Circle.RotationDegreesFloatNonSim, FactorOfKnown.ToFloatNonSim(), DrawFrom.CenterGameUnits);
 		} else {
-			ZenmevelPoint DrawLocation = Game.Instance.ActiveKeyBinds[(int)KeyBindType.DisplayNonReachableMouseMoveTarget] == true ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
+			ZenmevelPoint DrawLocation = Game.Instance.ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] == true ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
 			// The primary engineering range takes precedence. The secondary range is used only
 			// when the primary is 0 or less.
 			FInt FactorOfKnown = (FInt)((this.UnitData.EngineeringRange > 0) ? this.UnitData.EngineeringRange : this.UnitData.SecondaryEngineeringRange) / (FInt)512;
@@ -408,14 +408,14 @@ public partial class ForegroundObject {
 			return; //this catches the "unlimited" ones.
 		CloakingLevel Cloak = this.CloakingLevel;
 		bool SeenByHumanPlayer = Player.AreSameTeam(this.PlayerNumber, Game.Instance.LocalPlayerNumber);
-		if (Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[(int)KeyBindType.ShowFullCloakedShipRanges] == true)
+		if (Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] == true)
 			SeenByHumanPlayer = true;
 		// Fully cloaked units show their range only to their own team, or to everyone when the
 		// test-mode key is held.
 		if (Cloak == CloakingLevel.Full && !SeenByHumanPlayer)
 			return;
 		// While the key is held, the circle follows the mouse world point instead of the unit.
-		ZenmevelPoint DrawLocation = Game.Instance.ActiveKeyBinds[(int)KeyBindType.DisplayNonReachableMouseMoveTarget] == true ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
+		ZenmevelPoint DrawLocation = Game.Instance.ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] == true ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
 		ZenmevelPoint DrawLocationCursor = Game.Instance.PointToCursor(DrawLocation);
 
 		// The radius is rounded to whole screen units before being used as a dedup key, so two

@@ -49,7 +49,7 @@ public partial class ForegroundObject {
         if ( Game.Instance.GameSettings.HideShipBarsInFarZoom && R.IsFarZoom )
             return;
 
-        DrawIn barDrawIn = R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.WorldUnits;
+        DrawIn barDrawIn = R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.GameUnits;
 
         //forcefields projected by attached modules
         if ( Modules != null && Modules.Length > 0 ) {
@@ -100,7 +100,7 @@ public partial class ForegroundObject {
             // straight after so later draws are unaffected.
             if ( !R.IsFarZoom )
                 R.UseRenderScale = true;
-            R.DrawImage( ColorMath.GetHealthBarTexture( barWidth, healthTenths ), barCenter.X - ( barWidth >> 1 ), barTop, R.IsFarZoom ? DrawFrom.UpperLeftScreen : DrawFrom.UpperLeftWorld );
+            R.DrawImage( ColorMath.GetHealthBarTexture( barWidth, healthTenths ), barCenter.X - ( barWidth >> 1 ), barTop, R.IsFarZoom ? DrawFrom.UpperLeftScreen : DrawFrom.UpperLeftGameUnits );
             if ( !R.IsFarZoom )
                 R.UseRenderScale = false;
         }

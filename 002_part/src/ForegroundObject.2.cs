@@ -164,7 +164,7 @@ public partial class ForegroundObject
                     // The fields are, in order: -1, unit type, owning player, planet, x, y, -1.
                     // This follows the AIBuyShip layout also used for carrier spawns below, which
                     // pass -33 as the last field instead.
-                    gc.Fill(new object[] { -1, (int)ForegroundObjectType.AvengerCommandShip,
+                    gc.Fill(new object[] { -1, (int)ForegroundObjectType.Avenger,
                         PlayerNumber, OldPlanet.PlanetNumber, LocationCenter.X, 
                         LocationCenter.Y, -1 });
                     Game.Instance.RequestGameCommand(gc);
@@ -562,7 +562,7 @@ public partial class ForegroundObject
                             }
 
                             // A normal human-owned explosion hits only its own target or enemies
-                            // marked Deadly. This stops human explosives from killing harmless
+                            // left at the Normal auto-target level. This stops human explosives from killing harmless
                             // units nearby. AI and minor faction explosions hit everything in
                             // range.
                             if (
@@ -572,7 +572,7 @@ public partial class ForegroundObject
                                 &&
                                 ActionStatus == ActionStatus.Normal
                                 &&
-                                fgLoopTarget.UnitData.PlayerAutoTargetLevel != AutoTargetLevel.Deadly
+                                fgLoopTarget.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Normal
                                 )
                             {
                                 continue;
@@ -723,7 +723,7 @@ public partial class ForegroundObject
                                 &&
                                 ActionStatus == ActionStatus.Normal
                                 &&
-                                fgLoopTarget.UnitData.PlayerAutoTargetLevel != AutoTargetLevel.Deadly
+                                fgLoopTarget.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Normal
                                 )
                             {
                                 continue;
@@ -971,7 +971,7 @@ public partial class ForegroundObject
             if (PlayerNumber != Game.Instance.LocalPlayerNumber)
             {
                 if (!Player.AreSameTeam(PlayerNumber, Game.Instance.LocalPlayerNumber) || Player == null ||
-                    (Player.Type != PlayerType.Human && !Player.GalaxySettings.AllowTeamControlOfShips))
+                    (Player.Type != PlayerType.Player && !Player.GalaxySettings.AllowTeamControlOfShips))
                 {
                     return false;
                 }

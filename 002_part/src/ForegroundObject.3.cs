@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 public partial class ForegroundObject
 {
@@ -432,8 +431,8 @@ public partial class ForegroundObject
             return;
 
         ForegroundUnitType FGUT = Player.UnitTypes[PType];
-        // Only types the player has marked DoNotAutoTarget can become the preferred target type.
-        if ( FGUT.PlayerAutoTargetLevel != TargetLevel.DoNotAutoTarget )
+        // Only types whose auto-target level is None can become the preferred target type.
+        if ( FGUT.PlayerAutoTargetLevel != PlayerAutoTargetLevel.None )
             return;
 
         PreferredTargetType = PType;

@@ -111,7 +111,7 @@ public partial class ForegroundObject {
         }
 
         // Fold outs for capped units
-        if (UnitData.FoldsOutIntoOneOfThesePerExtraPlayerOnceCaptured != ShipType.Null && this.Player != null
+        if (UnitData.FoldsOutIntoOneOfThesePerExtraPlayerOnceCaptured != ForegroundObjectType.None && this.Player != null
             && this.Player.Type != PlayerType.AI && RecalculateFull && gameSecondLastCheckedFoldouts + 10 <= Game.Instance.GameSecond) {
             // Runs for human-owned capturables on a full pass, at most once every 10 game seconds.
             // The timestamp is set after the call, so the next check cannot happen before second
@@ -121,7 +121,7 @@ public partial class ForegroundObject {
         }
 
         // enable build queue if applies
-        if (ActionStatus == ActionStatus.None && IsBuyQueueEnabled == false && UnitData.CanPauseProduction == false && IsSelfBuilding == false) {
+        if (ActionStatus == ActionStatus.Normal && IsBuyQueueEnabled == false && UnitData.CanPauseProduction == false && IsSelfBuilding == false) {
             // Units without a real build queue, or with no buy categories, have their queue
             // switched on automatically. Units that can pause production are left for the player
             // to switch on.
@@ -273,7 +273,7 @@ public partial class ForegroundObject {
             }
 
             // far away human ship move speed cap to prevent locks
-            if (this.Player != null && this.Player.Type == PlayerType.Player && this.ActionStatus == ActionStatus.None) {
+            if (this.Player != null && this.Player.Type == PlayerType.Player && this.ActionStatus == ActionStatus.Normal) {
                 // Human ships sitting idle far from the map origin are slowed in steps: beyond
                 // 80000 to 16, beyond 100000 to 8, beyond 160000 to 1. These clamps run after the
                 // boost cap and are not undone by any later step.
@@ -298,7 +298,7 @@ public partial class ForegroundObject {
         }
 
         // This unit creates another unit inside it
-        if (UnitData.AutoCreatesInside != ShipType.Null && LastRebuildGameSecond < Game.Instance.GameSecond && IsBuyQueueEnabled == true) {
+        if (UnitData.AutoCreatesInside != ForegroundObjectType.None && LastRebuildGameSecond < Game.Instance.GameSecond && IsBuyQueueEnabled == true) {
             LastRebuildGameSecond = Game.Instance.GameSecond;
             if (this.InternalBuildPoints < UnitData.AutoCreateAtBuildPointCount) {
                 this.InternalBuildPoints++;
@@ -402,7 +402,7 @@ public partial class ForegroundObject {
             }
 
             // determine of const ship can take action
-            if (Player != null && Player.Type != PlayerType.AI && Player.HasHadResourceEvent && ActionStatus == ActionStatus.None) {
+            if (Player != null && Player.Type != PlayerType.AI && Player.HasHadResourceEvent && ActionStatus == ActionStatus.Normal) {
                 // Energy is considered negative only below -30000. Units flagged as unaffected
                 // clear the flag even then.
                 if (this.Player.NetEnergy < -30000) {
@@ -438,7 +438,7 @@ public partial class ForegroundObject {
             if (CurrentRollup != null) {
                 // Units with any non-None action status, such as minor factions, always count as
                 // supplied.
-                if (ActionStatus != ActionStatus.None) {
+                if (ActionStatus != ActionStatus.Normal) {
                     this.HasSupply = true;
                 } else if (UnitData.RequiresSupply == true) {
                     this.HasSupply = CurrentRollup.PlanetHasSupply;
@@ -637,7 +637,7 @@ public partial class ForegroundObject {
             }
 
             // Earn scouting bonus
-            if (CurrentPlanet != null && this.Player.Type != PlayerType.AI && this.ActionStatus == ActionStatus.None) {
+            if (CurrentPlanet != null && this.Player.Type != PlayerType.AI && this.ActionStatus == ActionStatus.Normal) {
                 // The intel sound plays only the first time a planet is scouted, when its stored
                 // time is still negative.
                 if (UnitData.IsScout) {
@@ -652,7 +652,7 @@ public partial class ForegroundObject {
             }
 
             // Units that transform at full health
-            if (UnitData.BecomesAtFullHealth != ForegroundObjectType.Null && this.Health >= UnitData.MaxHealth && this.Player != null) {
+            if (UnitData.BecomesAtFullHealth != ForegroundObjectType.None && this.Health >= UnitData.MaxHealth && this.Player != null) {
                 // Human players cannot transform into a type whose energy use exceeds net energy.
                 // AI units transform only when their data allows automatic construction
                 // assistance.
@@ -890,7 +890,7 @@ public partial class ForegroundObject {
 
                         List<ForegroundObject> filld = CurrentRollup.EnemyMilitary;
                         foreach (ForegroundObject fff in filld) {
-                            if (fff.AIBehaviorType != AIBehaviorType.Null) {
+                            if (fff.AIBehaviorType != AIBehaviorType.None) {
                                 fff.AIBehaviorType = AIBehaviorType.Normal;
                                 fff.ClearCommands(true, false, false);
                                 fff.SetObjectToKill(this, true, "rhc", true);

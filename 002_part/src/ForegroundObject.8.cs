@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.ExternalVis;
 using UnityEngine;
 
 //wild mathematical craziness is happening inside this file, as it turns out
@@ -193,7 +189,7 @@ public partial class ForegroundObject
                 }
             }
 
-            if ( this.UnitData.SelfAttritionIfNotNearThisType != ForegroundObjectType.Nothing )
+            if ( this.UnitData.SelfAttritionIfNotNearThisType != ForegroundObjectType.None )
             {
 
                 // Self-attrition applies only when no preventer of the named type is present in
@@ -1152,7 +1148,7 @@ public partial class ForegroundObject
                             {
                                 this.ClearCommandsOfType( UnitCommandType.Wormhole );
                                 movingTowardsWormholeAndWaitingPointIsClear = false;
-                                if ( this.Player != null && this.Player.Type == PlayerType.AI && this.ActionStatus == ActionStatus.Nothing &&
+                                if ( this.Player != null && this.Player.Type == PlayerType.AI && this.ActionStatus == ActionStatus.Normal &&
                                      this.ObjectToKill == null &&
                                      this.CurrentRollup.EnemyBlackHoleMachines[0].UnitData.GetAttackPowerAgainstThis( this, 0 ) > 0 )
                                 {

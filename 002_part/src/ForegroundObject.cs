@@ -496,7 +496,7 @@ public partial class ForegroundObject
                 this.Health < this.UnitData.MaxHealth || //if it's damaged, always move it
                 this.EngineDamage > 0 ||
                 this.Player == null || this.Player.Type != PlayerType.AI ||
-                this.ToBeRemoved || this.IsSelfBuilding || this.ActionStatus != ActionStatus.None ||
+                this.ToBeRemoved || this.IsSelfBuilding || this.ActionStatus != ActionStatus.Normal ||
                 this.RechargeSeconds > 0 || this.ParalysisSeconds > 0 ||
                 !Mat.IsPointEmpty(this.DestinationPoint) || (this.CurrentCommands != null && this.CurrentCommands.Count > 0))
                 return false;

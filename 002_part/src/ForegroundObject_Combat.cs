@@ -1,4 +1,4 @@
-using System;using Zenmevel.Universal;using Zenmevel.Common;
+using System;
 public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
 {
     // Runs at most once per game second. A second call in the same second returns at once.

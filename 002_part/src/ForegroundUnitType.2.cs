@@ -344,7 +344,7 @@ public partial class ForegroundUnitType {
         }
         // Names and descriptions load only when the expansion is not unavailable. Otherwise they
         // keep their defaults, and BuyText still falls back to the type name below.
-        if (expStatus != ExpansionsStatus.Unavailable) {
+        if (expStatus != ExpansionsStatus.Missing) {
             TypeName = Language.CurrentShips.GetValue(LoadedNameType + "_Full");
             ShortName = Language.CurrentShips.GetValue(LoadedNameType + "_Short");
             StoreDescription = Language.CurrentShips.GetValue(LoadedDescriptionType + "_Desc");
@@ -1319,7 +1319,7 @@ public partial class ForegroundUnitType {
             AlwaysPrefersStarships;
         // A hull type given in settings is kept. The listed ship types fill it in, and any turret
         // always ends as Turret, overriding the table.
-        if (HullType == HullType.Undefined) {
+        if (HullType == HullType.None) {
             switch ((ShipType)ShipType) {
                 case global::ShipType.Lazer_Gatling:
                 case global::ShipType.Deflector:
@@ -1475,7 +1475,7 @@ public partial class ForegroundUnitType {
             if (IsTurret) {
                 HullType = HullType.Turret;
             }
-            if (HullType == HullType.Undefined) {
+            if (HullType == HullType.None) {
                 Debug.Log("No Armor Type Defined For " + Type);
             }
         }

@@ -107,7 +107,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow {
     
     public override void PerformPreGUILogic () {
         if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || 
-             Game.Instance.RunStatus == RunStatus.NULL || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() ||
+             Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() ||
              !Game.Instance.ShowGalaxyView ) {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;
@@ -115,7 +115,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow {
         this.ShouldBeDrawnNextGUIFrame = true;
         // An active find request takes over the palette; clearing it falls back to the default
         // tab.
-        if ( Game.Instance.FindShipType != null && Game.Instance.FindShipType.Type != ForegroundObjectType.NULL ) {
+        if ( Game.Instance.FindShipType != null && Game.Instance.FindShipType.Type != ForegroundObjectType.None ) {
             if ( currentTab != GalaxyViewHelperWindowTab.Find ) {
                 this.SwitchToTab( GalaxyViewHelperWindowTab.Find, false );
             }
@@ -132,7 +132,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow {
             this.galaxyDisplayButton.SetText ( Language.CurrentGalaxyDisplay.GetValue ( Game.Instance.GalaxyDisplay.ToString() ) );
             this.galaxyFilterButton.SetText ( Language.CurrentGalaxyDisplayFilter.GetValue ( Game.Instance.GalaxyFilter.ToString() ) );
         } else if ( currentTab == GalaxyViewHelperWindowTab.Find ) {
-            if ( Game.Instance.FindShipType != null && Game.Instance.FindShipType.Type != ForegroundObjectType.NULL ) {
+            if ( Game.Instance.FindShipType != null && Game.Instance.FindShipType.Type != ForegroundObjectType.None ) {
                 this.findLabel.SetText ( Language.Current.GetValue ( "GalaxyMapHelperWindow_Finding" ) + " " + Game.Instance.FindShipType.ShortName );
             } else {
                 this.findLabel.SetText ( string.Empty );

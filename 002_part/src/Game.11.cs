@@ -736,7 +736,7 @@ public partial class Game
                     receivingPlayer.IsTrialPlayer = Convert.ToBoolean(receivedata[3]);
                     break;
                 case NetworkMessageType.S_PingServer:
-                    NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.C_Ping, string.Empty, FromPlayerNumber);
+                    NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.C_PingResponse, string.Empty, FromPlayerNumber);
                     break;
                 case NetworkMessageType.S_ReportPause:
                     NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_ReportPause, Message);
@@ -745,7 +745,7 @@ public partial class Game
                     ServerNextGameSpeedOffset += Convert.ToInt32(Message);
                     break;
                 case NetworkMessageType.S_RequestNetworkChange:
-                    NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_NetworkChange, Message);
+                    NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_SetNetworkChange, Message);
                     break;
                 case NetworkMessageType.S_RequestFullSync:
                     //Send all the stuff the player or observer needs to catch up.
@@ -763,7 +763,7 @@ public partial class Game
                     break;
 
                 case NetworkMessageType.S_LobbyPlayerConnecting:
-                    NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, NetworkMessageType.C_LobbyConnectionAccepted,
+                    NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, NetworkMessageType.C_LobbyVersionCheck,
                         GameVersion + "|" + (LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame ? string.Empty : CurrentOptions.GetStringFromEnabledExpansions(Options.EnabledExpansions)), ConnectionIndex);
                     string[] datareceived = Message.Split('|');
                     AssignNumberToPlayer(ConnectionIndex, datareceived[0], Convert.ToBoolean(datareceived[1]),

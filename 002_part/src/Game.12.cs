@@ -53,19 +53,19 @@ public partial class Game {
         if (ToPlayer >= 0) {
             // These map and options messages go through the server wrapper only, so only the host
             // should call them.
-            NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.S_LobbyMapUpdate, NumberPlanets + "|" + MapSeed + 
+            NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.C_LobbyMapUpdate, NumberPlanets + "|" + MapSeed + 
                 "|" + IsFirst + "|" + ((int)MapStyle), ToPlayer);
         } else {
-            NetworkServerWrapper.Instance.SendGlobalMessage(false, NetworkMessageType.S_LobbyMapUpdate, NumberPlanets + "|" + MapSeed +
+            NetworkServerWrapper.Instance.SendGlobalMessage(false, NetworkMessageType.C_LobbyMapUpdate, NumberPlanets + "|" + MapSeed +
                 "|" + IsFirst + "|" + ((int)MapStyle));
         }
 
     }
     public void SendLobbyGameOptionsUpdate(int ToPlayer) {
         if (ToPlayer >= 0) {
-            NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.S_LobbyOptionsUpdate, this.Options.CreateStateString(), ToPlayer);
+            NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.C_LobbyGameOptionsUpdate, this.Options.CreateStateString(), ToPlayer);
         } else {
-            NetworkServerWrapper.Instance.SendGlobalMessage(false, NetworkMessageType.S_LobbyOptionsUpdate, this.Options.CreateStateString());
+            NetworkServerWrapper.Instance.SendGlobalMessage(false, NetworkMessageType.C_LobbyGameOptionsUpdate, this.Options.CreateStateString());
         }
     }
     public void AddLobbyMessage(string Message, bool SendToAllPlayers) {
@@ -96,7 +96,7 @@ public partial class Game {
     }
     public void KickPlayer(int PlayerNumber) {
         if (IsGameHost) {
-            NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.S_LobbyKickPlayer, String.Empty, PlayerNumber);
+            NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.C_ForceDisconnect, String.Empty, PlayerNumber);
             Player p = players[PlayerNumber];
             // The slot is reset after the kick message is sent, and the emptied slot is then
             // broadcast to everyone.
@@ -147,7 +147,7 @@ public partial class Game {
     /// </summary>
     public void SendPlanetControlChangeNotice(int PlanetNumber, int ControllingPlayer) {
         if (!IsGameHost) return;
-        NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.S_PlanetControlChangeNotice, PlanetNumber.ToString() + "|" + ControllingPlayer.ToString());
+        NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_LobbyPlanetControlChange, PlanetNumber.ToString() + "|" + ControllingPlayer.ToString());
     }
 
     /// <summary>

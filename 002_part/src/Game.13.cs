@@ -185,7 +185,7 @@ public partial class Game{
 					// them.
 					Options.CalculateNonSerializedMembers();
 
-					NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.StartingGame, string.Empty);
+					NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_GameBeingGeneratedByHost, string.Empty);
 					CurrentMultiStageProcessMessage = Language.Current.GetValue("MultiStage_StartGameFromLobby_2");
 					break;
 				//----------------------
@@ -535,7 +535,7 @@ public partial class Game{
 							continue;
 						// PlayerHomePlanet is used directly as an index into players.
 						Player pl = Game.Instance.players[planet.PlayerHomePlanet];
-						if (planet.StartingBonusShipType != ShipType.Empty)
+						if (planet.StartingBonusShipType != ShipType.None)
 						{
 							pl.UnlockBonusShipType(planet.StartingBonusShipType);
 						}
@@ -547,7 +547,7 @@ public partial class Game{
 							{
 								StartGameFromLobby_mapRandom.Next();
 							}
-							if (Game.TestAIType != ShipType.Empty)
+							if (Game.TestAIType != ShipType.None)
 							{
 								pl.UnlockBonusShipType(Game.TestAIType);
 							}

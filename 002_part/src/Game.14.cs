@@ -69,30 +69,30 @@ public partial class Game {
     if ( ShowDialogs )
       ConnectionStatusWindow.Instance.SetStatus( ( IsForSave ? Language.Current.GetValue( "LoadingGame9x" ) : Language.Current.GetValue( "LoadingGame9a" ) ) + Language.Current.GetValue( "LoadingGame9b" ) );
 
-    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_GlobalRandomSeed, Configuration.RandomSeedBase.ToString() );
-    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_IndividualOptions, Options.CreateStateString() );
+    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_ClearEntireGame, Configuration.RandomSeedBase.ToString() );
+    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncOptions, Options.CreateStateString() );
     foreach ( string PlayerString in playerStrings ) {
-      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_PlayerData, PlayerString );
+      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncPlayer, PlayerString );
     }
     foreach ( string PlanetString in planetStrings ) {
-      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_PlanetData, PlanetString );
+      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncPlanet, PlanetString );
     }
     foreach ( string journalString in journalStrings ) {
-      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_JournalEntry, journalString );
+      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncJournalEntry, journalString );
     }
-    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_GlobalForegroundObjectsStart, compressedGlobal );
-    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_GlobalIntegers, MainInfoString );
+    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncForegroundObjects, compressedGlobal );
+    NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncComplete, MainInfoString );
     if ( SendBeginFromLobby )
-      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_BeginRequest, "" );
+      NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_BeginGameFromLobby, "" );
     NetworkServerWrapper.Instance.LogGlobalMessagesInsteadOfSending = false;
 
     if ( !IsForSave ) {
       string compressed = NetworkServerWrapper.Instance.GlobalMessageLog.ToString();
       compressed = Compressor.CompressStringBig( compressed, Ionic.Zlib.CompressionLevel.BestCompression );
       if ( JustForPlayerNumber < 0 )
-        NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_BatchLargeStatesStart, compressed.Length.ToString() );
+        NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_PreSync, compressed.Length.ToString() );
       else
-        NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.S_BatchLargeStatesStart, compressed.Length.ToString(), JustForPlayerNumber );
+        NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.C_PreSync, compressed.Length.ToString(), JustForPlayerNumber );
 
       int batchSize = 1;
       switch ( this.GameSettings.NetworkSyncSize ) {
@@ -107,9 +107,9 @@ public partial class Game {
         case NetworkSyncSize.NOver800: batchSize = compressed.Length / 800; if ( batchSize < 800 ) batchSize = 800; break;
       }
       if ( JustForPlayerNumber < 0 )
-        NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_BatchLargeStatesPieceBetter, compressed, batchSize );
+        NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_FullSync, compressed, batchSize );
       else
-        NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.S_BatchLargeStatesPieceBetter, compressed, JustForPlayerNumber, batchSize );
+        NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.C_FullSync, compressed, JustForPlayerNumber, batchSize );
     }
     System.GC.Collect();
     ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame = false;

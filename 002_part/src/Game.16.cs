@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using AI2;
 using System.Threading;
 using UnityEngine;
 

@@ -56,7 +56,7 @@ public partial class Game {
                 this.currentVis = FoWVisibilityType.Normal;
             }
             // Closing on fade-out always forces the planet view.
-            if ( this.RunStatus == RunStatus.CloseOnFadeOut && ShowGalaxyView ) ShowGalaxyView = false;
+            if ( this.RunStatus == RunStatus.GameStart && ShowGalaxyView ) ShowGalaxyView = false;
             #endregion
 
             #region Layout foreground
@@ -105,7 +105,7 @@ public partial class Game {
                         // Outside placement mode, ranges are drawn for selected units only, or
                         // also for hovered units when the always key is up.
                         if ( !isShipPlacemntMode ) {
-                            if ( ActiveKeyBinds[(int)KeyBindActions.RenderAttackRangeAlways] ) {
+                            if ( ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] ) {
                                 if ( !fg.IsSelected )
                                     continue;
                             } else {
@@ -168,8 +168,8 @@ public partial class Game {
                 }
                 #endregion
                 #region Render resources
-                bool hideWormholeNamesToggled = ActiveKeyBinds[ (int)KeyBindActions.RenderWormholeNamesOnScreen ];
-                bool suppressWormholesGlobally = ActiveKeyBinds[ (int)KeyBindActions.RenderWormholeNamesOnScreen ];
+                bool hideWormholeNamesToggled = ActiveKeyBinds[ (int)KeyBind.ShowWormholesOnTopOfShips ];
+                bool suppressWormholesGlobally = ActiveKeyBinds[ (int)KeyBind.ShowWormholesOnTopOfShips ];
                 // AlwaysDisplayWormholeNamesTopmost inverts the meaning of the held key for the
                 // name overlay.
                 if ( this.GameSettings.AlwaysDisplayWormholeNamesTopmost )
@@ -294,7 +294,7 @@ public partial class Game {
                         fg = null;
                         for ( int i = 0; i < fgList.Count; i++ ) {
                             fg = fgList[i];
-                            if ( ActiveKeyBinds[ (int)KeyBindActions.RenderAttackRangeAlways ] ) {
+                            if ( ActiveKeyBinds[ (int)KeyBind.DisplayShowRangesAtCursor ] ) {
                                 if ( !fg.IsSelected
                                     && ( fg.ParentShip == null || !fg.ParentShip.IsSelected ) )
                                     continue;
@@ -367,7 +367,7 @@ public partial class Game {
                                         // Off-screen units are still kept when far movement
                                         // projections are on, the unit has a destination (X of 0
                                         // or more), and it is on the player's team.
-                                        if ( !ActiveKeyBinds[ (int)KeyBindActions.RenderFarMovementProjections ]
+                                        if ( !ActiveKeyBinds[ (int)KeyBind.ShowAllMyShipPathLines ]
                                             || fg.DestinationPoint.X < 0
                                             || !Player.AreSameTeam( fg.PlayerNumber, LocalPlayerNumber ) )
                                             continue;
@@ -452,7 +452,7 @@ public partial class Game {
                                 } else {
                                     ZenmevelRectangle bounds = fg.CalculateDisplayBounds();
                                     if ( bounds.Right < ViewportX || bounds.Bottom < ViewportY || bounds.X > xPlus || bounds.Y > yPlus ) {
-                                        if ( !ActiveKeyBinds[ (int)KeyBindActions.RenderMovementProjections ]
+                                        if ( !ActiveKeyBinds[ (int)KeyBind.ShowAllMyShipPathLines ]
                                             || fg.DestinationPoint.X < 0
                                             || !Player.AreSameTeam( fg.PlayerNumber, LocalPlayerNumber ) )
                                             continue;
@@ -682,7 +682,7 @@ public partial class Game {
             #endregion
                 #region Flares
                 // Flares are hidden while the flare-toward-cursor key is held.
-                if ( this.CurrentPlanet.Flares.Count > 0 && !ActiveKeyBinds[ (int)KeyBindActions.FlareTowardCursorIsDown ] ) {
+                if ( this.CurrentPlanet.Flares.Count > 0 && !ActiveKeyBinds[ (int)KeyBind.HideAllShipTextPopups ] ) {
                     ApplyNoZoomTransform();
                     foreach ( Flare flare in this.CurrentPlanet.Flares ) {
                         if ( !Player.AreSameTeam( flare.FromPlayer, LocalPlayerNumber ) ) continue;//only show flares to allies
@@ -1088,7 +1088,7 @@ public partial class Game {
                 // Every consecutive pair on the path must be linked and visible to humans.
                 // Otherwise the whole path is skipped, so that no route leaks through a hidden or
                 // toggled link.
-                if ( HoverPlanetPath.Count > 0 && !ActiveKeyBinds[ (int)KeyBindActions.HoverPlanetPathTowardCursorIsDown ] && inputMode != InputMode.FindShips ) {
+                if ( HoverPlanetPath.Count > 0 && !ActiveKeyBinds[ (int)KeyBind.ShowAllMyShipPathLines ] && inputMode != InputMode.FindShips ) {
                     //this is more complex than it would seem at first, because the links may not actually always work because of toggles
                     Planet prevPlanet = null;
                     bool allOKToRender = true;
@@ -1113,7 +1113,7 @@ public partial class Game {
                     }
                 } else if ( HoverPlanet != null ) {
                     if ( HoverPlanet == CurrentPlanet
-                        || ActiveKeyBinds[ (int)KeyBindActions.HoverPlanetPathTowardCursorIsDown ]
+                        || ActiveKeyBinds[ (int)KeyBind.ShowAllMyShipPathLines ]
                         || inputMode == InputMode.FindShips ) {
                         foreach ( Planet subPlanet in HoverPlanet.LinkedPlanets ) {
                             if ( HoverPlanet.HumansCanSeeLinkTo( subPlanet ) ) {
@@ -1126,7 +1126,7 @@ public partial class Game {
                 #endregion
                 #region Selected path planet
                 // Route lines are shown only while the path key is held and something is selected.
-                if ( ActiveKeyBinds[ (int)KeyBindActions.HoverPlanetPathTowardCursorIsDown ] && selectedObjs.Count > 0 ) {
+                if ( ActiveKeyBinds[ (int)KeyBind.ShowAllMyShipPathLines ] && selectedObjs.Count > 0 ) {
                     if ( lastPlanetPaths == null )
                         lastPlanetPaths = new Dictionary<Planet, List<Planet>>();
                     // Paths are rebuilt at most once per game second while running. When the game
@@ -1196,7 +1196,7 @@ public partial class Game {
                 #region overlaid planet names
                 renderer.UseDiffuseOffset = false;
                 // AlwaysShowPlanetNames inverts the key, so holding it hides the names instead.
-                bool toggledNameRender = ActiveKeyBinds[ (int)KeyBindActions.RenderPlanetNamesWithAdjacency ];
+                bool toggledNameRender = ActiveKeyBinds[ (int)KeyBind.ShowAllPlanetNames ];
                 if ( this.GameSettings.AlwaysShowPlanetNames )
                     toggledNameRender = !toggledNameRender;
                 // Names are drawn when the popup list exists and is empty, or when names are
@@ -1346,7 +1346,7 @@ public partial class Game {
             renderer.UseDiffuseOffset = false;
             ApplyNoZoomTransform();
 
-            if ( this.RunStatus != RunStatus.CloseOnFadeOut ) {
+            if ( this.RunStatus != RunStatus.GameStart ) {
                 #region In-game messages and details window
                 int defaultLastMessageOffset = 60;
                 if ( MessagesWindow.Instance.ShouldBeDrawnNextGUIFrame ) {
@@ -1514,9 +1514,9 @@ public partial class Game {
                     GiveButton.IsEnabled = CanGive;
                     UnloadButton.IsEnabled = CanUnload;
 
-                    GiveButton.Type = GiveButton.IsEnabled ? GameButtonType.Give : GameButtonType.X;
-                    ProductionPlayPauseButton.Type = ProductionPlayPauseButton.IsEnabled ? GameButtonType.ProductionPlay : GameButtonType.X;
-                    UnloadButton.Type = UnloadButton.IsEnabled ? GameButtonType.Unload : GameButtonType.X;
+                    GiveButton.Type = GiveButton.IsEnabled ? GameButtonType.Give : GameButtonType.None;
+                    ProductionPlayPauseButton.Type = ProductionPlayPauseButton.IsEnabled ? GameButtonType.ProductionPlayPause : GameButtonType.None;
+                    UnloadButton.Type = UnloadButton.IsEnabled ? GameButtonType.Unload : GameButtonType.None;
                     #region Ship placement label
                     if ( IsHUDEnabled ) {
                         bool removeInstead = false;
@@ -1672,7 +1672,7 @@ public partial class Game {
                 // frame until it reaches 0.
                 CurrentPlanet.WhiteoutAmount--;
             } 
-            if ( this.RunStatus != RunStatus.CloseOnFadeOut && resourceDisplay != null )
+            if ( this.RunStatus != RunStatus.GameStart && resourceDisplay != null )
                 this.resourceDisplay.RenderMouseOver( renderer );
             
             #endregion

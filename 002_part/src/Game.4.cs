@@ -152,8 +152,8 @@ public partial class Game
             }
             else
             {
-                MusicType desiredType = MusicType.InGame;
-                if ( this.RunStatus == RunStatus.Title )
+                MusicType desiredType = MusicType.Ingame;
+                if ( this.RunStatus == RunStatus.GameStart )
                     desiredType = MusicType.Title;
 
                 if ( this.currentMusic != null )
@@ -242,7 +242,7 @@ public partial class Game
         else
             UpdateProgress.Instance.ShouldBeDrawnNextGUIFrame = false;
 
-        if ( Instance.RunStatus == RunStatus.Title )
+        if ( Instance.RunStatus == RunStatus.GameStart )
             if ( !ZenmevelGUIManager.Instance.GetHasOpenWindow( true, true, true ) )
             {
             }
@@ -310,7 +310,7 @@ public partial class Game
         this.RunStatus = Status;
         // Entering or leaving the title screen resets the input mode and clears the selection
         // rectangle, using -1 in every field as "none".
-        if ( OldStatus == RunStatus.Title || Status == RunStatus.Title )
+        if ( OldStatus == RunStatus.GameStart || Status == RunStatus.GameStart )
         {
             this.InputMode = InputMode.Normal;
             this.SelectionRectangle = ZenmevelRectangle.Create( -1, -1, -1, -1 );
@@ -318,7 +318,7 @@ public partial class Game
 
         switch ( this.RunStatus )
         {
-            case RunStatus.Title:
+            case RunStatus.GameStart:
                 if ( ShowWindows )
                 {
                     // The upper bound of Next is exclusive, so the style falls in 1 to 14000000

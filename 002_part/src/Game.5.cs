@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ZenmevelTypes;
-using ZenmevelTypesAtAGlance;
 using UnityEngine;
-using ZenmevelNetworking;
-using ZenmevelNetworking.NetworkData;
 using System.IO;
 using Ionic.Zip;
 using System.Diagnostics;
 using System.Xml.Serialization;
-using ZenmevelNetworkingServer;
 
 
 public partial class Game
@@ -479,7 +474,7 @@ public partial class Game
                             // It runs only while the last placement mode was not flagged red.
                             case InputMode.ShipPlacement:
                                 //see if special ship placement mode is on
-                                if ( ShipPlacementConstructionTemplate == DefaultSinglePlacementConstructionTemplate && !GameSettings.DisableHoldShiftToMultiPlace && IsMouseDownLeftOnEmpty && ActiveKeyBinds[(int)KeyAction.ShipPlacementQuickMode] && !LastShipPlacementModeRed )
+                                if ( ShipPlacementConstructionTemplate == DefaultSinglePlacementConstructionTemplate && !GameSettings.DisableHoldShiftToMultiPlace && IsMouseDownLeftOnEmpty && ActiveKeyBinds[(int)KeyBind.Shift] && !LastShipPlacementModeRed )
                                 {
                                     TimeSpan timeSinceLast = DateTime.Now - LastShipPlacementModeTime;
                                     if ( timeSinceLast.TotalMilliseconds > 300 )
@@ -489,7 +484,7 @@ public partial class Game
                                         // with QuickMode2, otherwise 10 with QuickMode3, otherwise
                                         // 1. The last argument of the command marks a batch of
                                         // more than one.
-                                        int count = ( ActiveKeyBinds[(int)KeyAction.ShipPlacementQuickMode2] ? 5 : ( this.ActiveKeyBinds[(int)KeyAction.ShipPlacementQuickMode3] ? 10 : 1 ) );
+                                        int count = ( ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 : ( this.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? 10 : 1 ) );
                                         for ( int i = 0; i < count; i++ )
                                         {
                                             GameCommand command = GameCommand.Create( GameCommandType.PlaceNewShip, false );
@@ -501,7 +496,7 @@ public partial class Game
 
                                         // Once the quick-mode key is released, placement ends and
                                         // the default template is cleared to None.
-                                        if ( !ActiveKeyBinds[(int)KeyAction.ShipPlacementQuickMode] )
+                                        if ( !ActiveKeyBinds[(int)KeyBind.Shift] )
                                         {
                                             InputMode = InputMode.Normal;
                                             DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem = ForegroundObjectType.None;
@@ -947,7 +942,7 @@ public partial class Game
                                                 if ( this.IsGameHost )
                                                 {
                                                     GameCommand c = GameCommand.Create( GameCommandType.AICreateBarracks, true );
-                                                    c.Fill( -1, (int)AIUpdateMode.AIRequestCreateBarracks, playerNumber, planet.PlanetNumber, point.X, point.Y, b );
+                                                    c.Fill( -1, (int)barracksType, playerNumber, planet.PlanetNumber, point.X, point.Y, b );
                                                     AILoop.Instance.RequestCommand( c );
                                                 }
                                             }
@@ -1259,7 +1254,7 @@ public partial class Game
                                                          fgObject.UnitData.AutoCreatesShipsOfThisTechLevelForHybridHives != 0 ) //hybrid hive
                                                         SpecialAISubroutineLogic.ProcessSpawnerMainThreadLogic( fgObject );
 
-                                                    if ( fgObject.SubroutineType != SpecialAISubroutineType.Normal )
+                                                    if ( fgObject.SubroutineType != AISubroutineType.None )
                                                         SpecialAISubroutineLogic.ProcessSubroutineAvatarMainThreadLogic( fgObject );
 
                                                     if ( fgObject.UnitData.AbstractedAutoFactoryBuildPointsPerShip > 0 )
@@ -1403,7 +1398,7 @@ public partial class Game
                                 {
                                     if ( IsFindByShipShipType )
                                     {
-                                        if ( FindShipShipType != ShipType.Unknown && fgObject.PlayerNumber == LocalPlayerNumber && fgObject.UnitData.ShipType == FindShipShipType )
+                                        if ( FindShipShipType != ShipType.None && fgObject.PlayerNumber == LocalPlayerNumber && fgObject.UnitData.ShipType == FindShipShipType )
                                             planet.FindCount++;
                                     }
                                     else if ( FindShipType != null && fgObject.PlayerNumber == LocalPlayerNumber && fgObject.Type == FindShipType.Type )
@@ -1415,7 +1410,7 @@ public partial class Game
                                         {
                                             if ( IsFindByShipShipType )
                                             {
-                                                if ( FindShipShipType != ShipType.Unknown && checkDude.PlayerNumber == LocalPlayerNumber && checkDude.UnitData.ShipType == FindShipShipType )
+                                                if ( FindShipShipType != ShipType.None && checkDude.PlayerNumber == LocalPlayerNumber && checkDude.UnitData.ShipType == FindShipShipType )
                                                     planet.TransportFindCount++;
                                             }
                                             else if ( FindShipType != null && checkDude.PlayerNumber == LocalPlayerNumber && checkDude.Type == FindShipType.Type )
@@ -1743,7 +1738,7 @@ public partial class Game
                                                                 tempNextTurnDataBuffer.Add( AddedNetworkCycles );
                                                                 string toSendToClient = tempNextTurnDataBuffer.ToString();
 
-                                                                NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.NextTurnData, toSendToClient );
+                                                                NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_TurnTimer, toSendToClient );
 
                                                                 int totalScores = 0;
                                                                 int totalHumans = 0;

@@ -55,7 +55,7 @@ public partial class Game
         {
             Planet planet = planets[planetIndex];
 
-            if (Options.FowType == FOWType.RevealAll)
+            if (Options.FowType == FogOfWarType.None)
                 planet.LastScoutedGameSecond = Instance.GameSecond;
 
             // While a unit relative chart is being exported, every planet counts as near an AI
@@ -147,14 +147,14 @@ public partial class Game
                 InputBindings.ActiveInputContexts[i] = false;
             }
             //always on, for the window context
-            InputBindings.ActiveInputContexts[(int)InputContext.Window] = true;
+            InputBindings.ActiveInputContexts[(int)InputContext.AnyTime] = true;
 
-            if (Instance.RunStatus != RunStatus.Off)
+            if (Instance.RunStatus != RunStatus.GameStart)
             {
                 InputBindings.ActiveInputContexts[(int)InputContext.InGame] = true;
-                InputBindings.ActiveInputContexts[(int)InputContext.GalaxyMap] = ShowGalaxyView;
-                InputBindings.ActiveInputContexts[(int)InputContext.SolarSystem] = !ShowGalaxyView && CurrentPlanet != null;
-                InputBindings.ActiveInputContexts[(int)InputContext.ShipOrdersButtons] = selectedObjs.Count > 0;
+                InputBindings.ActiveInputContexts[(int)InputContext.GalaxyView] = ShowGalaxyView;
+                InputBindings.ActiveInputContexts[(int)InputContext.PlanetView] = !ShowGalaxyView && CurrentPlanet != null;
+                InputBindings.ActiveInputContexts[(int)InputContext.WithSelection] = selectedObjs.Count > 0;
                 // The context menu's own context is enabled only while the menu will be drawn on
                 // the next GUI frame.
                 if (ContextMenuWindow.Instance.ShouldBeDrawnNextGUIFrame)

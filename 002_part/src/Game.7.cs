@@ -26,7 +26,7 @@ public partial class Game
         // Only binds marked AnyTime get past a menu, a blocked input check or a run status other
         // than Running or Paused. Every other bind is dropped here before its press time is
         // recorded.
-        if (this.GameSettings.Bindings.Bindings[Bind].InputContext != BindContext.AnyTime)
+        if (this.GameSettings.Bindings.Bindings[Bind].InputContext != InputContext.AnyTime)
         {
             if ((!this.CanDoFullInputCheck || this.IsMenuShowing) || (this.RunStatus != RunStatus.Running && this.RunStatus != RunStatus.Paused))
             {
@@ -277,7 +277,7 @@ public partial class Game
             case KeyBind.ControlGroup_9:
                 // Control groups need a current planet and do nothing while loading. Modifier slot
                 // 23 turns the whole bind off.
-                if (this.CurrentPlanet == null || this.RunStatus == RunStatus.Loading) { break; }
+                if (this.CurrentPlanet == null || this.RunStatus == RunStatus.GameStart) { break; }
                 if (Game.ActiveKeyBinds[23]) { break; }
                 // The group index comes from the enum name, so the names must stay "ControlGroup_"
                 // followed by one digit 0 to 9, matching the ControlGroups index.
@@ -1088,7 +1088,7 @@ public partial class Game
                         // wormholes counts as military here. The later passes use the same test
                         // without the readiness and ownership checks.
                         if (f.PlayerNumber == this.LocalPlayerNumber
-                            && f.ActionStatus == ActionStatus.Ready
+                            && f.ActionStatus == ActionStatus.Normal
                             && f.UnitData.AttackPower > 0
                             && f.UnitData.MoveSpeed > 0
                             && !f.UnitData.IsScoutForListings
@@ -1247,7 +1247,7 @@ public partial class Game
                         StringBuilder buffer = new StringBuilder();
                         foreach (ForegroundObject f in list)
                         {
-                            if (!f.IsSelected || !f.UnitData.CanScrap || !f.CanBeSelected || f.ActionStatus != ActionStatus.Ready)
+                            if (!f.IsSelected || !f.UnitData.CanScrap || !f.CanBeSelected || f.ActionStatus != ActionStatus.Normal)
                                 continue;
 
                             // Units marked so cannot be scrapped on a planet held by a non-allied
@@ -1258,7 +1258,7 @@ public partial class Game
                                 continue;
 
                             // This repeats the guard above, so it is always true here.
-                            if (f.IsSelected && f.UnitData.CanScrap && f.CanBeSelected && f.ActionStatus == ActionStatus.Ready)
+                            if (f.IsSelected && f.UnitData.CanScrap && f.CanBeSelected && f.ActionStatus == ActionStatus.Normal)
                             {
                                 if (buffer.Length > 0)
                                     buffer.Append(",");

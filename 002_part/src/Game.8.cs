@@ -6,7 +6,7 @@ using UnityEngine;
 public partial class Game {
    //Sets the flag to draw context menu to false so that it closes when nothing is being hovered
    public void CheckForContextMenuAutoClose() {
-      if ( this.ActiveKeyBinds[(int)KeyBind.ContextMenuAutoHide] == false )
+      if ( this.ActiveKeyBinds[(int)KeyBind.SuppressContextMenuAutoClose] == false )
          ContextMenuWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
    }
 
@@ -153,7 +153,7 @@ public partial class Game {
 
       this.CheckZoom();
 
-      if ( this.ActiveKeyBinds[(int)KeyBind.FindShips] )
+      if ( this.ActiveKeyBinds[(int)KeyBind.CenterOnSelection_UKB1] )
          this.SetViewportCenteredOnSelectedUnits();
 
       this.MouseScroll();
@@ -164,7 +164,7 @@ public partial class Game {
          return;
       if ( !this.GameSettings.AllowEdgePanning )
          return;
-      if ( this.RunStatus == RunStatus.Menu )
+      if ( this.RunStatus == RunStatus.GameStart )
          return;
       // Pan distance scales with the frame's real elapsed time and shrinks as zoom grows, so the
       // world-space speed stays even on screen; for example, a base speed of 600 at 0.05 seconds
@@ -173,10 +173,10 @@ public partial class Game {
       // With the reverse setting, holding the speed key gives the base speed and releasing it
       // doubles it; otherwise holding the key doubles the speed.
       if ( this.GameSettings.ReversePanSpeed ) {
-         if ( !this.ActiveKeyBinds[(int)KeyBind.ShiftSpeed] )
+         if ( !this.ActiveKeyBinds[(int)KeyBind.Shift] )
             scroll *= 2;
       } else {
-         if ( this.ActiveKeyBinds[(int)KeyBind.ShiftSpeed] )
+         if ( this.ActiveKeyBinds[(int)KeyBind.Shift] )
             scroll *= 2;
       }
       int x = this.ViewportCenterX;
@@ -207,13 +207,13 @@ public partial class Game {
       // only for a left press in the planet view.
       if ( ClickType == ClickType.Left )
          this.IsMouseDownLeftOnEmpty = true;
-      if ( this.RunStatus == RunStatus.Menu )
+      if ( this.RunStatus == RunStatus.GameStart )
          return;
       // This is cleared before any branch can set it, so only a skip requested by this same press
       // can suppress the matching mouse-up.
       this.SkipNextMouseUp = false;
 
-      if ( this.ActiveKeyBinds[(int)KeyBind.ShowMenu] && ClickType == ClickType.Right ) {
+      if ( this.ActiveKeyBinds[(int)KeyBind.OpenDefaultContextMenuWhenHeldWithRightClick] && ClickType == ClickType.Right ) {
          ContextMenuWindow.Instance.ShowDefaultIfAny( ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X,
                                                       ZenmevelMouseInput.NonGUIInstance.ScreenPoint.Y, false );
          return;
@@ -259,14 +259,14 @@ public partial class Game {
                // layout view and one of the layout keys is held. A left click there replaces every
                // normal planet action for that click.
                if ( Game.Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer == Game.Instance.LocalPlayerNumber ) {
-                  if ( this.ActiveKeyBinds[(int)KeyBind.AlternateGalaxyLayoutViewButtonBinding] ||
-                        this.ActiveKeyBinds[(int)KeyBind.AlternateGalaxyLayoutViewButtonBinding2] ) {
+                  if ( this.ActiveKeyBinds[(int)KeyBind.Alt] ||
+                        this.ActiveKeyBinds[(int)KeyBind.Shift] ) {
                      switch ( ClickType ) {
                         case ClickType.Left:
                            isAlternateGalaxyViewInProgress = true;
-                           if ( this.ActiveKeyBinds[(int)KeyBind.AlternateGalaxyLayoutViewButtonBinding] )
+                           if ( this.ActiveKeyBinds[(int)KeyBind.Alt] )
                               planet.DisplayOnly_AlternateLayoutOperation_PullInChains();
-                           if ( this.ActiveKeyBinds[(int)KeyBind.AlternateGalaxyLayoutViewButtonBinding2] )
+                           if ( this.ActiveKeyBinds[(int)KeyBind.Shift] )
                               Game.Instance.PlanetCurrentlyBeingDragged = planet;
                            break;
                      }
@@ -293,7 +293,7 @@ public partial class Game {
                         GameCommand command = GameCommand.Create( GameCommandType.SetPlanetPriority, false );
                         command.Fill( new object[] { Game.Instance.LocalPlayerNumber, priority, planet.PlanetNumber } );
                         this.RequestGameCommand( command );
-                        if ( !this.ActiveKeyBinds[(int)KeyBind.ModalSecondary] )
+                        if ( !this.ActiveKeyBinds[(int)KeyBind.Shift] )
                            this.InputMode = InputMode.Normal;
                         break;
                      case InputMode.PlanetNotes:
@@ -312,7 +312,7 @@ public partial class Game {
                            int SOME_ZENMEVEL_NUMBER = 600000;
                            command.Fill( new object[] { Game.Instance.LocalPlayerNumber, SOME_ZENMEVEL_NUMBER, SOME_ZENMEVEL_NUMBER, planet.PlanetNumber, } );
                            this.RequestGameCommand( command );
-                           if ( !this.ActiveKeyBinds[(int)KeyBind.ModalSecondary] )
+                           if ( !this.ActiveKeyBinds[(int)KeyBind.Shift] )
                               this.InputMode = InputMode.Normal;
                         } else {
                            this.InputMode = InputMode.Normal;
@@ -329,7 +329,7 @@ public partial class Game {
                               // Holding the primary modal key sends 2 and holding the tertiary key
                               // sends 1; otherwise 0 is sent. The primary key wins when both are
                               // held.
-                              int production = this.ActiveKeyBinds[(int)KeyBind.ModalPrimary] ? 2 : this.ActiveKeyBinds[(int)KeyBind.ModalTertiary] ? 1 : 0;
+                              int production = this.ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : this.ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0;
 
                               foreach ( Planet other in planets ) {
                                  if ( other.FindCount <= 0 || !other.IsFindSelected )
@@ -375,7 +375,7 @@ public partial class Game {
                                  List<ForegroundObject> units;
                                  string waypoints = string.Empty;
                                  GameCommand command2;
-                                 int production = this.ActiveKeyBinds[(int)KeyBind.ModalPrimary] ? 2 : this.ActiveKeyBinds[(int)KeyBind.ModalTertiary] ? 1 : 0;
+                                 int production = this.ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : this.ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0;
 
                                  foreach ( Planet other in planets ) {
                                     if ( other.FindCount <= 0 || !other.IsFindSelected )
@@ -451,7 +451,7 @@ public partial class Game {
                Planet wormholeTarget = null;
                // Wormholes are only hit-tested while the link key is held. A left click travels
                // only over links humans can see, but it always ends the click handling.
-               if ( this.ActiveKeyBinds[(int)KeyBind.WormholeLinks] ) {
+               if ( this.ActiveKeyBinds[(int)KeyBind.GoThroughWormhole] ) {
                   #region Wormholes
                   OtherObject wormhole;
                   for ( int i = 0; i < this.CurrentPlanet.FgWormholes.Count; i++ ) {
@@ -531,7 +531,7 @@ public partial class Game {
                      } else if ( UnitFound ) {
                         this.SendAttackCommand( ZenmevelMouseInput.NonGUIInstance.WorldPoint );
                      } else {
-                        if ( !this.ActiveKeyBinds[(int)KeyBind.AttackMove] )
+                        if ( !this.ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] )
                            this.SendMoveCommand( ZenmevelMouseInput.NonGUIInstance.WorldPoint, playerShip );
                      }
                   }
@@ -562,7 +562,7 @@ public partial class Game {
                               objectIsSelectedOriginally = unit2.IsSelected;
                               // Holding the clear key turns this into deselection. The sound plays
                               // only when a unit's state actually changed.
-                              unit2.IsSelected = !this.ActiveKeyBinds[(int)KeyBind.ClearOtherSelections];
+                              unit2.IsSelected = !this.ActiveKeyBinds[(int)KeyBind.Alt];
                               if ( objectIsSelectedOriginally != unit2.IsSelected ) {
                                  this.PlaySoundIfNotPlaying( "SelectUnits", SoundType.Interface );
                               }
@@ -589,7 +589,7 @@ public partial class Game {
                      GameCommand command = GameCommand.Create( GameCommandType.CreateFlare, false );
                      command.Fill( new object[] { Game.Instance.LocalPlayerNumber, ZenmevelMouseInput.NonGUIInstance.WorldPoint.X, ZenmevelMouseInput.NonGUIInstance.WorldPoint.Y, this.CurrentPlanet.PlanetNumber } );
                      this.RequestGameCommand( command );
-                     if ( !this.ActiveKeyBinds[(int)KeyBind.ModalSecondary] )
+                     if ( !this.ActiveKeyBinds[(int)KeyBind.Shift] )
                         this.InputMode = InputMode.Normal;
                   }
                } else {
@@ -655,7 +655,7 @@ public partial class Game {
          this.PlanetCurrentlyBeingDragged = null;
       }
 
-      if ( this.RunStatus == RunStatus.Menu || IsUILess )
+      if ( this.RunStatus == RunStatus.GameStart || IsUILess )
          return;
       
       if ( this.SkipNextMouseUp ) {
@@ -708,7 +708,7 @@ public partial class Game {
                      }
                      // With the clear key, a drag deselects every unit it hits, but a point click
                      // deselects only the first unit it hits.
-                     if ( this.ActiveKeyBinds[(int)KeyBind.ClearOtherSelections] ) {
+                     if ( this.ActiveKeyBinds[(int)KeyBind.Alt] ) {
                         if ( unit.IsSelected ) {
                            if ( !isPoint || !hasShiftUnselected ) {
                               if ( intercepts ) {
@@ -717,7 +717,7 @@ public partial class Game {
                               }
                            }
                         }
-                     } else if ( this.ActiveKeyBinds[(int)KeyBind.ModalSecondary] ) {
+                     } else if ( this.ActiveKeyBinds[(int)KeyBind.Shift] ) {
                         // With the add key, a drag adds every unit it hits, but a point click adds
                         // only while nothing is newly selected yet.
                         if ( intercepts && !unit.IsSelected ) {
@@ -745,8 +745,8 @@ public partial class Game {
                      // A plain point click keeps only the unit nearest the cursor. Ties keep the
                      // unit met first.
                      if ( allSelectedObjs.Count > 0 ) {
-                        if ( !ActiveKeyBinds[(int)KeyBind.ModalSecondary] &&
-                              !ActiveKeyBinds[(int)KeyBind.ClearOtherSelections] ) {
+                        if ( !ActiveKeyBinds[(int)KeyBind.Shift] &&
+                              !ActiveKeyBinds[(int)KeyBind.Alt] ) {
                            ForegroundObject closest = null;
                            int closestDistance = -1;
                            int dist;
@@ -803,7 +803,7 @@ public partial class Game {
                      } else {
                         // The x5 key wins over the x10 key, and the default is one ship. Every
                         // copy is sent at the same world point.
-                        int spawnCount = ActiveKeyBinds[(int)KeyBind.SpawnUnitsX5] ? 5 : ActiveKeyBinds[(int)KeyBind.SpawnUnitsX10] ? 10 : 1;
+                        int spawnCount = ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 : ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? 10 : 1;
                         for ( int i = 0; i < spawnCount; i++ ) {
                            GameCommand command = GameCommand.Create( GameCommandType.PlaceNewShip, false );
                            command.Fill( new object[] { -1, this.buildingObject != null ? this.buildingObject.FGObjectNumber : -1, (int)Game.Instance.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem, this.relatedPlayer, this.CurrentPlanet.PlanetNumber, ZenmevelMouseInput.NonGUIInstance.WorldPoint.X, ZenmevelMouseInput.NonGUIInstance.WorldPoint.Y, 0, ( spawnCount > 1 ? 1 : 0 ) } );
@@ -815,7 +815,7 @@ public partial class Game {
                      this.LastShipPlacementModeTime = DateTime.Now.AddMinutes( -5 );
                      // Placement continues while the secondary modal key is held; otherwise the
                      // mode and the default template are reset.
-                     if ( !this.ActiveKeyBinds[(int)KeyBind.ModalSecondary] ) {
+                     if ( !this.ActiveKeyBinds[(int)KeyBind.Shift] ) {
                         this.InputMode = InputMode.Normal;
                         Game.Instance.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem = ForegroundObjectType.None;
                         Game.Instance.ShipPlacementConstructionTemplate = Game.Instance.DefaultSinglePlacementConstructionTemplate;
@@ -844,18 +844,18 @@ public partial class Game {
       //Level selection
       bool[] Allowed = new bool[6];
       bool IsTrue = false;
-      if ( this.ActiveKeyBinds[(int)KeyBind.DisableAllShipTypes] ) {
-         if ( this.ActiveKeyBinds[(int)KeyBind.DisableBasicShips] || this.ActiveKeyBinds[(int)KeyBind.DisableElites] || this.ActiveKeyBinds[(int)KeyBind.DisableEpics] || this.ActiveKeyBinds[(int)KeyBind.DisableTitans] || this.ActiveKeyBinds[(int)KeyBind.DisableColossus] || this.ActiveKeyBinds[(int)KeyBind.DisableBeyondTitan] ) {
+      if ( this.ActiveKeyBinds[(int)KeyBind.ActivateSelectionFilter_UKB1] ) {
+         if ( this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel0_UKB1] || this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel1_UKB1] || this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel2_UKB1] || this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel3_UKB1] || this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel4_UKB1] || this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel5_UKB1] ) {
             IsTrue = true;
             for ( int i = 0; i < Allowed.Length; i++ ) {
                Allowed[i] = true;
             }
-            if ( this.ActiveKeyBinds[(int)KeyBind.DisableBasicShips] ) Allowed[0] = false;
-            if ( this.ActiveKeyBinds[(int)KeyBind.DisableElites] ) Allowed[1] = false;
-            if ( this.ActiveKeyBinds[(int)KeyBind.DisableEpics] ) Allowed[2] = false;
-            if ( this.ActiveKeyBinds[(int)KeyBind.DisableTitans] ) Allowed[3] = false;
-            if ( this.ActiveKeyBinds[(int)KeyBind.DisableColossus] ) Allowed[4] = false;
-            if ( this.ActiveKeyBinds[(int)KeyBind.DisableBeyondTitan] ) Allowed[5] = false;
+            if ( this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel0_UKB1] ) Allowed[0] = false;
+            if ( this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel1_UKB1] ) Allowed[1] = false;
+            if ( this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel2_UKB1] ) Allowed[2] = false;
+            if ( this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel3_UKB1] ) Allowed[3] = false;
+            if ( this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel4_UKB1] ) Allowed[4] = false;
+            if ( this.ActiveKeyBinds[(int)KeyBind.FilterMarkLevel5_UKB1] ) Allowed[5] = false;
          }
       }
       if ( IsTrue ) {
@@ -868,11 +868,11 @@ public partial class Game {
       }
 
       //Engine Damage seleciton
-      if ( this.ActiveKeyBinds[(int)KeyBind.DisableAllShipTypes] && this.ActiveKeyBinds[(int)KeyBind.DisableEngine] ) {
+      if ( this.ActiveKeyBinds[(int)KeyBind.ActivateSelectionFilter_UKB1] && this.ActiveKeyBinds[(int)KeyBind.FilterHasEngineDamage_UKB1] ) {
          foreach ( ForegroundObject unit in NewlySelected ) {
-            // With ShowEngine, engine-damaged units are dropped; without it, only engine-damaged
+            // With the reverse filter key, engine-damaged units are dropped; without it, only engine-damaged
             // units remain.
-            if ( this.ActiveKeyBinds[(int)KeyBind.ShowEngine] ) {
+            if ( this.ActiveKeyBinds[(int)KeyBind.ReverseEngineDamageFilter_UKB1] ) {
                if ( unit.EngineDamage > 0 )
                   unit.IsSelected = false;
             } else {
@@ -884,12 +884,12 @@ public partial class Game {
 
       //Health Selection
       FInt ShipHealthCutoff = Mat.Zero;
-      if ( this.ActiveKeyBinds[(int)KeyBind.DisableAllShipTypes] ) {
+      if ( this.ActiveKeyBinds[(int)KeyBind.ActivateSelectionFilter_UKB1] ) {
          // Badly damaged keeps units at or below a third of their health and wins over the
          // lite-damaged key, which keeps units at or below two thirds. For example, 500 of 1000
          // health is 0.5, which passes at 0.666 but not at 0.333.
-         if ( this.ActiveKeyBinds[(int)KeyBind.DisableBadlyDamaged] ) ShipHealthCutoff = FInt.FromParts( 0, 333 );
-         else if ( this.ActiveKeyBinds[(int)KeyBind.DisableLiteDamaged] ) ShipHealthCutoff = FInt.FromParts( 0, 666 );
+         if ( this.ActiveKeyBinds[(int)KeyBind.FilterLessThanThirdHealth_UKB1] ) ShipHealthCutoff = FInt.FromParts( 0, 333 );
+         else if ( this.ActiveKeyBinds[(int)KeyBind.FilterLessThanTwoThirdsHealth_UKB1] ) ShipHealthCutoff = FInt.FromParts( 0, 666 );
       }
       if ( ShipHealthCutoff > Mat.Zero ) {
          foreach ( ForegroundObject unit in NewlySelected ) {
@@ -899,7 +899,7 @@ public partial class Game {
       }
 
       //Hysterically Pretty Photo Mode
-      if ( ActiveKeyBinds[(int)KeyBind.StillPhotoMode] ) {
+      if ( ActiveKeyBinds[(int)KeyBind.SkipMilitaryRelatedExclusionWithDragSelection] ) {
          TryFilterToMilitary = false;
       }
       // A health filter or photo mode turns off the military filter.

@@ -42,7 +42,7 @@ public partial class Game
 
         // The lobby hover check above still runs when the game is not running. Everything below
         // needs a running game with a UI.
-        if (RunStatus == RunStatus.NotRunning || IsUILess)
+        if (RunStatus == RunStatus.GameStart || IsUILess)
             return;
 
         if (ShowGalaxyView)
@@ -51,7 +51,7 @@ public partial class Game
             // and the galaxy-view key is held.
             if (Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer == Instance.LocalPlayerNumber)
                 if (Instance.PlanetCurrentlyBeingDragged != null)
-                    if (ActiveKeyBinds[(int)KeyBind.GalaxyViewMode])
+                    if (ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale])
                         Instance.PlanetCurrentlyBeingDragged.DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelMouseInput.NonGUIInstance.ScreenPoint);
         }
         else
@@ -91,7 +91,7 @@ public partial class Game
                 if (lastMiddleDragPoint != ZenmevelMouseInput.NonGUIInstance.ScreenPoint
                     && lastMiddleDragPoint.X != -1000)
                 {
-                    if (!ActiveKeyBinds[(int)KeyBind.GalaxyViewMode])   //we only scroll if the galaxy view mode is not down... otherwise we scroll over on the minimap
+                    if (!ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale])   //we only scroll if the galaxy view mode is not down... otherwise we scroll over on the minimap
                     {
                         int moveX = ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X - lastMiddleDragPoint.X;
                         int moveY = ZenmevelMouseInput.NonGUIInstance.ScreenPoint.Y - lastMiddleDragPoint.Y;
@@ -228,12 +228,12 @@ public partial class Game
         // is doubled when the key is not held.
         if (GameSettings.ReverseZoomSpeed)
         {
-            if (!ActiveKeyBinds[(int)KeyBind.GalaxyViewMode])
+            if (!ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale])
                 Ticks = Ticks * 2;
         }
         else
         {
-            if (ActiveKeyBinds[(int)KeyBind.GalaxyViewMode])
+            if (ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale])
                 Ticks = Ticks * 2;
         }
         // A higher index means a smaller zoom value, so zooming out adds ticks.
@@ -299,12 +299,12 @@ public partial class Game
         int Speed = (FInt.CreateFromDoubleNonSim(400f * Instance.RealDeltaTime) / Zoom).IntValue;
         if (GameSettings.ReversePanSpeed)
         {
-            if (!ActiveKeyBinds[(int)KeyBind.GalaxyViewMode])
+            if (!ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale])
                 Speed = Speed * 2;
         }
         else
         {
-            if (ActiveKeyBinds[(int)KeyBind.GalaxyViewMode])
+            if (ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale])
                 Speed = Speed * 2;
         }
         int newCenterX = ViewportCenterX;
@@ -574,7 +574,7 @@ public partial class Game
                     continue;
                 if (unitType.AttackPower <= 0)
                     continue;
-                if (unitType.MinorFactionStance != MinorFactionStance.PartOfGame)
+                if (unitType.MinorFactionStance != MinorFactionStance.NeverAMinorFaction)
                     continue;
                 admissable.Add(unitType);
             }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Collections.Generic;
-using ZenmevelTools;
 using System.Diagnostics;
 
 public partial class Game

@@ -1060,7 +1060,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     // harvesters, or a harvester for the exo-shield. Other types match no case and
                     // send nothing. The command fields are: -1, the first selected object's number
                     // or -1, unit type, player, planet, X, Y, 1 and 0.
-                    if (purchaseType.CanAutoPlaceAtPlanet && Game.Instance.CurrentPlanet != null && Game.Instance.ActiveKeyBinds[(int)KeyBindType.AutoPlace])
+                    if (purchaseType.CanAutoPlaceAtPlanet && Game.Instance.CurrentPlanet != null && Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_AutoPlaceUnitsAtPlanet])
                     {
                         List<ForegroundObject> fgObjs = null;
                         List<OtherObject> otherObjs = null;
@@ -1112,10 +1112,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 }
                 else
                 {
-                    // Queue step size: 5 with AddFive held, 10 with AddTen held (the value of
+                    // Queue step size: 5 with Build5 held, 10 with Build10 held (the value of
                     // OmniColumns), otherwise 1. Right-click negates it, so the same button adds
                     // to or removes from the queue.
-                    int Amount = Game.Instance.ActiveKeyBinds[(int)KeyBindType.AddFive] ? 5 : (Game.Instance.ActiveKeyBinds[(int)KeyBindType.AddTen] ? OmniColumns : 1);
+                    int Amount = Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 : (Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? OmniColumns : 1);
 
                     if (!IsLeftClick)
                         Amount *= -1;
@@ -1164,7 +1164,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         GameCommand cmd = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
                         // AdjustBuyQueue fields are: object number, type, signed amount, a fourth
                         // value (0 here) and template index. The BuyQueueItemDisplay branch sends
-                        // amount 0 and uses the fourth value for its AddAllType step.
+                        // amount 0 and uses the fourth value for its Alt step.
                         cmd.Fill(new object[] { obj.FGObjectNumber, (int)purchaseType.Type, Amount, (int)0, TemplateIndex });
                         Game.Instance.RequestGameCommand(cmd);
                     }
@@ -1296,10 +1296,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (!addedShip)
                         continue;
 
-                    // With AddAllType held, the amount sent is 0 and the fourth field carries +1
+                    // With Alt held, the amount sent is 0 and the fourth field carries +1
                     // on left-click or -1 on right-click. Otherwise the same 1, 5 or 10 step as
                     // BuyType is sent in the amount field.
-                    if (Game.Instance.ActiveKeyBinds[(int)KeyBindType.AddAllType])
+                    if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt])
                     {
                         GameCommand cmd = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
                         cmd.Fill(new object[] { obj.FGObjectNumber, (int)desiredType, (int)0, IsLeftClick ? 1 : -1, desiredTemplateIndex });
@@ -1307,7 +1307,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     }
                     else
                     {
-                        int Amount = Game.Instance.ActiveKeyBinds[(int)KeyBindType.AddFive] ? 5 : (Game.Instance.ActiveKeyBinds[(int)KeyBindType.AddTen] ? OmniColumns : 1);
+                        int Amount = Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 : (Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? OmniColumns : 1);
 
                         if (!IsLeftClick)                        
                             Amount *= -1;
@@ -1434,7 +1434,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 }
                 else
                 {
-                    ContextMenuWindow.Instance.Show((int)AnchorDirection.BottomLeft, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), SpecialUnloadContextMenuItemSet.Instance, true);
+                    ContextMenuWindow.Instance.Show(5, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), SpecialUnloadContextMenuItemSet.Instance, true);
                 }
                 break;
             case GameButtonType.OpenStatsWindow:
@@ -1451,7 +1451,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (!Game.Instance.ShowGalaxyView && !MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen)
                     {
                         if (!ContextMenuWindow.Instance.ShouldBeDrawnNextGUIFrame || ContextMenuWindow.Instance.Menu != MapButtonContextMenuItemSet.Instance)
-                            ContextMenuWindow.Instance.Show((int)AnchorDirection.BottomLeft, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), MapButtonContextMenuItemSet.Instance, true);
+                            ContextMenuWindow.Instance.Show(5, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), MapButtonContextMenuItemSet.Instance, true);
                     }
                     else
                     {

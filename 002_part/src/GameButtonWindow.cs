@@ -66,7 +66,7 @@ public class GameButtonWindow : AbstractZenmevelWindow {
     public override void PerformPreGUILogic () {
         //do we actually want to draw this frame?
         if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || 
-             Game.Instance.RunStatus == RunStatus.NULL || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() ||
+             Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() ||
              ( Game.Instance.ShowGalaxyView && this.GameButtonCategory != GameButtonCategory.Global ) ) {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;

@@ -1040,7 +1040,7 @@ public class GameCommand
         if (remains == null || rebuilder == null || remains.CurrentPlanet == null)
             return;
         ForegroundObjectType rebuiltType = remains.UnitData.BecomesAtFullHealth;
-        if (rebuiltType == ForegroundObjectType.None || rebuiltType == ForegroundObjectType.Null)
+        if (rebuiltType == ForegroundObjectType.None || rebuiltType == ForegroundObjectType.None)
             return;
         ForegroundObject rebuilt = Game.Instance.AddFgObject(this.GetInt(0), remains.LocationCenter.X, remains.LocationCenter.Y, remains.CurrentPlanet, rebuiltType,
             rebuilder.PlayerNumber, false, false, false, false, true, true, true, ActionStatus.Normal, null, -1, false);
@@ -1079,7 +1079,7 @@ public class GameCommand
         if (unit == null || unit.CurrentPlanet == null || unit.ToBeRemoved)
             return;
         ForegroundObjectType newType = unit.UnitData.BecomesAtFullHealth;
-        if (newType == ForegroundObjectType.Null || newType == ForegroundObjectType.None)
+        if (newType == ForegroundObjectType.None || newType == ForegroundObjectType.None)
             return;
         ForegroundObject result = Game.Instance.AddFgObject(this.GetInt(0), unit.LocationCenter.X, unit.LocationCenter.Y, unit.CurrentPlanet, newType,
             unit.PlayerNumber, false, false, false, false, true, true, true, unit.ActionStatus, null, -1, false);

@@ -130,4 +130,11 @@ public class GameListbox
     {
 
     }
+    /// <summary>
+    /// Shows the list at the given point, without snapping it to the global button row.
+    /// </summary>
+    public void EndAddingItems(ZenmevelPoint PopupPosition)
+    {
+        EndAddingItems(PopupPosition, false);
+    }
 }

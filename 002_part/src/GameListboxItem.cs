@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.HotM.External;
 
 public class GameListboxItem
 {
@@ -41,9 +39,9 @@ public class GameListboxItem
 			//just go to the ship
 			case ListboxItemType.GotoShip:
 				ForegroundObject o = (ForegroundObject)this.RelatedObject;
-				// With ModifierB held, a click toggles the build queue instead of jumping, and it
+				// With the select-all modifier held, a click toggles the build queue instead of jumping, and it
 				// returns false so the list stays open for further toggles.
-				if (Game.Instance.ActiveKeyBinds[ (int)KeyBindStandardCommand.ModifierB ])
+				if (Game.Instance.ActiveKeyBinds[ (int)KeyBind.SelectionModifier_SelectAll ])
 				{
 					// Units with no build queue, no pausable production and no self-building have
 					// nothing to toggle, so the click falls through to the break and the list
@@ -109,12 +107,12 @@ public class GameListboxItem
 				ForegroundObjectType newSelectionType = (ForegroundObjectType)(int)this.RelatedObject;
 				ForegroundUnitType newSelectionUnitType = DatabaseContent.UnitTypes[newSelectionType];
 				// A left click keeps only the chosen type selected, or the chosen ship type when
-				// ModifierB is held and the unit type is known; any other click deselects the
+				// the select-all modifier is held and the unit type is known; any other click deselects the
 				// chosen type. Nothing is ever added to the selection here.
 				Game.Instance.CurrentPlanet.FgPlayerUnits.ForEach(delegate(ForegroundObject obj ) {
 					if ( IsLeftClick )
 					{
-						if ( Game.Instance.ActiveKeyBinds[(int)KeyBindStandardCommand.ModifierB] && newSelectionUnitType != null )
+						if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll] && newSelectionUnitType != null )
 						{
 							//check shiptypes instead
 							if ( obj.IsSelected && obj.UnitData.ShipType != newSelectionUnitType.ShipType )
@@ -132,7 +130,7 @@ public class GameListboxItem
 							obj.IsSelected = false;
 					}
 				} );
-				if ( Game.Instance.ActiveKeyBinds[(int)KeyBindStandardCommand.ModifierB] )
+				if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll] )
 				{
 					//if they control+clicked a ship type, make sure to
 					//close the ship type list behind it, as well

@@ -347,7 +347,7 @@ public class GameSmallButton : IGameButton {
 				// The loop adds one entry per MiniMapDisplayMode from Normal up to, but not
 				// including, COUNT. This relies on COUNT being the last member and on the modes
 				// being consecutive from Normal.
-				for ( MiniMapDisplayMode i = MiniMapDisplayMode.Normal; i < MiniMapDisplayMode.COUNT; i++ )
+				for ( MiniMapDisplayMode i = MiniMapDisplayMode.Normal; i < MiniMapDisplayMode.Length; i++ )
 					Game.Instance.PopupListbox.AddItem( new GameListboxItem( ListboxItemType.ChangeMinimapDisplay, i, this, Language.CurrentMinimapDisplay.GetValue( i.ToString() ) ) );
 				// RecalculateBounds must run before the position is worked out, because the
 				// placement reads the listbox's own Width and Height.

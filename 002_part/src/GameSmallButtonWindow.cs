@@ -25,7 +25,7 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
 	{
 		// Each button cell is 23 by 23 pixels, so the set's height must stay 23 times the number
 		// of buttons for the scrollbar to remain hidden.
-		buttonSet = AddButtonSet(23, 600, 23, null, HandleButtonClick, GetContentForButton, true);
+		buttonSet = AddButtonSet<GameSmallButton>(23, 600, 23, null, HandleButtonClick, GetContentForButton, true);
 		buttonSet.AlwaysShowScrollbar = false;
 		buttonSet.NeverShowScrollbar = true;
 		buttonSet.SetHeightPerItem(23);
@@ -42,7 +42,7 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
 	{
 		// Hidden in the lobby, during chart export, before a run starts, under HUD-suppressing
 		// windows, and whenever the galaxy view is not showing.
-		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.None || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || !Game.Instance.ShowGalaxyView)
+		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || !Game.Instance.ShowGalaxyView)
 		{
 			base.ShouldBeDrawnNextGUIFrame = false;
 		}
@@ -117,7 +117,7 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
 			// The mouse button index is cast to ClickType; only a left click passes true to
 			// DoTypeClicked.
 			ClickType clickType = (ClickType)Event.current.button;
-			ClickedItem.DoTypeClicked(clickType == ClickType.Left, canUndo: true);
+			ClickedItem.DoTypeClicked(clickType == ClickType.Left, true);
 		}
 	}
 

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using System.Collections.Generic;
 /// <summary>
 /// One drawn far-zoom icon standing for every unit in FGObjectCollection; FirstFGObject is the

@@ -2908,7 +2908,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
                 // is on.
                 currPlanet = ars.CurrentPlanet != null ? ars.CurrentPlanet : ars.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     uncapturedARSes.Add(ars);
             }
@@ -2917,7 +2917,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
                 ++advancedFactoryCount;
                 currPlanet = factory.CurrentPlanet != null ? factory.CurrentPlanet : factory.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     uncapturedAdvancedFactories.Add(factory);
             }
@@ -2925,7 +2925,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             {
                 currPlanet = fabricator.CurrentPlanet != null ? fabricator.CurrentPlanet : fabricator.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     if (!ourFabricatedTypes.Contains(fabricator.Type))
                         uncapturedFabricators.Add(fabricator);
@@ -2934,7 +2934,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             {
                 currPlanet = brokenGolem.CurrentPlanet != null ? brokenGolem.CurrentPlanet : brokenGolem.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     uncapturedBrokenGolems.Add(brokenGolem);
             }
@@ -2942,7 +2942,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             {
                 currPlanet = reserveCache.CurrentPlanet != null ? reserveCache.CurrentPlanet : reserveCache.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     alienReserveCaches.Add(reserveCache);
             }
@@ -2950,7 +2950,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             {
                 currPlanet = node.CurrentPlanet != null ? node.CurrentPlanet : node.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     distributionNodes.Add(node);
             }
@@ -2958,7 +2958,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             {
                 currPlanet = dataCenter.CurrentPlanet != null ? dataCenter.CurrentPlanet : dataCenter.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     activeDataCenters.Add(dataCenter);
             }
@@ -2967,7 +2967,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
                 ++aiCoProcessorCount;
                 currPlanet = coProcessor.CurrentPlanet != null ? coProcessor.CurrentPlanet : coProcessor.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     activeAICoProcessors.Add(coProcessor);
             }
@@ -2975,7 +2975,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             {
                 currPlanet = node.CurrentPlanet != null ? node.CurrentPlanet : node.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     activeAISuperTerminals.Add(node);
             }
@@ -2983,7 +2983,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             {
                 currPlanet = captiveSettlement.CurrentPlanet != null ? captiveSettlement.CurrentPlanet : captiveSettlement.ColdStoragePlanet;
                 if (currPlanet != null && currPlanet.KnownToHumans())
-                if (Game.Instance.Options.FowType == FOWType.None
+                if (Game.Instance.Options.FowType == FogOfWarType.None
                     || currPlanet.LastScoutedGameSecond > 0)
                     captiveHumanSettlements.Add(captiveSettlement);
             }
@@ -3007,7 +3007,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
 
                 // With fog of war on, a known planet that has never been scouted counts as
                 // unexplored, and its wormholes and home status are not inspected.
-                if (planet.LastScoutedGameSecond <= 0 && Game.Instance.Options.FowType != FOWType.None)
+                if (planet.LastScoutedGameSecond <= 0 && Game.Instance.Options.FowType != FogOfWarType.None)
                     ++unexploredPlanetsCount;
                 else
                 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.Universal.BaseMath;
 using UnityEngine;
 
 /// <summary>

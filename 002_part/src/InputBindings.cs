@@ -19,7 +19,7 @@ public class InputBindings {
     public static readonly List<KeyCode> MouseKeys = new List<KeyCode>();
     public static readonly List<KeyCode> JoystickKeys = new List<KeyCode>();
 
-    public static bool[] ActiveInputContexts = new bool [ (int) InputContext._Length ];
+    public static bool[] ActiveInputContexts = new bool [ (int) InputContext.Length ];
     private static InputContextRelationship [,] inputContextRelationships = null;
 
     public Dictionary<KeyBind, InputKeyBinding> Bindings = new Dictionary<KeyBind, InputKeyBinding>();
@@ -277,7 +277,7 @@ public class InputBindings {
     /// </summary>
     public static InputBindings CreateDefaultInputBindings() {
         InputBindings ib = new InputBindings();
-        for ( KeyBind keybind = KeyBind.ShowInGameMenu; keybind < KeyBind._Length; keybind++ ) {
+        for ( KeyBind keybind = KeyBind.ShowInGameMenu; keybind < KeyBind.Length; keybind++ ) {
             InputKeyBinding tib = new InputKeyBinding( keybind );
             ib.Bindings[ keybind ] = tib;
             switch ( keybind ) {
@@ -1424,9 +1424,9 @@ public class InputBindings {
     /// </summary>
     public static InputContextRelationship GetInputContextRelationship( InputContext Subject, InputContext Object ) {
         if ( inputContextRelationships == null ) {
-            inputContextRelationships = new InputContextRelationship[(int)InputContext._Length,(int)InputContext._Length];
-            for ( int x = 0; x < (int)InputContext._Length; x++ )
-                for ( int y = 0; y < (int)InputContext._Length; y++ ) {
+            inputContextRelationships = new InputContextRelationship[(int)InputContext.Length,(int)InputContext.Length];
+            for ( int x = 0; x < (int)InputContext.Length; x++ )
+                for ( int y = 0; y < (int)InputContext.Length; y++ ) {
                     inputContextRelationships[x,y] = InputBindings.GetInputContextRelationshipInner( (InputContext)x, (InputContext)y );
                 }
         }

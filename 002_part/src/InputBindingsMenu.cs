@@ -59,7 +59,7 @@ public class InputBindingsMenu : AbstractZenmevelWindow {
       this.tabButtons[(int)this.currentTab].TextColor = ColorMath.Yellow;
       // The dropdown is closed before switching tabs, so a list belonging to a hidden tab cannot
       // stay expanded.
-      this.tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)ModskinCustomStyle.NewSetupWindow_ButtonAsPressed];
+      this.tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_BUTTON_HIGHLIGHTED];
       this.HideAllTabSpecificElements();
       ZenmevelGUIManager.Instance.CloseExpandedDropdown();
       this.ShowElementsForTab(this.currentTab);

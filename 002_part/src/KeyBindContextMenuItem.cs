@@ -52,7 +52,7 @@ public class KeyBindContextMenuItem : ContextMenuItem {
             }
         }
         
-        if ( RightClickKeyBind != KeyBind.NONE && Game.Instance.GameSettings.Bindings.Bindings.ContainsKey( rightClickKeyBind ) ) {
+        if ( RightClickKeyBind != KeyBind.None && Game.Instance.GameSettings.Bindings.Bindings.ContainsKey( rightClickKeyBind ) ) {
             InputBindings.InputKeyBinding bind = Game.Instance.GameSettings.Bindings.Bindings[ rightClickKeyBind ];
             var hrd = bind.GetHumanReadableDescription();
             if ( hrd.Length > 0 ) {
@@ -86,7 +86,7 @@ public class KeyBindContextMenuItem : ContextMenuItem {
                     Game.Instance.CheckForContextMenuAutoClose();
                 }
             }
-        } else if ( rightClickKeyBind != KeyBind.NONE && ClickData.IsRightClick ) {
+        } else if ( rightClickKeyBind != KeyBind.None && ClickData.IsRightClick ) {
             if ( !Game.Instance.KeyBindsActivatedByGUIAliasLastFrame.Contains( rightClickKeyBind ) ) {
                 Game.Instance.PlaySound( "TabChange", SoundType.Interface );
                 Game.Instance.KeyBindsActivatedByGUIAliasLastFrame.Add( rightClickKeyBind );
@@ -101,7 +101,7 @@ public class KeyBindContextMenuItem : ContextMenuItem {
         // The tooltip text is only added while the key bind at slot 170 is held.
         if ( Game.Instance.ActiveKeyBinds[170] ) {
             string displayText;
-            if ( rightClickKeyBind == KeyBind.NONE ) {
+            if ( rightClickKeyBind == KeyBind.None ) {
                 displayText = bindData.Description;
             } else {
                 displayText = Language.Current.GetValue ( "KeyBindContextMenuItem_LeftClick" ) + "\n" + bindData.Description

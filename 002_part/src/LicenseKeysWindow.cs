@@ -1,6 +1,4 @@
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.Types;
 
 /// <summary>
 /// Singleton window for entering the base game and expansion license keys and switching each

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.Types;
 
 /// <summary>
 /// Singleton window that lists the .sav files in the Save folder, with buttons to load, delete and
@@ -48,7 +46,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
                     this.HandleRequestToActuallyLoadGame();
                 }
                 //Can only multiselect if CTRL or Shift is pressed
-                else if (this.saveGameToggleSet.SelectedItemCount > 1 && !Game.Instance.ActiveKeyBinds[(int)KeyBindCategory.MetaKey] && !Game.Instance.ActiveKeyBinds[(int)KeyBindCategory.ShiftKey])
+                else if (this.saveGameToggleSet.SelectedItemCount > 1 && !Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] && !Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift])
                 {
                     this.saveGameToggleSet.ClearSelection();
                     this.saveGameToggleSet.AddSelectedItem(Item);
@@ -160,7 +158,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
         LoadGameMenu.tempFileDataList.AddRange( this.saveGameToggleSet.GetSelectedItems() );
         // Loading only happens with exactly one selection and before a game has started. In any
         // other case the click does nothing.
-        if( LoadGameMenu.tempFileDataList.Count == 1 && Game.Instance.RunStatus == GameRunStatus.NotYetStarted )
+        if( LoadGameMenu.tempFileDataList.Count == 1 && Game.Instance.RunStatus == RunStatus.GameStart )
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             Game.Instance.DoLoadGame( Configuration.CurrentDirectory + "Save/" + LoadGameMenu.tempFileDataList[0].Filename + ".sav");

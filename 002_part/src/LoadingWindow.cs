@@ -1,7 +1,5 @@
 using UnityEngine;
-using Zenmevel.Types;
 using System;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Interrupt overlay showing loading progress. It decides its own visibility every frame in
@@ -25,7 +23,7 @@ public class LoadingWindow : AbstractZenmevelWindow
 
     public bool WouldBeShownIfNotBlocked = false;
 
-    MultiStageProcessType lastMultiStageProcess = MultiStageProcessType.Invalid;
+    MultiStageProcessType lastMultiStageProcess = MultiStageProcessType.None;
     int lastMultiStageProcessStep = -1;
     string lastLabelText = string.Empty;
     #endregion Fields
@@ -54,9 +52,9 @@ public class LoadingWindow : AbstractZenmevelWindow
         int remaining = Game.Instance.RemainingItems;
 
         //the loading window would be shown if it weren't out of the way
-        if (Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.Invalid ||
+        if (Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None ||
             remaining > 100 ||
-            (remaining > 0 && Game.Instance.RunStatus == GameRunStatus.NotYetStarted))
+            (remaining > 0 && Game.Instance.RunStatus == RunStatus.GameStart))
             this.WouldBeShownIfNotBlocked = true;
         else
             this.WouldBeShownIfNotBlocked = false;
@@ -73,7 +71,7 @@ public class LoadingWindow : AbstractZenmevelWindow
 
     protected override bool SubclassPreRender()
     {
-        if (Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.Invalid)
+        if (Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None)
         {
             // The label is only rebuilt and logged when the message, process or step changes,
             // which avoids a log line every frame.

@@ -60,12 +60,8 @@ public class MainCameraLogic : MonoBehaviour
 
         this.CurrentSkin = new GUISkin();
         this.CurrentSkin.name = "CurrentSkin";
-        // The skin has a style at every index the code asks for: the Game.STYLE_ indices and the
-        // named custom styles.
-        int styleCount = Math.Max( Game.STYLE_SINGLE_SELECT_LABEL, (int)GUIStyleType.Tooltip );
-        styleCount = Math.Max( styleCount, (int)CustomGUIStyles.WarningLabel );
-        styleCount = Math.Max( styleCount, (int)CustomSkinStyle.ButtonBig );
-        styleCount = Math.Max( styleCount, (int)ModskinCustomStyle.NewSetupWindow_ButtonAsPressed );
+        // The skin has a style at every index the code asks for: the Game.STYLE_ indices.
+        int styleCount = Game.STYLE_SINGLE_SELECT_LABEL;
         this.CurrentSkin.customStyles = new GUIStyle[styleCount + 1];
         for ( int i = 0; i < this.CurrentSkin.customStyles.Length; i++ )
             this.CurrentSkin.customStyles[i] = CreateStyle( "CustomStyle" + i, 12, Color.white );
@@ -116,6 +112,12 @@ public class MainCameraLogic : MonoBehaviour
             game.ContinueMultiStageProcess();
 
         game.CheckInput();
+        // Scrolling and zooming follow the keys and the mouse only while a game is on.
+        if ( game.RunStatus == RunStatus.Running || game.RunStatus == RunStatus.Paused )
+            game.ScrollHandling();
+        game.DoNetworkHandling();
+        game.PingHandling();
+        game.ProcessProducerConsumerQueue();
         game.gameLoop();
         game.UpdateStreaming();
         if ( !Game.IsUILess )

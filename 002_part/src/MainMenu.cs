@@ -8,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public class MainMenu : AbstractZenmevelWindow
 {
+    private ZenmevelButton updateButton;
+
     private MainMenu()
         : base( WindowOrderTier.Bottom )
     {
@@ -49,7 +51,7 @@ public class MainMenu : AbstractZenmevelWindow
         {
             FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
         } );
-        AddMenuButton( Language.Current.GetValue( "Load" ), delegate
+        AddMenuButton( Language.Current.GetValue( "WindowHeader_LoadGame" ), delegate
         {
             LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         } );
@@ -75,6 +77,11 @@ public class MainMenu : AbstractZenmevelWindow
         {
             LicenseKeysWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
         } );
+        // Shown only when the update check found a newer version.
+        this.updateButton = AddMenuButton( Language.Current.GetValue( "MainMen_btnUpdate" ), delegate
+        {
+            Game.Instance.StartUpdateProcess();
+        } );
         AddMenuButton( Language.Current.GetValue( "ExitToOS" ), delegate
         {
             ConfirmPopup.Instance.Show( Language.Current.GetValue( "ReallyExit" ) + "\n" + Language.Current.GetValue( "ConfirmExit" ), delegate
@@ -87,9 +94,9 @@ public class MainMenu : AbstractZenmevelWindow
     /// <summary>
     /// Style 3 is the root menu's button, 134 by 44.
     /// </summary>
-    private void AddMenuButton( string Text, ZenmevelButtonClickDelegate ClickDelegate )
+    private ZenmevelButton AddMenuButton( string Text, ZenmevelButtonClickDelegate ClickDelegate )
     {
-        AddFreestandingButton( Text, Game.STYLE_FREESTANDING_SMALL_BUTTON, ColorMath.AlmostWhite, delegate
+        return AddFreestandingButton( Text, Game.STYLE_FREESTANDING_SMALL_BUTTON, ColorMath.AlmostWhite, delegate
         {
             Game.Instance.PlaySound( "TabChange", SoundType.Interface );
             ClickDelegate();
@@ -125,6 +132,7 @@ public class MainMenu : AbstractZenmevelWindow
 
     protected override bool SubclassPreRender()
     {
+        this.updateButton.IsVisible = Game.Instance.OfficialUpdates.Count > 0 || Game.Instance.BetaUpdates.Count > 0;
         this.FillScreen();
         this.StaggerControlsFromBottomBottomRight( Game.Instance.ActualHeight - 30, Game.Instance.ActualWidth - 30, 160,
             ZenmevelButton.FREESTANDING_SPACER_X, ZenmevelButton.FREESTANDING_SPACER_Y,

@@ -1,6 +1,4 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.Universal.BaseMath;
 using UnityEngine;
 
 /// <summary>

@@ -65,7 +65,7 @@ public class MapStyleEntry
 		if (AssociatedExpansion != 0)
 			eStatus = Game.ExpansionStatuses[AssociatedExpansion];
 
-		if (eStatus != ExpansionsStatus.NotAvailable)
+		if (eStatus != ExpansionsStatus.Missing)
 		{
 			this.Text = Language.CurrentMapStyles.GetValue(enumName);
 

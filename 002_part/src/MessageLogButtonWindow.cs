@@ -27,7 +27,7 @@ public class MessageLogButtonWindow : AbstractZenmevelWindow
 
 	public override void PerformPreGUILogic()
 	{
-		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.None || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
+		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
 		{
 			base.ShouldBeDrawnNextGUIFrame = false;
 		}

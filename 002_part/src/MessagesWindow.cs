@@ -67,7 +67,7 @@ public class MessagesWindow : AbstractZenmevelWindow
 
 	public override void PerformPreGUILogic()
 	{
-		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.None || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[139])
+		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[139])
 		{
 			base.ShouldBeDrawnNextGUIFrame = false;
 			return;

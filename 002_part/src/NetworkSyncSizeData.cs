@@ -47,7 +47,7 @@ public class NetworkSyncSizeData
         //Get All the standard network sync size options
         NetworkSyncSizeData entry;
         // Only One..Eight is built. Calling Initialize twice throws in Dictionary.Add.
-        for (NetworkSyncSize iCase = NetworkSyncSize.One; iCase <= NetworkSyncSize.Eight; iCase++)
+        for (NetworkSyncSize iCase = NetworkSyncSize.One; iCase <= NetworkSyncSize.NOver400; iCase++)
         {
             entry = new NetworkSyncSizeData(iCase);
             List.Add(entry);

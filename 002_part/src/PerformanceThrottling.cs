@@ -1,4 +1,4 @@
-public static class PerformanceThrottling
+public static partial class PerformanceThrottling
 {
     /// <summary>
     /// Every per-player array slot is indexed as PlayerNumber * THROTTLES_PER_PLAYER + category, so
@@ -82,28 +82,28 @@ public static class PerformanceThrottling
             int ExtraThrottlesForNumberOfTurnProcessingCycles = 2;
 
             // Refer to ActionThrottlingAnalyzerNotes.txt for possible rationales for this order
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.AttackTargetPotentialsAreReady] = 50 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_IN_RANGE_TARGET_LIST] = 50 * ExtraThrottlesForNumberOfTurnProcessingCycles;
             RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST] = 100 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_COMPONENT_ENHANCEMENT_FOR_MOVING_TOWARDS_MEANS] = 50 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_COMPONENT_ENHANCEMENT_FOR_SENSING] = THROTTLES_PER_PLAYER * ExtraThrottlesForNumberOfTurnProcessingCycles;  // changed to PerformanceThrottling.THROTTLES_PER_PLAYER (only Targeting is 0 then and Targeting is only used in cycle 1)
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_COMPONENT_ENHANCEMENT_FOR_UNKNOWN_ROUTE] = 100 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.NETWORK_MEMBERS] = THROTTLES_PER_PLAYER * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_PERSONALITY_GROUP] = 10 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_COMPONENT_ENHANCEMENT_FOR_AVOIDING_GATES] = 150 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_MODAL_COMPONENT_ENHANCEMENT] = 50 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_OLD_TARGET_LIST] = 50 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_NO_TARGET_LIST] = THROTTLES_PER_PLAYER * ExtraThrottlesForNumberOfTurnProcessingCycles;  // changed to PerformanceThrottling.THROTTLES_PER_PLAYER (only Targeting is 0 then and Targeting is only used in cycle 1)
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_NO_IN_RANGE_TARGET_LIST] = 100 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_OLD_TARGET_LIST] = THROTTLES_PER_PLAYER * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_CURRENT_TARGET_LIST] = 10 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_NON_AGGREGATED_WITH_NO_TARGET_LIST] = 150 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_NON_AGGREGATED_WITH_OLD_TARGET_LIST] = 50 * ExtraThrottlesForNumberOfTurnProcessingCycles;
             // get more throttle since we use it once, but also for the projected location in last logical position
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.CalculateIntercept] = THROTTLES_PER_PLAYER * ExtraThrottlesForNumberOfTurnProcessingCycles; // 20 to 25 to provide more throttle for calculating intercepts based on the projected location 
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_TARGET_LIST] = 10 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.Wormholes] = 10 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_COMPONENT_ENHANCEMENT_FOR_ATTACK_RANGES] = 20 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.NeedSuggestion] = 20 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_TARGET_LIST] = 150 * ExtraThrottlesForNumberOfTurnProcessingCycles;
-            // These Turn* categories are assigned plain values, not scaled by the multiplier.
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TurnTryFindOther] = 50;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TurnOriginalTarget] = 10;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TurnCollisionChecks] = 4000;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TurnDetermineOrderByAttackOrder] = 1;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TurnProtection] = 4;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_MINOR_FACTION] = THROTTLES_PER_PLAYER * ExtraThrottlesForNumberOfTurnProcessingCycles; // 20 to 25 to provide more throttle for calculating intercepts based on the projected location 
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.FindAggregateDataSource_MINOR_FACTION] = 10 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.UpdateFromAggregate_MINOR_FACTION] = 10 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_ONLY_OVERKILL_TARGETS] = 20 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.GetTargets_EVERYONE_ELSE] = 20 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.FindAggregateDataSource] = 150 * ExtraThrottlesForNumberOfTurnProcessingCycles;
+            // These five are assigned plain values, not scaled by the multiplier.
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.CheckChaseAndRetreatFromGuardPost] = 50;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.FireExplosion] = 10;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TryFindAssistTarget] = 4000;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TryAIEngineerRetreat] = 1;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.DoCommandStationLogic] = 4;
         }
     }
 
@@ -129,10 +129,10 @@ public static class PerformanceThrottling
 
             // Refer to ActionThrottlingAnalyzerNotes.txt for possible rationales for this order
             RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.CollisionChecks] = 50000;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.DetermineOrderByAttackOrder] = 3;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TryFindTachyonTargets] = 3;
             RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TryFindOther] = 10000;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.OriginalTarget] = 5;
-            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.Protection] = 1000;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TryFindTractorTargets] = 5;
+            RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + (int)ActionThrottlingCategory.TryProtections] = 1000;
         }
     }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// This encapsulates information about a planet.  The main game database has a list of them.
 /// </summary>
-public class Planet
+public partial class Planet
 {
     public static GameImage[] ExplodedPlanetImages = null; //this is a static to simplify string copies ever frame.  Applies to all instances.
     public static GameImage CloakedPlanetImage = null; //this is a static to simplify string copies ever frame.  Applies to all instances.
@@ -1334,7 +1334,7 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
                     if (planetObject.UnitData.IsImmuneToTachyonBeams)
                         typeToShow = ShipType.PermaCloaked;
                     else
-                        typeToShow = knowsOfPowerRipples ? ShipType.CloakingField : planetObject.UnitData.IntelShipTypeEnemyTeam;
+                        typeToShow = knowsOfPowerRipples ? ShipType.Cloaked : planetObject.UnitData.IntelShipTypeEnemyTeam;
 
                     if (WorkingShipCountData.ContainsKey(typeToShow))
                         WorkingShipCountData[typeToShow].ShipCount++;

@@ -40,7 +40,7 @@ public class PlanetDetailWindow : AbstractZenmevelWindow
   {
     if (Game.Instance == null
         || Game.Instance.InLobby
-        || Game.Instance.RunStatus == RunStatus.NotStarted
+        || Game.Instance.RunStatus == RunStatus.GameStart
         || Game.Instance.IsExportingUnitRelativeChart
         || !Game.Instance.ShowGalaxyView
         || Game.Instance.HoverPlanet == null

@@ -49,7 +49,7 @@ public class PlanetarySummaryItemDetailWindow : AbstractZenmevelWindow
     if (Game.Instance == null
         || Game.Instance.InLobby
         || Game.Instance.IsExportingUnitRelativeChart
-        || Game.Instance.RunStatus == RunStatus.NotStarted
+        || Game.Instance.RunStatus == RunStatus.GameStart
         || Game.Instance.ShowGalaxyView
         || Game.Instance.InputMode != InputMode.Normal
         || this.SummaryItem == null

@@ -53,7 +53,7 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
         return; //don't handle that button, yet
 
       List<ForegroundObject>[] units = Game.Instance.CurrentPlanet.AllUnitLists;
-      if (Game.Instance.ActiveKeyBinds[(int)KeyBindTrackingType.ClearSelectionWith_ShiftLike_Modifier]) //then we're multiselecting
+      if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt]) //then we're multiselecting
       {
         foreach (List<ForegroundObject> list in units)
         {
@@ -82,7 +82,7 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
             foreach (ForegroundObject unit in list)
               if ((unit.PlayerNumber == localPlayer && clickedItem.TotalMy > 0) //local player
                   ||
-                  ((unit.Player == null || unit.Player.Type == PlayerType.NoPlayerSelected) &&
+                  ((unit.Player == null || unit.Player.Type == PlayerType.Player) &&
                    clickedItem.TotalAllies > 0) //allies                  
                 )
                 if (unit.ActionStatus != ActionStatus.MinorFaction)
@@ -92,9 +92,9 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
                     this.tempList_clickRelatedObjects.Add(unit);
           Game.Instance.GotoNextSelectedFromGroup(this.tempList_clickRelatedObjects,
                                                   Game.Instance.CurrentPlanet.FgPlayerUnits,
-                                                  Game.Instance.ActiveKeyBinds[(int)KeyBindTrackingType.SelectAllWith_AltLike_Modifier]
+                                                  Game.Instance.ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll]
                                                   || UnityEngine.Event.current.button != 1,
-                                                  Game.Instance.ActiveKeyBinds[(int)KeyBindTrackingType.RandomSelectionWith_CtrlLike_Modifier],
+                                                  Game.Instance.ActiveKeyBinds[(int)KeyBind.SelectionModifier_AddToSelection],
                                                   UnityEngine.Event.current.button == 1, true);
         }
 
@@ -163,7 +163,7 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
     if (Game.Instance == null
         || Game.Instance.InLobby
         || Game.Instance.IsExportingUnitRelativeChart
-        || Game.Instance.RunStatus == RunStatus.NotStarted
+        || Game.Instance.RunStatus == RunStatus.GameStart
         || Game.Instance.CurrentPlanet == null
         || Game.Instance.ShowGalaxyView
         || Game.planetarySummary == null

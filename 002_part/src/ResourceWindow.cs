@@ -199,7 +199,7 @@ public class ResourceWindow : AbstractZenmevelWindow {
         // Game.Instance without a null check and relies on this gate.
         if (Game.Instance == null || 
             Game.Instance.InLobby ||
-            Game.Instance.RunStatus == RunStatus.RunFinished ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             Game.Instance.IsExportingUnitRelativeChart || !Game.Instance.IsHUDEnabled) {
             this.ShouldBeDrawnNextGUIFrame = false;
         } else {
@@ -216,7 +216,7 @@ public class ResourceWindow : AbstractZenmevelWindow {
         // Galaxy and planet views share the time format: HH:MM:SS, then the speed with a plus sign
         // when it is positive. Zero speed is white, positive is light green and negative is light
         // red, unless the alternate building colour mode forces white.
-        if (Game.Instance.RunStatus != RunStatus.RunFinished) {
+        if (Game.Instance.RunStatus != RunStatus.GameStart) {
             if (Game.Instance.ShowGalaxyView) {
                 this.planetLabel.Buffer.Add(Language.Header_galaxy);
 

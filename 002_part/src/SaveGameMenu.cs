@@ -33,8 +33,8 @@ public class SaveGameMenu : AbstractZenmevelWindow
 				// Collapses a multi-selection to the clicked file unless a multi-select or
 				// range-select key is held.
 				if ( saveGameToggleSet.SelectedItemCount > 1
-					&& !Game.Instance.ActiveKeyBinds[KeyBind.MultiSelect]
-					&& !Game.Instance.ActiveKeyBinds[KeyBind.RangeSelect])
+					&& !Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl]
+					&& !Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift])
 				{
 					saveGameToggleSet.ClearSelection();
 					saveGameToggleSet.AddSelectedItem( Item );
@@ -105,7 +105,7 @@ public class SaveGameMenu : AbstractZenmevelWindow
 	{
 		string fullPathAndFile = Configuration.CurrentDirectory + "Save/" + saveNameTextbox.GetText() + ".sav";
 		// Saving is skipped while no game is running.
-		if ( Game.Instance.RunStatus != GameRunStatus.None )
+		if ( Game.Instance.RunStatus != RunStatus.GameStart )
 		{
 			ShouldBeDrawnNextGUIFrame = false;
 			Game.Instance.DoSaveGame( fullPathAndFile, true );

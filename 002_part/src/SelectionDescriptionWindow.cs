@@ -66,12 +66,12 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow
                     foreach (ForegroundObject fgo in Game.Instance.selectedObjs)
                     {
                         // Shift drops every selected unit of the clicked type and keeps the rest.
-                        if ( Game.Instance.ActiveKeyBinds[(int)KeyBindPurpose.Shift] ) //shift
+                        if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift] ) //shift
                         {
                             if ( fgo.UnitData == ClickedItem )
                                 fgo.IsSelected = false;
                         }
-                        else if ( Game.Instance.ActiveKeyBinds[(int)KeyBindPurpose.Ctrl] ) //allow individual ships
+                        else if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] ) //allow individual ships
                         {
                             if (fgo.UnitData.ShipType != ClickedItem.ShipType)
                                 fgo.IsSelected = false;
@@ -119,7 +119,7 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow
     {
         // Hidden whenever nothing is selected, so the render pass can read selectedObjs without a
         // null or empty check.
-        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.NotRunning || Game.Instance.selectedObjs == null || Game.Instance.selectedObjs.Count == 0 ||
+        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.selectedObjs == null || Game.Instance.selectedObjs.Count == 0 ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ShowGalaxyView)
         {
             this.ShouldBeDrawnNextGUIFrame = false;

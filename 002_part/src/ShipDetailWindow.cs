@@ -44,7 +44,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow
     {
         // Hidden while the cursor is over or just left a GUI window, or while another detail
         // window, the minimap or a non-normal input mode owns the cursor.
-        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.NotRunning || Game.Instance.IsExportingUnitRelativeChart ||
+        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.IsExportingUnitRelativeChart ||
             ZenmevelMouseInput.NonGUIInstance.InsideGUIWindow || ZenmevelMouseInput.NonGUIInstance.PreviousUpdateWasInsideGUIWindow || Game.Instance.ShowGalaxyView ||
             Game.Instance.objectWithCursorOver == null || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || BuyTypeDetailWindow.Instance.ShouldBeDrawnNextGUIFrame ||
             TechTypeDetailWindow.Instance.ShouldBeDrawnNextGUIFrame || Game.miniMap.DrewMiniMapLastFrame || Game.Instance.InputMode != InputMode.Normal)
@@ -70,7 +70,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow
             var cloaked = false;
 
             //If cloaked except for us, merely display "cloaked"
-            if (Game.Instance.objectWithCursorOver.CloakingLevel != CloakingLevelType.NotCloaking &&
+            if (Game.Instance.objectWithCursorOver.CloakingLevel != CloakingLevel.None &&
                 (!Player.AreSameTeam(Game.Instance.objectWithCursorOver.PlayerNumber, Game.Instance.LocalPlayerNumber)))
                 cloaked = true;
 
@@ -134,7 +134,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow
                     // Only the "Nm" line gets extra status text; every other line is only
                     // measured.
                     case "Nm":
-                        if (Game.Instance.objectWithCursorOver.ActionStatus == ActionStatus.None)
+                        if (Game.Instance.objectWithCursorOver.ActionStatus == ActionStatus.Normal)
                             tl.AddedText = " - " + Game.Instance.players[Game.Instance.objectWithCursorOver.PlayerNumber].Name;
                         else
                             tl.AddedText = " - " + Language.CurrentActionStatus.GetValue(Game.Instance.objectWithCursorOver.ActionStatus.ToString());
@@ -352,7 +352,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow
             {
                 // A cost line draws its resources and adds the height of the line before it
                 // instead of measuring itself.
-                var upOne = tl.UnitTypePurposeID == (int)UnitTypeLinePurpose.CostInResourcesLine && tl.UnitType != null;
+                var upOne = tl.UnitTypePurposeID == 1 && tl.UnitType != null;
                 if (upOne)
                     tl.UnitType.RenderCostLine(Game.Instance.renderer, 5, currentY, Game.Instance.selectedObjs);
 

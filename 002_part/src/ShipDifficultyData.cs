@@ -61,7 +61,7 @@ public class ShipDifficultyData
 		ShipDifficultyData entry;
 		// The range Simple..Tough must stay contiguous. Calling Initialize twice throws in
 		// Dictionary.Add.
-		for (ShipDifficulty iCase = ShipDifficulty.Simple; iCase <= ShipDifficulty.Tough; iCase++)
+		for (ShipDifficulty iCase = ShipDifficulty.Simple; iCase <= ShipDifficulty.Complex; iCase++)
 		{
 			entry = new ShipDifficultyData(iCase);
 			List.Add(entry);

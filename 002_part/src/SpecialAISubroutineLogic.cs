@@ -186,7 +186,7 @@ public static class SpecialAISubroutineLogic
                 {
                     // This scans every object type from Fighter up to Max for each ship type. The
                     // enum order of Fighter and Max therefore bounds which units can be drones.
-                    for(ForegroundObjectType type = ForegroundObjectType.Fighter; type < ForegroundObjectType.Max; type++)
+                    for(ForegroundObjectType type = ForegroundObjectType.Fighter; type < ForegroundObjectType.Length; type++)
                     {
                         if(Spawner.Player.UnitTypes.ContainsKey(type))
                         {
@@ -298,7 +298,7 @@ public static class SpecialAISubroutineLogic
     public static void ProcessSubroutineAvatarMainThreadLogic(ForegroundObject SubroutineAvatar)
     {
         // If the Subroutine is currently running for export mode, don't add subroutine experience automatically
-        if (SubroutineAvatar == null || SubroutineAvatar.SubroutineType == AISubroutineType.Unknown || Game.Instance.IsExportingUnitRelativeChart)
+        if (SubroutineAvatar == null || SubroutineAvatar.SubroutineType == AISubroutineType.None || Game.Instance.IsExportingUnitRelativeChart)
         {
             // With the export flag set, the avatar gains no maturity and its construction modules
             // get no build points.
@@ -335,7 +335,7 @@ public static class SpecialAISubroutineLogic
                     AISubroutineType typeToMatureTo = aiSubroutineTypeData.GetTypeToMatureTo(plots);
                     // When the target is the same type or Unknown, nothing changes and experience
                     // keeps accumulating. The check repeats on every later increment.
-                    if(SubroutineAvatar.SubroutineType != typeToMatureTo && typeToMatureTo != AISubroutineType.Unknown)
+                    if(SubroutineAvatar.SubroutineType != typeToMatureTo && typeToMatureTo != AISubroutineType.None)
                     {
                         SubroutineAvatar.SubroutineType = typeToMatureTo;
                         // After maturing, the new type starts from zero experience, and the old
@@ -578,7 +578,7 @@ public static class SpecialAISubroutineLogic
         foreach (AIUnit unit in rollup.UnitsWithUniqueBehavior)
         {
             // Don't even bother with units with no subroutine type
-            if(unit.SubroutineType == AISubroutineType.Unknown)
+            if(unit.SubroutineType == AISubroutineType.None)
             {
                 continue;
             }

@@ -20,28 +20,28 @@ public class SpecialUnloadContextMenuItem : ContextMenuItem {
         if ( ClickData.IsLeftClick ) {
             Game.Instance.PlaySound ( "TabChange", SoundType.Interface );
             
-            // A plain click unloads one unit; BulkActivate2 (50) and BulkActivate1 (10) take
-            // priority over BulkActivate (99999, i.e. all).
+            // A plain click unloads one unit; the 50 and 10 keys take priority over the all key
+            // (99999).
             int amountToUnload = 1;
-            if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.BulkActivate] ) {
+            if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SpecialUnload_MakeUnload_All] ) {
                 amountToUnload = 99999;
             }
-            if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.BulkActivate2] ) {
+            if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SpecialUnload_MakeUnload_50] ) {
                 amountToUnload = 50;
-            } else if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.BulkActivate1] ) {
+            } else if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SpecialUnload_MakeUnload_10] ) {
                 amountToUnload = 10;
             }
             
             int transp;
             // NULL in the command means unload any type, which the "all" entry uses.
-            ForegroundObjectType transportedType = (TransportedType == null) ? ForegroundObjectType.NULL : TransportedType.Type;
+            ForegroundObjectType transportedType = (TransportedType == null) ? ForegroundObjectType.None : TransportedType.Type;
             temp_HandleClick_transportAvailableAndActualCounts.Clear();
             
             foreach ( ForegroundObject ship in Game.Instance.selectedObjs ) {
                 if ( ship.TransportObjects != null && ship.TransportObjects.Count > 0 ) {
                     // For the "all" entry every carried unit is available, so the whole list is
                     // counted.
-                    if ( transportedType == ForegroundObjectType.NULL ) {
+                    if ( transportedType == ForegroundObjectType.None ) {
                         transp = ship.TransportObjects.Count;
                     } else {
                         transp = 0;

@@ -627,7 +627,7 @@ public class Starfield
       }//allow nebulae render block
     }//if not disabled
 
-    if (Game.Instance.RunStatus == GameRunStatus.Running)
+    if (Game.Instance.RunStatus == RunStatus.Running)
     {
 
       int logoPosY = Game.Instance.ActualHeight;

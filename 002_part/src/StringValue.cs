@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 /// <summary>
 /// A display label with an optional image and an arbitrary value attached to it.
 /// </summary>

@@ -54,7 +54,7 @@ public class TechTypeDetailWindow : AbstractZenmevelWindow {
   public override void PerformPreGUILogic() {
     // The panel hides on any of these conditions. It also hides when Item is null, which is how it
     // closes itself one frame after the hover stops.
-    if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == GameRunStatus.None || Game.Instance.ShowGalaxyView || this.Item == null || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()) {
+    if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.ShowGalaxyView || this.Item == null || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()) {
       ShouldBeDrawnNextGUIFrame = false;
       return;
     } else {

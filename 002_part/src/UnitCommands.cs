@@ -542,7 +542,7 @@ public class UnitCommand
             Object.CoordinatingShip == null &&
             Object.Player != null &&
             Object.Player.Type == PlayerType.AI &&
-            Object.ActionStatus == ActionStatus.InGame &&
+            Object.ActionStatus == ActionStatus.Normal &&
             !Player.AreSameTeam(Object.PlayerNumber, this.TargetPlanet.ControllingPlayer))
         {
           Object.WaitPoint = Wormhole.LocationCenter;
@@ -761,7 +761,7 @@ public class VoiceCommands
     // sound files were found.
     if (VoiceCommands.AICommandListsFull.Count > 0) return;
 
-    for (int i = (int)AIVoiceCommand.Insult; i < (int)AIVoiceCommand.Max; i++)
+    for (int i = (int)AIVoiceCommand.Insult; i < (int)AIVoiceCommand.Length; i++)
     {
       AICommandListsFull[(AIVoiceCommand)i] = new List<string>();
       AICommandListsPartial[(AIVoiceCommand)i] = new List<string>();
@@ -827,7 +827,7 @@ public class VoiceCommands
     AICommandsLastPlayed.Clear();
     LastVoiceGameSecond = 0;
 
-    for (int i = (int)AIVoiceCommand.Insult; i < (int)AIVoiceCommand.Max; i++)
+    for (int i = (int)AIVoiceCommand.Insult; i < (int)AIVoiceCommand.Length; i++)
     {
       AICommandListsPartial[(AIVoiceCommand)i].Clear();
     }
@@ -899,7 +899,7 @@ public class VoiceCommands
 
 }
 
-public sealed class Direct3DWrapper
+public sealed partial class Direct3DWrapper
 {
   public Direct3DWrapper() { }
 

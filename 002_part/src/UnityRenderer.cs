@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class UnityRenderer {
+public partial class UnityRenderer {
 
     public static GameImage lineImage = null;
     private static MaterialPropertyBlock materialProperty = new MaterialPropertyBlock();

@@ -1012,7 +1012,7 @@ public class ZenmevelGUIManager
             if ( shouldDrawTooltipWindow )
             {
                 GUI.Window( TooltipWindowID,
-                    tooltipWindowBoxBounds, tooltipWindowFunction, string.Empty, MainCameraLogic.Instance.CurrentSkin.customStyles[(int)GUIStyleType.Tooltip] ); // tooltip box
+                    tooltipWindowBoxBounds, tooltipWindowFunction, string.Empty, MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_PANEL_TRANS] ); // tooltip box
                 ReportWindowIDAsHavingBeenDrawn( TooltipWindowID );
             }
         }
