@@ -242,8 +242,7 @@ public struct AICommand
                                                      ReinforcementSendTo,
                                                      Convert.ToInt32(CommandObjects[1]),
                                                      Convert.ToInt32(CommandObjects[2]),
-                                                     Convert.ToInt32(CommandObjects[3]),
-                                                     false);
+                                                     Convert.ToInt32(CommandObjects[3]));
                 break;
             case AICommandType.SendMixedWaveToPlanet:
                 if (CommandObjects == null)

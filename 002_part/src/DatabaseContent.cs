@@ -57,6 +57,15 @@ public static class DatabaseContent
     public static readonly Dictionary<ForegroundObjectType, ForegroundObject> FgPrototypes = new Dictionary<ForegroundObjectType, ForegroundObject>();
     public static readonly Dictionary<ShipType, ForegroundObject> FgBonusPrototypes = new Dictionary<ShipType, ForegroundObject>();
     public static readonly Dictionary<ForegroundObjectType, OtherObject> OtherPrototypes = new Dictionary<ForegroundObjectType, OtherObject>();
+
+    /// <summary>
+    /// Removed planet objects waiting to be used again, and how many objects GetNewReusableObject
+    /// made new and how many it took from here since the last game reset.
+    /// </summary>
+    public static readonly List<OtherObject> ReusableObjects = new List<OtherObject>();
+    public static int NewReusableObjects;
+    public static int ReusedObjects;
+
     /// <summary>
     /// Indexed by (int)ForegroundObjectType: true for the types that are units (that have unit data).
     /// </summary>
@@ -112,6 +121,15 @@ public static class DatabaseContent
             table[speed] = squared > int.MaxValue ? int.MaxValue : (int)squared;
         }
         return table;
+    }
+
+    /// <summary>
+    /// Runs every step of the build at once.
+    /// </summary>
+    public static void Update()
+    {
+        for ( int step = 1; step <= NUMBER_OF_STEPS_IN_UPDATE; step++ )
+            Update( step );
     }
 
     /// <summary>
@@ -294,11 +312,31 @@ public static class DatabaseContent
     }
 
     /// <summary>
-    /// A new object for a planet (a resource, a shot, an explosion), placed and listed on it.
+    /// A new object for a planet (a resource, a shot, an explosion), placed and listed on it. A
+    /// removed object from ReusableObjects is used again when there is one.
     /// </summary>
     public static OtherObject GetNewReusableObject( int X, int Y, Planet Planet, ForegroundObjectType Type )
     {
+        int count = ReusableObjects.Count;
+        if ( count > 0 )
+        {
+            OtherObject obj = ReusableObjects[count - 1];
+            ReusableObjects.RemoveAt( count - 1 );
+            obj.Reinitialize( X, Y, Planet, Type );
+            ReusedObjects++;
+            return obj;
+        }
+        NewReusableObjects++;
         return new OtherObject( X, Y, Planet, Type );
+    }
+
+    /// <summary>
+    /// Takes back an object that has been removed from its planet, for GetNewReusableObject to hand
+    /// out again.
+    /// </summary>
+    public static void ReplaceReusableObject( OtherObject Obj )
+    {
+        ReusableObjects.Add( Obj );
     }
 
     /// <summary>

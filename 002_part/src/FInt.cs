@@ -5,7 +5,7 @@ using System;
 /// bits), so every machine computes the same results. Multiplication, division and the
 /// conversions to int truncate toward zero, like integer arithmetic.
 /// </summary>
-public struct FInt
+public struct FInt : IComparable<FInt>
 {
     private const int SHIFT_AMOUNT = 12;
     private const long ONE_RAW = 1L << SHIFT_AMOUNT;
@@ -188,6 +188,14 @@ public struct FInt
     public override int GetHashCode()
     {
         return this.RawValue.GetHashCode();
+    }
+
+    /// <summary>
+    /// Orders by value, for sorting lists of figures.
+    /// </summary>
+    public int CompareTo(FInt Other)
+    {
+        return this.RawValue.CompareTo(Other.RawValue);
     }
     #endregion
 

@@ -743,7 +743,7 @@ public partial class ForegroundObject {
              CurrentRollup.CurrentAreaOfEffectPlanetDelay[(int)UnitData.AreaOfEffectPlanetChargeStaggerType] == 0) &&
              PerformanceThrottling.GetThrottlePermits(playerNumber, ActionThrottlingCategory.FireExplosion))
         {
-            List<ForegroundObject> enemies = CurrentRollup.GetEnemyAutoUnitsForObject(this);
+            List<ForegroundObject> enemies = CurrentRollup.GetEnemyAutoUnitsForObject(this, false);
             if (enemies.Count > 0)
             {
                 bool fired = false;
@@ -781,7 +781,7 @@ public partial class ForegroundObject {
                         UnitData.AreaOfEffectPlanetChargeStaggerType != AreaOfEffectStaggerType.None)
                         CurrentRollup.CurrentAreaOfEffectPlanetDelay[(int)UnitData.AreaOfEffectPlanetChargeStaggerType] += UnitData.AreaOfEffectPlanetChargeTime;
 
-                    SetRecharge(true); //Here we're doing the cooldown for explosion after it has launched, so the animation won't involve a cooldown
+                    SetRecharge(true, true); //Here we're doing the cooldown for explosion after it has launched, so the animation won't involve a cooldown
                     AddSpecialCentralExplosion(CurrentPlanet, UnitData.ExplosionType);
                 }
             }

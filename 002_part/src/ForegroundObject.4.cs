@@ -139,7 +139,7 @@ public partial class ForegroundObject {
                 this.CurrentPlanet != null )
             {
                 //kill all the fold outs as well
-                ForegroundObject[] foldouts = this.CurrentPlanet.FgFoldouts;
+                ForegroundObject[] foldouts = this.CurrentPlanet.FgFoldouts.ToArray();
                 for ( int i = 0; i < foldouts.Length; i++ )
                 {
                     ForegroundObject testObj = foldouts[ i ];

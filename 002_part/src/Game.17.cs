@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 using UnityEngine;
 using Math = System.Math;
@@ -401,6 +402,624 @@ public partial class Game
         gatherPointImages = new GameImage[5];
         for (int i = 0; i < gatherPointImages.Length; i++)
             gatherPointImages[i] = LoadImage("Resources/GatherPoint/" + (i + 1), false);
+    }
+    #endregion
+
+    /// <summary>
+    /// Set when the full sync being read carries C_BeginGameFromLobby. The game is then begun from
+    /// the lobby, otherwise it is begun after the sync.
+    /// </summary>
+    private bool fullSyncBeginsFromLobby = false;
+
+    #region run cycle
+    /// <summary>
+    /// Called once per frame. One simulation cycle runs per call; the flag keeps a cycle from
+    /// starting while the last one is still running.
+    /// </summary>
+    public void gameLoop()
+    {
+        if ( IsRunningCycle )
+            return; //skip if something really slowed our timer and we got behind
+
+        IsRunningCycle = true;
+        RunNextCycle( true );
+        IsRunningCycle = false;
+    }
+    #endregion
+
+    #region Receiving
+    /// <summary>
+    /// Everything the host sends reaches this: over the network on a client, directly on the host
+    /// for the messages it also sends to itself, and line by line when a save or a full sync is
+    /// read back. The fields of each message are '|'-separated in the order the sender wrote them.
+    /// </summary>
+    public void ClientReceivingData(NetworkMessageType Type, string Message)
+    {
+        try
+        {
+            switch (Type)
+            {
+                #region joining
+                case NetworkMessageType.C_LobbyPlayerNameCheck:
+                    {
+                        // The host asks who is connecting: name, trial flag and the expansions
+                        // this machine has, joined by '-'.
+                        string expansions = string.Empty;
+                        for (int i = 1; i <= MaxExpansionNumber; i++)
+                        {
+                            if (ExpansionStatuses[i] == ExpansionsStatus.TrialOnly || ExpansionStatuses[i] == ExpansionsStatus.Available)
+                            {
+                                if (expansions != string.Empty)
+                                    expansions += "-";
+                                expansions += i;
+                            }
+                        }
+                        NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_LobbyPlayerConnecting,
+                            GameSettings.CurrentPlayerName + "|" + Game.IsTrialMode + "|" + expansions);
+                    }
+                    break;
+                case NetworkMessageType.C_LobbyVersionCheck:
+                    {
+                        // Host version, then the expansions its game uses (empty while it is in
+                        // the lobby, where the start checks them).
+                        string[] fields = Message.Split('|');
+                        int hostVersion = 0;
+                        try
+                        {
+                            hostVersion = Convert.ToInt32(fields[0]);
+                        }
+                        catch { }
+                        if (hostVersion != GameVersion)
+                        {
+                            StopJoining(Language.Current.GetValue("VersionMismatchT"), Language.Current.GetValue("VersionMismatch1") + fields[0] + Language.Current.GetValue("VersionMismatch2"));
+                            break;
+                        }
+                        if (fields.Length > 1)
+                        {
+                            Dictionary<int, bool> enabledExpansions = new Dictionary<int, bool>();
+                            CurrentOptions.GetEnabledExpansionsFromString(enabledExpansions, fields[1]);
+                            string missingExpansionNames = string.Empty;
+                            foreach (int expansionNumber in enabledExpansions.Keys)
+                            {
+                                if (expansionNumber >= 0 && expansionNumber <= MaxExpansionNumber &&
+                                    (ExpansionStatuses[expansionNumber] == ExpansionsStatus.TrialOnly || ExpansionStatuses[expansionNumber] == ExpansionsStatus.Available))
+                                    continue;
+                                if (missingExpansionNames != string.Empty)
+                                    missingExpansionNames += "\n";
+                                missingExpansionNames += Language.Current.GetValue("Expansion" + expansionNumber + "NameFull") + Language.Current.GetValue("ExpansionStartNotInstalled");
+                            }
+                            if (missingExpansionNames != string.Empty)
+                                StopJoining(Language.Current.GetValue("ExpansionStartTitle"), missingExpansionNames);
+                        }
+                    }
+                    break;
+                case NetworkMessageType.C_LobbyPlayerNumberAssigned:
+                    {
+                        // A seat in the host's lobby: the number comes first. This machine tells
+                        // the host its colour, name, trial flag and expansions.
+                        string[] fields = Message.Split('|');
+                        LocalPlayerNumber = Convert.ToInt32(fields[0]);
+                        ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+                        FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+                        HideAllWindows();
+                        InLobby = true;
+
+                        string expansions = string.Empty;
+                        for (int i = 1; i <= MaxExpansionNumber; i++)
+                        {
+                            if (ExpansionStatuses[i] == ExpansionsStatus.TrialOnly || ExpansionStatuses[i] == ExpansionsStatus.Available)
+                            {
+                                if (expansions != string.Empty)
+                                    expansions += "-";
+                                expansions += i;
+                            }
+                        }
+                        NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_LobbyPlayerInit,
+                            ColorMath.SerializeToInt(GameSettings.CurrentPreferredColor) + "|" + GameSettings.CurrentPlayerName + "|" + Game.IsTrialMode + "|" + expansions);
+                    }
+                    break;
+                case NetworkMessageType.C_ReconnectPlayer:
+                    {
+                        // Back into a game in progress in the seat of the same name; the host
+                        // then sends the whole game.
+                        string[] fields = Message.Split('|');
+                        LocalPlayerNumber = Convert.ToInt32(fields[0]);
+                        ConnectionStatusWindow.Instance.SetStatus(Language.Current.GetValue("SyncingGame2"));
+                        NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_RequestFullSync, string.Empty);
+                    }
+                    break;
+                case NetworkMessageType.C_LobbyGameIsFull:
+                    StopJoining(Language.Current.GetValue("CannotConnect"), Language.Current.GetValue("CannotConnect") + "\n" + Message);
+                    break;
+                case NetworkMessageType.C_ForceDisconnect:
+                    // Kicked from the lobby by the host.
+                    InLobby = false;
+                    ClientDisconnectedFromServer(Message);
+                    break;
+                #endregion
+
+                #region lobby
+                case NetworkMessageType.S_LobbyPlayerUpdate:
+                case NetworkMessageType.C_LobbyPlayerUpdate:
+                    {
+                        // Number, type, colour, name, AI difficulty, AI type, handicap, trial flag
+                        // (SendPlayerUpdate).
+                        string[] fields = Message.Split('|');
+                        Player player = players[Convert.ToInt32(fields[0])];
+                        player.Type = (PlayerType)Convert.ToInt32(fields[1]);
+                        player.Color = ColorMath.DeserializeFromInt(Convert.ToInt32(fields[2]));
+                        player.Name = fields[3];
+                        player.AIDifficulty = FInt.Create(Convert.ToInt64(fields[4]), false);
+                        player.AIType = (AIType)Convert.ToInt32(fields[5]);
+                        player.Handicap = Convert.ToInt32(fields[6]);
+                        player.IsTrialPlayer = Convert.ToBoolean(fields[7]);
+                        // The lobby asks for all of this again when it opens, so an update that
+                        // comes before it is only kept in the player.
+                        if (LobbyPlayer.Instance.ShouldBeDrawnNextGUIFrame)
+                            LobbyPlayer.Instance.UpdatePlayerDisplayFromData(player.Number);
+                    }
+                    break;
+                case NetworkMessageType.S_LobbyReadinessUpdate:
+                case NetworkMessageType.C_LobbyReadinessUpdate:
+                    {
+                        string[] fields = Message.Split('|');
+                        Player player = players[Convert.ToInt32(fields[0])];
+                        player.IsReadyToStart = Convert.ToBoolean(fields[1]);
+                        if (LobbyPlayer.Instance.ShouldBeDrawnNextGUIFrame)
+                            LobbyPlayer.Instance.UpdatePlayerReadinessFromData(player.Number);
+                    }
+                    break;
+                case NetworkMessageType.C_LobbyMapUpdate:
+                    {
+                        // Planet count, seed, first-map flag, style (SendLobbyMapUpdate). The host
+                        // has made the map already.
+                        if (IsGameHost || !LobbyOptions.Instance.HasInitialized)
+                            break;
+                        string[] fields = Message.Split('|');
+                        LobbyOptions.Instance.GenerateMap(Convert.ToInt32(fields[1]), Convert.ToInt32(fields[0]), (MapStyle)Convert.ToInt32(fields[3]), Convert.ToBoolean(fields[2]));
+                    }
+                    break;
+                case NetworkMessageType.C_LobbyGameOptionsUpdate:
+                    if (!IsGameHost)
+                        Options.ReadStateString(Message, LobbyOptions.Instance.HasInitialized);
+                    break;
+                case NetworkMessageType.C_LobbyPlanetControlChange:
+                    {
+                        string[] fields = Message.Split('|');
+                        int planetNumber = Convert.ToInt32(fields[0]);
+                        if (planetNumber < planets.Count)
+                            planets[planetNumber].SetControllingPlayer(Convert.ToInt32(fields[1]));
+                    }
+                    break;
+                case NetworkMessageType.S_LobbyChatMessage:
+                    AddLobbyMessage(Message, false);
+                    break;
+                case NetworkMessageType.C_GameBeingGeneratedByHost:
+                    if (!IsGameHost)
+                    {
+                        HideAllWindows();
+                        ConnectionStatusWindow.Instance.SetStatus(Language.Current.GetValue("HostGenerating"));
+                    }
+                    break;
+                #endregion
+
+                #region full sync
+                case NetworkMessageType.C_PreSync:
+                    // The length of the compressed sync that follows in pieces; the client wrapper
+                    // puts the pieces back together. The host hands it to itself whole.
+                    if (!IsGameHost)
+                    {
+                        NetworkClientWrapper.Instance.workingMessageData = string.Empty;
+                        NetworkClientWrapper.Instance.workingExpectedMessageLength = Convert.ToInt32(Message);
+                        NetworkClientWrapper.Instance.workingExpectedMessageLabelText = Language.Current.GetValue("SyncingGame2");
+                        ConnectionStatusWindow.Instance.SetStatus(NetworkClientWrapper.Instance.workingExpectedMessageLabelText);
+                    }
+                    break;
+                case NetworkMessageType.C_FullSync:
+                    {
+                        // The whole game as the lines DoFullSync logged, one "type|message" a line,
+                        // compressed. Each line is read as if it had come alone.
+                        string log = Compressor.DecompressStringBig(Message).Replace("\r", string.Empty);
+                        AILoop.Instance.IsAIRunning = false;
+                        FreezeGameLoop = true;
+                        fullSyncBeginsFromLobby = false;
+                        foreach (string line in log.Split('\n'))
+                        {
+                            ClientReceivingEncodedData(line);
+                        }
+                        ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+                        if (fullSyncBeginsFromLobby)
+                            fullSyncBeginsFromLobby = false;
+                        else
+                            LobbyPlayer.Instance.BeginGameAfterFullSync();
+                    }
+                    break;
+                case NetworkMessageType.C_ClearEntireGame:
+                    // Every machine uses the host's seed base from here on.
+                    Configuration.RandomSeedBase = Convert.ToInt32(Message);
+                    ClearEntireGame(true, true);
+                    break;
+                case NetworkMessageType.C_SyncOptions:
+                    Options.ReadStateString(Message, false);
+                    break;
+                case NetworkMessageType.C_SyncPlayer:
+                    Player.ReadStateString(Message);
+                    break;
+                case NetworkMessageType.C_SyncPlanet:
+                    {
+                        Planet planet = new Planet(-1, -1, -1, PlanetType.None, 1, false);
+                        planet.ReadStateString(Message);
+                        if (planets.Count > planet.PlanetNumber)
+                            planets[planet.PlanetNumber].ReadStateString(Message);
+                        else
+                            AddPlanet(planet);
+                    }
+                    break;
+                case NetworkMessageType.C_SyncJournalEntry:
+                    {
+                        JournalEntry journalEntry = JournalEntry.ReadFromStateString(Message);
+                        if (journalEntry != null)
+                            JournalEntries.Add(journalEntry);
+                    }
+                    break;
+                case NetworkMessageType.C_SyncForegroundObjects:
+                    {
+                        // Compressed for the network and in saves, plain in dumps. The first line
+                        // names the version of the unit records.
+                        string records;
+                        try
+                        {
+                            records = Compressor.DecompressStringBig(Message);
+                        }
+                        catch
+                        {
+                            records = Message;
+                        }
+                        bool isFirstLine = true;
+                        int versionFound = 0;
+                        foreach (string record in records.Split('\n'))
+                        {
+                            if (isFirstLine)
+                            {
+                                isFirstLine = false;
+                                if (record.StartsWith("Version"))
+                                {
+                                    versionFound = Convert.ToInt32(record.Replace("Version", string.Empty));
+                                    continue;
+                                }
+                            }
+                            ForegroundObject fgObject = new ForegroundObject();
+                            // Empty records and unit types dropped on load are not added.
+                            if (!fgObject.ReadStateString(record, versionFound))
+                                continue;
+                            RemoveFgObject(TryGetFgObject(fgObject.FGObjectNumber), false);
+                            AddFgObject(fgObject);
+                        }
+                        if (versionFound < 3)
+                        {
+                            int humanCount = 0;
+                            foreach (Player player in players)
+                            {
+                                if (player.Type == PlayerType.Player)
+                                    humanCount++;
+                            }
+                            if (humanCount > 1)
+                                MustFullSyncAfterLoad = true;
+                        }
+                    }
+                    break;
+                case NetworkMessageType.C_SyncComplete:
+                    FinishSync(Message);
+                    break;
+                case NetworkMessageType.C_BeginGameFromLobby:
+                    fullSyncBeginsFromLobby = true;
+                    InLobby = false;
+                    LobbyPlayer.Instance.BeginGameFromLobby();
+                    break;
+                #endregion
+
+                #region in game
+                case NetworkMessageType.C_TurnTimer:
+                    NextTurns.Add(new NextTurnData(Message));
+                    break;
+                case NetworkMessageType.C_ReportPause:
+                    // "1" pauses once the turn in hand is done, "0" resumes.
+                    if (Message == "1")
+                        IsPausing = true;
+                    else
+                        SetRunStatus(RunStatus.Running, false);
+                    break;
+                case NetworkMessageType.C_SetNetworkChange:
+                    {
+                        // Extra cycles per turn for slow connections, kept within 0 to 18.
+                        int proposed = AddedNetworkCycles + Convert.ToInt32(Message);
+                        if (proposed < 0) proposed = 0;
+                        if (proposed > 18) proposed = 18;
+                        AddedNetworkCycles = proposed;
+                    }
+                    break;
+                case NetworkMessageType.C_PingResponse:
+                    // The answer only shows that the host is still there.
+                    break;
+                case NetworkMessageType.C_LoadProgress:
+                    {
+                        // "<player number>,<percent>" from a player who is loading a sync.
+                        string[] fields = Message.Split(',');
+                        players[Convert.ToInt32(fields[0])].LoadStatus = fields[1];
+                    }
+                    break;
+                case NetworkMessageType.S_ChatMessage:
+                    AddIngameChatMessageRaw(Message, false);
+                    break;
+                #endregion
+
+                default:
+                    DebugText = "Unknown client message type:" + Type + "|" + Message;
+                    break;
+            }
+        }
+        catch (Exception e)
+        {
+            DebugText = "ERROR! " + e.ToString();
+            File.AppendAllText(Configuration.GetLocalApplicationDataFolder() + "ClientReceivingData.txt", DateTime.Now + "\n-----------------------------------" + e.ToString() + "\n");
+        }
+    }
+
+    /// <summary>
+    /// A join that cannot go on: the connection is closed and the machine goes back to finding a
+    /// game, with a popup saying why.
+    /// </summary>
+    private void StopJoining(string Title, string Text)
+    {
+        AILoop.Instance.IsAIRunning = false;
+        NetworkClientWrapper.Instance.ShutDown(false);
+        HideAllWindows();
+        ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+        FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
+        ShowModelessPopup(Title, Text);
+    }
+
+    /// <summary>
+    /// The last sync line: turn, game second, tutorial flag, tutorial number, step number, turn,
+    /// 0, map seed, "A" and the options (DoFullSync). Once every planet and unit is in, the links
+    /// between them that the records hold as numbers are made.
+    /// </summary>
+    private void FinishSync(string Message)
+    {
+        string[] fields = Message.Split('|');
+        Turn = Convert.ToInt32(fields[0]);
+        ProcessingTurn = Turn;
+        IsFullStatisticsAndColdStorageTurn = ProcessingTurn % 2 == 0;
+        ProcessCycle = 0;
+        GameSecond = Convert.ToInt32(fields[1]);
+        GameRandom = new MersenneTwister(Convert.ToInt32(fields[2]));
+        MapRandomSeed = Convert.ToInt32(fields[7]);
+        if (fields.Length > 9 && fields[8] == "A")
+            Options.ReadStateString(fields[9], false);
+
+        // Each planet links to the lower numbers it lists; the higher ones link back when their
+        // own list is read, and AddLinkedPlanet sets both sides.
+        foreach (Planet planet in planets)
+        {
+            foreach (int linkedPlanetId in planet.LinkedPlanetIds)
+            {
+                if (linkedPlanetId <= planet.PlanetNumber)
+                    planet.AddLinkedPlanet(planets[linkedPlanetId]);
+            }
+            planet.LinkedPlanetIds.Clear();
+        }
+
+        removingFG.Clear();
+        foreach (ForegroundObject fg in globalFgObjectsInternal.Values)
+        {
+            ForegroundObject foundFg = TryGetFgObject(fg.LoadedObjectToKillNumber);
+            if (foundFg != null)
+                fg.SetObjectToKill(foundFg, true, string.Empty, false);
+
+            foundFg = TryGetFgObject(fg.LoadedObjectToAssistNumber);
+            if (foundFg != null)
+                fg.SetObjectToAssist(foundFg, "ld", true);
+
+            foundFg = TryGetFgObject(fg.LoadedGuardingObjectNumber);
+            if (foundFg != null)
+            {
+                if (fg.LoadedGuardingIsObjectCoordinator)
+                    fg.AssignToCoordinator(foundFg);
+                else
+                    fg.SetGuardingObject(foundFg, false);
+            }
+
+            foundFg = TryGetFgObject(fg.LoadedObjectToTransportNumber);
+            if (foundFg != null)
+                fg.ObjectToTransport = foundFg;
+
+            if (fg.LoadedTractorBeamObjects != null)
+            {
+                foreach (int toGet in fg.LoadedTractorBeamObjects)
+                {
+                    foundFg = TryGetFgObject(toGet);
+                    if (foundFg != null)
+                        fg.AddTractorBeamObject(foundFg);
+                }
+            }
+
+            if (fg.LoadedPlanet != null)
+            {
+                fg.SetCurrentPlanet(fg.LoadedPlanet, false, true);
+                fg.PutInColdStorage();
+            }
+
+            if (fg.LoadedUnitCommands != null)
+            {
+                foreach (UnitCommand unitCommand in fg.LoadedUnitCommands)
+                    fg.AddCommand(unitCommand, false, false);
+            }
+
+            if (fg.LoadedTransportObjects != null)
+            {
+                foreach (int toGet in fg.LoadedTransportObjects)
+                {
+                    foundFg = TryGetFgObject(toGet);
+                    if (foundFg != null)
+                        foundFg.TransportingObject = fg;
+                }
+            }
+
+            if (fg.UnitData.ShipAttachmentPoints != null && fg.LoadingState_ShipAttachmentPointToFGObjectMappings != null)
+            {
+                for (int i = 0; i < fg.LoadingState_ShipAttachmentPointToFGObjectMappings.Length; i++)
+                {
+                    foundFg = TryGetFgObject(fg.LoadingState_ShipAttachmentPointToFGObjectMappings[i]);
+                    if (foundFg != null)
+                    {
+                        fg.Modules[i] = foundFg;
+                        foundFg.ParentShip = fg;
+                        if (fg.LastModuleTypeToAttachmentPointMappings[i] == ForegroundObjectType.None)
+                            fg.LastModuleTypeToAttachmentPointMappings[i] = foundFg.Type;
+                    }
+                }
+            }
+
+            if (fg.UnitData.HasCloaking)
+                fg.CloakingLevel = CloakingLevel.Full;
+            else if (fg.CurrentRollup != null && fg.CurrentRollup.AlliedPlanetaryCloakers.Count > 0)
+                fg.CloakingLevel = CloakingLevel.Full;
+
+            // Units on no planet, in no transport and not in cold storage are removed below.
+            if (fg.CurrentPlanet == null && fg.TransportingObject == null && fg.ColdStoragePlanet == null)
+                removingFG.Add(fg);
+        }
+
+        foreach (ForegroundObject fg in removingFG)
+        {
+            if (fg.CurrentPlanet == null && fg.TransportingObject == null && fg.ColdStoragePlanet == null)
+                RemoveFgObject(fg, true);
+        }
+        removingFG.Clear();
+
+        foreach (OtherObject oo in removingOther)
+        {
+            if (oo.IsShot)
+                oo.DoShotHit();
+            RemoveOtherObject(oo);
+        }
+        removingOther.Clear();
+
+        CalculatePlanetsSupply();
+
+        // Speeds, protection and the like are worked out again for every unit out of cold
+        // storage; boost targets are found by the units' own runs.
+        foreach (ForegroundObject fg in globalFgObjectsInternal.Values)
+        {
+            if (fg.ColdStoragePlanet != null)
+                continue;
+            fg.DoRecalculations(true, false);
+            if (fg.CurrentRollup != null && fg.UnitData.CanBeProtected)
+                fg.TryProtections(true);
+        }
+
+        PopulateJunk(true, 1);
+
+        foreach (Planet planet in planets)
+        {
+            if (planet.IsDestroyed)
+                planet.DestroyPlanet(true, false, false, false, false);
+        }
+
+        Player localPlayer = players[LocalPlayerNumber];
+        localPlayer.LastStartedTurn = ProcessingTurn;
+        localPlayer.IsLastStartedTurnSet = true;
+
+        CurrentTutorial = null;
+        if (Convert.ToInt32(fields[2]) == 1)
+        {
+            int tutorialNumber = Convert.ToInt32(fields[3]);
+            int stepNumber = Convert.ToInt32(fields[4]);
+            foreach (Tutorial tutorial in Tutorial.Tutorials)
+            {
+                if (tutorial.InternalTutorialNumber == tutorialNumber)
+                {
+                    CurrentTutorial = tutorial;
+                    break;
+                }
+            }
+            if (CurrentTutorial != null)
+            {
+                CurrentTutorial.Reset();
+                while (CurrentTutorial.Steps.Count > 0 && CurrentTutorial.Steps[0].InternalStepNumber != stepNumber)
+                    CurrentTutorial.Steps.RemoveAt(0);
+            }
+        }
+
+        // The ship cap is not in the sync. A lesson has the cap Tutorial.Start gives it; otherwise
+        // each of the 8 human seats without an original home planet adds 14.
+        if (CurrentTutorial != null)
+        {
+            OverallShipCap = 196;
+        }
+        else
+        {
+            int homePlanetCount = 0;
+            foreach (Planet planet in planets)
+            {
+                if (planet.WasOriginallyHomePlanet)
+                    homePlanetCount++;
+            }
+            homePlanetCount -= 2;
+            OverallShipCap = 100 + (8 - homePlanetCount) * 14;
+        }
+        foreach (Player player in players)
+        {
+            player.ResetUnitTypes();
+        }
+    }
+    #endregion
+
+    #region Host side
+    /// <summary>
+    /// Host only: gives a connecting machine a seat. In the lobby that is the first open human
+    /// seat; in a game in progress it is the human seat of the same name, taken back. Otherwise
+    /// the machine is told the game is full.
+    /// </summary>
+    public void AssignNumberToPlayer(int ConnectionIndex, string PlayerName, bool IsTrialPlayer, string AvailableExpansions)
+    {
+        if (RunStatus == RunStatus.Running || RunStatus == RunStatus.Paused)
+        {
+            foreach (Player player in players)
+            {
+                if (player.Type != PlayerType.Player || player.Number == LocalPlayerNumber || player.Name != PlayerName)
+                    continue;
+                // The server wrapper turns this into "game is full" if the seat is still
+                // connected.
+                NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, NetworkMessageType.C_ReconnectPlayer, player.Number + "|" + player.Name, ConnectionIndex);
+                return;
+            }
+        }
+        else if (InLobby)
+        {
+            // Seats 8 and 9 are the AI players.
+            for (int i = 0; i < 8 && i < players.Length; i++)
+            {
+                Player player = players[i];
+                if (player.Type != PlayerType.Open)
+                    continue;
+                player.Reset(true);
+                player.Type = PlayerType.Player;
+                player.Name = PlayerName;
+                player.IsTrialPlayer = IsTrialPlayer;
+                if (AvailableExpansions != string.Empty)
+                {
+                    foreach (string expansionNumber in AvailableExpansions.Split('-'))
+                        player.AvailableExpansions[Convert.ToInt32(expansionNumber)] = true;
+                }
+                // The number goes first: the server wrapper reads it to tie the connection to
+                // the seat.
+                NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, NetworkMessageType.C_LobbyPlayerNumberAssigned, player.Number + "|" + player.Name, ConnectionIndex);
+                SendPlayerUpdate(player.Number, -1, true);
+                return;
+            }
+        }
+        NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, NetworkMessageType.C_LobbyGameIsFull, Language.Current.GetValue("InProgress"), ConnectionIndex);
     }
     #endregion
 }

@@ -199,7 +199,7 @@ public partial class Game {
                 }
                 this.licenseKeys[licenseKey.ToString()] = true;
             }
-            if ( !Game.IsValidLicenseKey( this.GameSettings.LicenseKey ) )
+            if ( !this.IsValidLicenseKey( this.GameSettings.LicenseKey ) )
                 Game.IsTrialMode = true;
         }
 
@@ -210,7 +210,7 @@ public partial class Game {
             //first, look and see if they have that expansion by just scanning for a version text file in that directory
             if ( File.Exists( Configuration.CurrentDirectory + "/Expansions/" + i + "/Version.txt" ) ) {
                 //determine trial vs full by comparing their settings license key
-                if ( Instance.GameSettings.ExpansionLicenseKeys.ContainsKey( i ) && Game.IsValidExpansionKey( Instance.GameSettings.ExpansionLicenseKeys[i], i, true ) ) {
+                if ( Instance.GameSettings.ExpansionLicenseKeys.ContainsKey( i ) && Instance.IsValidExpansionKey( Instance.GameSettings.ExpansionLicenseKeys[i], i, true ) ) {
                     //legit full
                     Game.ExpansionStatuses[i] = ExpansionsStatus.Available;
                     //But, if they have disabled it...

@@ -1361,43 +1361,43 @@ public partial class Game {
                     if ( this.IsTrialModeEffective && this.GameSecond >= 3 * 60 * 60 && this.CurrentTutorial == null ) {
                         // The color alternates with the energy image, which makes the message
                         // blink.
-                        renderer.DrawDelayedGUITextAutosized( Language.TrialExpired, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
+                        renderer.DrawDelayedGUITextAutosized( Language.TrialExpired, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
                         yOffset += renderer.MeasureGUIText( Language.TrialExpired, FontType.Normal ).Height;
                     } else if ( IsGameOver ) {
                         if ( players[ LocalPlayerNumber ].HasWon ) {
-                            renderer.DrawDelayedGUITextAutosized( Language.Win, ViewportBaseWidth / 2, 70 + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Green : ColorMath.LightGreen, FontType.WinLossGiant, DrawIn.ScreenUnits, -1 );
+                            renderer.DrawDelayedGUITextAutosized( Language.Win, ViewportBaseWidth / 2, 70 + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Green : ColorMath.LightGreen, FontType.WinLossGiant, DrawIn.ScreenUnits, -1 );
                             yOffset += renderer.MeasureGUIText( Language.Win, FontType.WinLossGiant ).Height;
                         } else {
-                            renderer.DrawDelayedGUITextAutosized( Language.Lost, ViewportBaseWidth / 2, 70 + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.LightRed, FontType.WinLossGiant, DrawIn.ScreenUnits, -1 );
+                            renderer.DrawDelayedGUITextAutosized( Language.Lost, ViewportBaseWidth / 2, 70 + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.LightRed, FontType.WinLossGiant, DrawIn.ScreenUnits, -1 );
                             yOffset += renderer.MeasureGUIText( Language.Lost, FontType.WinLossGiant ).Height;
                         }
                     } else if ( DisconnectedFromServer ) {
-                        renderer.DrawDelayedGUITextAutosized( Language.ConnectionLost, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
+                        renderer.DrawDelayedGUITextAutosized( Language.ConnectionLost, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
                         yOffset += renderer.MeasureGUIText( Language.ConnectionLost, FontType.Normal ).Height;
                     }
 
                     if ( this.IsPausing ) {
-                        renderer.DrawDelayedGUITextAutosized( Language.Pausing, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
+                        renderer.DrawDelayedGUITextAutosized( Language.Pausing, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
                         yOffset += renderer.MeasureGUIText( Language.Pausing, FontType.Normal ).Height;
                     } else if ( RunStatus == RunStatus.Paused ) {
-                        renderer.DrawDelayedGUITextAutosized( Language.Paused, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
+                        renderer.DrawDelayedGUITextAutosized( Language.Paused, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
                         yOffset += renderer.MeasureGUIText( Language.Paused, FontType.Normal ).Height;
                     } else if ( WaitingOnNextTurn ) {
                         // The waiting notice appears only after 3 real seconds have passed since
                         // the last turn ended.
                         if ( System.DateTime.Now.Subtract( LastTurnEnd ).TotalSeconds >= 3.0 ) {
                             InGameStatsWindow.Instance.WaitingForPlayersMessageIsShowing = true;
-                            renderer.DrawDelayedGUITextAutosized( Language.Waiting, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
+                            renderer.DrawDelayedGUITextAutosized( Language.Waiting, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
                             yOffset += renderer.MeasureGUIText( Language.Waiting, FontType.Normal ).Height;
                         }
                     }
 
                     if ( this.CurrentTutorial != null && CurrentTutorial.IsComplete ) {
-                        renderer.DrawDelayedGUITextAutosized( Language.TutorialEnd, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Cyan : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
+                        renderer.DrawDelayedGUITextAutosized( Language.TutorialEnd, ViewportBaseWidth / 2, defaultLastMessageOffset + LastMessageYOffset + yOffset, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Cyan : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
                         yOffset += renderer.MeasureGUIText( Language.TutorialEnd, FontType.Normal ).Height;
                     }
                     if ( MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen ) {
-                        renderer.DrawDelayedGUITextAutosized( Language.ShowingMinimap, ViewportBaseWidth / 2, this.ActualHeight - 120, 10000, AnchorLocation.Down, this.energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
+                        renderer.DrawDelayedGUITextAutosized( Language.ShowingMinimap, ViewportBaseWidth / 2, this.ActualHeight - 120, 10000, AnchorLocation.Down, energyImage == energyImages[ 0 ] ? ColorMath.Red : ColorMath.White, FontType.Normal, DrawIn.ScreenUnits, 6 );
                     }
                 }
                 #endregion
@@ -1673,7 +1673,7 @@ public partial class Game {
                 CurrentPlanet.WhiteoutAmount--;
             } 
             if ( this.RunStatus != RunStatus.GameStart && resourceDisplay != null )
-                this.resourceDisplay.RenderMouseOver( renderer );
+                resourceDisplay.RenderMouseOver( renderer );
             
             #endregion
             #endregion

@@ -96,7 +96,7 @@ public partial class Game
                             foreach ( GameCommand command in nextTurn.TurnCommands )
                             {
                                 if ( DESYNC_LOG )
-                                    File.AppendAllText( Configuration.GetLocalApplicationDataFolder() + ( this.IsSecondGameOnMachine ? "sec" : string.Empty ) + "desync.txt", "C:" + command.CreateStateString() + ":" + this.Turn + ":" + this.ProcessingTurn + ":" + this.GameSecond + ":" + this.ProcessCycle + "\n" );
+                                    File.AppendAllText( Configuration.GetLocalApplicationDataFolder() + ( IsSecondGameOnMachine ? "sec" : string.Empty ) + "desync.txt", "C:" + command.CreateStateString() + ":" + this.Turn + ":" + this.ProcessingTurn + ":" + this.GameSecond + ":" + this.ProcessCycle + "\n" );
                                 if ( COMMAND_LOG )
                                     File.AppendAllText( Configuration.GetLocalApplicationDataFolder() + "CommandLog.txt", "\n" + command.CreateStateString() + ":" + this.Turn + ":" + this.ProcessingTurn + ":" + this.GameSecond + ":" + this.ProcessCycle ); //note the \n at the front here!!!
 
@@ -323,7 +323,7 @@ public partial class Game
                             if ( DESYNC_LOG ) //debug
                             {
                                 foreach ( Player player in this.players )
-                                    File.AppendAllText( Configuration.GetLocalApplicationDataFolder() + ( this.IsSecondGameOnMachine ? "sec" : string.Empty ) + "desync.txt", "Player:" + player.CreateStateString() + "\n" ); //debug
+                                    File.AppendAllText( Configuration.GetLocalApplicationDataFolder() + ( IsSecondGameOnMachine ? "sec" : string.Empty ) + "desync.txt", "Player:" + player.CreateStateString() + "\n" ); //debug
                             }
 
                             #region Check Planetary Waves
@@ -697,7 +697,7 @@ public partial class Game
                         for ( int pl = 0; pl < planets.Count; pl++ )
                         {
                             Planet planet = planets[pl];
-                            this.PerformanceThrottling.CurrentPlanetIndex = pl;
+                            PerformanceThrottling.CurrentPlanetIndex = pl;
                             #region Time Measures
                             if ( debugMeasureTimePerPlanet )
                             {
@@ -989,7 +989,7 @@ public partial class Game
                                         }
                                     }
                                 }
-                                else if ( this.EnemyAttackingCountSim + this.EnemyThreateningCountSim <= 0 + this.GameVersion )
+                                else if ( this.EnemyAttackingCountSim + this.EnemyThreateningCountSim <= 0 + GameVersion )
                                 {
                                     // The loop runs forward while the units leave storage. This
                                     // depends on how RemoveFromColdStorage changes
@@ -1012,7 +1012,7 @@ public partial class Game
                             for ( int i = 0; i < units.Count; i++ )
                             {
                                 ForegroundObject fgObject = units[i];
-                                this.PerformanceThrottling.CurrentFGObjectIndex = i;
+                                PerformanceThrottling.CurrentFGObjectIndex = i;
 
                                 // Dead or leaving units are only queued here. The actual removal
                                 // waits until after every planet is done.
@@ -1148,14 +1148,14 @@ public partial class Game
                                 if ( !fgObject.IsSettledAtLocation && fgObject.DestinationPoint.X == 0 && fgObject.DestinationPoint.Y == 0 ) //the destination point thing here is to protect against smart pathing weirdness, but also protects against attacking
                                 {
                                     int throttleOffset = throttleOffsetForPlayer + LAYER_NORMAL;
-                                    int planetAtWhichToResume = pl - this.PerformanceThrottling.PlanetIDAtWhichToResumeByPlayerAndCategory[throttleOffset];
-                                    if ( this.PerformanceThrottling.RemainingThrottlingPointsByPlayerAndCategory[throttleOffset] > 0 )
+                                    int planetAtWhichToResume = pl - PerformanceThrottling.PlanetIDAtWhichToResumeByPlayerAndCategory[throttleOffset];
+                                    if ( PerformanceThrottling.RemainingThrottlingPointsByPlayerAndCategory[throttleOffset] > 0 )
                                     {
                                         // A unit is checked if its planet comes after the resume
                                         // planet, or if it is on the same planet at an index past
                                         // the resume index. This carries throttled work across
                                         // cycles.
-                                        if ( planetAtWhichToResume > 0 || ( planetAtWhichToResume == 0 && i > this.PerformanceThrottling.FGObjectNumberAtWhichToResumeByPlayerAndCategory[throttleOffset] ) )
+                                        if ( planetAtWhichToResume > 0 || ( planetAtWhichToResume == 0 && i > PerformanceThrottling.FGObjectNumberAtWhichToResumeByPlayerAndCategory[throttleOffset] ) )
                                         {
                                             if ( fgObject.RunCollisionDetection( true, false, true ) )
                                             {
@@ -1169,7 +1169,7 @@ public partial class Game
                                                         CollisionsSoFar = 0;
                                                 }
                                             }
-                                            this.PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.CollisionChecks, 1 );
+                                            PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.CollisionChecks, 1 );
                                         }
                                     }
                                 }
@@ -1268,11 +1268,11 @@ public partial class Game
                                             if ( fgObject.UnitData.CanBeProtected )
                                             {
                                                 int throttleOffset = throttleOffsetForPlayer + 22;
-                                                int planetAtWhichToResume = pl - this.PerformanceThrottling.PlanetIDAtWhichToResumeByPlayerAndCategory[throttleOffset];
+                                                int planetAtWhichToResume = pl - PerformanceThrottling.PlanetIDAtWhichToResumeByPlayerAndCategory[throttleOffset];
                                                 // A unit flagged to retry protections gets past the
                                                 // throttle, and its cost is not counted.
-                                                if ( ( this.PerformanceThrottling.RemainingThrottlingPointsByPlayerAndCategory[throttleOffset] > 0 &&
-                                                        ( planetAtWhichToResume > 0 || ( planetAtWhichToResume == 0 && i > this.PerformanceThrottling.FGObjectNumberAtWhichToResumeByPlayerAndCategory[throttleOffset] ) ) ) ||
+                                                if ( ( PerformanceThrottling.RemainingThrottlingPointsByPlayerAndCategory[throttleOffset] > 0 &&
+                                                        ( planetAtWhichToResume > 0 || ( planetAtWhichToResume == 0 && i > PerformanceThrottling.FGObjectNumberAtWhichToResumeByPlayerAndCategory[throttleOffset] ) ) ) ||
                                                         fgObject.NeedsToRetryProtectionsRegardlessOfPerformanceImpact )
                                                 {
                                                     if ( fgObject.NeedsToRetryProtectionsRegardlessOfPerformanceImpact )
@@ -1282,7 +1282,7 @@ public partial class Game
                                                     }
                                                     else
                                                     {
-                                                        this.PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.TryProtections, fgObject.TryProtections( false ) );
+                                                        PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.TryProtections, fgObject.TryProtections( false ) );
                                                     }
                                                 }
                                             }
@@ -1354,8 +1354,8 @@ public partial class Game
                                                     // mobile units and the throttle allows it.
                                                     if ( fgObject.UnitData.DoesTryTractorBeams && fgObject.CurrentRollup.EnemyMobile.Count > 0 )
                                                     {
-                                                        if ( this.PerformanceThrottling.GetThrottlePermits( playerNumber, ActionThrottlingCategory.TryFindTractorTargets ) )
-                                                            this.PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.TryFindTractorTargets, fgObject.TryTractorBeams() );
+                                                        if ( PerformanceThrottling.GetThrottlePermits( playerNumber, ActionThrottlingCategory.TryFindTractorTargets ) )
+                                                            PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.TryFindTractorTargets, fgObject.TryTractorBeams() );
                                                     } 
 
 
@@ -1429,7 +1429,7 @@ public partial class Game
                                 }
 
                             }
-                            this.PerformanceThrottling.CurrentFGObjectIndex = -1;
+                            PerformanceThrottling.CurrentFGObjectIndex = -1;
                             #endregion
 
                             #region Cold Storage AI Syncing
@@ -1476,7 +1476,7 @@ public partial class Game
                                 lastProcessingTimeByPlanet[planet.PlanetNumber] = debugTimer.ElapsedMilliseconds - lastProcessingTimeByPlanet[planet.PlanetNumber];
 
                         }
-                        this.PerformanceThrottling.CurrentPlanetIndex = -1;
+                        PerformanceThrottling.CurrentPlanetIndex = -1;
                         // The storage and sync cycles advance only when their budgets were not
                         // used up. Units not reached this cycle are then picked up next cycle.
                         if ( colStormCap > 0 )
@@ -1767,9 +1767,9 @@ public partial class Game
                                                                     }
                                                                 }
 
-                                                                if ( this.FalsePlayerCount > 0 ) //override the human count if we are faking it in sim for testing
+                                                                if ( FalsePlayerCount > 0 ) //override the human count if we are faking it in sim for testing
                                                                 {
-                                                                    totalHumans = this.FalsePlayerCount;
+                                                                    totalHumans = FalsePlayerCount;
                                                                 }
 
                                                                 // The AI turn is queued after the turn has been

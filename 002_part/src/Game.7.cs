@@ -77,7 +77,7 @@ public partial class Game
                 {
                     this.DebugText = string.Empty;
                 }
-                else if (Game.ActiveKeyBinds[9])
+                else if (ActiveKeyBinds[9])
                 {
                     this.DebugOutputOn = false;
                     this.NetworkOutputOn = !this.NetworkOutputOn;
@@ -120,7 +120,7 @@ public partial class Game
                 // With modifier slot 5 held, the same key asks the server for a network change
                 // instead of a sim speed change. Either way the client only sends a request and
                 // changes nothing locally.
-                if (Game.ActiveKeyBinds[5])
+                if (ActiveKeyBinds[5])
                 {
                     NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_RequestNetworkChange, "1");
                 }
@@ -131,7 +131,7 @@ public partial class Game
                 break;
             case KeyBind.SimSpeedMinus:
             case KeyBind.AliasSimSpeedMinus:
-                if (Game.ActiveKeyBinds[5])
+                if (ActiveKeyBinds[5])
                 {
                     NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_RequestNetworkChange, "-1");
                 }
@@ -141,34 +141,34 @@ public partial class Game
                 }
                 break;
             case KeyBind.SwitchBetweenPlanetAndGalaxyView:
-                if (!Game.ActiveKeyBinds[8])
+                if (!ActiveKeyBinds[8])
                 {
                     this.SwitchBetweenPlanetAndGalaxyView();
                     this.PlaySound("TabChange", SoundType.Interface);
                 }
                 break;
             case KeyBind.ZoomToPredefinedLevel1:
-                if (this.zoom0 != null)
+                if (zoom0 != null)
                 {
-                    this.zoom0.DoTypeClicked(true, false);
+                    zoom0.DoTypeClicked(true, false);
                 }
                 break;
             case KeyBind.ZoomToPredefinedLevel2:
-                if (this.zoom1 != null)
+                if (zoom1 != null)
                 {
-                    this.zoom1.DoTypeClicked(true, false);
+                    zoom1.DoTypeClicked(true, false);
                 }
                 break;
             case KeyBind.ZoomToPredefinedLevel3:
-                if (this.zoom2 != null)
+                if (zoom2 != null)
                 {
-                    this.zoom2.DoTypeClicked(true, false);
+                    zoom2.DoTypeClicked(true, false);
                 }
                 break;
             case KeyBind.ZoomToPredefinedLevel4:
-                if (this.zoom3 != null)
+                if (zoom3 != null)
                 {
-                    this.zoom3.DoTypeClicked(true, false);
+                    zoom3.DoTypeClicked(true, false);
                 }
                 break;
             case KeyBind.InitiateTogglePauseGame:
@@ -278,14 +278,14 @@ public partial class Game
                 // Control groups need a current planet and do nothing while loading. Modifier slot
                 // 23 turns the whole bind off.
                 if (this.CurrentPlanet == null || this.RunStatus == RunStatus.GameStart) { break; }
-                if (Game.ActiveKeyBinds[23]) { break; }
+                if (ActiveKeyBinds[23]) { break; }
                 // The group index comes from the enum name, so the names must stay "ControlGroup_"
                 // followed by one digit 0 to 9, matching the ControlGroups index.
                 int controlGroupNumber = Convert.ToInt32(Bind.ToString().Replace("ControlGroup_", string.Empty));
                 List<ForegroundObject> myControlGroup = this.players[this.LocalPlayerNumber].ControlGroups[controlGroupNumber];
                 // Slots 117 and 118 are the assign modifiers. Without them the press recalls the
                 // group.
-                if (Game.ActiveKeyBinds[117] || Game.ActiveKeyBinds[118])
+                if (ActiveKeyBinds[117] || ActiveKeyBinds[118])
                 {
                     // The selection is keyed by FGObjectNumber, so the set and unset lists below
                     // can look units up by number.
@@ -318,10 +318,10 @@ public partial class Game
 
                     // Slot 51 chooses the remove-only path. Otherwise the group is rebuilt to
                     // match the selection.
-                    if (!Game.ActiveKeyBinds[51])
+                    if (!ActiveKeyBinds[51])
                     {
                         //If not set exclusively, I have to remove the objects from the existing bin where they are
-                        bool omittedCheck = Game.ActiveKeyBinds[49];
+                        bool omittedCheck = ActiveKeyBinds[49];
                         // Unless slot 49 is held, group members that are not currently selected
                         // are unset first, so the group ends up holding only the selection.
                         if (!omittedCheck)
@@ -348,7 +348,7 @@ public partial class Game
                         }
                         //now put them into the other bin
                         StringBuilder setExcluded = new StringBuilder();
-                        bool addingOverrides = Game.ActiveKeyBinds[50];
+                        bool addingOverrides = ActiveKeyBinds[50];
                         foreach (ForegroundObject f in currentSelection.Values)
                         {
                             // Units already in this group are skipped unless slot 50 (adding
@@ -395,12 +395,12 @@ public partial class Game
                 {
                     // Slot 52 turns recall into deselecting this group's units on the current
                     // planet. That branch is reached only for an empty group.
-                    if (!Game.ActiveKeyBinds[52])
+                    if (!ActiveKeyBinds[52])
                     {
                         // omittedCheck picks which members count. Normally only units not marked
                         // as omitted from group selection, with slot 54 only the omitted ones.
-                        bool omittedCheck = Game.ActiveKeyBinds[54];
-                        bool unselectedOmitted = Game.ActiveKeyBinds[53];
+                        bool omittedCheck = ActiveKeyBinds[54];
+                        bool unselectedOmitted = ActiveKeyBinds[53];
                         // Unless slot 53 is held, any selected unit not in this group, or on the
                         // wrong side of the omitted filter, is deselected so the result is just
                         // the group.
@@ -537,7 +537,7 @@ public partial class Game
                                 // Unless slot 9 is held, any selection left on the destination
                                 // planet is also cleared, so only the group ends up selected
                                 // there.
-                                if (!Game.ActiveKeyBinds[9])
+                                if (!ActiveKeyBinds[9])
                                 {
                                     foreach (ForegroundObject f in this.CurrentPlanet.FgPlayerUnits)
                                     {
@@ -564,7 +564,7 @@ public partial class Game
                             this.SetViewportCenteredOnSelectedUnits();
                     }
                 }
-                else if (Game.ActiveKeyBinds[52])
+                else if (ActiveKeyBinds[52])
                 {
                     List<ForegroundObject> all = this.CurrentPlanet.FgPlayerUnits;
                     foreach (ForegroundObject f in all)
@@ -577,101 +577,101 @@ public partial class Game
                 }
                 break;
             case KeyBind.SetPriorityTo_0:
-                if (this.priority0 != null)
+                if (priority0 != null)
                 {
                     // Priority keys act only with slot 8 held and slots 9 and 5 released, so they
                     // can share keys with other binds.
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority0.DoTypeClicked(true, false);
+                        priority0.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_1:
-                if (this.priority1 != null)
+                if (priority1 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority1.DoTypeClicked(true, false);
+                        priority1.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_2:
-                if (this.priority2 != null)
+                if (priority2 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority2.DoTypeClicked(true, false);
+                        priority2.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_3:
-                if (this.priority3 != null)
+                if (priority3 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority3.DoTypeClicked(true, false);
+                        priority3.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_4:
-                if (this.priority4 != null)
+                if (priority4 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority4.DoTypeClicked(true, false);
+                        priority4.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_5:
-                if (this.priority5 != null)
+                if (priority5 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority5.DoTypeClicked(true, false);
+                        priority5.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_6:
-                if (this.priority6 != null)
+                if (priority6 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority6.DoTypeClicked(true, false);
+                        priority6.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_7:
-                if (this.priority7 != null)
+                if (priority7 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority7.DoTypeClicked(true, false);
+                        priority7.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_8:
-                if (this.priority8 != null)
+                if (priority8 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority8.DoTypeClicked(true, false);
+                        priority8.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.SetPriorityTo_9:
-                if (this.priority9 != null)
+                if (priority9 != null)
                 {
-                    if (Game.ActiveKeyBinds[8] && !Game.ActiveKeyBinds[9] && !Game.ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
                     {
-                        this.priority9.DoTypeClicked(true, false);
+                        priority9.DoTypeClicked(true, false);
                     }
                 }
                 break;
             case KeyBind.OpenPlanetNotes:
-                if (this.notes != null)
+                if (notes != null)
                 {
-                    this.notes.DoTypeClicked(true, false);
+                    notes.DoTypeClicked(true, false);
                 }
                 break;
             case KeyBind.StartFlare:
@@ -829,7 +829,7 @@ public partial class Game
                         onlyBuilders = builders;
                     // Slots 101 and 102 are passed as the two cycling flags for all of the
                     // select-by-type binds.
-                    GotoNextSelectedFromGroup(onlyBuilders, list, Game.ActiveKeyBinds[101], Game.ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(onlyBuilders, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
                 }
                 break;
 
@@ -851,7 +851,7 @@ public partial class Game
                                 scienceLabs.Add(f);
                         }
                     }
-                    GotoNextSelectedFromGroup(scienceLabs, list, Game.ActiveKeyBinds[101], Game.ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(scienceLabs, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
                 }
                 break;
 
@@ -873,7 +873,7 @@ public partial class Game
                                 spaceDocks.Add(f);
                         }
                     }
-                    GotoNextSelectedFromGroup(spaceDocks, list, Game.ActiveKeyBinds[101], Game.ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(spaceDocks, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
                 }
                 break;
             case KeyBind.SelectStarship:
@@ -886,7 +886,7 @@ public partial class Game
                         if (f.UnitData.IsStarship && f.PlayerNumber == this.LocalPlayerNumber)
                             starships.Add(f);
                     }
-                    GotoNextSelectedFromGroup(starships, list, Game.ActiveKeyBinds[101], Game.ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(starships, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
                 }
                 break;
             case KeyBind.SelectScout:
@@ -899,7 +899,7 @@ public partial class Game
                         if (f.UnitData.IsScoutForListings && f.PlayerNumber == this.LocalPlayerNumber)
                             scouts.Add(f);
                     }
-                    GotoNextSelectedFromGroup(scouts, list, Game.ActiveKeyBinds[101], Game.ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(scouts, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
                 }
                 break;
             case KeyBind.SelectEngineer:
@@ -912,7 +912,7 @@ public partial class Game
                         if (f.UnitData.ShipType == ShipType.Engineer && f.PlayerNumber == this.LocalPlayerNumber)
                             engs.Add(f);
                     }
-                    GotoNextSelectedFromGroup(engs, list, Game.ActiveKeyBinds[101], Game.ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(engs, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
                 }
                 break;
             case KeyBind.CenterOnWormhole:
@@ -1206,7 +1206,7 @@ public partial class Game
             case KeyBind.ShowUnitGuidesInsteadOfPlanetarySummary:
                 // Slot 111 resets the guide mark to -1. Otherwise each press steps it up, wrapping
                 // from past 5 back to -1, so it cycles through -1 to 5.
-                if (Game.ActiveKeyBinds[111])
+                if (ActiveKeyBinds[111])
                     this.ShowGuideForMark = -1;
                 else
                     this.ShowGuideForMark++;
@@ -1214,8 +1214,8 @@ public partial class Game
                 if (this.ShowGuideForMark > 5)
                     this.ShowGuideForMark = -1;
 
-                if (this.planetarySummary != null)
-                    this.planetarySummary.Reset(true);
+                if (planetarySummary != null)
+                    planetarySummary.Reset(true);
                 break;
             case KeyBind.DebugOnlyExportUnitRelativeChart:
                 if (this.DebugOutputOn)
@@ -1233,7 +1233,7 @@ public partial class Game
                 if (this.DebugOutputOn)
                 {
                     this.DebugText = "Exporting excel secondaries...";
-                    this.DatabaseContent.ExportExcelSecondaries(true);
+                    DatabaseContent.ExportExcelSecondaries(true);
                 }
                 break;
 

@@ -324,8 +324,8 @@ public partial class Game
     public ZenmevelPoint nonCenterZoomScreenPoint;
     private DateTime lastZoomTime = DateTime.Now;
     public int lastZoomTableIncrements = -1;
-    private Dictionary<KeyBind, DateTime> lastButtonDownFirst = new Dictionary<KeyBind, DateTime>();
-    private Dictionary<KeyBind, DateTime> nextToLastButtonDownFirst = new Dictionary<KeyBind, DateTime>();
+    private static Dictionary<KeyBind, DateTime> lastButtonDownFirst = new Dictionary<KeyBind, DateTime>();
+    private static Dictionary<KeyBind, DateTime> nextToLastButtonDownFirst = new Dictionary<KeyBind, DateTime>();
     private List<ForegroundObject> oldOnScreenFGList = new List<ForegroundObject>();
     private List<OtherObject> oldOnScreenOtherList = new List<OtherObject>();
     public FInt[] zoomTable;

@@ -49,6 +49,10 @@ public class OtherObject
     #endregion
 
     #region Shots
+    /// <summary>
+    /// The kind of shot as the unit tooltip names it: the type without its "Shot" prefix.
+    /// </summary>
+    public string ShotType = string.Empty;
     public ZenmevelPoint DestinationPoint;
     public ZenmevelPoint ShotFrom;
     public ForegroundObject ShotBy;
@@ -83,6 +87,43 @@ public class OtherObject
 
     public OtherObject(int CenterX, int CenterY, Planet Planet, ForegroundObjectType Type)
     {
+        this.Reinitialize(CenterX, CenterY, Planet, Type);
+    }
+
+    /// <summary>
+    /// Makes the object new again for its next use: a removed object taken back from
+    /// DatabaseContent's reusable pool keeps nothing of its last use.
+    /// </summary>
+    public void Reinitialize(int CenterX, int CenterY, Planet Planet, ForegroundObjectType Type)
+    {
+        this.RotationRadians = Mat.Zero;
+        this.Animator = null;
+        this.ToBeRemoved = false;
+        this.HasBeenRemoved = false;
+        this.CursorIsOver = false;
+        this.DidRender = false;
+        this.WorkingDistance = 0;
+        this.lastCursorIsOverTurn = 0;
+        this.cyclesAlive = 0;
+        this.WormholeEndpoint = null;
+        this.IsWormholeActive = true;
+        this.NextWormholeExitOffsetIndex = 0;
+        this.LastGameSecondReset_NextWormholeExitOffsetIndex = 0;
+        this.ShotFrom = ZenmevelPoint.Create(0, 0);
+        this.ShotBy = null;
+        this.FGObjectToKill = null;
+        this.ShotToKill = null;
+        this.ShotBlockedForceField = null;
+        this.ShotBlockedCenter = ZenmevelPoint.Create(0, 0);
+        this.ShotBlockedRadius = 0;
+        this.ShotDamage = 0;
+        this.ShotEngineDamage = 0;
+        this.ShotAttackRange = 0;
+        this.IsInstaKilling = false;
+        this.IsVisualOnly = false;
+        this.LastShotObjectToKillSetGameSecond = 0;
+        this.RemainingEmissionDelayInPartsOfASecond = Mat.Zero;
+
         this.Type = Type;
         this.LocationCenter = ZenmevelPoint.Create(CenterX, CenterY);
         this.DestinationPoint = this.LocationCenter;
@@ -94,6 +135,7 @@ public class OtherObject
         this.IsWormhole = Type == ForegroundObjectType.Wormhole;
         this.IsResource = this.IsWormhole || Type == ForegroundObjectType.EnergyCapsule || Type == ForegroundObjectType.CrystalDeposit;
         this.IsShot = typeName.StartsWith("Shot");
+        this.ShotType = this.IsShot ? typeName.Substring(4) : string.Empty;
         if (Planet == null)
             return;
         // Each kind goes to the planet lists that the simulation and the renderer walk for it.

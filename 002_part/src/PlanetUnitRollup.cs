@@ -49,6 +49,7 @@ public class PlanetUnitRollup
     #region Allied units (own units included)
     public List<ForegroundObject> AlliedUnits = new List<ForegroundObject>();
     public List<ForegroundObject> AlliedMilitary = new List<ForegroundObject>();
+    public List<ForegroundObject> AlliedMobileMilitary = new List<ForegroundObject>();
     public List<ForegroundObject> AlliedNonMinorFaction = new List<ForegroundObject>();
     public List<ForegroundObject> AlliedForceFields = new List<ForegroundObject>();
     public List<ForegroundObject> AlliedCounterMissiles = new List<ForegroundObject>();
@@ -154,6 +155,7 @@ public class PlanetUnitRollup
         {
             membership.Lists.Add(this.AlliedUnits);
             if (isMilitary) membership.Lists.Add(this.AlliedMilitary);
+            if (data.IsExtendedMobileMilitary) membership.Lists.Add(this.AlliedMobileMilitary);
             if (Unit.ActionStatus != ActionStatus.MinorFaction) membership.Lists.Add(this.AlliedNonMinorFaction);
             if (data.CreatesForceField) membership.Lists.Add(this.AlliedForceFields);
             if (data.FiresCounterMissiles) membership.Lists.Add(this.AlliedCounterMissiles);

@@ -324,6 +324,33 @@ public class Player
         this.lastConstructionGameSecond = -1;
         this.wasShortOnEnergyThisSecond = false;
 
+        this.ResetShips();
+
+        this.UnlockedTechTypes.Clear();
+        this.UnlockedBonusShipTypes.Clear();
+        this.UnlockedCoreBonusTypes.Clear();
+
+        this.AIBuyCategoriesBase.Clear();
+        this.aiBuyCategoriesWave.Clear();
+        this.AIUnitCapturablePopulation.Clear();
+        this.AIProgressionLevelTotal = 0;
+        this.AIProgressionLevelFloor = 0;
+        this.NegativeAIProgressionOffset = 0;
+        this.LastAutoAIProgressIncrementGameSecond = 0;
+        this.ForceWaveOnNextCheck = false;
+        this.ForceWaveAmount = -1;
+        this.ForceCPAOnNextCheck = false;
+        this.ForceMassiveCPA = false;
+        this.ForceMarauderSpawnOnNextCheck = false;
+        this.ForceResistanceSpawnOnNextCheck = false;
+        this.nextWaveGameSecond = -1;
+    }
+
+    /// <summary>
+    /// Empties the unit lists, counts and control groups; a game reset does this for every slot.
+    /// </summary>
+    public void ResetShips()
+    {
         this.UnitTypeCounts.Clear();
         this.ShipTypeCounts.Clear();
         for (int i = 0; i < this.ControlGroups.Length; i++)
@@ -360,25 +387,6 @@ public class Player
         this.MarkIIIShips.Clear();
         this.MarkIVShips.Clear();
         this.MarkVShips.Clear();
-
-        this.UnlockedTechTypes.Clear();
-        this.UnlockedBonusShipTypes.Clear();
-        this.UnlockedCoreBonusTypes.Clear();
-
-        this.AIBuyCategoriesBase.Clear();
-        this.aiBuyCategoriesWave.Clear();
-        this.AIUnitCapturablePopulation.Clear();
-        this.AIProgressionLevelTotal = 0;
-        this.AIProgressionLevelFloor = 0;
-        this.NegativeAIProgressionOffset = 0;
-        this.LastAutoAIProgressIncrementGameSecond = 0;
-        this.ForceWaveOnNextCheck = false;
-        this.ForceWaveAmount = -1;
-        this.ForceCPAOnNextCheck = false;
-        this.ForceMassiveCPA = false;
-        this.ForceMarauderSpawnOnNextCheck = false;
-        this.ForceResistanceSpawnOnNextCheck = false;
-        this.nextWaveGameSecond = -1;
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ public class UnitDataScaledStatisticsSet
 	/// <summary>
 	/// The raw fixed-point value of the scaled ship cap multiplier.
 	/// </summary>
-	public int ScaledShipCapMultiplierRawValue;
+	public long ScaledShipCapMultiplierRawValue;
 	public int ScaledAutoCreateAtBuildPointCount;
 	public int ScaledAbstractedAutoFactoryBuildPointsPerShip;
 	public int ScaledAbstractedAutoFactoryMaxShipsQuasiStored;

@@ -1,18 +1,169 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
 
 /// <summary>
-/// Plays the Unity player's part for this build: starts the program and runs its frames with the
-/// input read from standard input (see the README's start section).
+/// Plays the Unity player's part for this build: builds the scene (the main camera with
+/// MainCameraLogic, and the audio object the game copies its sound sources from), calls Awake and
+/// Start, then runs frames through EngineHost with the input read from standard input, one
+/// command a line:
+///   click TEXT    click the control whose text is TEXT (or contains it)
+///   click X Y     click at screen pixel X, Y
+///   key KEYCODE   press and release a key (a UnityEngine.KeyCode name)
+///   type TEXT     type the characters of TEXT
+///   frames N      run N frames
+///   screen        print what the last frame drew, one control a line: kind, rect, text
+///   quit          end the program (exit code 0)
+/// Each command that gives input runs one frame. The program also ends when the game quits.
 /// </summary>
 public static class UnityPlayerHost
 {
     public static int Main( string[] args )
     {
+        GameObject cameraObject = new GameObject( "Main Camera" );
+        cameraObject.AddComponent<Camera>();
+        MainCameraLogic logic = cameraObject.AddComponent<MainCameraLogic>();
+        GameObject audioObject = new GameObject( "audio" );
+        audioObject.AddComponent<AudioSource>();
+
+        logic.Awake();
+        logic.Start();
+
+        Action update = delegate
+        {
+            logic.Update();
+            logic.OnPostRender();
+        };
+        Action onGUI = logic.OnGUI;
+
         string line;
-        while ( ( line = Console.ReadLine() ) != null ) {
-            if ( line.Trim() == "quit" )
-                break;
+        while ( !EngineHost.QuitRequested && ( line = Console.ReadLine() ) != null )
+        {
+            line = line.Trim();
+            int space = line.IndexOf( ' ' );
+            string command = space < 0 ? line : line.Substring( 0, space );
+            string rest = space < 0 ? string.Empty : line.Substring( space + 1 ).Trim();
+            switch ( command )
+            {
+                case "":
+                    continue;
+                case "quit":
+                    logic.OnApplicationQuit();
+                    return 0;
+                case "screen":
+                    foreach ( DrawnControl control in EngineHost.DrawnControls )
+                        Console.WriteLine( control.Kind + "\t" + control.Rect.x + "," + control.Rect.y + " " + control.Rect.width + "x" + control.Rect.height + "\t" + control.Text.Replace( "\n", "\\n" ) );
+                    Console.WriteLine( "." );
+                    continue;
+                case "frames":
+                    int count;
+                    if ( !int.TryParse( rest, out count ) )
+                        count = 1;
+                    for ( int i = 0; i < count && !EngineHost.QuitRequested; i++ )
+                        EngineHost.RunFrame( update, onGUI );
+                    continue;
+                case "click":
+                    Vector2 point;
+                    if ( !FindClickPoint( rest, out point ) )
+                    {
+                        Console.WriteLine( "no control: " + rest );
+                        continue;
+                    }
+                    EngineHost.QueueMouseDown( point.x, point.y, 0 );
+                    EngineHost.QueueMouseUp( point.x, point.y, 0 );
+                    break;
+                case "key":
+                    KeyCode key;
+                    try
+                    {
+                        key = (KeyCode)Enum.Parse( typeof( KeyCode ), rest, true );
+                    }
+                    catch ( ArgumentException )
+                    {
+                        Console.WriteLine( "no key: " + rest );
+                        continue;
+                    }
+                    EngineHost.QueueKeyDown( key );
+                    EngineHost.QueueKeyUp( key );
+                    break;
+                case "type":
+                    EngineHost.QueueText( rest );
+                    break;
+                default:
+                    Console.WriteLine( "unknown command: " + command );
+                    continue;
+            }
+            EngineHost.RunFrame( update, onGUI );
         }
+        if ( EngineHost.QuitRequested )
+            logic.OnApplicationQuit();
         return 0;
+    }
+
+    /// <summary>
+    /// "X Y" is a point. Otherwise the topmost drawn control whose text is the given text, or else
+    /// contains it, is clicked in its middle. The game draws a button's text as a label after an
+    /// empty button, so for a label the click goes to the middle of the last button, toggle or
+    /// text field drawn before it on the label's first line, or next to the label's first
+    /// character when there is none.
+    /// </summary>
+    private static bool FindClickPoint( string Target, out Vector2 Point )
+    {
+        Point = new Vector2( 0, 0 );
+        string[] parts = Target.Split( ' ' );
+        float x, y;
+        if ( parts.Length == 2 && float.TryParse( parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x ) &&
+             float.TryParse( parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y ) )
+        {
+            Point = new Vector2( x, y );
+            return true;
+        }
+
+        IList<DrawnControl> drawn = EngineHost.DrawnControls;
+        int found = -1;
+        for ( int i = drawn.Count - 1; i >= 0 && found < 0; i-- )
+            if ( drawn[i].Text == Target )
+                found = i;
+        for ( int i = drawn.Count - 1; i >= 0 && found < 0; i-- )
+            if ( Target.Length > 0 && drawn[i].Text.Contains( Target ) )
+                found = i;
+        if ( found < 0 )
+            return false;
+
+        Rect target = drawn[found].Rect;
+        if ( drawn[found].Kind == "Label" )
+        {
+            float lineY = target.y + 2;
+            for ( int i = found - 1; i >= 0; i-- )
+            {
+                Rect r = drawn[i].Rect;
+                if ( IsClickable( drawn[i].Kind ) && r.y <= lineY && lineY < r.y + r.height && r.x < target.x + target.width && target.x < r.x + r.width )
+                {
+                    Point = new Vector2( r.x + r.width / 2, r.y + r.height / 2 );
+                    return true;
+                }
+            }
+            Point = new Vector2( target.x + 2, lineY );
+            return true;
+        }
+        Point = new Vector2( target.x + target.width / 2, target.y + target.height / 2 );
+        return true;
+    }
+
+    private static bool IsClickable( string Kind )
+    {
+        switch ( Kind )
+        {
+            case "Button":
+            case "RepeatButton":
+            case "Toggle":
+            case "TextField":
+            case "PasswordField":
+            case "TextArea":
+            case "Slider":
+                return true;
+        }
+        return false;
     }
 }

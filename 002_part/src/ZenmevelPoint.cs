@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Integer point with public fields, so copies are independent and X and Y can be changed in
 /// place. (0,0) is the "empty" point that Mat.IsPointEmpty tests for.
@@ -38,6 +40,14 @@ public struct ZenmevelPoint
     public override int GetHashCode()
     {
         return (this.X * 397) ^ this.Y;
+    }
+
+    /// <summary>
+    /// The point as a GUI position, for hit tests against GUI rects.
+    /// </summary>
+    public Vector2 ToVector2()
+    {
+        return new Vector2(this.X, this.Y);
     }
 
     public override string ToString()

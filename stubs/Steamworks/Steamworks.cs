@@ -18,10 +18,16 @@ public static class Steamworks
 	}
 
 	/// <summary>
-	/// Empty: the platform has nothing to stop a start that does not go through it.
+	/// Empty for a start that does not go through the platform. A start as the platform's version
+	/// (the "steam" argument) needs the platform, which is not running: that start is refused.
 	/// </summary>
 	public static string RunningCheck()
 	{
+		foreach (string arg in System.Environment.GetCommandLineArgs())
+		{
+			if (arg == "steam")
+				return "The platform is not running.";
+		}
 		return string.Empty;
 	}
 

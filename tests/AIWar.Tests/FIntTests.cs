@@ -79,4 +79,13 @@ public class FIntTests
         Assert.Equal( "9216", zoom.ToString() );
         Assert.Equal( zoom, FInt.Create( System.Convert.ToInt64( zoom.ToString() ), false ) );
     }
+
+    [Fact]
+    public void CompareToSortsByValue()
+    {
+        List<FInt> values = new List<FInt> { FInt.FromParts( 2, 500 ), (FInt)( -1 ), FInt.Smallest, (FInt)2 };
+        values.Sort( delegate( FInt Left, FInt Right ) { return Right.CompareTo( Left ); } );
+        Assert.Equal( new FInt[] { FInt.FromParts( 2, 500 ), (FInt)2, FInt.Smallest, (FInt)( -1 ) }, values.ToArray() );
+        Assert.Equal( 0, FInt.FromParts( 1, 500 ).CompareTo( (FInt)3 / 2 ) );
+    }
 }

@@ -15,4 +15,12 @@ public class ZenmevelPointTests
         Assert.Equal( 2, waiting[point] );
         Assert.Equal( "(3,4)", point.ToString() );
     }
+
+    [Fact]
+    public void ToVector2KeepsTheCoordinates()
+    {
+        UnityEngine.Vector2 position = ZenmevelPoint.Create( -3, 40 ).ToVector2();
+        Assert.Equal( -3f, position.x );
+        Assert.Equal( 40f, position.y );
+    }
 }

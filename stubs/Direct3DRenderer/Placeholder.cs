@@ -1,1 +1,0 @@
-// Stand-in for Direct3DRenderer: see the README's section on stubs/.
