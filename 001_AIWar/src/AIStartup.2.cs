@@ -31,11 +31,17 @@ namespace AIWar
 
         /// <summary>
         /// Marks a capturable type as placed (or not) for an AI player. The key is saved with the
-        /// player, so a later check of the population does not place the type again.
+        /// player, so a later check of the population does not place the type again. It is set
+        /// here at once, because later blocks of the same check read it, and the same value goes
+        /// to every machine as a SetAICapturablePopulation order, so a save made on any of them
+        /// keeps it.
         /// </summary>
         private static void SetAICapture(Player player, ForegroundObjectType Type, bool Value)
         {
             player.AIUnitCapturablePopulation[Type] = Value;
+            GameCommand command = GameCommand.Create(GameCommandType.SetAICapturablePopulation, false);
+            command.Fill(player.Number, (int)Type, Value);
+            Game.Instance.RequestGameCommand(command);
         }
 
         /// <summary>
@@ -76,6 +82,9 @@ namespace AIWar
         /// station. ExcludeHomeAndCore keeps the structure off home and core planets. When the
         /// minimum cannot be met, IgnorePlanetRangeLimits lets the hop rule drop step by step down
         /// to any planet, and a planet may then take a second one unless OnlyOnePerPlanet.
+        /// The type's key is not set here: CheckCapturablePopulation sets the keys of its whole
+        /// list at its very end, so a type handed in more than once (the distribution nodes) gets
+        /// every roll, and the blocks between can still place the same type.
         /// </summary>
         private static void SmallChanceToRandomlyAdd(ForegroundObjectType Type, List<Planet> myPlanets, List<Planet> humanPlanets, MersenneTwister mapRandom, Player player,
             int MinimumCount, int MinimumHopsFromHumans, int OneInChance, bool IgnorePlanetRangeLimits, List<Planet> Candidates, bool ExcludeHomeAndCore, bool OnlyOnePerPlanet)
@@ -83,6 +92,8 @@ namespace AIWar
             if (player.AIUnitCapturablePopulation.ContainsKey(Type))
                 return;
             MapGenerator.FindDistancesFromOtherPlanetsSim(player.Number, false, false, humanPlanets.ToArray());
+            Configuration.Randomize(myPlanets, mapRandom);
+            Configuration.Randomize(myPlanets, mapRandom);
             Configuration.Randomize(myPlanets, mapRandom);
             List<Planet> planets = myPlanets;
             if (Candidates != null)
@@ -130,8 +141,6 @@ namespace AIWar
                 if (hops > 0)
                     hops--;
             }
-
-            SetAICapture(player, Type, true);
         }
 
         /// <summary>
@@ -147,6 +156,8 @@ namespace AIWar
             if (Options == null || Options.Count == 0 || TargetedNumber <= 0)
                 return;
             MapGenerator.FindDistancesFromOtherPlanetsSim(player.Number, false, false, humanPlanets.ToArray());
+            Configuration.Randomize(myPlanets, mapRandom);
+            Configuration.Randomize(myPlanets, mapRandom);
             Configuration.Randomize(myPlanets, mapRandom);
 
             int made = 0;
@@ -167,6 +178,8 @@ namespace AIWar
             int distLevel = MinimumHopsFromHumans - 1;
             while (made < TargetedNumber && lastCount != made)
             {
+                Configuration.Randomize(myPlanets, mapRandom);
+                Configuration.Randomize(myPlanets, mapRandom);
                 Configuration.Randomize(myPlanets, mapRandom);
                 if (distLevel <= 0)
                     lastCount = made;
@@ -242,10 +255,13 @@ namespace AIWar
         /// Gives a planet what its owner starts with there. Every owner gets its command station
         /// if the planet has none: a human player the home station, a computer player its home
         /// station on its home planet and an ordinary one elsewhere, at a random spot away from the
-        /// planet's resources. A computer planet (outside the tutorial) also gets guardians of its
-        /// mark level guarding the station, as many as its startup difficulty, fewer on planets
-        /// beside a human home. With OnlyCommandStation nothing else is added. All placement draws
-        /// come from mapRandom, so the same seed gives the same start.
+        /// planet's resources. A human player also gets a space dock at the station. A computer
+        /// planet (outside the tutorial, whose lessons place their own) also gets a warp gate at
+        /// the station when it is not the AI's home (the home has its backdoor wormhole, which
+        /// CheckCapturablePopulation places), and guardians of its mark level guarding the
+        /// station, as many as its startup difficulty, fewer on planets beside a human home. With
+        /// OnlyCommandStation nothing else is added. All placement draws come from mapRandom, so
+        /// the same seed gives the same start.
         /// </summary>
         public static void CreateStartingUnits(int PlayerNumber, Planet planet, MersenneTwister mapRandom, bool IsTutorial, bool OnlyCommandStation)
         {
@@ -265,8 +281,19 @@ namespace AIWar
                     stationType = ForegroundObjectType.OrbitalCommandStation;
                 AIBuyShip(stationType, PlayerNumber, planet.PlanetNumber, GetPointAwayFromResources(planet, mapRandom, 8000), -1, true);
             }
-            if (OnlyCommandStation || !isAI || IsTutorial || planet.OrbitalCommandStation == null)
+            if (OnlyCommandStation || planet.OrbitalCommandStation == null)
                 return;
+            ForegroundObject station = planet.OrbitalCommandStation;
+            if (!isAI)
+            {
+                AIBuyShip(ForegroundObjectType.SpaceDock, PlayerNumber, planet.PlanetNumber, station.LocationCenter, -1, true);
+                return;
+            }
+            if (IsTutorial)
+                return;
+
+            if (planet.PlayerHomePlanet != PlayerNumber)
+                AIBuyShip(ForegroundObjectType.WarpGate, PlayerNumber, planet.PlanetNumber, station.LocationCenter, -1, true);
 
             Buy guardians;
             if (!player.AIBuyCategoriesBase.TryGetValue(GetGuardianCategoryForTechLevel(planet.AIOriginalTechLevel), out guardians) ||
@@ -283,7 +310,6 @@ namespace AIWar
             }
             if (count < 1)
                 count = 1;
-            ForegroundObject station = planet.OrbitalCommandStation;
             for (int i = 0; i < count; i++)
             {
                 ForegroundObjectType type = guardians.SubTypes[mapRandom.Next(0, guardians.SubTypes.Count)];

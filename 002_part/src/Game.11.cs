@@ -580,6 +580,13 @@ public partial class Game
 
     public void DoNetworkHandling()
     {
+        if (IsGameHost)
+            NetworkServerWrapper.Instance.CheckServer();
+        else
+        {
+            NetworkClientWrapper.Instance.CheckClient();
+            NetworkClientWrapper.Instance.DiscoveryStatusCheck();
+        }
     }
     
     public void ServerHasDisconnectedClient(int PlayerNumber, int ConnectionIndex)

@@ -302,6 +302,7 @@ public partial class Game
 
     public void HideAllWindows()
     {
+        ZenmevelGUIManager.Instance.HideAllWindows();
     }
 
     public void SetRunStatus( RunStatus Status, bool ShowWindows )
