@@ -57,7 +57,9 @@ using System.Drawing;
         }
         public GameImage LoadImage(string ImageName, int SizeWidthHeight, int ExpansionNumber)
         {
-            return null;
+            GameImage image = this.LoadImage(ImageName, false);
+            image.DesiredImageSize = SizeWidthHeight;
+            return image;
         }
         public GameImage TryLoadImageFromBase(string ImageName, int SizeWidthHeight)
         {
@@ -708,6 +710,12 @@ using System.Drawing;
                         return null;
                     }
                 }
+            }
+            // A type the player holds no data for can't become a unit (its setup throws on it), so
+            // it is refused like a purchase of a type the player lacks.
+            if (player != null && !player.UnitTypes.ContainsKey(Type))
+            {
+                return null;
             }
             ForegroundObject newObject = new ForegroundObject(FGObjectNumber, X, Y, PlayerNumber, Type, AStatus, true, null);
             if (parentShip != null && slotIndex != -1)

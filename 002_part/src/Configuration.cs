@@ -62,7 +62,7 @@ public static class Configuration
     /// <summary>
     /// The per-user folder for settings, logs, screenshots and unit data, inside the user's home
     /// (the local application data folder), named after this program, ending in '/'. It is
-    /// created the first time it is asked for.
+    /// created, with its Data folder for the unit data files, the first time it is asked for.
     /// </summary>
     public static string GetLocalApplicationDataFolder()
     {
@@ -70,7 +70,7 @@ public static class Configuration
         {
             string folder = Path.Combine( Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData ),
                 typeof( Configuration ).Assembly.GetName().Name );
-            Directory.CreateDirectory( folder );
+            Directory.CreateDirectory( Path.Combine( folder, "Data" ) );
             localApplicationDataFolder = folder.Replace( "\\", "/" ) + "/";
         }
         return localApplicationDataFolder;

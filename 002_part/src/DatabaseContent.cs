@@ -248,6 +248,7 @@ public static class DatabaseContent
     /// </summary>
     private static void UpdateBonusShipTypes()
     {
+        ShipTypeData.Initialize();
         SimpleShipTypeList.Clear();
         ComplexShipTypeList.Clear();
         foreach ( ShipType type in AllBonusShipTypes )

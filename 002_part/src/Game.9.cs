@@ -588,7 +588,7 @@ public partial class Game
                 }
             );
 
-            if (IsUILess && UnitTypesNumberOfCores > 1)
+            if (IsUILess && UnitTypesNumberOfCores > 1 && admissable.Count > 0)
             {
                 List<string> units = new List<string>();
                 foreach (ForegroundUnitType unit1 in admissable)

@@ -1,0 +1,120 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using Lidgren.Network;
+using Xunit;
+
+/// <summary>
+/// Host and joining machine in one process, on 127.0.0.1: they share one Game, so each poll runs
+/// Game.DoNetworkHandling once as the host and once as the client, as the frame loop would on
+/// each machine.
+/// </summary>
+public class NetworkTests
+{
+    [Fact]
+    public void AGameMessageSentByTheClientIsReadByTheServer()
+    {
+        SetUpLobby( 1 );
+        try
+        {
+            Connect();
+            int before = Game.Instance.ServerNextGameSpeedOffset;
+            NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_RequestSpeedChange, "7" );
+            // The server's handling of this message adds its number to the speed offset.
+            PollUntil( () => Game.Instance.ServerNextGameSpeedOffset != before );
+            Assert.Equal( before + 7, Game.Instance.ServerNextGameSpeedOffset );
+        }
+        finally
+        {
+            ShutDown();
+        }
+    }
+
+    [Fact]
+    public void AJoiningClientGetsTheFirstOpenSeatInTheLobby()
+    {
+        // Seats 0 and 1 are taken, 2 and 3 are open.
+        SetUpLobby( 2 );
+        Game.Instance.players[3].Type = PlayerType.Open;
+        try
+        {
+            // The host asks the name on connect; the client's answer gives it a seat.
+            Connect();
+            PollUntil( () => Game.Instance.players[2].Type == PlayerType.Player );
+            Assert.Equal( Game.Instance.GameSettings.CurrentPlayerName, Game.Instance.players[2].Name );
+            Assert.Equal( "Seat1", Game.Instance.players[1].Name );
+            Assert.Equal( PlayerType.Open, Game.Instance.players[3].Type );
+        }
+        finally
+        {
+            ShutDown();
+        }
+    }
+
+    /// <summary>
+    /// A lobby whose first TakenSeats seats hold players and whose next seat is open, on a free
+    /// port.
+    /// </summary>
+    private static void SetUpLobby( int TakenSeats )
+    {
+        Game game = Game.Instance;
+        game.GameSettings = new GameSettings();
+        game.GameSettings.NetworkPort = FreePort();
+        game.players = new Player[10];
+        for ( int i = 0; i < game.players.Length; i++ )
+            game.players[i] = new Player( i );
+        for ( int i = 0; i < TakenSeats; i++ )
+        {
+            game.players[i].Type = PlayerType.Player;
+            game.players[i].Name = "Seat" + i;
+        }
+        game.players[TakenSeats].Type = PlayerType.Open;
+        game.Options = new CurrentOptions();
+        game.LocalPlayerNumber = 0;
+        game.RunStatus = RunStatus.GameStart;
+        game.InLobby = true;
+    }
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
+        listener.Start();
+        int port = ( (IPEndPoint)listener.LocalEndpoint ).Port;
+        listener.Stop();
+        return port;
+    }
+
+    private static void Connect()
+    {
+        NetworkServerWrapper.Instance.StartServer();
+        PollUntil( () => NetworkServerWrapper.Instance.IsServerRunning );
+        NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1" );
+        PollUntil( () => NetworkClientWrapper.Instance.client.Status == NetConnectionStatus.Connected );
+    }
+
+    private static void ShutDown()
+    {
+        NetworkClientWrapper.Instance.ShutDown( false );
+        NetworkServerWrapper.Instance.ShutDown( false );
+        Game.Instance.IsGameHost = false;
+        Game.Instance.InLobby = false;
+    }
+
+    /// <summary>
+    /// Polls both sides until the condition holds, for at most five seconds.
+    /// </summary>
+    private static void PollUntil( Func<bool> Condition )
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while ( !Condition() )
+        {
+            Assert.True( watch.ElapsedMilliseconds < 5000, "Timed out waiting for the network" );
+            Game.Instance.IsGameHost = true;
+            Game.Instance.DoNetworkHandling();
+            Game.Instance.IsGameHost = false;
+            Game.Instance.DoNetworkHandling();
+            System.Threading.Thread.Sleep( 5 );
+        }
+    }
+}
