@@ -2146,7 +2146,8 @@ minTopTech *= 3;
 			{
 				foreach ( AIPlanet nextPlanet in currentPlace.LinkedPlanets )
 				{
-					if ( nextPlanet.WorkingDistanceFromTargetPlanet < currentPlace.WorkingDistanceFromTargetPlanet )
+					// -1 marks a planet the fill did not reach (a blocked player planet), not a close one.
+					if ( nextPlanet.WorkingDistanceFromTargetPlanet >= 0 && nextPlanet.WorkingDistanceFromTargetPlanet < currentPlace.WorkingDistanceFromTargetPlanet )
 					{
 						currentPlace = nextPlanet;
 						path.Add( nextPlanet );

@@ -115,8 +115,8 @@ namespace AIWar
 			}
 			if (FarZoomImageName != "")
 			{
-				this.FarZoomImage = Game.Instance.GetGameImage(FarZoomImageName + "\\Icon");
-				this.FarZoomBorderImage = Game.Instance.GetGameImage(FarZoomImageName + "\\Border");
+				this.FarZoomImage = Game.Instance.GetGameImage(FarZoomImageName + "/Icon");
+				this.FarZoomBorderImage = Game.Instance.GetGameImage(FarZoomImageName + "/Border");
 				if (this.FarZoomImage == null)
 				{
 					this.FarZoomImage = Game.Instance.GetGameImage(FarZoomImageName);
@@ -124,8 +124,8 @@ namespace AIWar
 				//recommended small sizes which will show in icon modes
 				if (this.FarZoomImage != null && this.FarZoomImage.ImageSize > 32)
 				{
-					this.FarZoomImageSmall = Game.Instance.GetGameImage(FarZoomImageName + "\\Icon32");
-					this.FarZoomBorderImageSmall = Game.Instance.GetGameImage(FarZoomImageName + "\\Border32");
+					this.FarZoomImageSmall = Game.Instance.GetGameImage(FarZoomImageName + "/Icon32");
+					this.FarZoomBorderImageSmall = Game.Instance.GetGameImage(FarZoomImageName + "/Border32");
 				}
 				else
 				{

@@ -13,8 +13,8 @@
             if (TypeAnimators.ContainsKey(Type)) {
                 Animator = TypeAnimators[Type];
             } else {
-                // The folder is named after the type, e.g. type Fighter gives "Ships\Fighter\".
-                InitializeAnimator("Ships\\" + Type + "\\", FarZoomImageName, MaxAnimationIndex, MaxAnimationSkipCount, FarZoomImageRotates, FarZoomImageRotationOffset, IsAnimationLooping);
+                // The folder is named after the type, e.g. type Fighter gives "Ships/Fighter/".
+                InitializeAnimator("Ships/" + Type + "/", FarZoomImageName, MaxAnimationIndex, MaxAnimationSkipCount, FarZoomImageRotates, FarZoomImageRotationOffset, IsAnimationLooping);
             }
         }
 

@@ -20,15 +20,15 @@ using System.Drawing;
         }
         private void LoadShipIcon(string ImageName, int SizeWidthHeight, int ExpansionNumber)
         {
-            this.LoadImage(ImageName + "\\Icon", SizeWidthHeight, ExpansionNumber);
-            this.LoadImage(ImageName + "\\Border", SizeWidthHeight, ExpansionNumber);
+            this.LoadImage(ImageName + "/Icon", SizeWidthHeight, ExpansionNumber);
+            this.LoadImage(ImageName + "/Border", SizeWidthHeight, ExpansionNumber);
             // Icons larger than MAX_ONSCREEN_ALERTS also get a second, smaller Icon32/Border32
             // pair loaded at that size. The alert limit is used as a pixel size here, so changing
             // it also changes which icons get the extra pair and how large it is.
             if (SizeWidthHeight > Game.MAX_ONSCREEN_ALERTS)
             {
-                this.LoadImage(ImageName + "\\Icon32", Game.MAX_ONSCREEN_ALERTS, ExpansionNumber);
-                this.LoadImage(ImageName + "\\Border32", Game.MAX_ONSCREEN_ALERTS, ExpansionNumber);
+                this.LoadImage(ImageName + "/Icon32", Game.MAX_ONSCREEN_ALERTS, ExpansionNumber);
+                this.LoadImage(ImageName + "/Border32", Game.MAX_ONSCREEN_ALERTS, ExpansionNumber);
             }
         }
         private void LoadImageList(string ImageName, int MinCount, int MaxCount, int SizeWidthHeight, bool LoadColorMask)

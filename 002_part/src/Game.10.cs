@@ -250,6 +250,11 @@ public partial class Game
         }
         File.AppendAllText(text4, stringBuilder2.ToString());
         Instance.DebugText = "Export Completed Successfully for " + UnitRelativeStrengthResults.Count.ToString("#,##0") + " combat scenarios.";
+        // A UI-less run has nothing left to show once its files are written.
+        if (IsUILess)
+        {
+            Application.Quit();
+        }
     }
 
     /// <summary>

@@ -320,6 +320,7 @@ public partial class Game {
         } catch { }
         break;
       case 8:
+        if ( IsUILess ) return false; //no lobby and no profile without a UI: the export started at step 6 runs on
         LobbyOptions.Instance.PreShow();
         LobbyPlayer.Instance.PreShow();
         break;

@@ -161,8 +161,12 @@ public class MainCameraLogic : MonoBehaviour
     /// </summary>
     public void OnGUI()
     {
+        // Without a UI nothing is drawn, but a staged process still goes on a step a frame.
         if ( Game.IsUILess )
+        {
+            Game.Instance.SetLastGUIMultiStageProcess();
             return;
+        }
         Game.IsFirstOnGUICallOfGUIFrame = this.nextOnGUICallStartsGUIFrame;
         Game.IsLastOnGUICallBeforeActualRepaint = Event.current.type == EventType.Repaint;
         this.nextOnGUICallStartsGUIFrame = Game.IsLastOnGUICallBeforeActualRepaint;

@@ -131,6 +131,8 @@ public class OtherObject
         ForegroundObjectAnimator animator;
         if (ForegroundObject.TypeAnimators.TryGetValue(Type, out animator))
             this.Animator = animator;
+        else
+            this.Animator = CreateAnimator(Type);
         string typeName = Type.ToString();
         this.IsWormhole = Type == ForegroundObjectType.Wormhole;
         this.IsResource = this.IsWormhole || Type == ForegroundObjectType.EnergyCapsule || Type == ForegroundObjectType.CrystalDeposit;
@@ -153,6 +155,56 @@ public class OtherObject
             Planet.FgOtherShotsExplosions.Add(this);
         else
             Planet.FgOther.Add(this);
+    }
+
+    /// <summary>
+    /// The pictures of a kind, named as LoadImages loads them: a resource's frames in
+    /// Resources/(type)/ with its galaxy-view icon, a shot's Shots/(kind), an explosion's frames in
+    /// Explosion/(kind)/, junk and rocks as Junk/(n) and Rock/(n). As in ForegroundObject's
+    /// InitializeAnimator, one animator per type is kept in ForegroundObject.TypeAnimators, except
+    /// that each explosion gets its own. A kind whose pictures were not loaded gets none and is not
+    /// drawn.
+    /// </summary>
+    private static ForegroundObjectAnimator CreateAnimator(ForegroundObjectType Type)
+    {
+        string typeName = Type.ToString();
+        string baseImageName;
+        string farZoomImageName = string.Empty;
+        if (Type == ForegroundObjectType.Wormhole || Type == ForegroundObjectType.EnergyCapsule || Type == ForegroundObjectType.CrystalDeposit)
+        {
+            baseImageName = "Resources/" + typeName + "/";
+            farZoomImageName = Type == ForegroundObjectType.Wormhole ? "GalaxyView/Wormhole" : "GalaxyView/" + typeName + "Icon";
+        }
+        else if (typeName.StartsWith("Shot"))
+            baseImageName = "Shots/" + typeName.Substring(4);
+        else if (typeName.StartsWith("Explosion"))
+            baseImageName = "Explosion/" + typeName.Substring(9) + "/";
+        else if (typeName.StartsWith("Junk"))
+            baseImageName = "Junk/" + typeName.Substring(4);
+        else if (typeName.StartsWith("Rock"))
+            baseImageName = "Rock/" + typeName.Substring(4);
+        else
+            return null;
+        // A folder holds frames numbered from 1 (LoadImageList); any other name is one picture.
+        int frames = 0;
+        if (baseImageName.EndsWith("/"))
+        {
+            while (Game.Instance.GetGameImage(baseImageName + (frames + 1)) != null)
+                frames++;
+            if (frames == 0)
+                return null;
+        }
+        else if (Game.Instance.GetGameImage(baseImageName) == null)
+            return null;
+        ForegroundObjectAnimator animator = new ForegroundObjectAnimator(Type);
+        animator.IsTypeBasedAnimator = !typeName.StartsWith("Explosion");
+        animator.BaseImageName = baseImageName;
+        animator.FarZoomImageName = farZoomImageName;
+        animator.MaxAnimationIndex = frames;
+        animator.InitializeImages(false);
+        if (animator.IsTypeBasedAnimator)
+            ForegroundObject.TypeAnimators[Type] = animator;
+        return animator;
     }
 
     /// <summary>

@@ -1111,10 +1111,12 @@ public class Player
     /// <summary>
     /// Prepares an AI slot for a game: its unit types and the lists of what it may buy for bases
     /// and for waves. A bonus ship type only appears in those lists once it is unlocked. With
-    /// IsNewGame the progression starts again from the difficulty.
+    /// IsNewGame the progression starts again from the difficulty. A random AI type from the lobby
+    /// first becomes one of the types it stands for.
     /// </summary>
     public void InitializeAIType(bool IsNewGame)
     {
+        this.ResolveRandomAIType();
         if (IsNewGame)
         {
             this.AIProgressionLevelTotal = 0;
@@ -1132,6 +1134,45 @@ public class Player
             this.AIBuyCategoriesBase[pair.Key] = forBase;
             this.aiBuyCategoriesWave[pair.Key] = forWave;
         }
+    }
+
+    /// <summary>
+    /// Replaces a Random_* AI type by one drawn from the types it covers, the same lists TipWindow
+    /// shows for it (Random_All_Non_Technologist: all but the technologists). The draw comes from
+    /// Configuration.PermanentRandom, like the lobby's other draws made before the game's seeded
+    /// random starts, so the seeded sequence is the same whichever AI type was picked. A type
+    /// that is not random, or whose list is empty, is kept.
+    /// </summary>
+    private void ResolveRandomAIType()
+    {
+        switch (this.AIType)
+        {
+            case AIType.Random_Easier:
+                AITypeData.FillWorkingList(true, false, false, false, false, false);
+                break;
+            case AIType.Random_Moderate:
+                AITypeData.FillWorkingList(false, true, false, false, false, false);
+                break;
+            case AIType.Random_Moderate_And_Easier:
+                AITypeData.FillWorkingList(true, true, false, false, false, false);
+                break;
+            case AIType.Random_Harder:
+                AITypeData.FillWorkingList(false, false, true, true, false, false);
+                break;
+            case AIType.Random_Harder_Non_Technologist:
+                AITypeData.FillWorkingList(false, false, true, false, false, false);
+                break;
+            case AIType.Random_All:
+                AITypeData.FillWorkingList(true, true, true, true, false, false);
+                break;
+            case AIType.Random_All_Non_Technologist:
+                AITypeData.FillWorkingList(true, true, true, false, false, false);
+                break;
+            default:
+                return;
+        }
+        if (AITypeData.WorkingList.Count > 0)
+            this.AIType = AITypeData.WorkingList[Configuration.PermanentRandom.Next(0, AITypeData.WorkingList.Count)].AIType;
     }
 
     private Buy CopyForThisPlayer(Buy Source, bool IsForWave)

@@ -15,7 +15,8 @@ using UnityEngine;
 ///   frames N      run N frames
 ///   screen        print what the last frame drew, one control a line: kind, rect, text
 ///   quit          end the program (exit code 0)
-/// Each command that gives input runs one frame. The program also ends when the game quits.
+/// Each command that gives input runs one frame. The program also ends when the game quits. A run
+/// without a UI (runsim) reads no input and runs frames until the game quits.
 /// </summary>
 public static class UnityPlayerHost
 {
@@ -36,6 +37,10 @@ public static class UnityPlayerHost
             logic.OnPostRender();
         };
         Action onGUI = logic.OnGUI;
+
+        // A run without a UI (runsim) takes no input: its frames run until the game quits.
+        while ( Game.IsUILess && !EngineHost.QuitRequested )
+            EngineHost.RunFrame( update, onGUI );
 
         string line;
         while ( !EngineHost.QuitRequested && ( line = Console.ReadLine() ) != null )

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Xunit;
 
@@ -6,15 +7,12 @@ public class PlayerTests
 {
     private static ForegroundObject Producer( int Number, Planet Planet, int Metal, int Crystal, int Knowledge )
     {
-        ForegroundObject unit = TestWorld.AddUnit( Number, 0, ForegroundObjectType.MetalHarvester, data =>
+        return Unit( Number, Planet, data =>
         {
             data.EffectiveMetalProduction = Metal;
             data.EffectiveCrystalProduction = Crystal;
             data.EffectiveKnowledgeProduction = Knowledge;
         } );
-        unit.SetCurrentPlanet( Planet, false, true );
-        Game.Instance.players[0].AddShip( unit );
-        return unit;
     }
 
     // Each supplied, finished producer on a planet adds its production once a second; upkeep takes
@@ -77,6 +75,79 @@ public class PlayerTests
         Producer( 3, enemy, 0, 0, 40 ).UnitData.CanGatherKnowledgeOnEnemyPlanet = true;
         player.DoResourceEvent();
         Assert.Equal( 140, player.StoredKnowledge );
+    }
+
+    // Net energy: a unit with its buy queue off draws only its low-power amount, a carrier also
+    // draws for what it carries, and units still building themselves count for nothing.
+    [Fact]
+    public void NetEnergyCountsLowPowerPassengersAndSkipsUnfinishedUnits()
+    {
+        TestWorld.Reset();
+        Player player = Game.Instance.players[0];
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject reactor = Unit( 1, planet, data => { data.EnergyProduction = 1000; data.EnergyUse = 0; } );
+        Unit( 2, planet, data => { data.EnergyUse = 300; data.LowPowerEnergyUse = 50; } ).IsBuyQueueEnabled = false;
+        ForegroundObject carrier = Unit( 3, planet, data => data.EnergyUse = 0 );
+        carrier.TransportObjects = new List<ForegroundObject> { TestWorld.AddUnit( 4, 0, ForegroundObjectType.Fighter, data => data.EnergyUse = 100 ) };
+        Unit( 5, planet, data => data.EnergyUse = 500 ).IsSelfBuilding = true;
+
+        Assert.Equal( 850, player.CalculateNetEnergy( true ) );
+        Assert.Equal( 1000, player.PositiveEnergy );
+        Assert.Equal( 150, player.NegativeEnergy );
+        reactor.IsSelfBuilding = true;
+        Assert.Equal( -150, player.CalculateNetEnergy( false ) );
+    }
+
+    // Builders share short stores in proportion to what each still needs, take once a game
+    // second, and a self-builder that holds its whole cost is finished at full health.
+    [Fact]
+    public void ConstructionSharesShortStoresAndFinishesPaidBuilds()
+    {
+        TestWorld.Reset();
+        Player player = Game.Instance.players[0];
+        player.Type = PlayerType.Player;
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject big = Builder( 1, planet, 400 );
+        ForegroundObject small = Builder( 2, planet, 60 );
+        player.StoredMetal = (FInt)100;
+        player.StoredCrystal = (FInt)1000;
+
+        player.PreCompileConstructionEventData();
+        player.DoConstructionEvent();
+        Assert.Equal( FInt.FromParts( 62, 500 ), big.StoredBuildMetal );
+        Assert.Equal( FInt.FromParts( 37, 500 ), small.StoredBuildMetal );
+        Assert.Equal( Mat.Zero, player.StoredMetal );
+        player.StoredMetal = (FInt)1000;
+        player.DoConstructionEvent();
+        Assert.Equal( 1000, player.StoredMetal.IntValue );
+
+        Game.Instance.GameSecond++;
+        player.DoConstructionEvent();
+        Assert.Equal( FInt.FromParts( 877, 500 ), player.StoredMetal );
+        Assert.True( big.IsSelfBuilding );
+        Assert.False( small.IsSelfBuilding );
+        Assert.Equal( 100, small.Health );
+        player.PostCompileConstructionEventData();
+        Assert.Equal( new[] { big }, player.SelfBuilders );
+    }
+
+    private static ForegroundObject Builder( int Number, Planet Planet, int MetalCost )
+    {
+        ForegroundObject unit = Unit( Number, Planet, data =>
+        {
+            data.MetalCost = MetalCost;
+            data.BuildMetalPerSecond = (FInt)100;
+        } );
+        unit.IsSelfBuilding = true;
+        return unit;
+    }
+
+    private static ForegroundObject Unit( int Number, Planet Planet, Action<ForegroundUnitType> SetData )
+    {
+        ForegroundObject unit = TestWorld.AddUnit( Number, 0, ForegroundObjectType.Fighter, SetData );
+        unit.SetCurrentPlanet( Planet, false, true );
+        Game.Instance.players[0].AddShip( unit );
+        return unit;
     }
 
     // A tech is bought only with its prerequisite and enough knowledge, and only once; a free

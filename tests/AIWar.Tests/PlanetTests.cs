@@ -1,0 +1,51 @@
+using Xunit;
+
+public class PlanetTests
+{
+    // Links are kept on both ends, once, and never to the planet itself or to an obstacle.
+    [Fact]
+    public void LinksAreSymmetricSingleAndNeverToObstacles()
+    {
+        TestWorld.Reset();
+        Planet a = TestWorld.AddPlanet();
+        Planet b = TestWorld.AddPlanet();
+        Planet asteroids = new Planet( 2, 0, 0, PlanetType.AsteroidBelt, 0, true );
+
+        a.AddLinkedPlanet( b );
+        b.AddLinkedPlanet( a );
+        a.AddLinkedPlanet( a );
+        a.AddLinkedPlanet( asteroids );
+        Assert.Equal( new[] { b }, a.LinkedPlanets );
+        Assert.Equal( new[] { a }, b.LinkedPlanets );
+        Assert.Empty( asteroids.LinkedPlanets );
+    }
+
+    // Under full fog a change of owner is seen by the team with an unblinded ship there and by
+    // the old owner's team; the others keep what they last knew. Obstacles get no owner.
+    [Fact]
+    public void UnderFogOnlyViewersWhoCouldSeeLearnTheNewOwner()
+    {
+        TestWorld.Reset();
+        Game.Instance.Options = new CurrentOptions();
+        LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame = false;
+        for ( int i = 2; i < Player.MaximumPlayers; i++ )
+            Game.Instance.players[i].Team = i;
+        Planet planet = TestWorld.AddPlanet();
+        Game.Instance.Options.FowType = FogOfWarType.None;
+        planet.SetControllingPlayer( 2 );
+        TestWorld.AddUnit( 1, 0, ForegroundObjectType.Fighter ).SetCurrentPlanet( planet, false, true );
+
+        Game.Instance.Options.FowType = FogOfWarType.Full;
+        planet.SetControllingPlayer( 3 );
+        Assert.Equal( 3, planet.ControllingPlayer );
+        Assert.Equal( 3, planet.LastKnownControllingPlayers[0] );
+        Assert.Equal( 3, planet.LastKnownControllingPlayers[1] );
+        Assert.Equal( 3, planet.LastKnownControllingPlayers[2] );
+        Assert.Equal( 2, planet.LastKnownControllingPlayers[4] );
+        Assert.Equal( 2, planet.LastKnownControllingPlayers[8] );
+
+        Planet asteroids = new Planet( 1, 0, 0, PlanetType.AsteroidBelt, 0, true );
+        asteroids.SetControllingPlayer( 0 );
+        Assert.Equal( -1, asteroids.ControllingPlayer );
+    }
+}
