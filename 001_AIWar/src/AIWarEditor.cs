@@ -13,6 +13,67 @@ using AIWar;
 namespace AIWar
 {
   /// <summary>
+  /// An offset on a parent ship where a module may mount, limited to the listed module types.
+  /// </summary>
+  public class ShipAttachmentPoint
+  {
+    public readonly int XOffset;
+    public readonly int YOffset;
+
+    public readonly ForegroundObjectType[] AllowedObjectTypes;
+
+    public ShipAttachmentPoint(int XOffset, int YOffset, ForegroundObjectType[] AllowedObjectTypes)
+    {
+      this.XOffset = XOffset;
+      this.YOffset = YOffset;
+      this.AllowedObjectTypes = AllowedObjectTypes;
+    }
+
+    /// <summary>
+    /// This is a linear scan. An empty AllowedObjectTypes accepts nothing.
+    /// </summary>
+    public bool CanMountModule(ForegroundObjectType moduleType)
+    {
+      for (int i = 0; i < AllowedObjectTypes.Length; i++)
+      {
+        if (AllowedObjectTypes[i] == moduleType)
+        {
+          return true;
+        }
+      }
+      return false;
+    }
+  }
+
+  public class ModularShipTemplate
+  {
+    public const int NO_TEMPLATE = -1;
+
+    public readonly string DisplayName;
+    public readonly string Description;
+    public readonly string Abbreviation;
+
+    public readonly ForegroundObjectType[] ModuleTypes;
+
+    /// <summary>
+    /// Text is looked up under keys built as
+    /// "&lt;parentShipType&gt;_Template_&lt;templateIndex&gt;_" plus "Full", "Desc" or "Abbr", so
+    /// each template index needs all three entries in the language data.
+    /// </summary>
+    public ModularShipTemplate(ForegroundObjectType parentShipType, int templateIndex, ForegroundObjectType[] ModuleTypes)
+    {
+      this.DisplayName = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Full");
+      this.Description = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Desc");
+      this.Abbreviation = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Abbr");
+
+      this.ModuleTypes = ModuleTypes;
+    }
+  }
+}
+
+namespace AIWar
+{
+  /// <summary>
   /// The menu that allows one to select percentage of a currently control-grouped set of ships
   /// </summary>
   public class SelectionManipulationMenuDisplay : FloatingInGameDisplay

@@ -606,4 +606,43 @@ namespace AIWar {
             ContextMenuDisplay.ShouldDrawArcRadius = false;
         }
     }
+
+    public class ConstructionTemplate {
+        public string Title;
+        public readonly List<RefPair<ZenmevelPoint, ForegroundObjectType>> UnitPlacements = new List<RefPair<ZenmevelPoint, ForegroundObjectType>>();
+
+        /// <summary>
+        /// Serialized as "Title:x,y,type:x,y,type:", with ':' between placements and ',' within
+        /// one. ':' and '|' are removed from the Title itself, so a title cannot break the format;
+        /// '|' is presumably used as a separator one level up.
+        /// </summary>
+        public void WriteStateToStringBuilder( StringBuilder builder ) {
+            Title = Title.Replace( ":", "" ).Replace( "|", "" );
+            builder.Append( Title ).Append( ":" );
+            foreach( RefPair<ZenmevelPoint, ForegroundObjectType> pair in UnitPlacements ) {
+                builder.Append( pair.LeftItem.X ).Append( "," ).Append( pair.LeftItem.Y ).Append( "," ).Append( (int)pair.RightItem ).Append( ":" );
+            }
+
+        }
+        public static ConstructionTemplate ReadFromStateString( string StateString ) {
+            string[] parts = StateString.Split( new char[] { ':' } );
+            ConstructionTemplate result = new ConstructionTemplate();
+            result.Title = parts[0];
+            for( int i = 1; i < parts.Length; i++ ) {
+                string[] subparts = parts[i].Split( new char[] { ',' } );
+                // Skips parts with fewer than three fields, such as the empty part after the
+                // trailing ':'. A number that does not parse throws a FormatException.
+                if( 2 < subparts.Length ) {
+                    ZenmevelPoint Point = Mat.ZeroPoint;
+                    Point.X = int.Parse( subparts[0] );
+                    Point.Y = int.Parse( subparts[1] );
+                    ForegroundObjectType Type = (ForegroundObjectType)int.Parse( subparts[2] );
+                    RefPair<ZenmevelPoint, ForegroundObjectType> NewPlacement = new RefPair<ZenmevelPoint, ForegroundObjectType>( Point, Type );
+                    result.UnitPlacements.Add( NewPlacement );
+                }
+            }
+
+            return result;
+        }
+    }
 }
