@@ -10,7 +10,7 @@ using UnityEngine;
 /// command a line:
 ///   click TEXT    click the control whose text is TEXT (or contains it)
 ///   click X Y     click at screen pixel X, Y
-///   key KEYCODE   press and release a key (a UnityEngine.KeyCode name)
+///   key KEYCODE   hold a key for a frame, then let it go (a UnityEngine.KeyCode name)
 ///   type TEXT     type the characters of TEXT
 ///   frames N      run N frames
 ///   screen        print what the last frame drew, one control a line: kind, rect, text
@@ -89,7 +89,9 @@ public static class UnityPlayerHost
                         Console.WriteLine( "no key: " + rest );
                         continue;
                     }
+                    // The key is held through one frame and let go in the next, as a person presses it.
                     EngineHost.QueueKeyDown( key );
+                    EngineHost.RunFrame( update, onGUI );
                     EngineHost.QueueKeyUp( key );
                     break;
                 case "type":
