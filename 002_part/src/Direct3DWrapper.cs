@@ -1,21 +1,9 @@
-using System;
-
 /// <summary>
-/// The view's place and zoom as the older display code asks the wrapper for them. Game holds the
-/// view now; these read and set it there.
+/// The view's place as the minimap asks the wrapper for it. Game holds the view now; these read
+/// and set it there.
 /// </summary>
 public sealed partial class Direct3DWrapper
 {
-  public static int ViewportX
-  {
-    get { return Game.Instance.ViewportX; }
-  }
-
-  public static int ViewportY
-  {
-    get { return Game.Instance.ViewportY; }
-  }
-
   public static int ViewportWidth
   {
     get { return Game.Instance.ViewportWidth; }
@@ -31,11 +19,6 @@ public sealed partial class Direct3DWrapper
     get { return Game.Instance.ViewportBaseWidth; }
   }
 
-  public static int ViewportBaseHeight
-  {
-    get { return Game.Instance.ViewportBaseHeight; }
-  }
-
   public static int ViewportCenterX
   {
     get { return Game.Instance.ViewportCenterX; }
@@ -46,33 +29,8 @@ public sealed partial class Direct3DWrapper
     get { return Game.Instance.ViewportCenterY; }
   }
 
-  public static FInt Zoom
-  {
-    get { return Game.Instance.Zoom; }
-  }
-
-  public static FInt MaxZoom
-  {
-    get { return Game.Instance.MaxZoom; }
-  }
-
   public static void SetViewportCenter(int X, int Y)
   {
     Game.Instance.SetViewportCenter(X, Y);
-  }
-
-  public static void SetZoom(FInt NewZoom, bool IsInstant, bool CenterZoom, FInt Speed)
-  {
-    Game.Instance.SetZoomWithSpeed(NewZoom, IsInstant, CenterZoom, Speed);
-  }
-
-  public static bool GetIsFarZoom()
-  {
-    return Game.Instance.GetIsFarZoom();
-  }
-
-  public static FInt GetEffectiveAdditiveZoom(bool IsZoomingIn)
-  {
-    return Game.Instance.GetEffectiveAdditiveZoom(IsZoomingIn);
   }
 }

@@ -441,22 +441,10 @@ public partial class Game
             {
                 #region joining
                 case NetworkMessageType.C_LobbyPlayerNameCheck:
-                    {
-                        // The host asks who is connecting: name, trial flag and the expansions
-                        // this machine has, joined by '-'.
-                        string expansions = string.Empty;
-                        for (int i = 1; i <= MaxExpansionNumber; i++)
-                        {
-                            if (ExpansionStatuses[i] == ExpansionsStatus.TrialOnly || ExpansionStatuses[i] == ExpansionsStatus.Available)
-                            {
-                                if (expansions != string.Empty)
-                                    expansions += "-";
-                                expansions += i;
-                            }
-                        }
-                        NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_LobbyPlayerConnecting,
-                            GameSettings.CurrentPlayerName + "|" + Game.IsTrialMode + "|" + expansions);
-                    }
+                    // The host asks who is connecting: name, trial flag and the expansions this
+                    // machine has.
+                    NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_LobbyPlayerConnecting,
+                        GameSettings.CurrentPlayerName + "|" + Game.IsTrialMode + "|" + GetUsableExpansionsString());
                     break;
                 case NetworkMessageType.C_LobbyVersionCheck:
                     {
@@ -481,8 +469,7 @@ public partial class Game
                             string missingExpansionNames = string.Empty;
                             foreach (int expansionNumber in enabledExpansions.Keys)
                             {
-                                if (expansionNumber >= 0 && expansionNumber <= MaxExpansionNumber &&
-                                    (ExpansionStatuses[expansionNumber] == ExpansionsStatus.TrialOnly || ExpansionStatuses[expansionNumber] == ExpansionsStatus.Available))
+                                if (expansionNumber >= 0 && expansionNumber <= MaxExpansionNumber && IsExpansionUsable(expansionNumber))
                                     continue;
                                 if (missingExpansionNames != string.Empty)
                                     missingExpansionNames += "\n";
@@ -503,19 +490,8 @@ public partial class Game
                         FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
                         HideAllWindows();
                         InLobby = true;
-
-                        string expansions = string.Empty;
-                        for (int i = 1; i <= MaxExpansionNumber; i++)
-                        {
-                            if (ExpansionStatuses[i] == ExpansionsStatus.TrialOnly || ExpansionStatuses[i] == ExpansionsStatus.Available)
-                            {
-                                if (expansions != string.Empty)
-                                    expansions += "-";
-                                expansions += i;
-                            }
-                        }
                         NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_LobbyPlayerInit,
-                            ColorMath.SerializeToInt(GameSettings.CurrentPreferredColor) + "|" + GameSettings.CurrentPlayerName + "|" + Game.IsTrialMode + "|" + expansions);
+                            ColorMath.SerializeToInt(GameSettings.CurrentPreferredColor) + "|" + GameSettings.CurrentPlayerName + "|" + Game.IsTrialMode + "|" + GetUsableExpansionsString());
                     }
                     break;
                 case NetworkMessageType.C_ReconnectPlayer:
@@ -763,6 +739,32 @@ public partial class Game
             DebugText = "ERROR! " + e.ToString();
             File.AppendAllText(Configuration.GetLocalApplicationDataFolder() + "ClientReceivingData.txt", DateTime.Now + "\n-----------------------------------" + e.ToString() + "\n");
         }
+    }
+
+    /// <summary>
+    /// True when this machine can play the expansion, in full or as a trial.
+    /// </summary>
+    private static bool IsExpansionUsable(int ExpansionNumber)
+    {
+        return ExpansionStatuses[ExpansionNumber] == ExpansionsStatus.TrialOnly || ExpansionStatuses[ExpansionNumber] == ExpansionsStatus.Available;
+    }
+
+    /// <summary>
+    /// The numbers of the expansions this machine can play, joined by '-', as the host reads them
+    /// (AssignNumberToPlayer).
+    /// </summary>
+    private static string GetUsableExpansionsString()
+    {
+        string expansions = string.Empty;
+        for (int i = 1; i <= MaxExpansionNumber; i++)
+        {
+            if (!IsExpansionUsable(i))
+                continue;
+            if (expansions != string.Empty)
+                expansions += "-";
+            expansions += i;
+        }
+        return expansions;
     }
 
     /// <summary>

@@ -1040,7 +1040,7 @@ public class GameCommand
         if (remains == null || rebuilder == null || remains.CurrentPlanet == null)
             return;
         ForegroundObjectType rebuiltType = remains.UnitData.BecomesAtFullHealth;
-        if (rebuiltType == ForegroundObjectType.None || rebuiltType == ForegroundObjectType.None)
+        if (rebuiltType == ForegroundObjectType.None)
             return;
         ForegroundObject rebuilt = Game.Instance.AddFgObject(this.GetInt(0), remains.LocationCenter.X, remains.LocationCenter.Y, remains.CurrentPlanet, rebuiltType,
             rebuilder.PlayerNumber, false, false, false, false, true, true, true, ActionStatus.Normal, null, -1, false);

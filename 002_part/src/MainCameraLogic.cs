@@ -61,8 +61,7 @@ public class MainCameraLogic : MonoBehaviour
         this.CurrentSkin = new GUISkin();
         this.CurrentSkin.name = "CurrentSkin";
         // The skin has a style at every index the code asks for: the Game.STYLE_ indices.
-        int styleCount = Game.STYLE_SINGLE_SELECT_LABEL;
-        this.CurrentSkin.customStyles = new GUIStyle[styleCount + 1];
+        this.CurrentSkin.customStyles = new GUIStyle[Game.STYLE_SINGLE_SELECT_LABEL + 1];
         for ( int i = 0; i < this.CurrentSkin.customStyles.Length; i++ )
             this.CurrentSkin.customStyles[i] = CreateStyle( "CustomStyle" + i, 12, Color.white );
     }
@@ -183,16 +182,6 @@ public class MainCameraLogic : MonoBehaviour
         // A staged process goes on only after a frame has shown its current step.
         if ( Game.IsLastOnGUICallBeforeActualRepaint )
             Game.Instance.SetLastGUIMultiStageProcess();
-    }
-
-    public void OnApplicationFocus( bool HasFocus )
-    {
-        Game.ApplicationHasFocus = HasFocus;
-        if ( HasFocus )
-        {
-            Game.OnGUICallsSinceApplicationLastGotFocus = 0;
-            Game.Instance.ClearAllInputDueToHavingRecentlyRegainedFocus();
-        }
     }
 
     public void OnApplicationQuit()

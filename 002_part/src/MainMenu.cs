@@ -47,36 +47,18 @@ public class MainMenu : AbstractZenmevelWindow
                 tutorialToStart.Start();
             } );
         }
-        AddMenuButton( Language.Current.GetValue( "MainMen_btnFindLANGame" ), delegate
-        {
-            FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
-        } );
-        AddMenuButton( Language.Current.GetValue( "WindowHeader_LoadGame" ), delegate
-        {
-            LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-        } );
-        AddMenuButton( Language.Current.GetValue( "MainMen_btnSetting" ), delegate
-        {
-            SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-        } );
+        AddWindowButton( "MainMen_btnFindLANGame", FindLANGameWindow.Instance );
+        AddWindowButton( "WindowHeader_LoadGame", LoadGameMenu.Instance );
+        AddWindowButton( "MainMen_btnSetting", SettingsMenu.Instance );
         AddMenuButton( Language.Current.GetValue( "ViewControls" ), delegate
         {
             // Back in the bindings menu then closes it instead of reopening the settings.
             InputBindingsMenu.Instance.WasNotOpenedFromSettingsThisTime = true;
             InputBindingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         } );
-        AddMenuButton( Language.Current.GetValue( "Profiles" ), delegate
-        {
-            ProfileMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-        } );
-        AddMenuButton( Language.Current.GetValue( "Achievements_Header" ), delegate
-        {
-            AchievementsWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
-        } );
-        AddMenuButton( Language.Current.GetValue( "LicenseKeysHeader" ), delegate
-        {
-            LicenseKeysWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
-        } );
+        AddWindowButton( "Profiles", ProfileMenu.Instance );
+        AddWindowButton( "Achievements_Header", AchievementsWindow.Instance );
+        AddWindowButton( "LicenseKeysHeader", LicenseKeysWindow.Instance );
         // Shown only when the update check found a newer version.
         this.updateButton = AddMenuButton( Language.Current.GetValue( "MainMen_btnUpdate" ), delegate
         {
@@ -100,6 +82,17 @@ public class MainMenu : AbstractZenmevelWindow
         {
             Game.Instance.PlaySound( "TabChange", SoundType.Interface );
             ClickDelegate();
+        } );
+    }
+
+    /// <summary>
+    /// A button, labelled with the text of LanguageKey, that opens Window.
+    /// </summary>
+    private void AddWindowButton( string LanguageKey, AbstractZenmevelWindow Window )
+    {
+        AddMenuButton( Language.Current.GetValue( LanguageKey ), delegate
+        {
+            Window.ShouldBeDrawnNextGUIFrame = true;
         } );
     }
 

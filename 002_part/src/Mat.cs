@@ -208,11 +208,6 @@ public static class Mat
         return FInt.Create(PreciseToRaw(PreciseAngleOf((long)To.X - From.X, (long)To.Y - From.Y)) % TWO_PI_RAW, false);
     }
 
-    public static FInt AngleBetweenPointsDegrees(ZenmevelPoint From, ZenmevelPoint To)
-    {
-        return AngleBetweenPointsRadians(From, To) * 180 / PI;
-    }
-
     public static double AngleBetweenPointsRadiansDouble(ZenmevelPoint From, ZenmevelPoint To)
     {
         double angle = Math.Atan2((double)To.Y - From.Y, (double)To.X - From.X);

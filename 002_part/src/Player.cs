@@ -1456,7 +1456,7 @@ public class Player
     /// </summary>
     public static void ReadStateString(string StateString)
     {
-        string[] fields = StateString.Split(new char[] { '|' }, 27);
+        string[] fields = StateString.Split(new char[] { '|' }, 28);
         Player player = Game.Instance.players[Convert.ToInt32(fields[0])];
         player.Type = (PlayerType)Convert.ToInt32(fields[1]);
         player.Color = ColorMath.DeserializeFromInt(Convert.ToInt32(fields[2]));
@@ -1502,17 +1502,16 @@ public class Player
         PlayerStats stats = PlayerStats.ReadCommaString(fields[24]);
         player.Stats = stats != null ? stats : new PlayerStats();
         player.GalaxySettings = PlayerGalaxySettings.DeserializeFromString(fields[25]);
-        string[] rest = fields[26].Split(new char[] { '|' }, 2);
         player.PerPlanetSettings.Clear();
-        if (rest[0] != string.Empty)
+        if (fields[26] != string.Empty)
         {
-            foreach (string entry in rest[0].Split(';'))
+            foreach (string entry in fields[26].Split(';'))
             {
                 int split = entry.IndexOf(':');
                 player.PerPlanetSettings[Convert.ToInt32(entry.Substring(0, split))] = PlayerPlanetSettings.DeserializeFromString(entry.Substring(split + 1));
             }
         }
-        player.Name = rest.Length > 1 ? rest[1] : string.Empty;
+        player.Name = fields.Length > 27 ? fields[27] : string.Empty;
         if (player.Type == PlayerType.AI)
             player.InitializeAIType(false);
         else

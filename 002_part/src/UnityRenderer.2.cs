@@ -1,16 +1,11 @@
-using System;
 using UnityEngine;
 
 /// <summary>
 /// Shorter call shapes that some callers make, among them those of the renderer that came before
 /// this one (the minimap, the incoming wave list, the unit cost lines). Each passes straight on
-/// to the drawing and measuring above.
+/// to the drawing above.
 /// </summary>
 public partial class UnityRenderer {
-
-    public ZenmevelSize MeasureText( String Text, FontType Type ) {
-        return MeasureGUIText( Text, Type );
-    }
 
     /// <summary>
     /// IsCentered false draws the image with its upper left corner at X, Y, as every caller asks;

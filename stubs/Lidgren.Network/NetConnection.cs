@@ -89,9 +89,6 @@ namespace Lidgren.Network
 		/// </summary>
 		public void Approve()
 		{
-			if (socket == null)
-				throw new NetException("The connection is closed");
-
 			SendFrame(FrameApproved, new byte[0]);
 			SetConnected();
 		}

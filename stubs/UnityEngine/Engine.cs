@@ -188,11 +188,5 @@ namespace UnityEngine
         {
             return button >= 0 && button <= 6 && held.Contains(KeyCode.Mouse0 + button);
         }
-
-        /// <summary>Mouse position in pixels, from the bottom left corner of the screen (y up).</summary>
-        public static Vector3 mousePosition
-        {
-            get { return new Vector3(mouseFromTopLeft.x, Screen.height - mouseFromTopLeft.y, 0f); }
-        }
     }
 }

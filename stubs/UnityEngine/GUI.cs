@@ -5,8 +5,6 @@
 //   Queue input for the next frame, in order:
 //     EngineHost.QueueMouseDown(x, y, button)   x, y in screen pixels from the top left; button 0 left, 1 right, 2 middle
 //     EngineHost.QueueMouseUp(x, y, button)
-//     EngineHost.QueueMouseMove(x, y)           moves the pointer only (no GUI event)
-//     EngineHost.QueueScrollWheel(x, y, delta)  delta > 0 scrolls down
 //     EngineHost.QueueKeyDown(key) / QueueKeyUp(key)
 //     EngineHost.QueueText(text)                one KeyDown event per character (keyCode None)
 //   Run one frame:
@@ -30,22 +28,19 @@
 //     their GUI.Window calls in the Layout pass before; BringWindowToFront and FocusWindow raise a
 //     window above those, BringWindowToBack sends it below, and that lasts until the next such
 //     call). Controls of other windows ignore it; when no window is under the pointer it goes to
-//     the controls drawn outside windows. A MouseDown or ScrollWheel that reaches a window and that
-//     no control used is used by the window (clicks don't go through windows).
+//     the controls drawn outside windows. A MouseDown that reaches a window and that no control
+//     used is used by the window (clicks don't go through windows).
 //   - Button, Toggle: a click is a MouseDown inside the control followed by a MouseUp inside the
 //     same control (same place, same window). Button returns true on that MouseUp; Toggle returns
 //     the flipped value then. Both use the two events. RepeatButton returns true on the MouseDown
-//     inside it and on each Repaint while the left button stays down over it.
+//     inside it (the host's clicks let go in the same frame, so it never stays held).
 //   - TextField, PasswordField, TextArea: a MouseDown inside one gives it the keyboard focus; a
 //     MouseDown that no text control takes removes the focus; GUI.FocusControl(name) gives it to
 //     the control named by SetNextControlName. The focused control appends each typed printable
 //     character (TextArea also takes a new line for Return) and removes the last one on Backspace.
-//   - HorizontalSlider takes the value under the pointer on MouseDown inside it, and on the
-//     MouseUp that follows.
-//   - BeginScrollView: a ScrollWheel over the view scrolls it by 20 pixels per unit of delta,
-//     kept within the content.
-//   - DragWindow: a MouseDown inside the drag area followed by a MouseUp anywhere moves the window
-//     by the distance between the two; GUI.Window returns the moved rect.
+//   - HorizontalSlider takes the value under the pointer on MouseDown inside it.
+//   - There is no scroll wheel and no drag: the host's input has neither (a click presses and lets
+//     go at one point), so scroll views keep the position they are given and DragWindow moves nothing.
 //   - Only the Repaint pass draws: Window, Button, RepeatButton, Toggle, Label, Box, Texture,
 //     TextField, PasswordField (shown as '*'), TextArea, Slider and ScrollView are recorded then,
 //     with their rect in screen pixels, unless they lie wholly outside their clip area.
@@ -76,12 +71,6 @@ namespace UnityEngine
             public int CallIndex;
         }
 
-        private sealed class Drag
-        {
-            public int Window;
-            public Vector2 Start;
-        }
-
         private static GUISkin currentSkin;
         private static readonly Stack<Frame> frames = new Stack<Frame>();
         private static Frame frame;
@@ -96,9 +85,6 @@ namespace UnityEngine
         private static string keyboardFocus;
         private static bool focusTakenThisPass;
         private static string pressedControl;
-        private static Drag drag;
-        private static Vector2 dragMove;
-        private static bool hasDragMove;
 
         internal static List<DrawnControl> recording;
 
@@ -126,7 +112,7 @@ namespace UnityEngine
             nextControlName = null;
             focusTakenThisPass = false;
             targetWindow = NoWindow;
-            if (e.type == EventType.MouseDown || e.type == EventType.MouseUp || e.type == EventType.ScrollWheel)
+            if (e.type == EventType.MouseDown || e.type == EventType.MouseUp)
             {
                 List<WindowEntry> stack = ZOrder(windowsLastLayout);
                 for (int i = stack.Count - 1; i >= 0; i--)
@@ -147,30 +133,15 @@ namespace UnityEngine
             if (passType == EventType.MouseDown && !focusTakenThisPass)
                 keyboardFocus = null;
             if (passType == EventType.MouseUp)
-            {
                 pressedControl = null;
-                drag = null;
-            }
             if (recording != null)
             {
-                List<WindowEntry> stack = ZOrder(windowsThisPass);
-                Dictionary<int, int> layerOf = new Dictionary<int, int>();
-                for (int i = 0; i < stack.Count; i++)
-                    layerOf[stack[i].Id] = i + 1;
-                foreach (DrawnControl control in recording)
-                {
-                    int layer;
-                    control.Layer = control.WindowId.HasValue && layerOf.TryGetValue(control.WindowId.Value, out layer) ? layer : 0;
-                }
-                List<DrawnControl> sorted = new List<DrawnControl>(recording);
-                // Stable sort: draw order within a layer is kept.
-                recording.Clear();
-                for (int layer = 0; layer <= stack.Count; layer++)
-                {
-                    foreach (DrawnControl control in sorted)
-                        if (control.Layer == layer)
-                            recording.Add(control);
-                }
+                // Controls outside windows first, then each window's from the bottom window up;
+                // draw order is kept within each.
+                List<DrawnControl> drawn = recording.FindAll(c => c.Window == NoWindow);
+                foreach (WindowEntry window in ZOrder(windowsThisPass))
+                    drawn.AddRange(recording.FindAll(c => c.Window == window.Id));
+                recording = drawn;
             }
         }
 
@@ -247,12 +218,11 @@ namespace UnityEngine
             return name;
         }
 
-        private static void Record(string kind, Rect screenRect, string text, string state)
+        private static void Record(string kind, Rect screenRect, string text)
         {
             if (recording == null || !Overlaps(screenRect, frame.Clip))
                 return;
-            int? window = frame.Window == NoWindow ? (int?)null : frame.Window;
-            recording.Add(new DrawnControl(kind, screenRect, text ?? string.Empty, state ?? string.Empty, window));
+            recording.Add(new DrawnControl(kind, screenRect, text ?? string.Empty, frame.Window));
         }
 
         /// <summary>The click rule shared by Button and Toggle (see the top of the file).</summary>
@@ -297,8 +267,7 @@ namespace UnityEngine
             frame.OffsetY = screenRect.y;
             frame.Clip = Intersect(frame.Clip, screenRect);
             frame.Window = id;
-            Record("Window", screenRect, text, "id " + id);
-            hasDragMove = false;
+            Record("Window", screenRect, text);
             try
             {
                 if (func != null)
@@ -310,42 +279,18 @@ namespace UnityEngine
             }
 
             Event e = Event.current;
-            if (e != null && targetWindow == id && (e.type == EventType.MouseDown || e.type == EventType.ScrollWheel))
+            if (e != null && targetWindow == id && e.type == EventType.MouseDown)
                 e.Use();
-
-            if (hasDragMove)
-            {
-                hasDragMove = false;
-                clientRect.x += dragMove.x;
-                clientRect.y += dragMove.y;
-            }
             return clientRect;
         }
 
+        /// <summary>Nothing to do: the host's input has no drag (see the top of the file).</summary>
         public static void DragWindow()
         {
-            DragWindow(new Rect(0, 0, 100000, 100000));
         }
 
         public static void DragWindow(Rect position)
         {
-            if (frame.Window == NoWindow)
-                return;
-            Rect area = Intersect(ToScreen(position), frame.Clip);
-            Event e = Event.current;
-            if (MouseOn(area, EventType.MouseDown))
-            {
-                drag = new Drag();
-                drag.Window = frame.Window;
-                drag.Start = e.screenMouse;
-                e.Use();
-            }
-            else if (e != null && e.type == EventType.MouseUp && drag != null && drag.Window == frame.Window)
-            {
-                dragMove = new Vector2(e.screenMouse.x - drag.Start.x, e.screenMouse.y - drag.Start.y);
-                hasDragMove = true;
-                drag = null;
-            }
         }
 
         public static void BringWindowToFront(int windowID)
@@ -375,16 +320,7 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
         {
             Rect screenRect = ToScreen(position);
-            Record("ScrollView", screenRect, string.Empty, "scroll " + scrollPosition.x + "," + scrollPosition.y);
-            if (MouseOn(screenRect, EventType.ScrollWheel))
-            {
-                Event e = Event.current;
-                scrollPosition.x += e.delta.x * 20f;
-                scrollPosition.y += e.delta.y * 20f;
-                scrollPosition.x = Math.Max(0f, Math.Min(scrollPosition.x, viewRect.width - position.width));
-                scrollPosition.y = Math.Max(0f, Math.Min(scrollPosition.y, viewRect.height - position.height));
-                e.Use();
-            }
+            Record("ScrollView", screenRect, string.Empty);
             frames.Push(frame);
             frame.OffsetX = screenRect.x - scrollPosition.x - viewRect.x;
             frame.OffsetY = screenRect.y - scrollPosition.y - viewRect.y;
@@ -405,13 +341,13 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style)
         {
             TakeControlName();
-            Record("Label", ToScreen(position), text, null);
+            Record("Label", ToScreen(position), text);
         }
 
         public static void Box(Rect position, string text, GUIStyle style)
         {
             TakeControlName();
-            Record("Box", ToScreen(position), text, null);
+            Record("Box", ToScreen(position), text);
         }
 
         public static void DrawTexture(Rect position, Texture image)
@@ -426,7 +362,7 @@ namespace UnityEngine
 
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
         {
-            Record("Texture", ToScreen(position), (object)image == null ? string.Empty : image.name, null);
+            Record("Texture", ToScreen(position), (object)image == null ? string.Empty : image.name);
         }
 
         public static bool Button(Rect position, string text)
@@ -438,7 +374,7 @@ namespace UnityEngine
         {
             TakeControlName();
             Rect screenRect = ToScreen(position);
-            Record("Button", screenRect, text, null);
+            Record("Button", screenRect, text);
             return Clicked("Button", screenRect);
         }
 
@@ -451,24 +387,18 @@ namespace UnityEngine
         {
             TakeControlName();
             Rect screenRect = ToScreen(position);
-            Record("RepeatButton", screenRect, text, null);
-            string key = ControlKey("RepeatButton", screenRect);
-            if (MouseOn(screenRect, EventType.MouseDown))
-            {
-                pressedControl = key;
-                Event.current.Use();
-                return true;
-            }
-            Event e = Event.current;
-            return e != null && e.type == EventType.Repaint && pressedControl == key &&
-                Input.GetMouseButton(0) && screenRect.Contains(e.screenMouse);
+            Record("RepeatButton", screenRect, text);
+            if (!MouseOn(screenRect, EventType.MouseDown))
+                return false;
+            Event.current.Use();
+            return true;
         }
 
         public static bool Toggle(Rect position, bool value, string text)
         {
             TakeControlName();
             Rect screenRect = ToScreen(position);
-            Record("Toggle", screenRect, text, value ? "on" : "off");
+            Record("Toggle", screenRect, text);
             return Clicked("Toggle", screenRect) ? !value : value;
         }
 
@@ -476,14 +406,10 @@ namespace UnityEngine
         {
             TakeControlName();
             Rect screenRect = ToScreen(position);
-            Record("Slider", screenRect, string.Empty, value.ToString());
-            string key = ControlKey("Slider", screenRect);
-            bool down = MouseOn(screenRect, EventType.MouseDown);
-            Event e = Event.current;
-            bool up = e != null && e.type == EventType.MouseUp && pressedControl == key;
-            if (!down && !up)
+            Record("Slider", screenRect, string.Empty);
+            if (!MouseOn(screenRect, EventType.MouseDown))
                 return value;
-            pressedControl = down ? key : null;
+            Event e = Event.current;
             float t = screenRect.width <= 0 ? 0f : (e.screenMouse.x - screenRect.x) / screenRect.width;
             t = Math.Max(0f, Math.Min(1f, t));
             e.Use();
@@ -513,8 +439,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(key))
                 key = "#" + (unnamedControlIndex++);
             Rect screenRect = ToScreen(position);
-            bool focused = keyboardFocus == key;
-            Record(kind, screenRect, maskChar == '\0' ? text : new string(maskChar, text.Length), focused ? "focused" : null);
+            Record(kind, screenRect, maskChar == '\0' ? text : new string(maskChar, text.Length));
 
             Event e = Event.current;
             if (MouseOn(screenRect, EventType.MouseDown))
@@ -524,7 +449,7 @@ namespace UnityEngine
                 e.Use();
                 return text;
             }
-            if (!focused || e == null || e.type != EventType.KeyDown)
+            if (keyboardFocus != key || e == null || e.type != EventType.KeyDown)
                 return text;
             if (e.keyCode == KeyCode.Backspace)
             {
@@ -571,7 +496,8 @@ namespace UnityEngine
         public EventType type { get; internal set; }
         public int button { get; internal set; }
         public int clickCount { get; internal set; }
-        public Vector2 delta { get; internal set; }
+        /// <summary>The scroll wheel's movement: zero, as the host has no scroll wheel.</summary>
+        public Vector2 delta { get; private set; }
         public KeyCode keyCode { get; internal set; }
         public char character { get; internal set; }
         public EventModifiers modifiers { get; internal set; }
@@ -603,13 +529,15 @@ namespace UnityEngine
     /// <summary>One control drawn in a Repaint pass (see EngineHost.DrawnControls).</summary>
     public sealed class DrawnControl
     {
-        internal DrawnControl(string kind, Rect rect, string text, string state, int? windowId)
+        /// <summary>The window it was drawn in, GUI.NoWindow outside windows.</summary>
+        internal readonly int Window;
+
+        internal DrawnControl(string kind, Rect rect, string text, int window)
         {
             this.Kind = kind;
             this.Rect = rect;
             this.Text = text;
-            this.State = state;
-            this.WindowId = windowId;
+            this.Window = window;
         }
 
         /// <summary>Window, Button, RepeatButton, Toggle, Label, Box, Texture, TextField, PasswordField, TextArea, Slider or ScrollView.</summary>
@@ -620,25 +548,6 @@ namespace UnityEngine
 
         /// <summary>Its text (a texture's file name for Texture).</summary>
         public string Text { get; private set; }
-
-        /// <summary>"on"/"off" for a Toggle, "focused" for the text control with the keyboard focus, the value of a Slider, the scroll position of a ScrollView, "id N" for a Window.</summary>
-        public string State { get; private set; }
-
-        /// <summary>The window it was drawn in, null outside windows.</summary>
-        public int? WindowId { get; private set; }
-
-        /// <summary>0 outside windows, then 1 for the bottom window up to the top one.</summary>
-        public int Layer { get; internal set; }
-
-        public override string ToString()
-        {
-            string s = this.Kind + " (" + this.Rect.x + "," + this.Rect.y + " " + this.Rect.width + "x" + this.Rect.height + ")";
-            if (this.Text.Length > 0)
-                s += " \"" + this.Text.Replace("\n", "\\n") + "\"";
-            if (this.State.Length > 0)
-                s += " [" + this.State + "]";
-            return s;
-        }
     }
 
     /// <summary>
@@ -646,14 +555,13 @@ namespace UnityEngine
     /// </summary>
     public static class EngineHost
     {
-        private enum InputKind { MouseDown, MouseUp, MouseMove, Scroll, KeyDown, KeyUp, Character }
+        private enum InputKind { MouseDown, MouseUp, KeyDown, KeyUp, Character }
 
         private sealed class QueuedInput
         {
             public InputKind Kind;
             public Vector2 Position;
             public int Button;
-            public float Delta;
             public KeyCode Key;
             public char Character;
         }
@@ -677,47 +585,36 @@ namespace UnityEngine
 
         public static void QueueMouseDown(float x, float y, int button)
         {
-            Enqueue(InputKind.MouseDown, x, y, button, 0f, KeyCode.None, '\0');
+            Enqueue(InputKind.MouseDown, x, y, button, KeyCode.None, '\0');
         }
 
         public static void QueueMouseUp(float x, float y, int button)
         {
-            Enqueue(InputKind.MouseUp, x, y, button, 0f, KeyCode.None, '\0');
-        }
-
-        public static void QueueMouseMove(float x, float y)
-        {
-            Enqueue(InputKind.MouseMove, x, y, 0, 0f, KeyCode.None, '\0');
-        }
-
-        public static void QueueScrollWheel(float x, float y, float delta)
-        {
-            Enqueue(InputKind.Scroll, x, y, 0, delta, KeyCode.None, '\0');
+            Enqueue(InputKind.MouseUp, x, y, button, KeyCode.None, '\0');
         }
 
         public static void QueueKeyDown(KeyCode key)
         {
-            Enqueue(InputKind.KeyDown, float.NaN, float.NaN, 0, 0f, key, '\0');
+            Enqueue(InputKind.KeyDown, float.NaN, float.NaN, 0, key, '\0');
         }
 
         public static void QueueKeyUp(KeyCode key)
         {
-            Enqueue(InputKind.KeyUp, float.NaN, float.NaN, 0, 0f, key, '\0');
+            Enqueue(InputKind.KeyUp, float.NaN, float.NaN, 0, key, '\0');
         }
 
         public static void QueueText(string text)
         {
             foreach (char c in text ?? string.Empty)
-                Enqueue(InputKind.Character, float.NaN, float.NaN, 0, 0f, KeyCode.None, c);
+                Enqueue(InputKind.Character, float.NaN, float.NaN, 0, KeyCode.None, c);
         }
 
-        private static void Enqueue(InputKind kind, float x, float y, int button, float delta, KeyCode key, char c)
+        private static void Enqueue(InputKind kind, float x, float y, int button, KeyCode key, char c)
         {
             QueuedInput input = new QueuedInput();
             input.Kind = kind;
             input.Position = new Vector2(x, y);
             input.Button = button;
-            input.Delta = delta;
             input.Key = key;
             input.Character = c;
             queued.Enqueue(input);
@@ -733,11 +630,7 @@ namespace UnityEngine
             Input.downThisFrame.Clear();
             List<Event> events = new List<Event>();
             while (queued.Count > 0)
-            {
-                Event e = TakeInput(queued.Dequeue(), now);
-                if (e != null)
-                    events.Add(e);
-            }
+                events.Add(TakeInput(queued.Dequeue(), now));
 
             if (update != null)
                 Guarded(update, "Update");
@@ -763,7 +656,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Applies one queued input to Input's state and makes its GUI event (null for a move).</summary>
+        /// <summary>Applies one queued input to Input's state and makes its GUI event.</summary>
         private static Event TakeInput(QueuedInput input, double now)
         {
             if (!float.IsNaN(input.Position.x))
@@ -771,8 +664,6 @@ namespace UnityEngine
             Event e = Plain(EventType.Layout, Input.mouseFromTopLeft);
             switch (input.Kind)
             {
-                case InputKind.MouseMove:
-                    return null;
                 case InputKind.MouseDown:
                     KeyCode mouseKey = KeyCode.Mouse0 + input.Button;
                     Input.held.Add(mouseKey);
@@ -794,10 +685,6 @@ namespace UnityEngine
                     e.type = EventType.MouseUp;
                     e.button = input.Button;
                     e.clickCount = input.Button == lastClickButton ? lastClickCount : 1;
-                    break;
-                case InputKind.Scroll:
-                    e.type = EventType.ScrollWheel;
-                    e.delta = new Vector2(0f, input.Delta);
                     break;
                 case InputKind.KeyDown:
                     if (input.Key != KeyCode.None)

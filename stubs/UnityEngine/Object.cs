@@ -83,7 +83,6 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject owner;
-        private Transform ownTransform;
 
         public GameObject gameObject
         {
@@ -92,14 +91,7 @@ namespace UnityEngine
 
         public Transform transform
         {
-            get
-            {
-                if (this.owner != null)
-                    return this.owner.transform;
-                if (this.ownTransform == null)
-                    this.ownTransform = new Transform();
-                return this.ownTransform;
-            }
+            get { return this.owner.transform; }
         }
     }
 
@@ -111,23 +103,23 @@ namespace UnityEngine
     /// <summary>
     /// A named object in the scene holding components. The host builds the scene with
     /// `new GameObject(name)` and AddComponent; the game finds objects by name and copies them.
+    /// Its first component is its Transform.
     /// </summary>
     public sealed class GameObject : Object
     {
         private static readonly List<GameObject> scene = new List<GameObject>();
         private readonly List<Component> components = new List<Component>();
-        private Transform ownTransform;
 
         public GameObject(string name)
         {
             this.name = name;
-            this.ownTransform = this.AddComponent<Transform>();
+            this.AddComponent<Transform>();
             scene.Add(this);
         }
 
         public Transform transform
         {
-            get { return this.ownTransform; }
+            get { return (Transform)this.components[0]; }
         }
 
         /// <summary>Host API: attaches a new component of type T and returns it.</summary>
@@ -179,8 +171,6 @@ namespace UnityEngine
                 c.name = component.name;
                 c.owner = copy;
                 copy.components.Add(c);
-                if (component == this.ownTransform)
-                    copy.ownTransform = (Transform)c;
             }
             return copy;
         }
@@ -215,7 +205,7 @@ namespace UnityEngine
         }
 
         /// <summary>Steps each of this behaviour's coroutines once (see the class summary).</summary>
-        public void StepCoroutines()
+        private void StepCoroutines()
         {
             if (this.destroyed)
             {

@@ -85,13 +85,12 @@ namespace UnityEngine
 
     public sealed class Material : Object
     {
-        public Shader shader;
         public Texture mainTexture;
         public Color color = Color.white;
 
+        /// <summary>Nothing is drawn, so the shader is not kept.</summary>
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
         /// <summary>Nothing to set up for drawing; always succeeds.</summary>

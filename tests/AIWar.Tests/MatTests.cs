@@ -55,9 +55,6 @@ public class MatTests
         // atan2(4, 3) = 0.9273 rad = 3798.2 raw.
         Assert.Equal( 3798, Mat.AngleBetweenPointsRadians( P( 0, 0 ), P( 3, 4 ) ).RawValue );
         Assert.Equal( 0, Mat.AngleBetweenPointsRadians( P( 7, 7 ), P( 7, 7 ) ).RawValue );
-        Assert.Equal( 90, Mat.AngleBetweenPointsDegrees( P( 0, 0 ), P( 0, 10 ) ).IntValue );
-        Assert.Equal( 45, Mat.AngleBetweenPointsDegrees( P( 0, 0 ), P( 10, 10 ) ).IntValue );
-        Assert.Equal( (FInt)180, Mat.AngleBetweenPointsDegrees( P( 0, 0 ), P( -10, 0 ) ) );
         Assert.Equal( 1.5 * System.Math.PI, Mat.AngleBetweenPointsRadiansDouble( P( 0, 0 ), P( 0, -10 ) ), 9 );
         Assert.Equal( 135.0, Mat.AngleBetweenPointsDegreesDouble( 0, 0, -1, 1 ), 9 );
     }
