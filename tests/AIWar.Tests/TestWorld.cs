@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using AIWar;
 using Xunit;
 
@@ -41,5 +43,37 @@ internal static class TestWorld
         unit.SetHealth( 100, false, false, null );
         Game.Instance.globalFgObjectsInternal[Number] = unit;
         return unit;
+    }
+
+    /// <summary>
+    /// Runs the built AIWar.exe under Mono with Input on its standard input, in the folder the
+    /// program and its RuntimeData were built to (the runner may run a shadow copy of this
+    /// assembly) and with Home as the user's home. Asserts that it ends with exit code 0 within
+    /// 30 seconds and hands back what it wrote to standard output and to standard error.
+    /// </summary>
+    public static string RunProgram( string Arguments, string Input, string Home, out string Errors )
+    {
+        string folder = Path.GetDirectoryName( new Uri( typeof( TestWorld ).Assembly.CodeBase ).LocalPath );
+        ProcessStartInfo start = new ProcessStartInfo( "mono", "\"" + Path.Combine( folder, "AIWar.exe" ) + "\" " + Arguments );
+        start.WorkingDirectory = folder;
+        start.UseShellExecute = false;
+        start.RedirectStandardInput = true;
+        start.RedirectStandardOutput = true;
+        start.RedirectStandardError = true;
+        start.EnvironmentVariables["HOME"] = Home;
+        start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine( Home, ".local/share" );
+        using ( Process process = Process.Start( start ) )
+        {
+            System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
+            System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
+            process.StandardInput.Write( Input );
+            process.StandardInput.Close();
+            if ( !process.WaitForExit( 30000 ) )
+                process.Kill();
+            Assert.True( process.HasExited, "the program did not end" );
+            Errors = errors.Result;
+            Assert.True( process.ExitCode == 0, "exit code " + process.ExitCode + "\n" + Errors );
+            return output.Result;
+        }
     }
 }

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -15,33 +14,14 @@ public class UnitRelativeChartTests
     [Fact]
     public void ARunsimStartWritesTheChartAndEnds()
     {
-        string folder = Path.GetDirectoryName( new System.Uri( typeof( UnitRelativeChartTests ).Assembly.CodeBase ).LocalPath );
         string home = Path.Combine( Path.GetTempPath(), "UnitRelativeChartTests-" + Path.GetRandomFileName() );
         string dataFolder = Path.Combine( home, ".local/share/AIWar" );
         Directory.CreateDirectory( home );
-        ProcessStartInfo start = new ProcessStartInfo( "mono", "\"" + Path.Combine( folder, "AIWar.exe" ) + "\" runsim" );
-        start.WorkingDirectory = folder;
-        start.UseShellExecute = false;
-        start.RedirectStandardInput = true;
-        start.RedirectStandardOutput = true;
-        start.RedirectStandardError = true;
-        start.EnvironmentVariables["HOME"] = home;
-        start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine( home, ".local/share" );
         try
         {
-            using ( Process process = Process.Start( start ) )
-            {
-                System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
-                System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
-                // More frames than the loading and the export take; the program quits before.
-                process.StandardInput.Write( "frames 1000\n" );
-                process.StandardInput.Close();
-                if ( !process.WaitForExit( 30000 ) )
-                    process.Kill();
-                Assert.True( process.HasExited, "the program did not end" );
-                Assert.True( process.ExitCode == 0, "exit code " + process.ExitCode + "\n" + errors.Result );
-                Assert.DoesNotContain( "Exception", output.Result + errors.Result );
-            }
+            string errors;
+            string output = TestWorld.RunProgram( "runsim", string.Empty, home, out errors );
+            Assert.DoesNotContain( "Exception", output + errors );
 
             Assert.Empty( Directory.GetFiles( Path.Combine( dataFolder, "Data" ), "UnitRelativeTodo*" ) );
             Assert.Equal( string.Empty, File.ReadAllText( Path.Combine( dataFolder, "UnitRelative.dat" ) ) );
