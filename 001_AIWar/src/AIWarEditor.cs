@@ -13,67 +13,6 @@ using AIWar;
 namespace AIWar
 {
   /// <summary>
-  /// An offset on a parent ship where a module may mount, limited to the listed module types.
-  /// </summary>
-  public class ShipAttachmentPoint
-  {
-    public readonly int XOffset;
-    public readonly int YOffset;
-
-    public readonly ForegroundObjectType[] AllowedObjectTypes;
-
-    public ShipAttachmentPoint(int XOffset, int YOffset, ForegroundObjectType[] AllowedObjectTypes)
-    {
-      this.XOffset = XOffset;
-      this.YOffset = YOffset;
-      this.AllowedObjectTypes = AllowedObjectTypes;
-    }
-
-    /// <summary>
-    /// This is a linear scan. An empty AllowedObjectTypes accepts nothing.
-    /// </summary>
-    public bool CanMountModule(ForegroundObjectType moduleType)
-    {
-      for (int i = 0; i < AllowedObjectTypes.Length; i++)
-      {
-        if (AllowedObjectTypes[i] == moduleType)
-        {
-          return true;
-        }
-      }
-      return false;
-    }
-  }
-
-  public class ModularShipTemplate
-  {
-    public const int NO_TEMPLATE = -1;
-
-    public readonly string DisplayName;
-    public readonly string Description;
-    public readonly string Abbreviation;
-
-    public readonly ForegroundObjectType[] ModuleTypes;
-
-    /// <summary>
-    /// Text is looked up under keys built as
-    /// "&lt;parentShipType&gt;_Template_&lt;templateIndex&gt;_" plus "Full", "Desc" or "Abbr", so
-    /// each template index needs all three entries in the language data.
-    /// </summary>
-    public ModularShipTemplate(ForegroundObjectType parentShipType, int templateIndex, ForegroundObjectType[] ModuleTypes)
-    {
-      this.DisplayName = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Full");
-      this.Description = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Desc");
-      this.Abbreviation = Language.Current.GetValue(parentShipType.ToString() + "_Template_" + templateIndex.ToString() + "_Abbr");
-
-      this.ModuleTypes = ModuleTypes;
-    }
-  }
-}
-
-namespace AIWar
-{
-  /// <summary>
   /// The menu that allows one to select percentage of a currently control-grouped set of ships
   /// </summary>
   public class SelectionManipulationMenuDisplay : FloatingInGameDisplay
@@ -157,7 +96,7 @@ namespace AIWar
                   if (module != null)
                   {
                     // Holding Alt removes modules from the selection instead of adding them.
-                    if (DirectInputWrapper.KeyDownAlt)
+                    if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt])
                     {
                       module.IsSelected = false;
                     }
@@ -169,7 +108,7 @@ namespace AIWar
                 }
               }
               //Deselect the module that was used to get here
-              if (!DirectInputWrapper.KeyDownShift)
+              if (!Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift])
               {
                 fg.IsSelected = false;
               }
@@ -183,7 +122,7 @@ namespace AIWar
       {
         if (Buttons == MouseButtons.Left)
         {
-          SwitchToDisplay(ContextMenuDisplay.Instance);
+          SwitchToDisplay(ContextMenuWindow.Instance);
         }
         return null;
       });
@@ -227,7 +166,7 @@ namespace AIWar
       {
         if (Buttons == MouseButtons.Left)
         {
-          ContextMenuDisplay.TextReceivingPrompt = Language.Current.GetValue("ContextMenu_PleaseEnterANameForTheNewTemplate");
+          ContextMenuWindow.Instance.TextReceivingPrompt = Language.Current.GetValue("ContextMenu_PleaseEnterANameForTheNewTemplate");
           ContextMenuCaptureTextInputDelegate runThis = null;
           if (runThis == null)
           {
@@ -237,11 +176,11 @@ namespace AIWar
             {
               TemplateTitle = Input;
               ReloadDisplay();
-              ContextMenuDisplay.TextReceivingDelegate = null;
+              ContextMenuWindow.Instance.TextReceivingDelegate = null;
             };
           }
-          ContextMenuDisplay.TextReceivingDelegate = runThis;
-          AIWar.Windows.SendInGameMessage.Instance.StartDisplay();
+          ContextMenuWindow.Instance.TextReceivingDelegate = runThis;
+          ChatPopup.Instance.Show();
         }
         return null;
       });
@@ -310,7 +249,7 @@ namespace AIWar
       {
         if (Buttons == MouseButtons.Left)
         {
-          SwitchToDisplay(ContextMenuDisplay.Instance);
+          SwitchToDisplay(ContextMenuWindow.Instance);
         }
         return null;
       });
@@ -320,7 +259,7 @@ namespace AIWar
     {
       // This drops any pending title prompt, so text typed after the menu closes does not rename a
       // template.
-      ContextMenuDisplay.TextReceivingDelegate = null;
+      ContextMenuWindow.Instance.TextReceivingDelegate = null;
     }
   }
 }
@@ -378,7 +317,7 @@ namespace AIWar
         {
           if (Buttons == MouseButtons.Left)
           {
-            SwitchToDisplay(ContextMenuDisplay.Instance);
+            SwitchToDisplay(ContextMenuWindow.Instance);
           }
           return null;
         });
@@ -387,65 +326,5 @@ namespace AIWar
     protected override void OnHide_Subclass()
     {
     }
-  }
-}
-
-// Included here because a separate download of the DLLs could not be found
-
-namespace ICSharpCode.SharpZipLib.Core
-{
-  /// <summary>
-  /// Event arguments for scan failures.
-  /// </summary>
-  public class ScanFailureEventArgs : EventArgs
-  {
-    #region Constructors
-    /// <summary>
-    /// Initialise a new instance of <see cref="ScanFailureEventArgs"></see>
-    /// </summary>
-    /// <param name="name">The name to apply.</param>
-    /// <param name="e">The exception to use.</param>
-    public ScanFailureEventArgs(string name, Exception e)
-    {
-      name_ = name;
-      exception_ = e;
-      // Scanning continues by default. A handler sets ContinueRunning to false to stop after this
-      // failure.
-      continueRunning_ = true;
-    }
-    #endregion
-
-    #region Properties
-    /// <summary>
-    /// The applicable name.
-    /// </summary>
-    public string Name
-    {
-      get { return name_; }
-    }
-
-    /// <summary>
-    /// The applicable exception.
-    /// </summary>
-    public Exception Exception
-    {
-      get { return exception_; }
-    }
-
-    /// <summary>
-    /// Get / set a value indicating wether scanning should continue.
-    /// </summary>
-    public bool ContinueRunning
-    {
-      get { return continueRunning_; }
-      set { continueRunning_ = value; }
-    }
-    #endregion
-
-    #region Instance fields
-    string name_;
-    Exception exception_;
-    bool continueRunning_;
-    #endregion
   }
 }

@@ -35,16 +35,16 @@ namespace AIWar
         {
             // The origin and the point on the circle are reset to the zero point each time the
             // menu opens. The build line treats an empty point as "not yet set".
-            ContextMenuDisplay.ShouldDrawArcRadius = true;
-            ContextMenuDisplay.CircleOrigin = Mat.ZeroPoint;
-            ContextMenuDisplay.PointOnCircle = ContextMenuDisplay.CircleOrigin;
+            ContextMenuWindow.Instance.ShouldDrawArcRadius = true;
+            ContextMenuWindow.Instance.CircleOrigin = Mat.ZeroPoint;
+            ContextMenuWindow.Instance.PointOnCircle = ContextMenuWindow.Instance.CircleOrigin;
             this.AddTextLine( Language.Current.GetValue( "ContextMenu_ArcPlace_DrawRadiusLength" ),
                 false,
                 delegate( MouseButtons Buttons )
                 {
                     if ( Buttons == MouseButtons.Left )
                     {
-                        ContextMenuDisplay.SettingCircleOrigin = true;
+                        ContextMenuWindow.Instance.SettingCircleOrigin = true;
                         // While this capture is active it takes every mouse event, including moves
                         // and other buttons, because it always returns true. The first left click
                         // sets the center, the second sets the radius point, and a right click
@@ -56,22 +56,22 @@ namespace AIWar
                                 {//User clicks are what set center position and point on circle
                                     if ( ClickedButtons == MouseButtons.Left )
                                     {
-                                        if ( ContextMenuDisplay.SettingCircleOrigin )
+                                        if ( ContextMenuWindow.Instance.SettingCircleOrigin )
                                         {
-                                            ContextMenuDisplay.CircleOrigin = CursorWorldPoint;
-                                            ContextMenuDisplay.SettingCircleOrigin = false; //first point set
-                                            ContextMenuDisplay.SettingPointOnCircle = true;
+                                            ContextMenuWindow.Instance.CircleOrigin = CursorWorldPoint;
+                                            ContextMenuWindow.Instance.SettingCircleOrigin = false; //first point set
+                                            ContextMenuWindow.Instance.SettingPointOnCircle = true;
                                         }
-                                        else if ( ContextMenuDisplay.SettingPointOnCircle )
+                                        else if ( ContextMenuWindow.Instance.SettingPointOnCircle )
                                         {
-                                            ContextMenuDisplay.PointOnCircle = CursorWorldPoint;
-                                            ContextMenuDisplay.SettingPointOnCircle = false; //second point set, the program should not capture clicks anymore.
+                                            ContextMenuWindow.Instance.PointOnCircle = CursorWorldPoint;
+                                            ContextMenuWindow.Instance.SettingPointOnCircle = false; //second point set, the program should not capture clicks anymore.
                                             FloatingInGameDisplay.CaptureOtherClickDelegate = null; //stop capturing clicks.
                                         }
                                         else
                                         {//just being extra safe
-                                            ContextMenuDisplay.SettingCircleOrigin = false;
-                                            ContextMenuDisplay.SettingPointOnCircle = false;
+                                            ContextMenuWindow.Instance.SettingCircleOrigin = false;
+                                            ContextMenuWindow.Instance.SettingPointOnCircle = false;
                                             FloatingInGameDisplay.CaptureOtherClickDelegate = null;
                                         }
                                         return true;
@@ -79,8 +79,8 @@ namespace AIWar
                                     //cancel action, return to regular context menu and stop capturing clicks.
                                     if ( ClickedButtons == MouseButtons.Right )
                                     {
-                                        ContextMenuDisplay.SettingCircleOrigin = false;
-                                        ContextMenuDisplay.SettingPointOnCircle = false;
+                                        ContextMenuWindow.Instance.SettingCircleOrigin = false;
+                                        ContextMenuWindow.Instance.SettingPointOnCircle = false;
                                         FloatingInGameDisplay.CaptureOtherClickDelegate = null;
                                         return true;
                                     }
@@ -112,15 +112,15 @@ namespace AIWar
                 {
                     if ( Buttons == MouseButtons.Left )
                     {
-                        if ( DirectInputWrapper.KeyDownAlt ) shipsToPlace += 10;
-                        else if ( DirectInputWrapper.KeyDownControl ) shipsToPlace += 5;
+                        if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt] ) shipsToPlace += 10;
+                        else if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] ) shipsToPlace += 5;
                         else shipsToPlace += 1;
                         if ( shipsToPlace > 9999 ) shipsToPlace = 9999; //there's a limit of 9999 entities in any one FG object order round.
                     }
                     else if ( Buttons == MouseButtons.Right )
                     {
-                        if ( DirectInputWrapper.KeyDownAlt ) shipsToPlace -= 10;
-                        else if ( DirectInputWrapper.KeyDownControl ) shipsToPlace -= 5;
+                        if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt] ) shipsToPlace -= 10;
+                        else if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] ) shipsToPlace -= 5;
                         else shipsToPlace -= 1;
                         // The count is clamped to 1..9999. Alt steps by 10 and Ctrl by 5, and Alt
                         // wins if both keys are held.
@@ -143,19 +143,19 @@ namespace AIWar
                     {
                         // Nothing is placed until both points are set and differ, because a zero
                         // radius has no direction.
-                        if ( Mat.IsPointEmpty( ContextMenuDisplay.CircleOrigin ) )
+                        if ( Mat.IsPointEmpty( ContextMenuWindow.Instance.CircleOrigin ) )
                             return null;
-                        if ( Mat.IsPointEmpty( ContextMenuDisplay.PointOnCircle ) )
+                        if ( Mat.IsPointEmpty( ContextMenuWindow.Instance.PointOnCircle ) )
                             return null;
-                        if (   ContextMenuDisplay.CircleOrigin.X == ContextMenuDisplay.PointOnCircle.X
-                            && ContextMenuDisplay.CircleOrigin.Y == ContextMenuDisplay.PointOnCircle.Y )
+                        if (   ContextMenuWindow.Instance.CircleOrigin.X == ContextMenuWindow.Instance.PointOnCircle.X
+                            && ContextMenuWindow.Instance.CircleOrigin.Y == ContextMenuWindow.Instance.PointOnCircle.Y )
                             return null;
                         List<ZenmevelPoint> pointsToBePlaced = new List<ZenmevelPoint>();
                         // Points are generated around the zero point, so the template holds
                         // offsets from the center rather than world positions. The angle to the
                         // second point sets where the arc starts.
-                        int distanceToPoints = Mat.DistanceBetweenPoints( ContextMenuDisplay.CircleOrigin, ContextMenuDisplay.PointOnCircle );
-                        int rotationInDegrees = Mat.AngleBetweenPointsDegrees( ContextMenuDisplay.CircleOrigin, ContextMenuDisplay.PointOnCircle ).IntValue;
+                        int distanceToPoints = Mat.DistanceBetweenPoints( ContextMenuWindow.Instance.CircleOrigin, ContextMenuWindow.Instance.PointOnCircle );
+                        int rotationInDegrees = Mat.AngleBetweenPointsDegrees( ContextMenuWindow.Instance.CircleOrigin, ContextMenuWindow.Instance.PointOnCircle ).IntValue;
                         int loneRadius = DataOfUnitBeingPlaced.LoneUnitRadius;
                         // The scale is 1, so unit spacing equals the unit's LoneUnitRadius.
                         FInt scale = FInt.FromParts( 1, 0 );
@@ -195,7 +195,7 @@ namespace AIWar
                 {
                     if ( Buttons == MouseButtons.Left )
                     {
-                        SwitchToDisplay( ContextMenuDisplay.Instance );
+                        SwitchToDisplay( ContextMenuWindow.Instance );
                     }
                     return null;
                 } );
@@ -205,7 +205,7 @@ namespace AIWar
         {
             // Stops the arc preview from drawing. Any click capture that is still active is not
             // cleared here.
-            ContextMenuDisplay.ShouldDrawArcRadius = false;
+            ContextMenuWindow.Instance.ShouldDrawArcRadius = false;
         }
     }
 }

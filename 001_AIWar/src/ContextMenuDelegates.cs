@@ -6,7 +6,6 @@ namespace AIWar
     /// Returns a string built from which mouse buttons triggered the menu item.
     /// </summary>
     public delegate string ContextMenuClickDelegate( MouseButtons Buttons );
-    public delegate void ContextMenuCaptureTextInputDelegate( string Input );
     /// <summary>
     /// Gets both screen and world coordinates plus the down, up and move flags for one mouse event;
     /// the bool result reports the handler's outcome to the caller.

@@ -72,8 +72,8 @@ namespace AIWar {
         protected override void OnShow_Subclass() {
             // Snapping checks stay on while this menu is open and are switched off again in
             // OnHide_Subclass.
-            ContextMenuDisplay.ShouldCheckForSnap = true;
-            ContextMenuDisplay.ShouldCheckForSnapIfShiftKeyHeld = true;
+            ContextMenuWindow.Instance.ShouldCheckForSnap = true;
+            ContextMenuWindow.Instance.ShouldCheckForSnapIfShiftKeyHeld = true;
             if (Game.Instance.selectedObjs == null || Game.Instance.selectedObjs.Count <= 0) {
                 FloatingInGameDisplay.HideDisplay(this);
                 return;
@@ -162,13 +162,13 @@ namespace AIWar {
                     }
                 }
             }
-            AddTextLine((ContextMenuDisplay.SnapToSignificantObject ? "*" : "") + Language.Current.GetValue("ContextMenu_SnapToSignificantObject"), false, delegate(MouseButtons Buttons) {
+            AddTextLine((ContextMenuWindow.Instance.SnapToSignificantObject ? "*" : "") + Language.Current.GetValue("ContextMenu_SnapToSignificantObject"), false, delegate(MouseButtons Buttons) {
                 if (Buttons == MouseButtons.Left) {
-                    ContextMenuDisplay.SnapToSignificantObject = !ContextMenuDisplay.SnapToSignificantObject;
+                    ContextMenuWindow.Instance.SnapToSignificantObject = !ContextMenuWindow.Instance.SnapToSignificantObject;
                 }
                 // The returned text replaces the line's label, so the asterisk tracks the toggled
                 // state.
-                return (ContextMenuDisplay.SnapToSignificantObject ? "*" : "") + Language.Current.GetValue("ContextMenu_SnapToSignificantObject");
+                return (ContextMenuWindow.Instance.SnapToSignificantObject ? "*" : "") + Language.Current.GetValue("ContextMenu_SnapToSignificantObject");
             });
             AddTextLine(Language.Current.GetValue("ContextMenu_DeleteConstructionTemplate") + " >", false, delegate(MouseButtons Buttons) {
                 if (Buttons == MouseButtons.Left) {
@@ -178,17 +178,17 @@ namespace AIWar {
             });
             AddTextLine(Language.Current.GetValue("ContextMenu_Back"), false, delegate(MouseButtons Buttons) {
                 if (Buttons == MouseButtons.Left) {
-                    SwitchToDisplay(ContextMenuDisplay.Instance);
+                    SwitchToDisplay(ContextMenuWindow.Instance);
                 }
                 return null;
             });
         }
 
         protected override void OnHide_Subclass() {
-            ContextMenuDisplay.ShouldCheckForSnap = false;
+            ContextMenuWindow.Instance.ShouldCheckForSnap = false;
             // If Shift is still held when the menu closes, shift-triggered snapping stays active.
-            if (!DirectInputWrapper.KeyDownShift) {
-                ContextMenuDisplay.ShouldCheckForSnapIfShiftKeyHeld = false;
+            if (!Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift]) {
+                ContextMenuWindow.Instance.ShouldCheckForSnapIfShiftKeyHeld = false;
             }
         }
     }

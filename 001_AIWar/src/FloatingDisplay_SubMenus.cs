@@ -28,7 +28,7 @@ namespace AIWar {
 			});
 			AddTextLine(Language.Current.GetValue("ContextMenu_Back"), false, delegate(MouseButtons Buttons) {
 				if (Buttons == MouseButtons.Left) {
-					SwitchToDisplay(ContextMenuDisplay.Instance);
+					SwitchToDisplay(ContextMenuWindow.Instance);
 				}
 				return null;
 			});

@@ -154,8 +154,8 @@ namespace AIWar {
                 else if( Buttons == System.Windows.Forms.MouseButtons.Right ) {
                     // Ctrl+Alt+right-click on the title clears the lines, where allowed; a plain
                     // right-click toggles minimized instead.
-                    if(ClearOnCtrlAltRightClick && DirectInputWrapper.KeyDownAlt 
-                        && DirectInputWrapper.KeyDownControl) {
+                    if(ClearOnCtrlAltRightClick && Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt] 
+                        && Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl]) {
                         ClearTextLines();
                     }
                     else {
@@ -271,6 +271,13 @@ namespace AIWar {
             HideDisplay( this );
             ShowDisplay( NewDisplay, ZenmevelPoint.Create( X, Y ) );
         }
+        /// <summary>
+        /// Back to the main context menu, which the built window shows.
+        /// </summary>
+        protected void SwitchToDisplay( ContextMenuWindow NewDisplay ) {
+            HideDisplay( this );
+            NewDisplay.Show( X, Y, GenericForegroundObjectTopLevelContextMenuItemSet.Instance, false );
+        }
         protected void ReloadDisplay() {
             SwitchToDisplay( this );
         }
@@ -352,10 +359,10 @@ namespace AIWar {
         /// </summary>
         public static void Initialize() {
             JournalDisplay.Initialize();
-            ContextMenuDisplay.Initialize();
+            ContextMenuWindow.Instance.ReinitializeForNewGame();
             SpecialMoveMenuDisplay.Initialize();
             ArcMoveMenuDisplay.Initialize();
-            PaintAttackMenuDisplay.Initialize();
+            ContextMenuWindow.Instance.ReinitializeForNewGame();
             ArcPlaceMenuDisplay.Initialize();
             CreateConstructionTemplateMenuDisplay.Initialize();
             BuildFromConstructionTemplateMenuDisplay.Initialize();
@@ -377,7 +384,7 @@ namespace AIWar {
             foreach( FloatingInGameDisplay Display in AllDisplays ) {
                 HideDisplay( Display );
             }
-            ContextMenuDisplay.TextReceivingDelegate = null;
+            ContextMenuWindow.Instance.TextReceivingDelegate = null;
 
         }
 
@@ -386,7 +393,7 @@ namespace AIWar {
             foreach( FloatingInGameDisplay Display in ContextMenuDisplays ) {
                 HideDisplay( Display );
             }
-            ContextMenuDisplay.TextReceivingDelegate = null;
+            ContextMenuWindow.Instance.TextReceivingDelegate = null;
         }
     }
     public class JournalDisplay : FloatingInGameDisplay {
@@ -442,11 +449,11 @@ namespace AIWar {
         private bool isFreeRoamingDefenderMove = false;
         private bool isQueuedMove = false;
         protected override void OnShow_Subclass() {
-            ContextMenuDisplay.ShouldDrawArcRadius = true;
+            ContextMenuWindow.Instance.ShouldDrawArcRadius = true;
             // The zero point counts as "unset", and Execute refuses to run until both points have
             // been picked.
-            ContextMenuDisplay.CircleOrigin = Mat.ZeroPoint;
-            ContextMenuDisplay.PointOnCircle = ContextMenuDisplay.CircleOrigin;
+            ContextMenuWindow.Instance.CircleOrigin = Mat.ZeroPoint;
+            ContextMenuWindow.Instance.PointOnCircle = ContextMenuWindow.Instance.CircleOrigin;
 
             Game.Instance.SetMoveFlagsFromSelectedShips( out isGroupMove, out isFormationMove, out isAttackMove, out isFreeRoamingDefenderMove );
             // Formation mode is always turned off for arc moves, whatever the selection's setting.
@@ -454,34 +461,34 @@ namespace AIWar {
 
             AddTextLine( Language.Current.GetValue( "ArcMove_SetPointOnCircle" ), false, delegate ( System.Windows.Forms.MouseButtons Buttons ) {
                 if( Buttons == System.Windows.Forms.MouseButtons.Left ) {
-                    ContextMenuDisplay.SettingCircleOrigin = true;
+                    ContextMenuWindow.Instance.SettingCircleOrigin = true;
                     // Two-click capture: the first left click sets the origin and the second sets
                     // the point on the circle. A right click aborts. Every other event is
                     // swallowed while the capture is active.
                     CaptureOtherClickDelegate = delegate ( ZenmevelPoint CursorScreenPoint, ZenmevelPoint CursorWorldPoint, System.Windows.Forms.MouseButtons ClickedButtons, bool IsMouseDown, bool IsMouseUp, bool IsMouseMove ) {
                         if(IsMouseDown) {
                             if( ClickedButtons == System.Windows.Forms.MouseButtons.Left) {
-                                if( ContextMenuDisplay.SettingCircleOrigin ) {
-                                    ContextMenuDisplay.CircleOrigin = CursorWorldPoint;
-                                    ContextMenuDisplay.SettingCircleOrigin = false;
-                                    ContextMenuDisplay.SettingPointOnCircle = true;
+                                if( ContextMenuWindow.Instance.SettingCircleOrigin ) {
+                                    ContextMenuWindow.Instance.CircleOrigin = CursorWorldPoint;
+                                    ContextMenuWindow.Instance.SettingCircleOrigin = false;
+                                    ContextMenuWindow.Instance.SettingPointOnCircle = true;
                                 }
-                                else if( ContextMenuDisplay.SettingPointOnCircle ) {
-                                    ContextMenuDisplay.PointOnCircle = CursorWorldPoint;
-                                    ContextMenuDisplay.SettingPointOnCircle = false;
+                                else if( ContextMenuWindow.Instance.SettingPointOnCircle ) {
+                                    ContextMenuWindow.Instance.PointOnCircle = CursorWorldPoint;
+                                    ContextMenuWindow.Instance.SettingPointOnCircle = false;
                                     CaptureOtherClickDelegate = null;
                                 }
                                 else {
                                     //Huh, this ought to never happen, as something up above should be preventing it. We'll be safe, though, and abort.
-                                    ContextMenuDisplay.SettingCircleOrigin = false;
-                                    ContextMenuDisplay.SettingPointOnCircle = false;
+                                    ContextMenuWindow.Instance.SettingCircleOrigin = false;
+                                    ContextMenuWindow.Instance.SettingPointOnCircle = false;
                                     CaptureOtherClickDelegate = null;
                                 }
                                 return true;
                             }
                             else if( ClickedButtons == System.Windows.Forms.MouseButtons.Right ) {
-                                ContextMenuDisplay.SettingCircleOrigin = false;
-                                ContextMenuDisplay.SettingPointOnCircle = false;
+                                ContextMenuWindow.Instance.SettingCircleOrigin = false;
+                                ContextMenuWindow.Instance.SettingPointOnCircle = false;
                                 CaptureOtherClickDelegate = null;
                                 return true;
                             }
@@ -549,14 +556,14 @@ namespace AIWar {
 
             AddTextLine( Language.Current.GetValue( "ContextMenu_Execute" ), false, delegate ( System.Windows.Forms.MouseButtons Buttons ) {
                 if( Buttons == System.Windows.Forms.MouseButtons.Left ) {
-                    if( Mat.IsPointEmpty( ContextMenuDisplay.CircleOrigin ) ) {
+                    if( Mat.IsPointEmpty( ContextMenuWindow.Instance.CircleOrigin ) ) {
                         return null;
                     }
-                    if( Mat.IsPointEmpty( ContextMenuDisplay.PointOnCircle ) ) {
+                    if( Mat.IsPointEmpty( ContextMenuWindow.Instance.PointOnCircle ) ) {
                         return null;
                     }
                     // An origin equal to the point gives zero radius, so no command is sent.
-                    if( ContextMenuDisplay.CircleOrigin.X == ContextMenuDisplay.PointOnCircle.X && ContextMenuDisplay.CircleOrigin.Y == ContextMenuDisplay.PointOnCircle.Y ) {
+                    if( ContextMenuWindow.Instance.CircleOrigin.X == ContextMenuWindow.Instance.PointOnCircle.X && ContextMenuWindow.Instance.CircleOrigin.Y == ContextMenuWindow.Instance.PointOnCircle.Y ) {
                         return null;
                     }
 
@@ -569,14 +576,14 @@ namespace AIWar {
                         GroupNumber = 0;
 
                     if( ListBuilder.Length > 0 ) {
-                        int Distance = Mat.DistanceBetweenPoints( ContextMenuDisplay.CircleOrigin, ContextMenuDisplay.PointOnCircle );
-                        int AngleInDegrees = Mat.AngleBetweenPointsDegrees( ContextMenuDisplay.CircleOrigin, ContextMenuDisplay.PointOnCircle ).IntValue;
+                        int Distance = Mat.DistanceBetweenPoints( ContextMenuWindow.Instance.CircleOrigin, ContextMenuWindow.Instance.PointOnCircle );
+                        int AngleInDegrees = Mat.AngleBetweenPointsDegrees( ContextMenuWindow.Instance.CircleOrigin, ContextMenuWindow.Instance.PointOnCircle ).IntValue;
 
                         GameCommand PlayerCommand = GameCommand.Create( GameCommandType.ArcMove, false );
                         PlayerCommand.Fill(
                             ListBuilder,
-                            ContextMenuDisplay.CircleOrigin.X,
-                            ContextMenuDisplay.CircleOrigin.Y,
+                            ContextMenuWindow.Instance.CircleOrigin.X,
+                            ContextMenuWindow.Instance.CircleOrigin.Y,
                             (isFreeRoamingDefenderMove ? 2 : (isAttackMove ? 1 : 0)),
                             (isQueuedMove ? 1 : 0),
                             GroupNumber,
@@ -596,53 +603,14 @@ namespace AIWar {
 
             AddTextLine( Language.Current.GetValue( "ContextMenu_Back" ), false, delegate ( System.Windows.Forms.MouseButtons Buttons ) {
                 if( Buttons == System.Windows.Forms.MouseButtons.Left ) {
-                    SwitchToDisplay( ContextMenuDisplay.Instance );
+                    SwitchToDisplay( ContextMenuWindow.Instance );
                 }
                 return null;
             } );
         }
 
         protected override void OnHide_Subclass() {
-            ContextMenuDisplay.ShouldDrawArcRadius = false;
-        }
-    }
-
-    public class ConstructionTemplate {
-        public string Title;
-        public readonly List<RefPair<ZenmevelPoint, ForegroundObjectType>> UnitPlacements = new List<RefPair<ZenmevelPoint, ForegroundObjectType>>();
-
-        /// <summary>
-        /// Serialized as "Title:x,y,type:x,y,type:", with ':' between placements and ',' within
-        /// one. ':' and '|' are removed from the Title itself, so a title cannot break the format;
-        /// '|' is presumably used as a separator one level up.
-        /// </summary>
-        public void WriteStateToStringBuilder( StringBuilder builder ) {
-            Title = Title.Replace( ":", "" ).Replace( "|", "" );
-            builder.Append( Title ).Append( ":" );
-            foreach( RefPair<ZenmevelPoint, ForegroundObjectType> pair in UnitPlacements ) {
-                builder.Append( pair.LeftItem.X ).Append( "," ).Append( pair.LeftItem.Y ).Append( "," ).Append( (int)pair.RightItem ).Append( ":" );
-            }
-
-        }
-        public static ConstructionTemplate ReadFromStateString( string StateString ) {
-            string[] parts = StateString.Split( new char[] { ':' } );
-            ConstructionTemplate result = new ConstructionTemplate();
-            result.Title = parts[0];
-            for( int i = 1; i < parts.Length; i++ ) {
-                string[] subparts = parts[i].Split( new char[] { ',' } );
-                // Skips parts with fewer than three fields, such as the empty part after the
-                // trailing ':'. A number that does not parse throws a FormatException.
-                if( 2 < subparts.Length ) {
-                    ZenmevelPoint Point = Mat.ZeroPoint;
-                    Point.X = int.Parse( subparts[0] );
-                    Point.Y = int.Parse( subparts[1] );
-                    ForegroundObjectType Type = (ForegroundObjectType)int.Parse( subparts[2] );
-                    RefPair<ZenmevelPoint, ForegroundObjectType> NewPlacement = new RefPair<ZenmevelPoint, ForegroundObjectType>( Point, Type );
-                    result.UnitPlacements.Add( NewPlacement );
-                }
-            }
-
-            return result;
+            ContextMenuWindow.Instance.ShouldDrawArcRadius = false;
         }
     }
 }

@@ -46,9 +46,9 @@ namespace AIWar {
 				if (Buttons == System.Windows.Forms.MouseButtons.Left) {
 					// Alt takes priority over Control, giving steps of 100000, 10000 or the
 					// default 1000.
-					if (DirectInputWrapper.KeyDownAlt) {
+					if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt]) {
 						amountOfMetalToGive += 100000;
-					} else if (DirectInputWrapper.KeyDownControl) {
+					} else if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl]) {
 						amountOfMetalToGive += 10000;
 					} else {
 						amountOfMetalToGive += 1000;
@@ -59,9 +59,9 @@ namespace AIWar {
 						amountOfMetalToGive = 600000;
 					}
 				} else if (Buttons == System.Windows.Forms.MouseButtons.Right) {
-					if (DirectInputWrapper.KeyDownAlt) {
+					if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt]) {
 						amountOfMetalToGive -= 100000;
-					} else if (DirectInputWrapper.KeyDownControl) {
+					} else if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl]) {
 						amountOfMetalToGive -= 10000;
 					} else {
 						amountOfMetalToGive -= 1000;
@@ -74,9 +74,9 @@ namespace AIWar {
 			});
 			AddTextLine(Language.Current.GetValue("ContextMenu_CrystalToGive") + " " + amountOfCrystalToGive, false, Buttons => {
 				if (Buttons == System.Windows.Forms.MouseButtons.Left) {
-					if (DirectInputWrapper.KeyDownAlt) {
+					if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt]) {
 						amountOfCrystalToGive += 100000;
-					} else if (DirectInputWrapper.KeyDownControl) {
+					} else if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl]) {
 						amountOfCrystalToGive += 10000;
 					} else {
 						amountOfCrystalToGive += 1000;
@@ -85,9 +85,9 @@ namespace AIWar {
 						amountOfCrystalToGive = 600000;
 					}
 				} else if (Buttons == System.Windows.Forms.MouseButtons.Right) {
-					if (DirectInputWrapper.KeyDownAlt) {
+					if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt]) {
 						amountOfCrystalToGive -= 100000;
-					} else if (DirectInputWrapper.KeyDownControl) {
+					} else if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl]) {
 						amountOfCrystalToGive -= 10000;
 					} else {
 						amountOfCrystalToGive -= 1000;
@@ -115,7 +115,7 @@ namespace AIWar {
 			});
 			AddTextLine(Language.Current.GetValue("ContextMenu_Back"), false, Buttons => {
 				if (Buttons == System.Windows.Forms.MouseButtons.Left) {
-					SwitchToDisplay(ContextMenuDisplay.Instance);
+					SwitchToDisplay(ContextMenuWindow.Instance);
 				}
 				return null;
 			});

@@ -29,10 +29,10 @@ namespace AIWar
 
         protected override void OnShow_Subclass()
         {
-			ContextMenuDisplay.ShouldDrawDestination = true;
+			ContextMenuWindow.Instance.ShouldDrawDestination = true;
 			// Reset to the empty point so Execute does nothing until a destination has been
 			// chosen.
-			ContextMenuDisplay.DestinationPoint = ZenmevelPoint.Create(0, 0);
+			ContextMenuWindow.Instance.DestinationPoint = ZenmevelPoint.Create(0, 0);
 
 			// Seeds the toggles from the current selection; the queued flag is not seeded and
 			// keeps its last value.
@@ -43,7 +43,7 @@ namespace AIWar
 			{
 				if (Buttons == MouseButtons.Left)
 				{
-					ContextMenuDisplay.SettingDestination = true;
+					ContextMenuWindow.Instance.SettingDestination = true;
 
 					// While a destination is being set, this delegate takes every mouse event; it
 					// always returns true, so other clicks never reach the map until left picks a
@@ -54,14 +54,14 @@ namespace AIWar
 						{
 							if (ClickedButtons == MouseButtons.Left)
 							{
-								ContextMenuDisplay.DestinationPoint = CursorWorldPoint;
-								ContextMenuDisplay.SettingDestination = false;
+								ContextMenuWindow.Instance.DestinationPoint = CursorWorldPoint;
+								ContextMenuWindow.Instance.SettingDestination = false;
 								FloatingInGameDisplay.CaptureOtherClickDelegate = null;
 								return true;
 							}
 							else if (ClickedButtons == MouseButtons.Right)
 							{
-								ContextMenuDisplay.SettingDestination = false;
+								ContextMenuWindow.Instance.SettingDestination = false;
 								FloatingInGameDisplay.CaptureOtherClickDelegate = null;
 								return true;
 							}
@@ -134,7 +134,7 @@ namespace AIWar
 				if (Buttons == MouseButtons.Left)
 				{
 					// No destination picked yet, so nothing is sent.
-					if (Mat.IsPointEmpty(ContextMenuDisplay.DestinationPoint))
+					if (Mat.IsPointEmpty(ContextMenuWindow.Instance.DestinationPoint))
 						return null;
 
 					System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -156,12 +156,12 @@ namespace AIWar
 							command = GameCommand.Create(GameCommandType.SetFormation, false);
 							// Formation command takes an extra trailing flag, always 1 on this
 							// branch.
-							command.Fill(sb, ContextMenuDisplay.DestinationPoint.X, ContextMenuDisplay.DestinationPoint.Y, isFreeRoamingDefenderMove ? FormationEndOrderStance.FreeRoamingDefender : (isAttackMove ? FormationEndOrderStance.Attack : FormationEndOrderStance.FireWhileMoving), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber, isFormationMove ? 1 : 0);
+							command.Fill(sb, ContextMenuWindow.Instance.DestinationPoint.X, ContextMenuWindow.Instance.DestinationPoint.Y, isFreeRoamingDefenderMove ? FormationEndOrderStance.FreeRoamingDefender : (isAttackMove ? FormationEndOrderStance.Attack : FormationEndOrderStance.FireWhileMoving), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber, isFormationMove ? 1 : 0);
 						}
 						else
 						{
 							command = GameCommand.Create(GameCommandType.SetMoveDestination, false);
-							command.Fill(sb, ContextMenuDisplay.DestinationPoint.X, ContextMenuDisplay.DestinationPoint.Y, isFreeRoamingDefenderMove ? FormationEndOrderStance.FreeRoamingDefender : (isAttackMove ? FormationEndOrderStance.Attack : FormationEndOrderStance.FireWhileMoving), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber);
+							command.Fill(sb, ContextMenuWindow.Instance.DestinationPoint.X, ContextMenuWindow.Instance.DestinationPoint.Y, isFreeRoamingDefenderMove ? FormationEndOrderStance.FreeRoamingDefender : (isAttackMove ? FormationEndOrderStance.Attack : FormationEndOrderStance.FireWhileMoving), isQueuedMove ? 1 : 0, groupMoveFirstObjectNumber);
 						}
 						Game.Instance.RequestGameCommand(command);
 					}
@@ -174,7 +174,7 @@ namespace AIWar
             {
                 if (Buttons == MouseButtons.Left)
                 {
-                    SwitchToDisplay(ContextMenuDisplay.Instance);
+                    SwitchToDisplay(ContextMenuWindow.Instance);
                 }
                 return null;
             });
@@ -185,7 +185,7 @@ namespace AIWar
 		/// </summary>
 		protected override void OnHide_Subclass()
 		{
-			ContextMenuDisplay.ShouldDrawDestination = false;
+			ContextMenuWindow.Instance.ShouldDrawDestination = false;
 		}
     }
 }

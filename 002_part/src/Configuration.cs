@@ -37,6 +37,27 @@ public static class Configuration
     /// </summary>
     public const int BaseImagePartSize = 256;
 
+    /// <summary>
+    /// Colours as ARGB ints, as the older display layer's menus draw with them: the named
+    /// System.Drawing colours, and the floating displays' box and divider with ColorMath's alpha.
+    /// </summary>
+    public static readonly int ColorWhite = System.Drawing.Color.White.ToArgb();
+    public static readonly int ColorGreen = System.Drawing.Color.Green.ToArgb();
+    public static readonly int ColorRed = System.Drawing.Color.Red.ToArgb();
+    public static readonly int ColorFloatingDisplayBox = System.Drawing.Color.FromArgb( 80, System.Drawing.Color.Gray ).ToArgb();
+    public static readonly int ColorFloatingDisplayHeaderDivider = System.Drawing.Color.FromArgb( 80, System.Drawing.Color.White ).ToArgb();
+
+    private static System.Drawing.Graphics generalGraphics;
+    /// <summary>
+    /// A Graphics on a one-pixel bitmap, made once, for measuring text outside a paint event.
+    /// </summary>
+    public static System.Drawing.Graphics GetGeneralGraphics()
+    {
+        if ( generalGraphics == null )
+            generalGraphics = System.Drawing.Graphics.FromImage( new System.Drawing.Bitmap( 1, 1 ) );
+        return generalGraphics;
+    }
+
     public static readonly int[] ValidVolumes = Range( 0, 100, 1 );
     public static readonly int[] ValidZoomIncrements = Range( 5, 40, 1 );
     public static readonly int[] ValidZoomSpeeds = Range( 1, 20, 1 );
@@ -101,6 +122,14 @@ public static class Configuration
     public static bool ReadBool( string Value )
     {
         return Value.Trim() == "1";
+    }
+
+    /// <summary>
+    /// The items' texts joined by Delimiter: { 3, 5 } and "," give "3,5".
+    /// </summary>
+    public static string ConvertCollectionToDelimitedString<T>( IEnumerable<T> Collection, string Delimiter )
+    {
+        return string.Join( Delimiter, Collection );
     }
 
     /// <summary>

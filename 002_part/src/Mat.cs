@@ -208,6 +208,14 @@ public static class Mat
         return FInt.Create(PreciseToRaw(PreciseAngleOf((long)To.X - From.X, (long)To.Y - From.Y)) % TWO_PI_RAW, false);
     }
 
+    /// <summary>
+    /// AngleBetweenPointsRadians in degrees, 0 up to but not including 360.
+    /// </summary>
+    public static FInt AngleBetweenPointsDegrees(ZenmevelPoint From, ZenmevelPoint To)
+    {
+        return FInt.Create(AngleBetweenPointsRadians(From, To).RawValue * (180L << 12) / PI_RAW, false);
+    }
+
     public static double AngleBetweenPointsRadiansDouble(ZenmevelPoint From, ZenmevelPoint To)
     {
         double angle = Math.Atan2((double)To.Y - From.Y, (double)To.X - From.X);
