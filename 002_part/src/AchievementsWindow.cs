@@ -23,7 +23,7 @@ public class AchievementsWindow : AbstractZenmevelWindow
     #region static properties
     private const int MAXIMUM_HIGH_SCORES_TO_SHOW = 20;
     private const int GRID_HEIGHT = 395;
-    private const AchievementsWindowTab DEFAULT_TAB = AchievementsWindowTab.AllTimeHighScores;
+    public const AchievementsWindowTab DEFAULT_TAB = AchievementsWindowTab.AllTimeHighScores;
     #endregion
 
     #region private properties

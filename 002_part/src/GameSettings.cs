@@ -651,7 +651,7 @@ public class GameSettings
 		Builder.AppendLine("WindowWidth:" + WindowWidth.ToString());
         Builder.AppendLine("WindowHeight:" + WindowHeight.ToString());
         Builder.AppendLine("IconGroupingDistance:" + IconGroupingDistance.ToString());
-        Builder.AppendLine("CurrentProfileIndex:" + CurrentProfileIndex.ToString());
+        Builder.AppendLine("CurrentProfileIndex:" + (CurrentProfile == null ? -1 : CurrentProfile.ProfileIndex).ToString());
         Builder.AppendLine("LastMapSeed:" + LastMapSeed.ToString());
         Builder.AppendLine("LastNumberOfPlanets:" + LastNumberOfPlanets.ToString());
         Builder.AppendLine("LastAutoAIProgressAmount:" + LastAutoAIProgressAmount.ToString());

@@ -122,7 +122,9 @@ public class MainCameraLogic : MonoBehaviour
         if ( !Game.IsUILess )
             GameSoundObject.CheckSoundPoolPerFrame();
 
-        game.IsMenuShowing = ZenmevelGUIManager.Instance.GetHasOpenWindow( false, true, true );
+        // The menu is the title screen's (the one ShowMenuRegardlessOfWindowState names), not the
+        // in-game menu, whose own key binding must get through to close it.
+        game.IsMenuShowing = MainMenu.Instance.ShouldBeDrawnNextGUIFrame;
         game.UpdateDisplay( true );
     }
 

@@ -57,7 +57,10 @@ public class MainMenu : AbstractZenmevelWindow
             InputBindingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         } );
         AddWindowButton( "Profiles", ProfileMenu.Instance );
-        AddWindowButton( "Achievements_Header", AchievementsWindow.Instance );
+        AddMenuButton( Language.Current.GetValue( "Achievements_Header" ), delegate
+        {
+            AchievementsWindow.Instance.Show( AchievementsWindow.DEFAULT_TAB );
+        } );
         AddWindowButton( "LicenseKeysHeader", LicenseKeysWindow.Instance );
         // Shown only when the update check found a newer version.
         this.updateButton = AddMenuButton( Language.Current.GetValue( "MainMen_btnUpdate" ), delegate

@@ -9,15 +9,14 @@ namespace UnityEngine
 {
     public static class Application
     {
-        /// <summary>WindowsPlayer on Windows, LinuxPlayer anywhere else.</summary>
+        /// <summary>
+        /// Always WindowsPlayer, also under Mono on another system: the program is the net48 build
+        /// for the Windows player, and its platform checks name no other player it runs as (any
+        /// other value is an unknown platform to them, and turns off e.g. the window size settings).
+        /// </summary>
         public static RuntimePlatform platform
         {
-            get
-            {
-                return Environment.OSVersion.Platform == PlatformID.Win32NT
-                    ? RuntimePlatform.WindowsPlayer
-                    : RuntimePlatform.LinuxPlayer;
-            }
+            get { return RuntimePlatform.WindowsPlayer; }
         }
 
         /// <summary>

@@ -271,7 +271,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Where the program runs. LinuxPlayer is what this stand-in reports on anything but Windows.
+    /// Where the program runs (Application.platform).
     /// </summary>
     public enum RuntimePlatform
     {
@@ -282,7 +282,6 @@ namespace UnityEngine
         OSXDashboardPlayer = 4,
         WindowsWebPlayer = 5,
         WiiPlayer = 6,
-        WindowsEditor = 7,
-        LinuxPlayer = 13
+        WindowsEditor = 7
     }
 }

@@ -68,10 +68,11 @@ public class NewGameTests
     }
 
     /// <summary>
-    /// The first-profile window's Save, the main menu's Start Game, then the lobby's Start Game
-    /// button: the game has the planets, seed and players the lobby showed, and the frames that
-    /// follow run cycles that move the turn and the game time on. No unit stats table exists, so
-    /// no unit is placed and the game is over at its first turn; the cycles run on regardless.
+    /// The importer question's UseDefaultSettings, the first-profile window's Save, the main
+    /// menu's Start Game, then the lobby's Start Game button: the game has the planets, seed and
+    /// players the lobby showed, and the frames that follow run cycles that move the turn and the
+    /// game time on. No unit stats table exists, so no unit is placed and the game is over at its
+    /// first turn; the cycles run on regardless.
     /// </summary>
     [Fact]
     public void AGameStartedFromTheLobbyHasTheLobbysGalaxyAndPlayersAndItsCyclesAdvanceTime()
@@ -95,7 +96,9 @@ public class NewGameTests
     private static void PlayANewGameFromTheLobbyInThisProgram()
     {
         Game game = Game.Instance;
-        // What the first-profile window's Save does, then the main menu's Start Game.
+        // The importer question's UseDefaultSettings, what the first-profile window's Save does,
+        // then the main menu's Start Game.
+        ConfirmPopup.Instance.HandleCancelClick();
         PlayerProfile profile = new PlayerProfile( 0, "Tester", Player.AvailableColors[0] );
         game.GameSettings.PlayerProfiles.Add( profile );
         game.GameSettings.CurrentProfile = profile;

@@ -1,35 +1,90 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
 public class StartTests
 {
+    // The first start, as the README plays it: the settings importer question (default settings),
+    // the new profile (name field, Save), then the licence window's own ContinueTrial.
+    private const string FirstStart = "frames 40\nclick UseDefaultSettings\nframes 5\nclick 708 374\ntype Tester\nclick Save\nframes 10\nclick ContinueTrial\nframes 10\n";
+    // A later start in the same home folder: the profile exists, the licence window comes first.
+    private const string LaterStart = "frames 40\nclick ContinueTrial\nframes 10\n";
+
     /// <summary>
-    /// Starts AIWar.exe under Mono in a fresh home folder, as the README does, and plays the first
-    /// start: the new profile (name field, Save), the licence window's own ContinueTrial, then the
-    /// main menu's settings button. Without language files every text shows as its key.
+    /// Starts AIWar.exe under Mono once for each input, one after the other in the same fresh home
+    /// folder, and hands back the screens each run printed. Without language files every text
+    /// shows as its key.
     /// </summary>
-    [Fact]
-    public void FirstStartReachesTheMainMenuAndItsSettingsButtonOpensTheSettings()
+    private static List<string[]> RunInFreshHome( params string[] Inputs )
     {
         string home = Path.Combine( Path.GetTempPath(), "StartTests-" + Path.GetRandomFileName() );
         Directory.CreateDirectory( home );
         try
         {
-            string errors;
-            string output = TestWorld.RunProgram( string.Empty, "frames 40\nclick 708 374\ntype Tester\nclick Save\nframes 10\nclick ContinueTrial\nframes 10\nscreen\n" +
-                "click MainMen_btnSetting\nframes 5\nscreen\nquit\n", home, out errors );
-
-            string[] screens = output.Split( new string[] { "\n.\n" }, System.StringSplitOptions.None );
-            Assert.DoesNotContain( "no control:", output );
-            Assert.Contains( "MainMen_btnStartGame", screens[0] );
-            Assert.Contains( "MainMen_btnSetting", screens[0] );
-            Assert.Contains( "ExitToOS", screens[0] );
-            Assert.DoesNotContain( "WindowHeader_Settings", screens[0] );
-            Assert.Contains( "WindowHeader_Settings", screens[1] );
+            List<string[]> runs = new List<string[]>();
+            foreach ( string input in Inputs )
+            {
+                string errors;
+                string output = TestWorld.RunProgram( string.Empty, input + "quit\n", home, out errors );
+                Assert.DoesNotContain( "no control:", output );
+                runs.Add( output.Split( new string[] { "\n.\n" }, StringSplitOptions.None ) );
+            }
+            return runs;
         }
         finally
         {
             Directory.Delete( home, true );
         }
+    }
+
+    [Fact]
+    public void FirstStartReachesTheMainMenuAndItsSettingsButtonOpensTheSettings()
+    {
+        string[] screens = RunInFreshHome( FirstStart + "screen\nclick MainMen_btnSetting\nframes 5\nscreen\n" )[0];
+        Assert.Contains( "MainMen_btnStartGame", screens[0] );
+        Assert.Contains( "MainMen_btnSetting", screens[0] );
+        Assert.Contains( "ExitToOS", screens[0] );
+        Assert.DoesNotContain( "WindowHeader_Settings", screens[0] );
+        Assert.Contains( "WindowHeader_Settings", screens[1] );
+    }
+
+    // The achievements window opens on its default tab, the high scores, and hides the other tab.
+    [Fact]
+    public void TheAchievementsButtonOpensTheWindowOnItsDefaultTab()
+    {
+        string screen = RunInFreshHome( FirstStart + "click Achievements_Header\nframes 5\nscreen\n" )[0][0];
+        Assert.Contains( "HighScores_Players", screen );
+        Assert.DoesNotContain( "Achievements_Complete", screen );
+    }
+
+    [Fact]
+    public void TheProfileSetSelectedIsCurrentAfterARestart()
+    {
+        List<string[]> runs = RunInFreshHome(
+            FirstStart + "click Profiles\nframes 5\nclick AddNew\nframes 5\nclick 708 374\ntype Second\nclick Save\nframes 5\nclick Second\nclick SetSelected\nframes 5\n",
+            LaterStart + "click Profiles\nframes 5\nscreen\n" );
+        Assert.Contains( "Second MISSING LOCALIZATION:Current", runs[1][0] );
+    }
+
+    // The autosave interval box is set to 25 (its text erased first), saved with the window size
+    // boxes as the settings menu fills them, and read back at the next start.
+    [Fact]
+    public void SettingsSavedWithoutTypingAWindowSizeAreThereAfterARestart()
+    {
+        List<string[]> runs = RunInFreshHome(
+            FirstStart + "click MainMen_btnSetting\nframes 5\nclick 471 209\nkey Backspace\nkey Backspace\ntype 25\nclick Save\nframes 5\nscreen\n",
+            LaterStart + "click MainMen_btnSetting\nframes 5\nscreen\n" );
+        Assert.DoesNotContain( "InvalidSettings", runs[0][0] );
+        Assert.Contains( "70x26\t25\n", runs[1][0] );
+    }
+
+    [Fact]
+    public void EscapeInAGameOpensTheInGameMenuAndEscapeAgainClosesIt()
+    {
+        string[] screens = RunInFreshHome( FirstStart + "click MainMen_btnStartGame\nframes 5\nclick LOCALIZATION:StartGame\nframes 30\n" +
+            "key Escape\nframes 3\nscreen\nkey Escape\nframes 3\nscreen\n" )[0];
+        Assert.Contains( "ReturnToGame", screens[0] );
+        Assert.DoesNotContain( "ReturnToGame", screens[1] );
     }
 }
