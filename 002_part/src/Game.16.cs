@@ -517,7 +517,7 @@ public partial class Game
         // check with our server to see if we have update avaialble
         try
         {
-            using (WWW www = new WWW("http://www.updates.example/dl/AIWarBetaUpdates2.xml"))
+            using (WWW www = new WWW(this.GameSettings.UpdateListURL))
             {
                 Game.Instance.inProgressWWWs.Add(www);
 

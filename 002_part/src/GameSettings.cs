@@ -181,6 +181,7 @@ public class GameSettings
 
     public int NetworkPort = 32320;
     public int MaximumTransmissionUnit = 1400;
+    public string UpdateListURL = "http://www.updates.example/dl/AIWarBetaUpdates2.xml";
 
     public string LastManualServerIP = string.Empty;
 
@@ -659,6 +660,7 @@ public class GameSettings
         Builder.AppendLine("AutosaveInterval:" + AutosaveInterval.ToString());
         Builder.AppendLine("NetworkPort:" + NetworkPort.ToString());
         Builder.AppendLine("MaximumTransmissionUnit:" + MaximumTransmissionUnit.ToString());
+        Builder.AppendLine("UpdateListURL:" + UpdateListURL);
 
 		Builder.AppendLine("masterSoundVolume:" + masterSoundVolume.ToString());
         Builder.AppendLine("weaponVolume:" + weaponVolume.ToString());
@@ -1107,6 +1109,10 @@ public class GameSettings
                         break;
                     case "MaximumTransmissionUnit":
                         result.MaximumTransmissionUnit = Convert.ToInt32(remaining);
+                        break;
+                    case "UpdateListURL":
+                        // The address holds ':' itself, so the value is the rest of the line.
+                        result.UpdateListURL = line.Substring(paramName.Length + 1);
                         break;
                     case "masterSoundVolume":
                         // The master setter recomputes every channel's Effective value. Channel
