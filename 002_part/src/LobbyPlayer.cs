@@ -125,6 +125,8 @@ public class LobbyPlayer : AbstractZenmevelWindow
         for (int i = 1; i < this.HumanPlayerControlSets.Count; i++)
         {
             this.HumanPlayerControlSets[i].SlotStateSelect.SetSelectedItem(LobbyHumanPlayerControlSet.LobbyHumanPlayerSlotState.Open);
+            // SetSelectedItem runs no handler; on the host the handler opens the seat's data too.
+            this.HumanPlayerControlSets[i].SlotStateSelect.FireSelectionChangedEvent();
             this.HumanPlayerControlSets[i].PlayerIsReadyToggle.SetIsOn(false);
             this.HumanPlayerControlSets[i].PlayerColorSelect.SetSelectionToFirstItemIfCurrentlyNull();
             this.HumanPlayerControlSets[i].PlayerHandicapSelect.SetSelectedItem(0);

@@ -30,15 +30,26 @@ namespace Lidgren.Network
 		}
 
 		/// <summary>
-		/// Only 127.0.0.1 and the rest of the loopback range are accepted. A refused connection throws
-		/// the SocketException.
+		/// Throws nothing, as the library does: only 127.0.0.1 and the rest of the loopback range can
+		/// answer, any other address never does, and a refused connection is told by a status change
+		/// that the next ReadMessage hands out. Either way the status stays Disconnected.
 		/// </summary>
 		public void Connect(IPEndPoint EndPoint)
 		{
 			Disconnect(string.Empty);
+			serverConnection = null;
+			if (!IPAddress.IsLoopback(EndPoint.Address))
+				return;
 
-			serverConnection = NetConnection.Open(this, EndPoint);
-			serverConnection.SendFrame(NetConnection.FrameHello, NetConnection.StringBytes(Configuration.AppIdentifier));
+			try
+			{
+				serverConnection = NetConnection.Open(this, EndPoint);
+				serverConnection.SendFrame(NetConnection.FrameHello, NetConnection.StringBytes(Configuration.AppIdentifier));
+			}
+			catch (SocketException ex)
+			{
+				Enqueue(NetMessageType.StatusChanged, NetConnection.StringBytes("Failed to establish connection: " + ex.Message), null);
+			}
 		}
 
 		public void Disconnect(string Reason)

@@ -46,13 +46,11 @@ namespace Lidgren.Network
 		}
 
 		/// <summary>
-		/// Opens a socket to a server on this machine. A refused connection throws the SocketException.
+		/// Opens a socket to a server on this machine (the callers pass loopback addresses only). A refused
+		/// connection throws the SocketException.
 		/// </summary>
 		internal static NetConnection Open(NetPeer Owner, IPEndPoint EndPoint)
 		{
-			if (!IPAddress.IsLoopback(EndPoint.Address))
-				throw new NetException("This replacement connects only to 127.0.0.1, not to " + EndPoint);
-
 			Socket socket = new Socket(EndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 			try
 			{

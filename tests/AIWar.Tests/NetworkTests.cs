@@ -31,20 +31,31 @@ public class NetworkTests
         }
     }
 
+    /// <summary>
+    /// A fresh program opens its lobby as the host, and a client connects to it: the client gets
+    /// the first seat the lobby shows open, and the next one stays open.
+    /// </summary>
     [Fact]
-    public void AJoiningClientGetsTheFirstOpenSeatInTheLobby()
+    public void AClientJoinsTheLobbyTheHostOpened()
     {
-        // Seats 0 and 1 are taken, 2 and 3 are open.
-        SetUpLobby( 2 );
-        Game.Instance.players[3].Type = PlayerType.Open;
+        NewGameTests.RunInFreshProgram( JoinTheLobby );
+    }
+
+    private static void JoinTheLobby()
+    {
         try
         {
-            // The host asks the name on connect; the client's answer gives it a seat.
-            Connect();
-            PollUntil( () => Game.Instance.players[2].Type == PlayerType.Player );
-            Assert.Equal( Game.Instance.GameSettings.CurrentPlayerName, Game.Instance.players[2].Name );
-            Assert.Equal( "Seat1", Game.Instance.players[1].Name );
-            Assert.Equal( PlayerType.Open, Game.Instance.players[3].Type );
+            NewGameTests.StartProgram();
+            Game.Instance.GameSettings.NetworkPort = FreePort();
+            NewGameTests.OpenTheLobby();
+            NetworkClientWrapper.Instance.ConnectClient( "127.0.0.1" );
+            PollUntil( () => Game.Instance.players[1].Type == PlayerType.Player );
+            Assert.Equal( "Tester", Game.Instance.players[1].Name );
+            Assert.Equal( PlayerType.Open, Game.Instance.players[2].Type );
+        }
+        catch ( Exception e )
+        {
+            AppDomain.CurrentDomain.SetData( "failure", e.ToString() );
         }
         finally
         {
@@ -53,8 +64,8 @@ public class NetworkTests
     }
 
     /// <summary>
-    /// A lobby whose first TakenSeats seats hold players and whose next seat is open, on a free
-    /// port.
+    /// A lobby set up by hand, whose first TakenSeats seats hold players and whose next seat is
+    /// open, on a free port.
     /// </summary>
     private static void SetUpLobby( int TakenSeats )
     {

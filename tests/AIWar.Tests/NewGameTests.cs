@@ -15,7 +15,7 @@ public class NewGameTests
     /// an application domain of its own, as a fresh program: Body starts it, and what fails in
     /// Body is handed back here. Settings go to a folder of the test's own.
     /// </summary>
-    private static void RunInFreshProgram( CrossAppDomainDelegate Body )
+    internal static void RunInFreshProgram( CrossAppDomainDelegate Body )
     {
         string dataFolder = Path.Combine( Path.GetTempPath(), "NewGameTests-" + Path.GetRandomFileName() );
         string oldDataFolder = Environment.GetEnvironmentVariable( "XDG_DATA_HOME" );
@@ -40,7 +40,7 @@ public class NewGameTests
     /// Starts the program as UnityPlayerHost does (the camera with MainCameraLogic, the audio
     /// object, Awake, Start) and runs frames until the loading is done.
     /// </summary>
-    private static void StartProgram()
+    internal static void StartProgram()
     {
         GameObject cameraObject = new GameObject( "Main Camera" );
         cameraObject.AddComponent<Camera>();
@@ -60,7 +60,7 @@ public class NewGameTests
         }, logic.OnGUI );
     }
 
-    private static void RunFramesUntil( Func<bool> Condition, int MaxFrames )
+    internal static void RunFramesUntil( Func<bool> Condition, int MaxFrames )
     {
         for ( int frames = 0; !Condition() && frames < MaxFrames; frames++ )
             RunFrame();
@@ -92,10 +92,13 @@ public class NewGameTests
         }
     }
 
-    private static void PlayANewGameFromTheLobbyInThisProgram()
+    /// <summary>
+    /// What the first-profile window's Save does, then the main menu's Start Game: this machine
+    /// hosts, and frames run until its lobby shows a map.
+    /// </summary>
+    internal static void OpenTheLobby()
     {
         Game game = Game.Instance;
-        // What the first-profile window's Save does, then the main menu's Start Game.
         PlayerProfile profile = new PlayerProfile( 0, "Tester", Player.AvailableColors[0] );
         game.GameSettings.PlayerProfiles.Add( profile );
         game.GameSettings.CurrentProfile = profile;
@@ -104,6 +107,12 @@ public class NewGameTests
         game.InLobby = true;
         NetworkServerWrapper.Instance.StartServer();
         RunFramesUntil( () => game.planets.Count > 0 && LobbyPlayer.Instance.ShouldBeDrawnNextGUIFrame, 200 );
+    }
+
+    private static void PlayANewGameFromTheLobbyInThisProgram()
+    {
+        Game game = Game.Instance;
+        OpenTheLobby();
         for ( int i = 0; i < 5; i++ )
             RunFrame();
         int planetCount = LobbyOptions.Instance.NumberOfPlanetsSelect.GetSelectedItem();
