@@ -649,7 +649,7 @@ public partial class Game
                 UnitTypesCoreIndex = 1;
                 for (int renderIndex = 2; renderIndex <= UnitTypesNumberOfCores; renderIndex++)
                 {
-                    Process.Start(Configuration.CurrentDirectory + "AIWar.exe", "runsim core" + renderIndex);
+                    Process.Start(Configuration.CurrentBaseDirectory + "AIWar.exe", "runsim core" + renderIndex);
                 }
             }
             else
