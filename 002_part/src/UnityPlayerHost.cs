@@ -10,13 +10,15 @@ using UnityEngine;
 /// command a line:
 ///   click TEXT    click the control whose text is TEXT (or contains it)
 ///   click X Y     click at screen pixel X, Y
+///   rclick TEXT   right-click the control whose text is TEXT (or contains it); rclick X Y: at a pixel
+///   drag X1 Y1 X2 Y2  press the left button at X1, Y1, hold it through a frame, let it go at X2, Y2
 ///   key KEYCODE   hold a key for a frame, then let it go (a UnityEngine.KeyCode name)
 ///   type TEXT     type the characters of TEXT
 ///   frames N      run N frames
 ///   screen        print what the last frame drew, one control a line: kind, rect, text
 ///   quit          end the program (exit code 0)
-/// Each command that gives input runs one frame. The program also ends when the game quits. A run
-/// without a UI (runsim) reads no input and runs frames until the game quits.
+/// Each command that gives input runs one frame (a drag two). The program also ends when the game
+/// quits. A run without a UI (runsim) reads no input and runs frames until the game quits.
 /// </summary>
 public static class UnityPlayerHost
 {
@@ -69,14 +71,31 @@ public static class UnityPlayerHost
                         EngineHost.RunFrame( update, onGUI );
                     continue;
                 case "click":
+                case "rclick":
                     Vector2 point;
                     if ( !FindClickPoint( rest, out point ) )
                     {
                         Console.WriteLine( "no control: " + rest );
                         continue;
                     }
-                    EngineHost.QueueMouseDown( point.x, point.y, 0 );
-                    EngineHost.QueueMouseUp( point.x, point.y, 0 );
+                    int button = command == "rclick" ? 1 : 0;
+                    EngineHost.QueueMouseDown( point.x, point.y, button );
+                    EngineHost.QueueMouseUp( point.x, point.y, button );
+                    break;
+                case "drag":
+                    string[] at = rest.Split( new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries );
+                    float[] xy = new float[4];
+                    bool read = at.Length == 4;
+                    for ( int i = 0; i < 4 && read; i++ )
+                        read = float.TryParse( at[i], NumberStyles.Float, CultureInfo.InvariantCulture, out xy[i] );
+                    if ( !read )
+                    {
+                        Console.WriteLine( "no drag: " + rest );
+                        continue;
+                    }
+                    EngineHost.QueueMouseDown( xy[0], xy[1], 0 );
+                    EngineHost.RunFrame( update, onGUI );
+                    EngineHost.QueueMouseUp( xy[2], xy[3], 0 );
                     break;
                 case "key":
                     KeyCode key;

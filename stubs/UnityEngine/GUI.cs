@@ -39,8 +39,10 @@
 //     the control named by SetNextControlName. The focused control appends each typed printable
 //     character (TextArea also takes a new line for Return) and removes the last one on Backspace.
 //   - HorizontalSlider takes the value under the pointer on MouseDown inside it.
-//   - There is no scroll wheel and no drag: the host's input has neither (a click presses and lets
-//     go at one point), so scroll views keep the position they are given and DragWindow moves nothing.
+//   - There is no scroll wheel and no mouse movement between a press and its release (the pointer
+//     is where the last mouse event put it; a drag is a press at one point and a release at
+//     another, with no MouseDrag event), so scroll views keep the position they are given and
+//     DragWindow moves nothing.
 //   - Only the Repaint pass draws: Window, Button, RepeatButton, Toggle, Label, Box, Texture,
 //     TextField, PasswordField (shown as '*'), TextArea, Slider and ScrollView are recorded then,
 //     with their rect in screen pixels, unless they lie wholly outside their clip area.
