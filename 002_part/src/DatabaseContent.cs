@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// The game's unit database, built from the unit and tech types in four steps (Update): the unit
-/// types with their prototypes, the techs, the buy categories, and the bonus ship types. The
+/// The game's unit database, built from the unit and tech types in four steps (Update): the buy
+/// categories, the unit types with their prototypes, the techs, and the bonus ship types. The
 /// loading screen runs the steps one per frame; a game start runs them again for its options.
 /// </summary>
 public static class DatabaseContent
@@ -140,13 +140,13 @@ public static class DatabaseContent
         switch ( Step )
         {
             case 1:
-                UpdateUnitTypes();
+                UpdateBuyCategories();
                 break;
             case 2:
-                UpdateTechs();
+                UpdateUnitTypes();
                 break;
             case 3:
-                UpdateBuyCategories();
+                UpdateTechs();
                 break;
             case 4:
                 UpdateBonusShipTypes();
@@ -198,6 +198,7 @@ public static class DatabaseContent
             FgObjectIsPlayerUnit[(int)type] = true;
             ForegroundObject prototype = new ForegroundObject( -1, 0, 0, -1, type, ActionStatus.Normal, false, unitType );
             prototype.InitializeType();
+            prototype.GroupIdentifierField = GroupIdentifier.GetGroupIdentifier( prototype );
             FgPrototypes[type] = prototype;
         }
         if ( failedCount > 0 )
@@ -226,11 +227,14 @@ public static class DatabaseContent
     }
 
     /// <summary>
-    /// One entry per category, named after it. Which unit types each category offers is game data
-    /// that this program does not hold, so SubTypes stays empty.
+    /// One entry per category, named after it, with the unit types that the type data puts in it,
+    /// in the order of the data. All categories stay in the one default Group: the categories a
+    /// builder offers are the tabs of its buy menu, which remembers the last one chosen. The ship
+    /// types are set up first: the unit types read both.
     /// </summary>
     private static void UpdateBuyCategories()
     {
+        ShipTypeData.Initialize();
         BuyCategories.Clear();
         foreach ( BuyCategory category in Enum.GetValues( typeof( BuyCategory ) ) )
         {
@@ -238,8 +242,15 @@ public static class DatabaseContent
             buy.Type = category;
             buy.Name = category.ToString();
             buy.ButtonText = category.ToString();
-            buy.Group = category.ToString();
             BuyCategories[category] = buy;
+        }
+        foreach ( KeyValuePair<ForegroundObjectType, Dictionary<string, string>> pair in ForegroundUnitType.TypeData )
+        {
+            string categories;
+            if ( !pair.Value.TryGetValue( ForegroundUnitType.IN_BUY_CATEGORIES_COLUMN, out categories ) )
+                continue;
+            foreach ( string category in categories.Split( ',' ) )
+                BuyCategories[(BuyCategory)Enum.Parse( typeof( BuyCategory ), category )].SubTypes.Add( pair.Key );
         }
     }
 
@@ -248,7 +259,6 @@ public static class DatabaseContent
     /// </summary>
     private static void UpdateBonusShipTypes()
     {
-        ShipTypeData.Initialize();
         SimpleShipTypeList.Clear();
         ComplexShipTypeList.Clear();
         foreach ( ShipType type in AllBonusShipTypes )

@@ -1,16 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
 using System.Text;
 
 public partial class ForegroundUnitType
 {
     #region Type data
     /// <summary>
-    /// Loads the stats of this type (speed, health, attack, costs, flags). The table of stats per
-    /// type is held by no file of this program, so no type gets stats here: every type is left
+    /// The name of the column of the type data that lists the buy categories a type belongs to;
+    /// every other column is named after a field of this class.
+    /// </summary>
+    public const string IN_BUY_CATEGORIES_COLUMN = "InBuyCategories";
+
+    private static Dictionary<ForegroundObjectType, Dictionary<string, string>> typeData;
+
+    /// <summary>
+    /// The stats of every type that has them, read once from UnitTypes.tsv in the data folder: a
+    /// header line of column names, then one line per type, its ForegroundObjectType first. Only
+    /// the values a line gives are held, by column name. No file, no types with data.
+    /// </summary>
+    public static Dictionary<ForegroundObjectType, Dictionary<string, string>> TypeData {
+        get {
+            if (typeData == null) {
+                typeData = new Dictionary<ForegroundObjectType, Dictionary<string, string>>();
+                string path = Configuration.CurrentDirectory + "UnitTypes.tsv";
+                if (File.Exists(path)) {
+                    string[] header = null;
+                    foreach (string line in File.ReadAllLines(path)) {
+                        if (line.Length == 0 || line.StartsWith("#")) {
+                            continue;
+                        }
+                        string[] cells = line.Split('\t');
+                        if (header == null) {
+                            header = cells;
+                            continue;
+                        }
+                        Dictionary<string, string> values = new Dictionary<string, string>();
+                        for (int i = 1; i < cells.Length && i < header.Length; i++) {
+                            if (cells[i].Length > 0) {
+                                values[header[i]] = cells[i];
+                            }
+                        }
+                        typeData[(ForegroundObjectType)Enum.Parse(typeof(ForegroundObjectType), cells[0])] = values;
+                    }
+                }
+            }
+            return typeData;
+        }
+    }
+
+    /// <summary>
+    /// Loads the stats of this type (speed, health, attack, costs, flags) from its line of
+    /// TypeData, each value set on the field its column names. A type without a line is left
     /// uninitialized, which the constructor and the tables that build types from it treat as a
     /// type without data.
     /// </summary>
     private void InitializeType() {
-        IsInitialized = false;
+        Dictionary<string, string> values;
+        if (!TypeData.TryGetValue(Type, out values)) {
+            IsInitialized = false;
+            return;
+        }
+        foreach (KeyValuePair<string, string> pair in values) {
+            if (pair.Key == IN_BUY_CATEGORIES_COLUMN) {
+                continue;
+            }
+            FieldInfo field = typeof(ForegroundUnitType).GetField(pair.Key);
+            if (field == null) {
+                throw new Exception("No field " + pair.Key + " for the data of " + Type);
+            }
+            field.SetValue(this, ParseTypeDataValue(field.FieldType, pair.Value));
+        }
+    }
+
+    /// <summary>
+    /// One value of the type data as the field's type: bools as "1" or "0", FInts with up to three
+    /// decimals ("1.5"), enums by name, arrays as comma-separated lists.
+    /// </summary>
+    private static object ParseTypeDataValue(System.Type FieldType, string Value) {
+        if (FieldType.IsArray) {
+            string[] parts = Value.Split(',');
+            Array array = Array.CreateInstance(FieldType.GetElementType(), parts.Length);
+            for (int i = 0; i < parts.Length; i++) {
+                array.SetValue(ParseTypeDataValue(FieldType.GetElementType(), parts[i].Trim()), i);
+            }
+            return array;
+        }
+        if (FieldType.IsEnum) {
+            return Enum.Parse(FieldType, Value);
+        }
+        if (FieldType == typeof(bool)) {
+            return Configuration.ReadBool(Value);
+        }
+        if (FieldType == typeof(FInt)) {
+            string[] parts = (Value + ".").Split('.');
+            return FInt.FromParts(int.Parse(parts[0]), int.Parse((parts[1] + "000").Substring(0, 3)));
+        }
+        if (FieldType == typeof(string)) {
+            return Value;
+        }
+        return Convert.ChangeType(Value, FieldType, CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -174,12 +174,13 @@ public class MainCameraLogic : MonoBehaviour
         Game.OnGUICallsSinceApplicationLastGotFocus++;
 
         ZenmevelGUIManager.Instance.EnsureSkinIsSet( this.CurrentSkin );
-        Game.Instance.CheckMouseInputFromGUI();
 
         // The texts queued by UpdateDisplay go under the windows.
         if ( Game.IsLastOnGUICallBeforeActualRepaint )
             DelayedGUIText.RenderAll();
         ZenmevelGUIManager.Instance.DrawGUI();
+        // After the windows: a click that a window's control used doesn't reach the game too.
+        Game.Instance.CheckMouseInputFromGUI();
 
         // A staged process goes on only after a frame has shown its current step.
         if ( Game.IsLastOnGUICallBeforeActualRepaint )

@@ -776,6 +776,9 @@ public class Player
                 this.SelfBuilders.Add(unit);
                 continue;
             }
+            // The front of the queue is what a unit builds next, once the one before it is done.
+            if (unit.BuyQueue != null && unit.BuyQueue.Count > 0 && unit.NextBuildType == ForegroundObjectType.None)
+                unit.NextBuildType = unit.BuyQueue[0].TypeToBuild;
             if (!unit.IsBuyQueueEnabled || unit.BuyQueue == null || unit.BuyQueue.Count == 0 || unit.NextBuildUnitData == null)
                 continue;
             if (this.GalaxySettings.PauseAllConstructors || unit.PlayerHasNegativeEnergy || !unit.HasSupply)

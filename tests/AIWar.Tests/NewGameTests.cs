@@ -70,9 +70,11 @@ public class NewGameTests
     /// <summary>
     /// The importer question's UseDefaultSettings, the first-profile window's Save, the main
     /// menu's Start Game, then the lobby's Start Game button: the game has the planets, seed and
-    /// players the lobby showed, and the frames that follow run cycles that move the turn and the
-    /// game time on. No unit stats table exists, so no unit is placed and the game is over at its
-    /// first turn; the cycles run on regardless.
+    /// players the lobby showed, the units of a start stand on them (the human's home station and
+    /// space dock; the AI's home stations, and on its other planets stations, warp gates, guard
+    /// posts and guardians), and the frames that follow run cycles that move the turn and the game
+    /// time on while the game goes on. The space dock then builds a fighter it is given to build,
+    /// for the fighter's cost.
     /// </summary>
     [Fact]
     public void AGameStartedFromTheLobbyHasTheLobbysGalaxyAndPlayersAndItsCyclesAdvanceTime()
@@ -143,6 +145,18 @@ public class NewGameTests
             Assert.Equal( firstAIColor, game.players[8].Color );
             foreach ( int number in new int[] { 0, 8, 9 } )
                 Assert.Single( game.planets.FindAll( p => p.PlayerHomePlanet == number ) );
+            Planet home = game.planets.Find( p => p.PlayerHomePlanet == 0 );
+            Assert.Equal( ForegroundObjectType.OrbitalCommandStationHome, home.OrbitalCommandStation.Type );
+            ForegroundObject dock = home.FgPlayerUnits.Find( u => u.Type == ForegroundObjectType.SpaceDock && u.PlayerNumber == 0 );
+            Assert.NotNull( dock );
+            foreach ( int number in new int[] { 8, 9 } )
+                Assert.Equal( ForegroundObjectType.AIHomeCommandStation, game.planets.Find( p => p.PlayerHomePlanet == number ).OrbitalCommandStation.Type );
+            List<ForegroundObject> aiUnits = new List<ForegroundObject>( game.players[8].AllMyShips );
+            aiUnits.AddRange( game.players[9].AllMyShips );
+            foreach ( ForegroundObjectType type in new ForegroundObjectType[] { ForegroundObjectType.OrbitalCommandStationAI, ForegroundObjectType.WarpGate } )
+                Assert.Contains( aiUnits, u => u.Type == type );
+            foreach ( ShipType type in new ShipType[] { ShipType.Command_Post, ShipType.Guardian } )
+                Assert.Contains( aiUnits, u => u.UnitData.ShipType == type );
 
             int turn = game.Turn;
             int second = game.GameSecond;
@@ -150,6 +164,16 @@ public class NewGameTests
                 RunFrame();
             Assert.True( game.Turn > turn + 10, "turn " + turn + " to " + game.Turn );
             Assert.True( game.GameSecond > second, "second " + second + " to " + game.GameSecond );
+            Assert.False( game.IsGameOver );
+
+            // The dock's build menu: one fighter, paid for as it is built.
+            Player human = game.players[0];
+            int fighters = human.GetUnitTypeCount( ForegroundObjectType.Fighter );
+            GameCommand command = GameCommand.Create( GameCommandType.AdjustBuyQueue, false );
+            command.Fill( new object[] { dock.FGObjectNumber, (int)ForegroundObjectType.Fighter, 1, 0, -1 } );
+            game.RequestGameCommand( command );
+            RunFramesUntil( () => human.GetUnitTypeCount( ForegroundObjectType.Fighter ) > fighters, 200 );
+            Assert.True( human.Stats.MetalSpentTotal >= DatabaseContent.UnitTypes[ForegroundObjectType.Fighter].MetalCost, "metal spent " + human.Stats.MetalSpentTotal );
         }
         finally
         {

@@ -9,8 +9,8 @@ using Xunit;
 [assembly: CollectionBehavior( DisableTestParallelization = true )]
 
 /// <summary>
-/// Empties the shared game state before a test and makes planets and units. No unit stats table
-/// exists, so each unit gets its own type object with only the fields the test sets.
+/// Empties the shared game state before a test and makes planets and units. These tests read no
+/// unit type data, so each unit gets its own type object with only the fields the test sets.
 /// </summary>
 internal static class TestWorld
 {

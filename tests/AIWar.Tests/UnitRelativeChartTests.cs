@@ -1,38 +1,36 @@
 using System.IO;
-using NPOI.HSSF.UserModel;
-using NPOI.SS.UserModel;
 using Xunit;
 
 public class UnitRelativeChartTests
 {
     /// <summary>
-    /// `AIWar.exe runsim` starts without a UI and exports the unit relative chart. No unit stats
-    /// table exists, so no unit type can fight: the export stays in this one process (no worker
-    /// processes, no work files), writes a chart that holds only its header cell and an empty data
-    /// file into the user's data folder, and the program ends by itself.
+    /// `AIWar.exe runsim` hands the pairs of unit types to worker processes, `runsim coreN`, each
+    /// reading its pairs from UnitRelativeTodoN.dat. A worker fights each pair and writes both
+    /// sides' result lines (attacker, defender, seconds, ships left, ...) to UnitRelativeDataPartN.dat,
+    /// which the chart is made of, and ends by itself.
     /// </summary>
     [Fact]
-    public void ARunsimStartWritesTheChartAndEnds()
+    public void ARunsimWorkerFightsItsPairAndWritesTheResults()
     {
         string home = Path.Combine( Path.GetTempPath(), "UnitRelativeChartTests-" + Path.GetRandomFileName() );
-        string dataFolder = Path.Combine( home, ".local/share/AIWar" );
-        Directory.CreateDirectory( home );
+        string dataFolder = Path.Combine( home, ".local/share/AIWar/Data" );
+        Directory.CreateDirectory( dataFolder );
         try
         {
+            int bomber = (int)ForegroundObjectType.Bomber;
+            int fighter = (int)ForegroundObjectType.Fighter;
+            File.WriteAllText( Path.Combine( dataFolder, "UnitRelativeTodo2.dat" ), bomber + "," + fighter + "\n" );
+
             string errors;
-            string output = TestWorld.RunProgram( "runsim", string.Empty, home, out errors );
+            string output = TestWorld.RunProgram( "runsim core2", string.Empty, home, out errors );
             Assert.DoesNotContain( "Exception", output + errors );
 
-            Assert.Empty( Directory.GetFiles( Path.Combine( dataFolder, "Data" ), "UnitRelativeTodo*" ) );
-            Assert.Equal( string.Empty, File.ReadAllText( Path.Combine( dataFolder, "UnitRelative.dat" ) ) );
-            using ( FileStream stream = File.OpenRead( Path.Combine( dataFolder, "Data/UnitRelativeChart.xls" ) ) )
-            {
-                ISheet sheet = new HSSFWorkbook( stream ).GetSheetAt( 0 );
-                Assert.Equal( "Relative Ship Strengths " + Game.GameVersionString, sheet.SheetName );
-                Assert.Equal( 0, sheet.LastRowNum );
-                Assert.Equal( "Attacking --&gt;", sheet.GetRow( 0 ).GetCell( 0 ).StringCellValue );
-                Assert.Equal( 1, sheet.GetRow( 0 ).LastCellNum );
-            }
+            string[] results = File.ReadAllLines( Path.Combine( dataFolder, "UnitRelativeDataPart2.dat" ) );
+            Assert.Equal( 2, results.Length );
+            Assert.StartsWith( bomber + "," + fighter + ",", results[0] );
+            Assert.StartsWith( fighter + "," + bomber + ",", results[1] );
+            int seconds = int.Parse( results[0].Split( ',' )[2] );
+            Assert.True( seconds > 0 && seconds < Game.MAX_RELATIVE_TIME, "seconds " + seconds );
         }
         finally
         {
