@@ -12,7 +12,8 @@ using UnityEngine;
 ///   click X Y     click at screen pixel X, Y
 ///   rclick TEXT   right-click the control whose text is TEXT (or contains it); rclick X Y: at a pixel
 ///   drag X1 Y1 X2 Y2  press the left button at X1, Y1, hold it through a frame, let it go at X2, Y2
-///   key KEYCODE   hold a key for a frame, then let it go (a UnityEngine.KeyCode name)
+///   key KEYCODE   hold a key for a frame, then let it go (a UnityEngine.KeyCode name); keys
+///                 joined by '+' (LeftControl+LeftShift+F8) are held together
 ///   type TEXT     type the characters of TEXT
 ///   frames N      run N frames
 ///   screen        print what the last frame drew, one control a line: kind, rect, text
@@ -98,20 +99,25 @@ public static class UnityPlayerHost
                     EngineHost.QueueMouseUp( xy[2], xy[3], 0 );
                     break;
                 case "key":
-                    KeyCode key;
+                    // Keys joined by '+' (a combination such as LeftControl+LeftShift+F8) go down together.
+                    string[] names = rest.Split( '+' );
+                    KeyCode[] keys = new KeyCode[names.Length];
                     try
                     {
-                        key = (KeyCode)Enum.Parse( typeof( KeyCode ), rest, true );
+                        for ( int i = 0; i < names.Length; i++ )
+                            keys[i] = (KeyCode)Enum.Parse( typeof( KeyCode ), names[i].Trim(), true );
                     }
                     catch ( ArgumentException )
                     {
                         Console.WriteLine( "no key: " + rest );
                         continue;
                     }
-                    // The key is held through one frame and let go in the next, as a person presses it.
-                    EngineHost.QueueKeyDown( key );
+                    // The keys are held through one frame and let go in the next, as a person presses them.
+                    foreach ( KeyCode key in keys )
+                        EngineHost.QueueKeyDown( key );
                     EngineHost.RunFrame( update, onGUI );
-                    EngineHost.QueueKeyUp( key );
+                    foreach ( KeyCode key in keys )
+                        EngineHost.QueueKeyUp( key );
                     break;
                 case "type":
                     EngineHost.QueueText( rest );
