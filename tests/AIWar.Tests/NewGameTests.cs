@@ -113,6 +113,15 @@ public class NewGameTests
         RunFramesUntil( () => game.planets.Count > 0 && LobbyPlayer.Instance.ShouldBeDrawnNextGUIFrame, 200 );
     }
 
+    /// <summary>
+    /// The lobby's Start Game button, then frames until the game has started.
+    /// </summary>
+    internal static void StartTheGame()
+    {
+        typeof( LobbyPlayer ).GetMethod( "HandleClick_StartGame", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( LobbyPlayer.Instance, null );
+        RunFramesUntil( () => Game.Instance.CurrentMultiStageProcess == MultiStageProcessType.None, 100 );
+    }
+
     private static void PlayANewGameFromTheLobbyInThisProgram()
     {
         Game game = Game.Instance;
@@ -125,9 +134,7 @@ public class NewGameTests
         FInt firstAIDifficulty = firstAI.PlayerAIDifficultySelect.GetSelectedItem();
         Color firstAIColor = firstAI.PlayerColorSelect.GetSelectedItem();
 
-        // The lobby's Start Game button.
-        typeof( LobbyPlayer ).GetMethod( "HandleClick_StartGame", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( LobbyPlayer.Instance, null );
-        RunFramesUntil( () => game.CurrentMultiStageProcess == MultiStageProcessType.None, 100 );
+        StartTheGame();
 
         try
         {

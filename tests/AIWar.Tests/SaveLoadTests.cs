@@ -120,6 +120,56 @@ public class SaveLoadTests
         }
     }
 
+    /// <summary>
+    /// A new game from the lobby, saved by the in-game menu's call, quit to the main menu and
+    /// loaded back by the load menu's call: every unit is there again, its type, player, planet
+    /// and health as they were.
+    /// </summary>
+    [Fact]
+    public void ASavedGamesUnitsLoadBack()
+    {
+        NewGameTests.RunInFreshProgram( SaveAndLoadANewGame );
+    }
+
+    private static void SaveAndLoadANewGame()
+    {
+        Game game = Game.Instance;
+        string fileName = Path.Combine( Path.GetTempPath(), "SaveLoadTests-" + Path.GetRandomFileName() + ".sav" );
+        try
+        {
+            NewGameTests.StartProgram();
+            NewGameTests.OpenTheLobby();
+            NewGameTests.StartTheGame();
+            Assert.NotEmpty( game.globalFgObjectsInternal );
+            string units = DescribeUnits();
+            game.DoSaveGame( fileName, false );
+            game.ShutdownGame( false, false );
+            Assert.Empty( game.globalFgObjectsInternal );
+
+            game.DoLoadGame( fileName );
+            NewGameTests.RunFramesUntil( () => game.CurrentMultiStageProcess == MultiStageProcessType.None, 100 );
+            Assert.Equal( units, DescribeUnits() );
+            game.ShutdownGame( false, false );
+        }
+        catch ( Exception e )
+        {
+            AppDomain.CurrentDomain.SetData( "failure", e.ToString() );
+        }
+        finally
+        {
+            File.Delete( fileName );
+        }
+    }
+
+    private static string DescribeUnits()
+    {
+        List<string> units = new List<string>();
+        foreach ( ForegroundObject unit in Game.Instance.globalFgObjectsInternal.Values )
+            units.Add( unit.FGObjectNumber + " " + unit.Type + " " + unit.PlayerNumber + " " + ( unit.CurrentPlanet ?? unit.ColdStoragePlanet ).PlanetNumber + " " + unit.Health );
+        units.Sort();
+        return units.Count + " units\n" + string.Join( "\n", units );
+    }
+
     private static string Describe( Planet Planet )
     {
         return Planet.PlanetNumber + " " + Planet.Name + " " + Planet.GalaxyLocationOriginalCenter.X + "," + Planet.GalaxyLocationOriginalCenter.Y + " " +
