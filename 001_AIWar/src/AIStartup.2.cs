@@ -259,7 +259,8 @@ namespace AIWar
         /// planet (outside the tutorial, whose lessons place their own) also gets a warp gate at
         /// the station when it is not the AI's home (the home has its backdoor wormhole, which
         /// CheckCapturablePopulation places), and guardians of its mark level guarding the
-        /// station, as many as its startup difficulty, fewer on planets beside a human home. With
+        /// station, as many as its startup difficulty, fewer on planets beside a human home, and no
+        /// more than the two that may guard one object (ForegroundObject.DoRecalculations). With
         /// OnlyCommandStation nothing else is added. All placement draws come from mapRandom, so
         /// the same seed gives the same start.
         /// </summary>
@@ -310,6 +311,8 @@ namespace AIWar
             }
             if (count < 1)
                 count = 1;
+            if (count > 2)
+                count = 2;
             for (int i = 0; i < count; i++)
             {
                 ForegroundObjectType type = guardians.SubTypes[mapRandom.Next(0, guardians.SubTypes.Count)];

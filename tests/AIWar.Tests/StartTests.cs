@@ -82,7 +82,7 @@ public class StartTests
     [Fact]
     public void EscapeInAGameOpensTheInGameMenuAndEscapeAgainClosesIt()
     {
-        string[] screens = RunInFreshHome( FirstStart + "click MainMen_btnStartGame\nframes 10\nclick LOCALIZATION:StartGame\nframes 30\n" +
+        string[] screens = RunInFreshHome( FirstStart + "click MainMen_btnStartGame\nframes 40\nclick LOCALIZATION:StartGame\nframes 30\n" +
             "key Escape\nframes 3\nscreen\nkey Escape\nframes 3\nscreen\n" )[0];
         Assert.Contains( "ReturnToGame", screens[0] );
         Assert.DoesNotContain( "ReturnToGame", screens[1] );
