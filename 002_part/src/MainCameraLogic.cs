@@ -120,7 +120,17 @@ public class MainCameraLogic : MonoBehaviour
         game.gameLoop();
         game.UpdateStreaming();
         if ( !Game.IsUILess )
+        {
             GameSoundObject.CheckSoundPoolPerFrame();
+            // What moves on the screen apart from the simulation: the planets (and their places
+            // in the galaxy view and the lobby, where clicks find them), circles, flares, stars.
+            if ( game.planets != null )
+                foreach ( Planet planet in game.planets )
+                    planet.UpdateNonSim();
+            Circle.UpdateCircleRotationNonSim();
+            Flare.UpdateNonSim();
+            Starfield.UpdateNonSim();
+        }
 
         // The menu is the title screen's (the one ShowMenuRegardlessOfWindowState names), not the
         // in-game menu, whose own key binding must get through to close it.

@@ -874,6 +874,9 @@ public class Player
             Builder.SetStoredBuildResources(Mat.Zero, Mat.Zero, false);
             Builder.SetHealth(Builder.UnitData.MaxHealth, false, false, null);
             Builder.IsAIRefreshNeeded = true;
+            // A command station takes its planet once it is built, not while it builds.
+            if (Builder.UnitData.ShipType == ShipType.Command_Station && Builder.CurrentPlanet != null)
+                Builder.CurrentPlanet.SetControllingPlayer(Builder.PlayerNumber);
             this.Stats.LogBuiltShip(Builder.Type);
             return;
         }

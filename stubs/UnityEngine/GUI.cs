@@ -21,9 +21,10 @@
 //
 // RULES
 //   - Positions: a control's rect is relative to the window, or scroll view, it is drawn in.
-//     GUI.Window calls its function at once with drawing offset to the window's top left and
-//     clipped to it; BeginScrollView/EndScrollView offset by the view's place less the scroll
-//     position, and clip to the view. Event.current.mousePosition is relative in the same way.
+//     GUI.Window calls its function with drawing offset to the window's top left and clipped to
+//     it: at once in an input pass, after OnGUI in a Layout or Repaint pass (as the engine does);
+//     BeginScrollView/EndScrollView offset by the view's place less the scroll position, and
+//     clip to the view. Event.current.mousePosition is relative in the same way.
 //   - A mouse event goes to the topmost window under the pointer (windows stack in the order of
 //     their GUI.Window calls in the Layout pass before; BringWindowToFront and FocusWindow raise a
 //     window above those, BringWindowToBack sends it below, and that lasts until the next such
@@ -87,6 +88,7 @@ namespace UnityEngine
         private static string keyboardFocus;
         private static bool focusTakenThisPass;
         private static string pressedControl;
+        private static readonly List<KeyValuePair<Frame, WindowFunction>> deferredWindows = new List<KeyValuePair<Frame, WindowFunction>>();
 
         internal static List<DrawnControl> recording;
 
@@ -110,6 +112,7 @@ namespace UnityEngine
             frame.Clip = new Rect(0, 0, Screen.width, Screen.height);
             frame.Window = NoWindow;
             windowsThisPass = new List<WindowEntry>();
+            deferredWindows.Clear();
             unnamedControlIndex = 0;
             nextControlName = null;
             focusTakenThisPass = false;
@@ -270,20 +273,43 @@ namespace UnityEngine
             frame.Clip = Intersect(frame.Clip, screenRect);
             frame.Window = id;
             Record("Window", screenRect, text);
+            Frame inside = frame;
+            frame = frames.Pop();
+
+            Event e = Event.current;
+            // In a Layout or Repaint pass the function runs after OnGUI, as the engine runs it, so
+            // what it changes of its own window's place holds; in an input pass it runs at once,
+            // so that the window's controls take the input first.
+            if (e != null && (e.type == EventType.Layout || e.type == EventType.Repaint))
+                deferredWindows.Add(new KeyValuePair<Frame, WindowFunction>(inside, func));
+            else
+                RunWindow(inside, func);
+            if (e != null && targetWindow == id && e.type == EventType.MouseDown)
+                e.Use();
+            return clientRect;
+        }
+
+        private static void RunWindow(Frame inside, WindowFunction func)
+        {
+            frames.Push(frame);
+            frame = inside;
             try
             {
                 if (func != null)
-                    func(id);
+                    func(inside.Window);
             }
             finally
             {
                 frame = frames.Pop();
             }
+        }
 
-            Event e = Event.current;
-            if (e != null && targetWindow == id && e.type == EventType.MouseDown)
-                e.Use();
-            return clientRect;
+        /// <summary>Runs the window functions that a Layout or Repaint pass put off (EngineHost calls it after OnGUI).</summary>
+        internal static void RunDeferredWindows()
+        {
+            for (int i = 0; i < deferredWindows.Count; i++)
+                RunWindow(deferredWindows[i].Key, deferredWindows[i].Value);
+            deferredWindows.Clear();
         }
 
         /// <summary>Nothing to do: the host's input has no drag (see the top of the file).</summary>
@@ -740,6 +766,7 @@ namespace UnityEngine
             try
             {
                 Guarded(onGUI, "OnGUI");
+                Guarded(GUI.RunDeferredWindows, "OnGUI");
             }
             finally
             {
