@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not the engine itself): see the README's section on stubs/.
 // Audio without sound: a clip is "ready" once its file was read, a source only keeps its settings
-// and whether it is playing (it plays until stopped or paused, as no length is known).
+// and whether it is playing (it plays until stopped or paused, as no length is known; a clip of
+// an empty file, such as the placeholder sounds, is over at once).
 
 namespace UnityEngine
 {
@@ -18,6 +19,12 @@ namespace UnityEngine
         {
             get { return this.source != null && this.source.isDone && this.source.error == null; }
         }
+
+        /// <summary>True when the file behind the clip holds any data to play.</summary>
+        internal bool HasSound
+        {
+            get { return this.source != null && this.source.bytes != null && this.source.bytes.Length > 0; }
+        }
     }
 
     public class AudioSource : Component
@@ -32,7 +39,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return this.playing && this.clip != null; }
+            get { return this.playing && this.clip != null && this.clip.HasSound; }
         }
 
         public void Play()
