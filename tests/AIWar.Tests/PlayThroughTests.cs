@@ -1,0 +1,83 @@
+using System;
+using System.Reflection;
+using Xunit;
+
+public class PlayThroughTests
+{
+    /// <summary>
+    /// In a game started from the lobby, an AI fighter bought onto the human home planet, at its
+    /// command station, fights it: the station loses health to the fighter's shots, and the
+    /// fighter, the loser, is shot down and leaves the planet.
+    /// </summary>
+    [Fact]
+    public void AFightBetweenTwoUnitsOfTheDataReducesHealthAndRemovesTheLoser()
+    {
+        NewGameTests.RunInFreshProgram( () => PlayAGame( FightAtTheHomeStation ) );
+    }
+
+    private static void FightAtTheHomeStation( Game game )
+    {
+        Planet home = game.planets.Find( p => p.PlayerHomePlanet == 0 );
+        ForegroundObject station = home.OrbitalCommandStation;
+        Cheats.BuyShip( ForegroundObjectType.Fighter, 8, home.PlanetNumber, station.LocationCenter );
+        ForegroundObject fighter = null;
+        NewGameTests.RunFramesUntil( () => ( fighter = home.FgPlayerUnits.Find( u => u.PlayerNumber == 8 && u.Type == ForegroundObjectType.Fighter ) ) != null, 50 );
+
+        NewGameTests.RunFramesUntil( () => !home.FgPlayerUnits.Contains( fighter ), 3000 );
+        Assert.True( fighter.Health <= 0, "fighter health " + fighter.Health );
+        Assert.True( station.Health < station.UnitData.MaxHealth, "station health " + station.Health );
+        Assert.Contains( station, home.FgPlayerUnits );
+    }
+
+    /// <summary>
+    /// The game goes on while each side has a home command station, and ends once the AI players'
+    /// home command stations are gone: the human side has won, the AI side has not.
+    /// </summary>
+    [Fact]
+    public void RemovingTheAIHomeStationsEndsTheGameAsWonForTheHumans()
+    {
+        NewGameTests.RunInFreshProgram( () => PlayAGame( RemoveTheAIHomeStations ) );
+    }
+
+    private static void RemoveTheAIHomeStations( Game game )
+    {
+        Planet firstAIHome = game.planets.Find( p => p.PlayerHomePlanet == 8 );
+        firstAIHome.OrbitalCommandStation.SetToBeRemoved( true, false );
+        NewGameTests.RunFramesUntil( () => firstAIHome.OrbitalCommandStation == null, 50 );
+        Assert.False( game.IsGameOver );
+
+        game.planets.Find( p => p.PlayerHomePlanet == 9 ).OrbitalCommandStation.SetToBeRemoved( true, false );
+        NewGameTests.RunFramesUntil( () => game.IsGameOver, 50 );
+        Assert.True( game.players[0].HasWon );
+        Assert.False( game.players[8].HasWon );
+        Assert.False( game.players[9].HasWon );
+    }
+
+    /// <summary>
+    /// Starts the program, opens the lobby and presses its Start Game button, runs Body in the
+    /// running game, then quits to the main menu; a failure is handed back to the test.
+    /// </summary>
+    private static void PlayAGame( Action<Game> Body )
+    {
+        Game game = Game.Instance;
+        try
+        {
+            NewGameTests.StartProgram();
+            NewGameTests.OpenTheLobby();
+            typeof( LobbyPlayer ).GetMethod( "HandleClick_StartGame", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( LobbyPlayer.Instance, null );
+            NewGameTests.RunFramesUntil( () => game.CurrentMultiStageProcess == MultiStageProcessType.None && game.RunStatus == RunStatus.Running, 100 );
+            try
+            {
+                Body( game );
+            }
+            finally
+            {
+                game.ShutdownGame( false, false );
+            }
+        }
+        catch ( Exception e )
+        {
+            AppDomain.CurrentDomain.SetData( "failure", e.ToString() );
+        }
+    }
+}
