@@ -135,14 +135,6 @@ public class MainCameraLogic : MonoBehaviour
         // The menu is the title screen's (the one ShowMenuRegardlessOfWindowState names), not the
         // in-game menu, whose own key binding must get through to close it.
         game.IsMenuShowing = MainMenu.Instance.ShouldBeDrawnNextGUIFrame;
-        // What moves on screen apart from the simulation (a planet's spin and its place on the
-        // galaxy map, the flares, the starfield, the rings) moves once a frame, before the draw.
-        if ( game.planets != null )
-            foreach ( Planet planet in game.planets )
-                planet.UpdateNonSim();
-        Flare.UpdateNonSim();
-        Starfield.UpdateNonSim();
-        Circle.UpdateCircleRotationNonSim();
         game.UpdateDisplay( true );
     }
 
