@@ -24,9 +24,9 @@ public static class Configuration
 
     /// <summary>
     /// Random numbers that never take part in the shared simulation, so they may differ from
-    /// machine to machine.
+    /// machine to machine: seeded from the clock once a run.
     /// </summary>
-    public static MersenneTwister PermanentRandom = new MersenneTwister();
+    public static MersenneTwister PermanentRandom = new MersenneTwister( (int)( DateTime.Now.Ticks & int.MaxValue ) );
     /// <summary>
     /// The base seed of this run, drawn once; the host sends it to the other machines.
     /// </summary>
