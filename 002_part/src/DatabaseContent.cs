@@ -198,6 +198,7 @@ public static class DatabaseContent
             FgObjectIsPlayerUnit[(int)type] = true;
             ForegroundObject prototype = new ForegroundObject( -1, 0, 0, -1, type, ActionStatus.Normal, false, unitType );
             prototype.InitializeType();
+            prototype.LoneUnitRadiusCircle = Circle.Sizes[unitType.LoneUnitRadius];
             prototype.GroupIdentifierField = GroupIdentifier.GetGroupIdentifier( prototype );
             FgPrototypes[type] = prototype;
         }
