@@ -685,6 +685,17 @@ public partial class ForegroundObject
             case ForegroundObjectType.MobileRepairStation:
                 InitializePlayerTypeAnimator("GalaxyView/MobileRepair", 3, 3, true, Mat.Zero);
                 break;
+            case ForegroundObjectType.SpaceTug33:
+            case ForegroundObjectType.SpaceTug66:
+            case ForegroundObjectType.SpaceTugStar33:
+            case ForegroundObjectType.SpaceTugStar66:
+            case ForegroundObjectType.SpaceTug100:
+            case ForegroundObjectType.SpaceTugStar100:
+            case ForegroundObjectType.SpaceTugEngine33:
+            case ForegroundObjectType.SpaceTugEngine66:
+            case ForegroundObjectType.SpaceTugEngine100:
+                InitializeAnimator("Ships/SpaceTug/", "GalaxyView/SpaceTug", 3, 6, true, Mat.Zero, false);
+                break;
             case ForegroundObjectType.ColonyShip:
                 InitializePlayerTypeAnimator("GalaxyView/Colony", 3, 8, true, Mat.Zero);
                 break;

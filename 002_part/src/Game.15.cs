@@ -76,6 +76,12 @@ public partial class Game {
         LoadImage("Buy/EngineerDroneIII", 64);
         LoadImageList("Ships/MobileRepairStation/", 1, 3, 128, true);
         LoadImage("Buy/MobileRepairStation", 64);
+        LoadImageList("Ships/SpaceTug/", 1, 3, 64, true);
+        LoadImage("Buy/SpaceTug33", 64);
+        LoadImage("Buy/SpaceTug66", 64);
+        LoadImage("Buy/SpaceTug100", 64);
+        LoadImage("Buy/SpaceTugStar33", 64);
+        LoadImage("Buy/SpaceTugStar66", 64);
         LoadImageList("Ships/LightStarship/", 1, 3, 256, true);
         LoadImage("Buy/LightStarship", 64);
         LoadImageList("Ships/Flagship/", 1, 3, 256, true);
@@ -991,6 +997,7 @@ public partial class Game {
         LoadShipIcon("GalaxyView/StarCon", 64);
         LoadShipIcon("GalaxyView/Fabricator", 64);
         LoadShipIcon("GalaxyView/MobileRepair", 64);
+        LoadShipIcon("GalaxyView/SpaceTug", 64);
         LoadShipIcon("GalaxyView/Engineer", 64);
         LoadShipIcon("GalaxyView/Turret", 64);
         LoadShipIcon("GalaxyView/SniperTurret", 64);
