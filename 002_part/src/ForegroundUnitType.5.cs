@@ -77,9 +77,17 @@ public partial class ForegroundUnitType
 
     /// <summary>
     /// One value of the type data as the field's type: bools as "1" or "0", FInts with up to three
-    /// decimals ("1.5"), enums by name, arrays as comma-separated lists.
+    /// decimals ("1.5"), enums by name, arrays and sets of types (ExoShieldTypes) as
+    /// comma-separated lists.
     /// </summary>
     private static object ParseTypeDataValue(System.Type FieldType, string Value) {
+        if (FieldType == typeof(Dictionary<ForegroundObjectType, bool>)) {
+            Dictionary<ForegroundObjectType, bool> set = new Dictionary<ForegroundObjectType, bool>();
+            foreach (string part in Value.Split(',')) {
+                set[(ForegroundObjectType)Enum.Parse(typeof(ForegroundObjectType), part.Trim())] = true;
+            }
+            return set;
+        }
         if (FieldType.IsArray) {
             string[] parts = Value.Split(',');
             Array array = Array.CreateInstance(FieldType.GetElementType(), parts.Length);

@@ -792,12 +792,14 @@ public class Player
     /// the stores, once per game second. When the stores hold less than all builders want, each
     /// gets the same share. A unit that has everything it needs is finished: a self-builder is
     /// done, a buy queue hands out its next unit once the host has given it an object number.
+    /// Repairs come first (DoRepairs).
     /// </summary>
     public void DoConstructionEvent()
     {
         if (this.lastConstructionGameSecond == Game.Instance.GameSecond)
             return;
         this.lastConstructionGameSecond = Game.Instance.GameSecond;
+        this.DoRepairs();
         if (this.SelfBuilders.Count == 0 && this.BuildQueues.Count == 0)
             return;
 
@@ -850,6 +852,53 @@ public class Player
             builder.SetStoredBuildResources(builder.StoredBuildMetal + metal, builder.StoredBuildCrystal + crystal, false);
             this.FinishIfComplete(builder);
         }
+    }
+
+    /// <summary>
+    /// Damaged units of this player are repaired by each assistant in range (an engineer), and
+    /// the allies that this player's units repairing all nearby have found: per repairer, the
+    /// unit's RepairHealthPerSecond times the repairer's RepairBoostRate, paid from the stores
+    /// at the unit's repair costs. A repair the stores cannot pay waits.
+    /// </summary>
+    private void DoRepairs()
+    {
+        for (int i = 0; i < this.AllMyShips.Count; i++)
+        {
+            ForegroundObject unit = this.AllMyShips[i];
+            if (unit.ToBeRemoved)
+                continue;
+            if (unit.AssistingObjects != null && !unit.IsSelfBuilding)
+            {
+                foreach (ForegroundObject assistant in unit.AssistingObjects)
+                {
+                    if (assistant.IsInAssistanceRange && assistant.IsBuyQueueEnabled && !assistant.IsSelfBuilding)
+                        this.Repair(unit, assistant.UnitData.RepairBoostRate);
+                }
+            }
+            if (unit.MultiRepairObjects != null)
+            {
+                foreach (ForegroundObject other in unit.MultiRepairObjects)
+                    this.Repair(other, unit.UnitData.RepairBoostRate);
+            }
+        }
+    }
+
+    private void Repair(ForegroundObject Unit, FInt Rate)
+    {
+        if (Rate <= Mat.Zero || Unit.ToBeRemoved || Unit.Health <= 0 || Unit.Health >= Unit.UnitData.MaxHealth)
+            return;
+        FInt metal = Unit.UnitData.RepairMetalPerSecond * Rate;
+        FInt crystal = Unit.UnitData.RepairCrystalPerSecond * Rate;
+        if (metal > this.StoredMetal || crystal > this.StoredCrystal)
+            return;
+        this.StoredMetal -= metal;
+        this.StoredCrystal -= crystal;
+        this.metalSpentThisSecond += metal;
+        this.crystalSpentThisSecond += crystal;
+        int health = Unit.Health + (Unit.UnitData.RepairHealthPerSecond * Rate).IntValue;
+        if (health > Unit.UnitData.MaxHealth)
+            health = Unit.UnitData.MaxHealth;
+        Unit.SetHealth(health, false, false, null);
     }
 
     private static FInt Clamp(FInt Wanted, FInt Remaining)
