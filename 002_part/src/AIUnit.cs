@@ -603,7 +603,11 @@ public class AIUnit : IAIData {
 
                 isNew = true;
             } else if (obj.PlayerNumber != player.PlayerNumber) {
-                return;
+                // A captured unit: it leaves its old owner's lists and planet rollup as a removed
+                // unit does, and joins the new owner's below as a new one.
+                obj.PlanetNumber = -1;
+                AILoop.Instance.players[obj.PlayerNumber].RemoveShip(obj);
+                isNew = true;
             }
             AISubroutineType oldRoutine = obj.SubroutineType;
             obj.ReadStateAtAI(this);

@@ -964,6 +964,32 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
                 LastKnownControllingPlayers[i] = ControllingPlayer;
         }
 
+        // Units of a type captured on an ownership change pass to the new controller: they leave
+        // the old owner's and the planet's lists, take the new owner's unit data and join again.
+        // A type that unlocks a ship type draws a bonus type the new owner lacks, as at the start,
+        // and a type that replicates gives each other human player one of its own.
+        if (ControllingPlayer >= 0)
+        {
+            Player capturer = Game.Instance.players[ControllingPlayer];
+            foreach (ForegroundObject unit in FgPlayerUnits.ToArray())
+            {
+                if (unit.PlayerNumber == ControllingPlayer || !unit.UnitData.IsCapturedOnPlanetOwnershipChange)
+                    continue;
+                unit.Player.RemoveShip(unit);
+                unit.SetCurrentPlanet(null, false, true);
+                unit.PlayerNumber = ControllingPlayer;
+                unit.UnitData = capturer.UnitTypes[unit.Type];
+                unit.SetCurrentPlanet(this, false, true);
+                capturer.AddShip(unit);
+                if (unit.UnitData.UnlocksShipTypeOnCapture)
+                    while (!capturer.UnlockBonusShipType(DatabaseContent.AllBonusShipTypes[Game.Instance.GameRandom.Next(0, DatabaseContent.AllBonusShipTypes.Length)])) ;
+                if (unit.UnitData.ReplicatesForEachHumanPlayerWhenCaptured && capturer.Type == PlayerType.Player)
+                    foreach (Player p in Game.Instance.players)
+                        if (p != capturer && p.Type == PlayerType.Player)
+                            Cheats.BuyShip(unit.Type, p.Number, PlanetNumber, unit.LocationCenter);
+            }
+        }
+
         // This is queued after the field changes, so the AI command carries the new controller.
         // The last argument tells it whether this is a home planet.
         AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.PlanetControl, PlanetNumber, ControllingPlayer, this.PlayerHomePlanet >= 0));
