@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 public class PlanetTests
@@ -47,5 +48,47 @@ public class PlanetTests
         Planet asteroids = new Planet( 1, 0, 0, PlanetType.AsteroidBelt, 0, true );
         asteroids.SetControllingPlayer( 0 );
         Assert.Equal( -1, asteroids.ControllingPlayer );
+    }
+
+    // A new controller takes the research station there, with the lists it is counted in and its
+    // own unit data, and draws one bonus ship type; a type that is not captured keeps its owner.
+    [Fact]
+    public void ANewControllerCapturesTheResearchStationAndUnlocksOneBonusShipType()
+    {
+        TestWorld.Reset();
+        Game.Instance.Options = new CurrentOptions();
+        LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame = false;
+        Game.Instance.GameRandom = new MersenneTwister( 1 );
+        Player human = Game.Instance.players[0];
+        Player ai = Game.Instance.players[8];
+        Planet planet = TestWorld.AddPlanet();
+        planet.SetControllingPlayer( 8 );
+        Action<ForegroundUnitType> ars = data =>
+        {
+            data.ShipType = ShipType.Advanced_Research;
+            data.IsCapturedOnPlanetOwnershipChange = true;
+            data.UnlocksShipTypeOnCapture = true;
+        };
+        ForegroundObject station = TestWorld.AddUnit( 1, 8, ForegroundObjectType.AdvancedResearchStation, ars );
+        ForegroundObject fighter = TestWorld.AddUnit( 2, 8, ForegroundObjectType.Fighter );
+        foreach ( ForegroundObject unit in new[] { station, fighter } )
+        {
+            unit.SetCurrentPlanet( planet, false, true );
+            ai.AddShip( unit );
+        }
+        ForegroundUnitType humanArs = new ForegroundUnitType( ForegroundObjectType.AdvancedResearchStation, 0, false );
+        ars( humanArs );
+        human.UnitTypes[ForegroundObjectType.AdvancedResearchStation] = humanArs;
+
+        planet.SetControllingPlayer( 0 );
+        Assert.Equal( 0, station.PlayerNumber );
+        Assert.Same( humanArs, station.UnitData );
+        Assert.Equal( new[] { station }, human.AdvancedResearchStations );
+        Assert.Empty( ai.AdvancedResearchStations );
+        Assert.Contains( station, planet.Units[0].AlliedUnits );
+        Assert.Contains( station, planet.Units[8].EnemyUnits );
+        Assert.Equal( 8, fighter.PlayerNumber );
+        ShipType unlocked = Assert.Single( human.UnlockedBonusShipTypes.Keys );
+        Assert.Contains( unlocked, DatabaseContent.AllBonusShipTypes );
     }
 }
