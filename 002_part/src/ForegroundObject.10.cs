@@ -324,6 +324,8 @@ public partial class ForegroundObject {
         continue;
       else if (fgo2.UnitData.VeryLowPriorityTarget == true ) 
         continue;
+      else if (fgo2.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Normal && this.Player.Type != PlayerType.AI && this.ActionStatus == ActionStatus.Normal)
+        continue; //a player's own ships pick only Normal-level targets; the others wait for a direct order, or a capture
       else if (fgo2.UnitData.IsInvincible == true )
         continue;
       else if (fgo2.UnitData.ShipType == ShipType.Command_Station ) {
