@@ -33,3 +33,33 @@ public class ForegroundObjectTests
         Assert.Equal( 300, building.Health );
     }
 }
+
+public class AIProgressionOnDeathTests
+{
+    // An AI unit whose type has KillNegativeAIProgression (a data centre) lowers the AI's effective
+    // progress when it dies with its events; a type with PositiveAIProgressionOnDeath raises it.
+    [Fact]
+    public void ADyingUnitLowersOrRaisesAIProgressByItsType()
+    {
+        TestWorld.Reset();
+        if ( Language.Current == null )
+            Language.Initialize( "en" );
+        Player ai = Game.Instance.players[8];
+        ai.Type = PlayerType.AI;
+        ai.AIProgressionLevelTotal = 100;
+        Planet planet = TestWorld.AddPlanet();
+        UnityRenderer renderer = Game.Instance.renderer;
+        Game.Instance.renderer = null; // the progress alerts are then not drawn
+
+        ForegroundObject dataCenter = TestWorld.AddUnit( 1, 8, ForegroundObjectType.DataCenter, data => data.KillNegativeAIProgression = 10 );
+        dataCenter.SetCurrentPlanet( planet, true, true );
+        dataCenter.RemovalEventCleanup( true );
+        Assert.Equal( 90, ai.AIProgressionLevelEffective );
+
+        ForegroundObject raiser = TestWorld.AddUnit( 2, 0, ForegroundObjectType.Fighter, data => data.PositiveAIProgressionOnDeath = 25 );
+        raiser.SetCurrentPlanet( planet, true, true );
+        raiser.RemovalEventCleanup( true );
+        Assert.Equal( 115, ai.AIProgressionLevelEffective );
+        Game.Instance.renderer = renderer;
+    }
+}
