@@ -32,10 +32,7 @@ public class ForegroundObjectTests
         Assert.Equal( 75, building.StoredBuildMetal.IntValue );
         Assert.Equal( 300, building.Health );
     }
-}
 
-public class AIProgressionOnDeathTests
-{
     // An AI unit whose type has KillNegativeAIProgression (a data centre) lowers the AI's effective
     // progress when it dies with its events; a type with PositiveAIProgressionOnDeath raises it.
     [Fact]
