@@ -144,8 +144,7 @@ public class GameButtonWindow : AbstractZenmevelWindow {
         int yStartLevel = 10 + 50 * (si-1);
         for ( int i = 0; i < buttonSets.Count; i++) {
             buttonSet = buttonSets[i];
-            // The set at index si is also kept visible, even though no row filled it.
-            if ( i > si ) {
+            if ( i >= si ) {
                 buttonSet.IsVisible = false;
                 buttonSet.childBounds.y = 0; //don't even let it participate here
             } else {
