@@ -198,6 +198,8 @@ public static class DatabaseContent
             FgObjectIsPlayerUnit[(int)type] = true;
             ForegroundObject prototype = new ForegroundObject( -1, 0, 0, -1, type, ActionStatus.Normal, false, unitType );
             prototype.InitializeType();
+            if ( !Game.IsUILess )
+                prototype.LoneUnitRadiusCircle = Circle.Sizes[unitType.LoneUnitRadius];
             prototype.GroupIdentifierField = GroupIdentifier.GetGroupIdentifier( prototype );
             FgPrototypes[type] = prototype;
         }
