@@ -87,4 +87,26 @@ public class StartTests
         Assert.Contains( "ReturnToGame", screens[0] );
         Assert.DoesNotContain( "ReturnToGame", screens[1] );
     }
+
+    // The station's Constructors tab (one item row) is remembered for every menu, so the dock's
+    // menu then shows its one tab and no row: each button lies inside the window drawn before it.
+    [Fact]
+    public void ABuildMenuWithFewerRowsThanTheOneBeforeDrawsEachButtonInsideItsWindow()
+    {
+        string screen = RunInFreshHome( FirstStart + "click MainMen_btnStartGame\nframes 40\nclick LOCALIZATION:StartGame\nframes 30\n" +
+            "key B\nframes 1\nclick 70 686\nframes 1\nkey D\nframes 2\nscreen\n" )[0][0];
+        float[] window = null;
+        foreach ( string line in screen.Split( '\n' ) )
+        {
+            string[] cells = line.Split( '\t' );
+            if ( cells.Length < 2 )
+                continue;
+            float[] rect = Array.ConvertAll( cells[1].Split( ' ', ',', 'x' ), float.Parse );
+            if ( cells[0] == "Window" )
+                window = rect;
+            else if ( cells[0] == "Button" )
+                Assert.True( rect[0] >= window[0] && rect[1] >= window[1] && rect[0] + rect[2] <= window[0] + window[2] && rect[1] + rect[3] <= window[1] + window[3], line );
+        }
+        Assert.Contains( "Window\t4,653 52x70", screen );
+    }
 }
