@@ -609,9 +609,7 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
             ForegroundUnitType fgType = null;
 			
 			FInt shipCapDecrement = Mat.One;
-            // The loop ends only once shipCap reaches zero or below. A unit type that uses ship
-            // cap with a multiplier of exactly one subtracts nothing here, so drawing such a type
-            // repeatedly keeps the loop going and each pass still issues a buy command.
+            // The loop ends once shipCap reaches zero or below.
             while (shipCap > 0)
             {
 				fgType = ply.UnitTypes[buyCategory.SubTypes[Configuration.PermanentRandom.Next(0, buyCategory.SubTypes.Count)]];
@@ -623,6 +621,8 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
 					shipCap -= shipCapDecrement;
 				else if ( fgType.ShipCapMultiplier != Mat.One )
 					shipCap -= shipCapDecrement / fgType.ShipCapMultiplier;
+				else
+					shipCap -= shipCapDecrement;
 				
                 GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
                 command.Fill(-1, (Int32)fgType.Type, ply.Number, CurrentPlanet.PlanetNumber, LocationCenter.X, LocationCenter.Y, -33);

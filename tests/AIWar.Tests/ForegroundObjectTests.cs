@@ -59,4 +59,35 @@ public class ForegroundObjectTests
         Assert.Equal( 115, ai.AIProgressionLevelEffective );
         Game.Instance.renderer = renderer;
     }
+
+    // A Zenith reserve (SpawnsShipsOnDeath) that a player destroys sends that player ships of its
+    // Zenith buy category worth 600 ship cap: a type of multiplier 1 counts 1 a ship, and the
+    // dying stops there.
+    [Fact]
+    public void ADestroyedZenithReserveSendsItsKillerShipsWorth600ShipCap()
+    {
+        TestWorld.Reset();
+        Game game = Game.Instance;
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject reserve = TestWorld.AddUnit( 1, 8, ForegroundObjectType.ZenithReserveShipsI, data => data.SpawnsShipsOnDeath = true );
+        reserve.SetCurrentPlanet( planet, true, true );
+        game.players[0].UnitTypes[ForegroundObjectType.ZenithBombardment] = new ForegroundUnitType( ForegroundObjectType.ZenithBombardment, 0, false );
+        Buy zenithI = new Buy();
+        zenithI.SubTypes.Add( ForegroundObjectType.ZenithBombardment );
+        DatabaseContent.BuyCategories[BuyCategory.ZenithI] = zenithI;
+        bool host = game.IsGameHost;
+        game.IsGameHost = true;
+        game.ClientRequestedCommands.Clear();
+        try
+        {
+            reserve.DyingActions( 0 );
+            Assert.Equal( 600, game.ClientRequestedCommands.FindAll( c => c.Type == GameCommandType.AIBuyShip && c.GetInt( 1 ) == (int)ForegroundObjectType.ZenithBombardment && c.GetInt( 2 ) == 0 ).Count );
+        }
+        finally
+        {
+            game.ClientRequestedCommands.Clear();
+            DatabaseContent.BuyCategories.Remove( BuyCategory.ZenithI );
+            game.IsGameHost = host;
+        }
+    }
 }
