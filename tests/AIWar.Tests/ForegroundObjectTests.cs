@@ -90,4 +90,22 @@ public class ForegroundObjectTests
             game.IsGameHost = host;
         }
     }
+
+    // A unit with EMPSecondsOnDeath (the EMP missiles and warheads) paralyses the units of its
+    // planet for that long when it dies.
+    [Fact]
+    public void AnEMPsDeathParalysesTheUnitsOfItsPlanet()
+    {
+        TestWorld.Reset();
+        GameSettings settings = Game.Instance.GameSettings;
+        Game.Instance.GameSettings = new GameSettings { DisableSound = true }; // the blast's sound
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject target = TestWorld.AddUnit( 1, 8, ForegroundObjectType.Fighter );
+        target.SetCurrentPlanet( planet, true, true );
+        ForegroundObject emp = TestWorld.AddUnit( 2, 0, ForegroundObjectType.EMP, data => data.EMPSecondsOnDeath = 30 );
+        emp.SetCurrentPlanet( planet, true, true );
+        emp.RemovalEventCleanup( true );
+        Assert.Equal( 30, target.ParalysisSeconds );
+        Game.Instance.GameSettings = settings;
+    }
 }
