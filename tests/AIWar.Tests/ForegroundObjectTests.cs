@@ -59,4 +59,53 @@ public class ForegroundObjectTests
         Assert.Equal( 115, ai.AIProgressionLevelEffective );
         Game.Instance.renderer = renderer;
     }
+
+    // A Zenith reserve (SpawnsShipsOnDeath) that a player destroys sends that player ships of its
+    // Zenith buy category worth 600 ship cap: a type of multiplier 1 counts 1 a ship, and the
+    // dying stops there.
+    [Fact]
+    public void ADestroyedZenithReserveSendsItsKillerShipsWorth600ShipCap()
+    {
+        TestWorld.Reset();
+        Game game = Game.Instance;
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject reserve = TestWorld.AddUnit( 1, 8, ForegroundObjectType.ZenithReserveShipsI, data => data.SpawnsShipsOnDeath = true );
+        reserve.SetCurrentPlanet( planet, true, true );
+        game.players[0].UnitTypes[ForegroundObjectType.ZenithBombardment] = new ForegroundUnitType( ForegroundObjectType.ZenithBombardment, 0, false );
+        Buy zenithI = new Buy();
+        zenithI.SubTypes.Add( ForegroundObjectType.ZenithBombardment );
+        DatabaseContent.BuyCategories[BuyCategory.ZenithI] = zenithI;
+        bool host = game.IsGameHost;
+        game.IsGameHost = true;
+        game.ClientRequestedCommands.Clear();
+        try
+        {
+            reserve.DyingActions( 0 );
+            Assert.Equal( 600, game.ClientRequestedCommands.FindAll( c => c.Type == GameCommandType.AIBuyShip && c.GetInt( 1 ) == (int)ForegroundObjectType.ZenithBombardment && c.GetInt( 2 ) == 0 ).Count );
+        }
+        finally
+        {
+            game.ClientRequestedCommands.Clear();
+            DatabaseContent.BuyCategories.Remove( BuyCategory.ZenithI );
+            game.IsGameHost = host;
+        }
+    }
+
+    // A unit with EMPSecondsOnDeath (the EMP missiles and warheads) paralyses the units of its
+    // planet for that long when it dies.
+    [Fact]
+    public void AnEMPsDeathParalysesTheUnitsOfItsPlanet()
+    {
+        TestWorld.Reset();
+        GameSettings settings = Game.Instance.GameSettings;
+        Game.Instance.GameSettings = new GameSettings { DisableSound = true }; // the blast's sound
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject target = TestWorld.AddUnit( 1, 8, ForegroundObjectType.Fighter );
+        target.SetCurrentPlanet( planet, true, true );
+        ForegroundObject emp = TestWorld.AddUnit( 2, 0, ForegroundObjectType.EMP, data => data.EMPSecondsOnDeath = 30 );
+        emp.SetCurrentPlanet( planet, true, true );
+        emp.RemovalEventCleanup( true );
+        Assert.Equal( 30, target.ParalysisSeconds );
+        Game.Instance.GameSettings = settings;
+    }
 }
