@@ -343,12 +343,11 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
             //create the "shot" locally
             OtherObject shot = DatabaseContent.GetNewReusableObject(this.LocationCenter.X, this.LocationCenter.Y, this.CurrentPlanet, this.UnitData.ShotType);
             shot.DestinationPoint = forceFieldToUse.LocationCenter;
+            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
             shot.SetShotObjectToKill(ObjectToFireAt, null, false, damage, 0, forceFieldToUse);
             shot.ShotFrom = shot.LocationCenter;
             shot.ShotBy = this;
             shot.RemainingEmissionDelayInPartsOfASecond = EmissionDelayInPartOfASecond;
-
-            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
 
             if (forceFieldToUse.UnitData.CreatesForceField) {
                 shot.ShotBlockedRadius = forceFieldToUse.CurrentForceFieldRadius;
@@ -533,12 +532,12 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
             shot.DestinationPoint = ObjectToFireAt.LocationCenter;
             shot.ShotBy = this;
             shot.RemainingEmissionDelayInPartsOfASecond = EmissionDelayInPartOfASecond;
+            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
             // Passing !forceFieldHit marks the shot as not a real hit when it reaches here with a
             // force field hit, matching the flag SetShotObjectToKill expects.
             shot.SetShotObjectToKill(ObjectToFireAt, null, !forceFieldHit, damage, drain, null);
             shot.ShotFrom = shot.LocationCenter;
 
-            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
             shot.IsInstaKilling = isInstaKilling;
 
             if (OffsetAmount > 0)

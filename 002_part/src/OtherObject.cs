@@ -238,8 +238,9 @@ public class OtherObject
 
     /// <summary>
     /// Sets what the shot flies at and what it will do there. The unit that will take the damage
-    /// (the force field if one blocks the shot) lists the shot among its incoming shots, so it can
-    /// count the damage already on its way.
+    /// (the force field if one blocks the shot) lists the shot among its incoming shots and counts
+    /// its damage as on its way at once, as its once-a-second sum of those shots does, so the
+    /// shooters after this one see it.
     /// </summary>
     public void SetShotObjectToKill(ForegroundObject FGObjectToKill, OtherObject ShotToKill, bool IsVisualOnly, int Damage, int EngineDamage, ForegroundObject ShotBlockedForceField)
     {
@@ -259,7 +260,15 @@ public class OtherObject
             if (receiver.TargetedByShots == null)
                 receiver.TargetedByShots = new List<OtherObject>();
             if (!receiver.TargetedByShots.Contains(this))
+            {
                 receiver.TargetedByShots.Add(this);
+                if (this.ShotAttackRange > 10000000)
+                    receiver.SniperIncomingShotDamage += Damage;
+                else
+                    receiver.NonSniperIncomingShotDamage += Damage;
+                receiver.IncomingEngineDamage += EngineDamage;
+                receiver.RecalculateHealthAfter();
+            }
         }
     }
 
