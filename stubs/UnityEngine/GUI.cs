@@ -5,6 +5,7 @@
 //   Queue input for the next frame, in order:
 //     EngineHost.QueueMouseDown(x, y, button)   x, y in screen pixels from the top left; button 0 left, 1 right, 2 middle
 //     EngineHost.QueueMouseUp(x, y, button)
+//     EngineHost.QueueMouseMove(x, y)           moves the pointer (as in the player, OnGUI gets no event for it)
 //     EngineHost.QueueKeyDown(key) / QueueKeyUp(key)
 //     EngineHost.QueueText(text)                one KeyDown event per character (keyCode None)
 //   Run one frame:
@@ -41,9 +42,9 @@
 //     character (TextArea also takes a new line for Return) and removes the last one on Backspace.
 //   - HorizontalSlider takes the value under the pointer on MouseDown inside it.
 //   - There is no scroll wheel and no mouse movement between a press and its release (the pointer
-//     is where the last mouse event put it; a drag is a press at one point and a release at
-//     another, with no MouseDrag event), so scroll views keep the position they are given and
-//     DragWindow moves nothing.
+//     is where the last mouse input, a move, press or release, put it; a drag is a press at one
+//     point and a release at another, with no MouseDrag event), so scroll views keep the position
+//     they are given and DragWindow moves nothing.
 //   - Only the Repaint pass draws: Window, Button, RepeatButton, Toggle, Label, Box, Texture,
 //     TextField, PasswordField (shown as '*'), TextArea, Slider and ScrollView are recorded then,
 //     with their rect in screen pixels, unless they lie wholly outside their clip area.
@@ -583,7 +584,7 @@ namespace UnityEngine
     /// </summary>
     public static class EngineHost
     {
-        private enum InputKind { MouseDown, MouseUp, KeyDown, KeyUp, Character }
+        private enum InputKind { MouseDown, MouseUp, MouseMove, KeyDown, KeyUp, Character }
 
         private sealed class QueuedInput
         {
@@ -619,6 +620,11 @@ namespace UnityEngine
         public static void QueueMouseUp(float x, float y, int button)
         {
             Enqueue(InputKind.MouseUp, x, y, button, KeyCode.None, '\0');
+        }
+
+        public static void QueueMouseMove(float x, float y)
+        {
+            Enqueue(InputKind.MouseMove, x, y, 0, KeyCode.None, '\0');
         }
 
         public static void QueueKeyDown(KeyCode key)
@@ -658,7 +664,13 @@ namespace UnityEngine
             Input.downThisFrame.Clear();
             List<Event> events = new List<Event>();
             while (queued.Count > 0)
-                events.Add(TakeInput(queued.Dequeue(), now));
+            {
+                QueuedInput input = queued.Dequeue();
+                if (input.Kind == InputKind.MouseMove)
+                    Input.mouseFromTopLeft = input.Position;
+                else
+                    events.Add(TakeInput(input, now));
+            }
 
             if (update != null)
                 Guarded(update, "Update");
