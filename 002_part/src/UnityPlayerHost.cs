@@ -18,9 +18,9 @@ using UnityEngine;
 ///   frames N      run N frames
 ///   screen        print what the last frame drew, one control a line: kind, rect, text
 ///   quit          end the program (exit code 0)
-/// Each command that gives input runs one frame, a click or a drag two (a click moves the pointer
-/// in the first, then presses and lets go). The program also ends when the game quits. A run
-/// without a UI (runsim) reads no input and runs frames until the game quits.
+/// Each command that gives input runs one frame, a drag two and a click three (the pointer moves
+/// in the first, the click presses and lets go in the third). The program also ends when the game
+/// quits. A run without a UI (runsim) reads no input and runs frames until the game quits.
 /// </summary>
 public static class UnityPlayerHost
 {
@@ -81,9 +81,11 @@ public static class UnityPlayerHost
                         continue;
                     }
                     int button = command == "rclick" ? 1 : 0;
-                    // The pointer gets there a frame before the press, as a user's mouse does, so
-                    // that frame draws what is under it (a hover window) before the press.
+                    // The pointer gets there two frames before the press, as a user's mouse does:
+                    // the game reads it in OnGUI, finds what is under it in the next Update and
+                    // shows or hides the hover windows for it in that frame's Repaint.
                     EngineHost.QueueMouseMove( point.x, point.y );
+                    EngineHost.RunFrame( update, onGUI );
                     EngineHost.RunFrame( update, onGUI );
                     EngineHost.QueueMouseDown( point.x, point.y, button );
                     EngineHost.QueueMouseUp( point.x, point.y, button );
