@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -51,6 +53,58 @@ public class PlayThroughTests
         Assert.True( game.players[0].HasWon );
         Assert.False( game.players[8].HasWon );
         Assert.False( game.players[9].HasWon );
+    }
+
+    /// <summary>
+    /// Twelve fighters at the human home fire at six AI bombers of little health: the first shots of
+    /// the fighters and their second shots each spread over more than one bomber, as each shot
+    /// counts in its target's incoming damage as it is aimed.
+    /// </summary>
+    [Fact]
+    public void TwoVolleysOfSeveralShootersSpreadOverMoreThanOneTarget()
+    {
+        NewGameTests.RunInFreshProgram( () => PlayAGame( FireTwoVolleys ) );
+    }
+
+    private static void FireTwoVolleys( Game game )
+    {
+        Planet home = game.planets.Find( p => p.PlayerHomePlanet == 0 );
+        ZenmevelPoint place = home.OrbitalCommandStation.LocationCenter;
+        for ( int i = 0; i < 12; i++ )
+            Cheats.BuyShip( ForegroundObjectType.Fighter, 0, home.PlanetNumber, place );
+        for ( int i = 0; i < 6; i++ )
+            Cheats.BuyShip( ForegroundObjectType.Bomber, 8, home.PlanetNumber, place );
+        List<ForegroundObject> bombers = null;
+        NewGameTests.RunFramesUntil( () => ( bombers = home.FgPlayerUnits.FindAll( u => u.PlayerNumber == 8 && u.Type == ForegroundObjectType.Bomber ) ).Count == 6, 50 );
+        foreach ( ForegroundObject bomber in bombers )
+            bomber.SetHealth( 300, false, false, null );
+
+        // Each fighter's shots in flight are seen once a frame; a shot is new when it was not on its
+        // way to that bomber in the frame before.
+        Dictionary<ForegroundObject, List<ForegroundObject>> targetsOfShots = new Dictionary<ForegroundObject, List<ForegroundObject>>();
+        Dictionary<OtherObject, ForegroundObject> inFlight = new Dictionary<OtherObject, ForegroundObject>();
+        NewGameTests.RunFramesUntil( () =>
+        {
+            Dictionary<OtherObject, ForegroundObject> now = new Dictionary<OtherObject, ForegroundObject>();
+            foreach ( ForegroundObject bomber in bombers )
+                foreach ( OtherObject shot in bomber.TargetedByShots ?? new List<OtherObject>() )
+                    if ( shot.ShotBy != null && shot.ShotBy.Type == ForegroundObjectType.Fighter )
+                    {
+                        ForegroundObject before;
+                        if ( !inFlight.TryGetValue( shot, out before ) || before != bomber )
+                        {
+                            if ( !targetsOfShots.ContainsKey( shot.ShotBy ) )
+                                targetsOfShots[shot.ShotBy] = new List<ForegroundObject>();
+                            targetsOfShots[shot.ShotBy].Add( bomber );
+                        }
+                        now[shot] = bomber;
+                    }
+            inFlight = now;
+            return targetsOfShots.Count == 12 && targetsOfShots.Values.All( t => t.Count >= 2 );
+        }, 2000 );
+        Assert.True( targetsOfShots.Count == 12, targetsOfShots.Count + " fighters fired" );
+        for ( int volley = 0; volley < 2; volley++ )
+            Assert.True( targetsOfShots.Values.Where( t => t.Count > volley ).Select( t => t[volley] ).Distinct().Count() > 1, "volley " + volley + " at one bomber" );
     }
 
     /// <summary>
