@@ -18,7 +18,8 @@ using UnityEngine;
 ///   frames N      run N frames
 ///   screen        print what the last frame drew, one control a line: kind, rect, text
 ///   quit          end the program (exit code 0)
-/// Each command that gives input runs one frame (a drag two). The program also ends when the game
+/// Each command that gives input runs one frame, a drag two and a click three (the pointer moves
+/// in the first, the click presses and lets go in the third). The program also ends when the game
 /// quits. A run without a UI (runsim) reads no input and runs frames until the game quits.
 /// </summary>
 public static class UnityPlayerHost
@@ -80,6 +81,12 @@ public static class UnityPlayerHost
                         continue;
                     }
                     int button = command == "rclick" ? 1 : 0;
+                    // The pointer gets there two frames before the press, as a user's mouse does:
+                    // the game reads it in OnGUI, finds what is under it in the next Update and
+                    // shows or hides the hover windows for it in that frame's Repaint.
+                    EngineHost.QueueMouseMove( point.x, point.y );
+                    EngineHost.RunFrame( update, onGUI );
+                    EngineHost.RunFrame( update, onGUI );
                     EngineHost.QueueMouseDown( point.x, point.y, button );
                     EngineHost.QueueMouseUp( point.x, point.y, button );
                     break;
