@@ -343,12 +343,11 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
             //create the "shot" locally
             OtherObject shot = DatabaseContent.GetNewReusableObject(this.LocationCenter.X, this.LocationCenter.Y, this.CurrentPlanet, this.UnitData.ShotType);
             shot.DestinationPoint = forceFieldToUse.LocationCenter;
+            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
             shot.SetShotObjectToKill(ObjectToFireAt, null, false, damage, 0, forceFieldToUse);
             shot.ShotFrom = shot.LocationCenter;
             shot.ShotBy = this;
             shot.RemainingEmissionDelayInPartsOfASecond = EmissionDelayInPartOfASecond;
-
-            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
 
             if (forceFieldToUse.UnitData.CreatesForceField) {
                 shot.ShotBlockedRadius = forceFieldToUse.CurrentForceFieldRadius;
@@ -533,12 +532,12 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
             shot.DestinationPoint = ObjectToFireAt.LocationCenter;
             shot.ShotBy = this;
             shot.RemainingEmissionDelayInPartsOfASecond = EmissionDelayInPartOfASecond;
+            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
             // Passing !forceFieldHit marks the shot as not a real hit when it reaches here with a
             // force field hit, matching the flag SetShotObjectToKill expects.
             shot.SetShotObjectToKill(ObjectToFireAt, null, !forceFieldHit, damage, drain, null);
             shot.ShotFrom = shot.LocationCenter;
 
-            shot.ShotAttackRange = this.UnitData.AttackRange + this.UnitData.LoneUnitRadius;
             shot.IsInstaKilling = isInstaKilling;
 
             if (OffsetAmount > 0)
@@ -609,9 +608,7 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
             ForegroundUnitType fgType = null;
 			
 			FInt shipCapDecrement = Mat.One;
-            // The loop ends only once shipCap reaches zero or below. A unit type that uses ship
-            // cap with a multiplier of exactly one subtracts nothing here, so drawing such a type
-            // repeatedly keeps the loop going and each pass still issues a buy command.
+            // The loop ends once shipCap reaches zero or below.
             while (shipCap > 0)
             {
 				fgType = ply.UnitTypes[buyCategory.SubTypes[Configuration.PermanentRandom.Next(0, buyCategory.SubTypes.Count)]];
@@ -623,6 +620,8 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
 					shipCap -= shipCapDecrement;
 				else if ( fgType.ShipCapMultiplier != Mat.One )
 					shipCap -= shipCapDecrement / fgType.ShipCapMultiplier;
+				else
+					shipCap -= shipCapDecrement;
 				
                 GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
                 command.Fill(-1, (Int32)fgType.Type, ply.Number, CurrentPlanet.PlanetNumber, LocationCenter.X, LocationCenter.Y, -33);
