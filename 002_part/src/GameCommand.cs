@@ -919,9 +919,11 @@ public class GameCommand
     }
 
     /// <summary>
-    /// Values: new object number, builder, type, player, planet, x, y and two placement flags. The
+    /// Values: new object number, builder, type, player, planet, x, y and placement flags. The
     /// ship is placed as a purchase, so it starts as a shell that builds itself from the player's
-    /// resources.
+    /// resources. Only a construction template's placements (an eleventh value of 1) are cancelled
+    /// when they collide: a single placement was checked at the pointer, and an exo shield must
+    /// collide with the harvester it guards.
     /// </summary>
     private void ExecutePlaceNewShip()
     {
@@ -930,7 +932,7 @@ public class GameCommand
         if (planet == null || GetPlayer(playerNumber) == null)
             return;
         Game.Instance.AddFgObject(this.GetInt(0), this.GetInt(5), this.GetInt(6), planet, (ForegroundObjectType)this.GetInt(2),
-            playerNumber, false, true, true, false, false, false, false, ActionStatus.Normal, null, -1, true);
+            playerNumber, false, true, true, false, false, false, false, ActionStatus.Normal, null, -1, this.Data.Length > 10 && this.GetInt(10) == 1);
     }
 
     /// <summary>
