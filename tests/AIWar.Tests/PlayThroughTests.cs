@@ -111,6 +111,42 @@ public class PlayThroughTests
     /// Starts the program, opens the lobby and presses its Start Game button, runs Body in the
     /// running game, then quits to the main menu; a failure is handed back to the test.
     /// </summary>
+    /// <summary>
+    /// A human player's exo shield placed on a metal harvester of the home planet is built guarding
+    /// it; placed by a construction template (an eleventh value of 1), the collision cancels it.
+    /// </summary>
+    [Fact]
+    public void AnExoShieldPlacedOnAHarvesterGuardsIt()
+    {
+        NewGameTests.RunInFreshProgram( () => PlayAGame( PlaceAnExoShieldOnAHarvester ) );
+    }
+
+    private static void PlaceAnExoShieldOnAHarvester( Game game )
+    {
+        Planet home = game.planets.Find( p => p.PlayerHomePlanet == 0 );
+        ZenmevelPoint at = home.FgEnergyCapsules[0].LocationCenter;
+        ForegroundObject harvester = null;
+        Place( game, home, ForegroundObjectType.MetalHarvester, at, 0 );
+        NewGameTests.RunFramesUntil( () => ( harvester = home.FgPlayerUnits.Find( u => u.Type == ForegroundObjectType.MetalHarvester ) ) != null, 50 );
+
+        Place( game, home, ForegroundObjectType.HarvesterExoShield, at, 0, 0, 1 );
+        int turn = game.Turn;
+        NewGameTests.RunFramesUntil( () => game.Turn > turn + 5, 50 );
+        Assert.Null( harvester.ProtectingExoShield );
+        Place( game, home, ForegroundObjectType.HarvesterExoShield, at, 0 );
+        NewGameTests.RunFramesUntil( () => harvester.ProtectingExoShield != null, 50 );
+    }
+
+    private static void Place( Game game, Planet Planet, ForegroundObjectType Type, ZenmevelPoint At, params int[] Flags )
+    {
+        List<object> data = new List<object> { -1, -1, (int)Type, 0, Planet.PlanetNumber, At.X, At.Y, 0 };
+        foreach ( int flag in Flags )
+            data.Add( flag );
+        GameCommand command = GameCommand.Create( GameCommandType.PlaceNewShip, false );
+        command.Fill( data.ToArray() );
+        game.RequestGameCommand( command );
+    }
+
     private static void PlayAGame( Action<Game> Body )
     {
         Game game = Game.Instance;
