@@ -966,8 +966,9 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
 
         // Units of a type captured on an ownership change pass to the new controller: they leave
         // the old owner's and the planet's lists, take the new owner's unit data and join again.
-        // A type that unlocks a ship type draws a bonus type the new owner lacks, as at the start,
-        // and a type that replicates gives each other human player one of its own.
+        // A type that unlocks a ship type draws a bonus type of the game's expansions that the new
+        // owner lacks, as the start planets get theirs, and a type that replicates gives each
+        // other human player one of its own.
         if (ControllingPlayer >= 0)
         {
             Player capturer = Game.Instance.players[ControllingPlayer];
@@ -982,7 +983,7 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
                 unit.SetCurrentPlanet(this, false, true);
                 capturer.AddShip(unit);
                 if (unit.UnitData.UnlocksShipTypeOnCapture)
-                    while (!capturer.UnlockBonusShipType(DatabaseContent.AllBonusShipTypes[Game.Instance.GameRandom.Next(0, DatabaseContent.AllBonusShipTypes.Length)])) ;
+                    while (!capturer.UnlockBonusShipType(DatabaseContent.CurrentBonusShipTypes[Game.Instance.GameRandom.Next(0, DatabaseContent.CurrentBonusShipTypes.Count)])) ;
                 if (unit.UnitData.ReplicatesForEachHumanPlayerWhenCaptured && capturer.Type == PlayerType.Player)
                     foreach (Player p in Game.Instance.players)
                         if (p != capturer && p.Type == PlayerType.Player)

@@ -51,12 +51,17 @@ public class PlanetTests
     }
 
     // A new controller takes the research station there, with the lists it is counted in and its
-    // own unit data, and draws one bonus ship type; a type that is not captured keeps its owner.
+    // own unit data, and draws one bonus ship type that the game uses (no expansion is on here);
+    // a type that is not captured keeps its owner.
     [Fact]
     public void ANewControllerCapturesTheResearchStationAndUnlocksOneBonusShipType()
     {
         TestWorld.Reset();
         Game.Instance.Options = new CurrentOptions();
+        if ( Language.Current == null )
+            Language.Initialize( "en" );
+        ShipTypeData.Initialize();
+        DatabaseContent.RecalculateCurrentBonusShipTypes();
         LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame = false;
         Game.Instance.GameRandom = new MersenneTwister( 1 );
         Player human = Game.Instance.players[0];
@@ -89,6 +94,6 @@ public class PlanetTests
         Assert.Contains( station, planet.Units[8].EnemyUnits );
         Assert.Equal( 8, fighter.PlayerNumber );
         ShipType unlocked = Assert.Single( human.UnlockedBonusShipTypes.Keys );
-        Assert.Contains( unlocked, DatabaseContent.AllBonusShipTypes );
+        Assert.False( DatabaseContent.IsShipTypeDisabled( unlocked, true, false ) );
     }
 }
