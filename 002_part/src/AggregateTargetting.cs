@@ -79,7 +79,7 @@ public static class AggregateTargetting {
                 //get into the matading list of the harvester... but before that kicks in, the cruiser will be evaluated for harvesting, will be in harvest
                 //range, and then will hover near the planet being indistinguishable from the harvesters
                 fgObject.IsBuyQueueEnabled==false ||
-                ((fgObject.IsFreeRoaming && fgObject.EffectiveMoveSpeed>0) != (fgObject.AggregateTargettingDataSource.IsFreeRoaming && fgObject.AggregateTargettingDataSource.EffectiveMoveSpeed>0)) ||
+                !(fgObject.IsFreeRoaming && fgObject.EffectiveMoveSpeed>0 && fgObject.AggregateTargettingDataSource.IsFreeRoaming && fgObject.AggregateTargettingDataSource.EffectiveMoveSpeed>0) ||
                 //if both of us are near the planet
                 (!fgObject.UnitData.AggregateTargettingIncludesAllOnPlanet && Mat.VeryBasicWrongRange(fgObject.LocationCenter, fgObject.AggregateTargettingDataSource.LocationCenter)>fgObject.UnitData.AggregateTargettingInclusionRadius)) { //if we are not
                     // The subscriber count must drop whenever a follower lets go of a leader.
@@ -143,10 +143,11 @@ public static class AggregateTargetting {
                     //skip, we don't want to match ourself
                     continue;
                 } else if (fgObject.IsBuyQueueEnabled) { //stuff that isn't bought is not available to be matched
-                    // A match needs the same moving/free-roaming state and the same ActionStatus.
-                    // The distance must be within the inclusion radius, unless the unit type takes
-                    // in everything on the planet.
-                    if ((fgObject.IsFreeRoaming && fgObject.EffectiveMoveSpeed>0) == (candidate.IsFreeRoaming && candidate.EffectiveMoveSpeed>0) &&
+                    // A match needs both to be moving free roamers (a staying unit's lists hold only
+                    // what it reaches from its place) and the same ActionStatus. The distance must be
+                    // within the inclusion radius, unless the unit type takes in everything on the
+                    // planet.
+                    if (fgObject.IsFreeRoaming && fgObject.EffectiveMoveSpeed>0 && candidate.IsFreeRoaming && candidate.EffectiveMoveSpeed>0 &&
                         fgObject.ActionStatus == candidate.ActionStatus &&
                         //if both of us are out somewhere somewhere, OR if both of us are near the planet
                         (fgObject.UnitData.AggregateTargettingIncludesAllOnPlanet || Mat.VeryBasicWrongRange(fgObject.LocationCenter, candidate.LocationCenter) < fgObject.UnitData.AggregateTargettingInclusionRadius)) {

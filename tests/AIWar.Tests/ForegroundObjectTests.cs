@@ -108,4 +108,29 @@ public class ForegroundObjectTests
         Assert.Equal( 30, target.ParalysisSeconds );
         Game.Instance.GameSettings = settings;
     }
+
+    // Units of one type on a planet share a leader's target lists only while both roam freely:
+    // the lists of units that stay where they are hold only what each can reach from its place.
+    [Fact]
+    public void OnlyFreeRoamingUnitsShareALeadersTargetLists()
+    {
+        TestWorld.Reset();
+        AggregateTargetting.PerformCleanupForClearEntireGame();
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject leader = TestWorld.AddUnit( 1, 0, ForegroundObjectType.Fighter, data => data.AggregateTargettingInclusionRadius = 1250 );
+        ForegroundObject other = TestWorld.AddUnit( 2, 0, ForegroundObjectType.Fighter, data => data.AggregateTargettingInclusionRadius = 1250 );
+        foreach ( ForegroundObject unit in new ForegroundObject[] { leader, other } )
+        {
+            unit.SetCurrentPlanet( planet, true, true );
+            unit.IsBuyQueueEnabled = true;
+            unit.EffectiveMoveSpeed = 40;
+        }
+        AggregateTargetting.SetAggregateTargeting( leader, true );
+        Assert.False( AggregateTargetting.SetAggregateTargeting( other, true ) );
+
+        leader.IsFreeRoaming = true;
+        other.IsFreeRoaming = true;
+        Assert.True( AggregateTargetting.SetAggregateTargeting( other, true ) );
+        Assert.Same( leader, other.AggregateTargettingDataSource );
+    }
 }
