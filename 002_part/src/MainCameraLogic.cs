@@ -185,12 +185,18 @@ public class MainCameraLogic : MonoBehaviour
 
         ZenmevelGUIManager.Instance.EnsureSkinIsSet( this.CurrentSkin );
 
+        // A press is read before the windows, which use every press inside them: the game's own
+        // check lets it through where no window consumes it (the hover windows). The rest is read
+        // after them, so a release that a window's control used doesn't reach the game too.
+        bool isPress = Event.current.type == EventType.MouseDown;
+        if ( isPress )
+            Game.Instance.CheckMouseInputFromGUI();
         // The texts queued by UpdateDisplay go under the windows.
         if ( Game.IsLastOnGUICallBeforeActualRepaint )
             DelayedGUIText.RenderAll();
         ZenmevelGUIManager.Instance.DrawGUI();
-        // After the windows: a click that a window's control used doesn't reach the game too.
-        Game.Instance.CheckMouseInputFromGUI();
+        if ( !isPress )
+            Game.Instance.CheckMouseInputFromGUI();
 
         // A staged process goes on only after a frame has shown its current step.
         if ( Game.IsLastOnGUICallBeforeActualRepaint )

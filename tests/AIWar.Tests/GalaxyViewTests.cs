@@ -12,10 +12,29 @@ public class GalaxyViewTests
     [Fact]
     public void ThePointerOnAPlanetInTheGalaxyViewOpensItsDetailWindow()
     {
-        NewGameTests.RunInFreshProgram( HoverAPlanet );
+        NewGameTests.RunInFreshProgram( () => HoverAPlanet( null ) );
     }
 
-    private static void HoverAPlanet()
+    /// <summary>
+    /// A hover window lets presses through to the game: a right press inside the open planet
+    /// detail window reaches the game as a held right button.
+    /// </summary>
+    [Fact]
+    public void APressInsideAHoverWindowReachesTheGame()
+    {
+        NewGameTests.RunInFreshProgram( () => HoverAPlanet( PressInsideTheDetailWindow ) );
+    }
+
+    private static void PressInsideTheDetailWindow()
+    {
+        Rect window = PlanetDetailWindow.Instance.Bounds;
+        float x = window.x + window.width / 2, y = window.y + window.height / 2;
+        EngineHost.QueueMouseMove( x, y );
+        EngineHost.QueueMouseDown( x, y, 1 );
+        NewGameTests.RunFramesUntil( () => ZenmevelMouseInput.NonGUIInstance.RightBeingHeldDown, 1 );
+    }
+
+    private static void HoverAPlanet( Action Then )
     {
         try
         {
@@ -37,6 +56,8 @@ public class GalaxyViewTests
                 EngineHost.QueueMouseDown( place.X, place.Y, 1 );
                 EngineHost.QueueMouseUp( place.X, place.Y, 1 );
                 NewGameTests.RunFramesUntil( () => game.HoverPlanet == home && PlanetDetailWindow.Instance.ShouldBeDrawnNextGUIFrame, 3 );
+                if ( Then != null )
+                    Then();
             }
             finally
             {
