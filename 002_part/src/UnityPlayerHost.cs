@@ -12,6 +12,7 @@ using UnityEngine;
 ///   click X Y     click at screen pixel X, Y
 ///   rclick TEXT   right-click the control whose text is TEXT (or contains it); rclick X Y: at a pixel
 ///   drag X1 Y1 X2 Y2  press the left button at X1, Y1, hold it through a frame, let it go at X2, Y2
+///   scroll X Y N  turn the scroll wheel at X, Y by N (above zero scrolls down, as the engine's delta)
 ///   key KEYCODE   hold a key for a frame, then let it go (a UnityEngine.KeyCode name); keys
 ///                 joined by '+' (LeftControl+LeftShift+F8) are held together
 ///   type TEXT     type the characters of TEXT
@@ -97,6 +98,19 @@ public static class UnityPlayerHost
                     EngineHost.QueueMouseDown( xy[0], xy[1], 0 );
                     EngineHost.RunFrame( update, onGUI );
                     EngineHost.QueueMouseUp( xy[2], xy[3], 0 );
+                    break;
+                case "scroll":
+                    string[] wheel = rest.Split( new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries );
+                    float[] xyn = new float[3];
+                    bool parsed = wheel.Length == 3;
+                    for ( int i = 0; i < 3 && parsed; i++ )
+                        parsed = float.TryParse( wheel[i], NumberStyles.Float, CultureInfo.InvariantCulture, out xyn[i] );
+                    if ( !parsed )
+                    {
+                        Console.WriteLine( "no scroll: " + rest );
+                        continue;
+                    }
+                    EngineHost.QueueScrollWheel( xyn[0], xyn[1], xyn[2] );
                     break;
                 case "key":
                     // Keys joined by '+' (a combination such as LeftControl+LeftShift+F8) go down together.

@@ -7,6 +7,7 @@
 //     EngineHost.QueueMouseUp(x, y, button)
 //     EngineHost.QueueKeyDown(key) / QueueKeyUp(key)
 //     EngineHost.QueueText(text)                one KeyDown event per character (keyCode None)
+//     EngineHost.QueueScrollWheel(x, y, delta)  the wheel turned at x, y (delta above zero scrolls down)
 //   Run one frame:
 //     EngineHost.RunFrame(update, onGUI)
 //       1. Time.time is read from the clock; Input takes all queued input (GetKeyDown is true for a
@@ -39,6 +40,9 @@
 //     MouseDown that no text control takes removes the focus; GUI.FocusControl(name) gives it to
 //     the control named by SetNextControlName. The focused control appends each typed printable
 //     character (TextArea also takes a new line for Return) and removes the last one on Backspace.
+//   - A ScrollWheel event goes to the topmost window under the pointer, as a click does: the scroll
+//     view under it moves its position by 20 pixels a unit of delta.y, within its content, and
+//     uses the event.
 //   - HorizontalSlider takes the value under the pointer on MouseDown inside it.
 //   - There is no scroll wheel and no mouse movement between a press and its release (the pointer
 //     is where the last mouse event put it; a drag is a press at one point and a release at
@@ -117,7 +121,7 @@ namespace UnityEngine
             nextControlName = null;
             focusTakenThisPass = false;
             targetWindow = NoWindow;
-            if (e.type == EventType.MouseDown || e.type == EventType.MouseUp)
+            if (e.type == EventType.MouseDown || e.type == EventType.MouseUp || e.type == EventType.ScrollWheel)
             {
                 List<WindowEntry> stack = ZOrder(windowsLastLayout);
                 for (int i = stack.Count - 1; i >= 0; i--)
@@ -349,6 +353,12 @@ namespace UnityEngine
         {
             Rect screenRect = ToScreen(position);
             Record("ScrollView", screenRect, string.Empty);
+            if (MouseOn(screenRect, EventType.ScrollWheel))
+            {
+                // As the engine scrolls: 20 pixels a unit of the wheel, within the content.
+                scrollPosition.y = Math.Max(0f, Math.Min(scrollPosition.y + Event.current.delta.y * 20f, viewRect.height - position.height));
+                Event.current.Use();
+            }
             frames.Push(frame);
             frame.OffsetX = screenRect.x - scrollPosition.x - viewRect.x;
             frame.OffsetY = screenRect.y - scrollPosition.y - viewRect.y;
@@ -524,8 +534,8 @@ namespace UnityEngine
         public EventType type { get; internal set; }
         public int button { get; internal set; }
         public int clickCount { get; internal set; }
-        /// <summary>The scroll wheel's movement: zero, as the host has no scroll wheel.</summary>
-        public Vector2 delta { get; private set; }
+        /// <summary>The scroll wheel's movement (y above zero scrolls down).</summary>
+        public Vector2 delta { get; internal set; }
         public KeyCode keyCode { get; internal set; }
         public char character { get; internal set; }
         public EventModifiers modifiers { get; internal set; }
@@ -583,7 +593,7 @@ namespace UnityEngine
     /// </summary>
     public static class EngineHost
     {
-        private enum InputKind { MouseDown, MouseUp, KeyDown, KeyUp, Character }
+        private enum InputKind { MouseDown, MouseUp, ScrollWheel, KeyDown, KeyUp, Character }
 
         private sealed class QueuedInput
         {
@@ -592,6 +602,7 @@ namespace UnityEngine
             public int Button;
             public KeyCode Key;
             public char Character;
+            public float Delta;
         }
 
         private static readonly Queue<QueuedInput> queued = new Queue<QueuedInput>();
@@ -621,6 +632,11 @@ namespace UnityEngine
             Enqueue(InputKind.MouseUp, x, y, button, KeyCode.None, '\0');
         }
 
+        public static void QueueScrollWheel(float x, float y, float delta)
+        {
+            Enqueue(InputKind.ScrollWheel, x, y, 0, KeyCode.None, '\0').Delta = delta;
+        }
+
         public static void QueueKeyDown(KeyCode key)
         {
             Enqueue(InputKind.KeyDown, float.NaN, float.NaN, 0, key, '\0');
@@ -637,7 +653,7 @@ namespace UnityEngine
                 Enqueue(InputKind.Character, float.NaN, float.NaN, 0, KeyCode.None, c);
         }
 
-        private static void Enqueue(InputKind kind, float x, float y, int button, KeyCode key, char c)
+        private static QueuedInput Enqueue(InputKind kind, float x, float y, int button, KeyCode key, char c)
         {
             QueuedInput input = new QueuedInput();
             input.Kind = kind;
@@ -646,6 +662,7 @@ namespace UnityEngine
             input.Key = key;
             input.Character = c;
             queued.Enqueue(input);
+            return input;
         }
 
         /// <summary>Runs one frame (see the top of this file). Either action may be null.</summary>
@@ -713,6 +730,10 @@ namespace UnityEngine
                     e.type = EventType.MouseUp;
                     e.button = input.Button;
                     e.clickCount = input.Button == lastClickButton ? lastClickCount : 1;
+                    break;
+                case InputKind.ScrollWheel:
+                    e.type = EventType.ScrollWheel;
+                    e.delta = new Vector2(0, input.Delta);
                     break;
                 case InputKind.KeyDown:
                     if (input.Key != KeyCode.None)
