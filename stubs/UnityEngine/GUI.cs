@@ -44,10 +44,9 @@
 //     view under it moves its position by 20 pixels a unit of delta.y, within its content, and
 //     uses the event.
 //   - HorizontalSlider takes the value under the pointer on MouseDown inside it.
-//   - There is no scroll wheel and no mouse movement between a press and its release (the pointer
-//     is where the last mouse event put it; a drag is a press at one point and a release at
-//     another, with no MouseDrag event), so scroll views keep the position they are given and
-//     DragWindow moves nothing.
+//   - There is no mouse movement between a press and its release (the pointer is where the last
+//     mouse event put it; a drag is a press at one point and a release at another, with no
+//     MouseDrag event), so DragWindow moves nothing.
 //   - Only the Repaint pass draws: Window, Button, RepeatButton, Toggle, Label, Box, Texture,
 //     TextField, PasswordField (shown as '*'), TextArea, Slider and ScrollView are recorded then,
 //     with their rect in screen pixels, unless they lie wholly outside their clip area.
