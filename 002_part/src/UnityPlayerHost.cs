@@ -92,12 +92,8 @@ public static class UnityPlayerHost
                     EngineHost.QueueMouseUp( point.x, point.y, button );
                     break;
                 case "drag":
-                    string[] at = rest.Split( new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries );
-                    float[] xy = new float[4];
-                    bool read = at.Length == 4;
-                    for ( int i = 0; i < 4 && read; i++ )
-                        read = float.TryParse( at[i], NumberStyles.Float, CultureInfo.InvariantCulture, out xy[i] );
-                    if ( !read )
+                    float[] xy;
+                    if ( !ReadNumbers( rest, 4, out xy ) )
                     {
                         Console.WriteLine( "no drag: " + rest );
                         continue;
@@ -107,12 +103,8 @@ public static class UnityPlayerHost
                     EngineHost.QueueMouseUp( xy[2], xy[3], 0 );
                     break;
                 case "scroll":
-                    string[] wheel = rest.Split( new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries );
-                    float[] xyn = new float[3];
-                    bool parsed = wheel.Length == 3;
-                    for ( int i = 0; i < 3 && parsed; i++ )
-                        parsed = float.TryParse( wheel[i], NumberStyles.Float, CultureInfo.InvariantCulture, out xyn[i] );
-                    if ( !parsed )
+                    float[] xyn;
+                    if ( !ReadNumbers( rest, 3, out xyn ) )
                     {
                         Console.WriteLine( "no scroll: " + rest );
                         continue;
@@ -202,6 +194,19 @@ public static class UnityPlayerHost
         }
         Point = new Vector2( target.x + target.width / 2, target.y + target.height / 2 );
         return true;
+    }
+
+    /// <summary>
+    /// Reads exactly Count numbers, separated by spaces, as the drag and scroll lines give them.
+    /// </summary>
+    private static bool ReadNumbers( string Text, int Count, out float[] Values )
+    {
+        string[] parts = Text.Split( new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries );
+        Values = new float[Count];
+        bool read = parts.Length == Count;
+        for ( int i = 0; i < Count && read; i++ )
+            read = float.TryParse( parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Values[i] );
+        return read;
     }
 
     private static bool IsClickable( string Kind )
