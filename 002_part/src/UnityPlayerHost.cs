@@ -15,6 +15,9 @@ using UnityEngine;
 ///   scroll X Y N  turn the scroll wheel at X, Y by N (above zero scrolls down, as the engine's delta)
 ///   key KEYCODE   hold a key for a frame, then let it go (a UnityEngine.KeyCode name); keys
 ///                 joined by '+' (LeftControl+LeftShift+F8) are held together
+///   hold KEYCODE  press a key (or keys joined by '+') and keep it held through the lines that
+///                 follow, until release
+///   release       let go of the keys that hold pressed
 ///   type TEXT     type the characters of TEXT
 ///   frames N      run N frames
 ///   screen        print what the last frame drew, one control a line: kind, rect, text
@@ -47,6 +50,7 @@ public static class UnityPlayerHost
         while ( Game.IsUILess && !EngineHost.QuitRequested )
             EngineHost.RunFrame( update, onGUI );
 
+        List<KeyCode> heldKeys = new List<KeyCode>();
         string line;
         while ( !EngineHost.QuitRequested && ( line = Console.ReadLine() ) != null )
         {
@@ -112,6 +116,7 @@ public static class UnityPlayerHost
                     EngineHost.QueueScrollWheel( xyn[0], xyn[1], xyn[2] );
                     break;
                 case "key":
+                case "hold":
                     // Keys joined by '+' (a combination such as LeftControl+LeftShift+F8) go down together.
                     string[] names = rest.Split( '+' );
                     KeyCode[] keys = new KeyCode[names.Length];
@@ -128,9 +133,20 @@ public static class UnityPlayerHost
                     // The keys are held through one frame and let go in the next, as a person presses them.
                     foreach ( KeyCode key in keys )
                         EngineHost.QueueKeyDown( key );
+                    // Held keys stay down until a release line lets them go.
+                    if ( command == "hold" )
+                    {
+                        heldKeys.AddRange( keys );
+                        break;
+                    }
                     EngineHost.RunFrame( update, onGUI );
                     foreach ( KeyCode key in keys )
                         EngineHost.QueueKeyUp( key );
+                    break;
+                case "release":
+                    foreach ( KeyCode key in heldKeys )
+                        EngineHost.QueueKeyUp( key );
+                    heldKeys.Clear();
                     break;
                 case "type":
                     EngineHost.QueueText( rest );
