@@ -169,6 +169,24 @@ public class UnitRoleTests
         Assert.Equal( 0, far.InternalArmorBoostedCount );
     }
 
+    // A speed booster on the planet adds its SpeedBoostCount to its allies' move speed; an enemy's
+    // speed stays as it is.
+    [Fact]
+    public void ASpeedBoosterRaisesItsAlliesMoveSpeed()
+    {
+        TestWorld.Reset();
+        Planet planet = TestWorld.AddPlanet();
+        Unit( 1, 0, planet, 0, data => data.SpeedBoostCount = 20 );
+        Action<ForegroundUnitType> mover = data => { data.MoveSpeed = 40; data.BuyCategories = new BuyCategory[0]; };
+        ForegroundObject ally = Unit( 2, 0, planet, 5000, mover );
+        ForegroundObject enemy = Unit( 3, 8, planet, 5000, mover );
+
+        ally.DoRecalculations( false, false );
+        enemy.DoRecalculations( false, false );
+        Assert.Equal( ally.MoveSpeed + 20, ally.EffectiveMoveSpeed );
+        Assert.Equal( enemy.MoveSpeed, enemy.EffectiveMoveSpeed );
+    }
+
     // An exo shield guarding a type of its set protects it; guarding anything else does not.
     [Fact]
     public void AnExoShieldProtectsTheHarvesterItGuards()
