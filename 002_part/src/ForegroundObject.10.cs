@@ -352,9 +352,10 @@ public partial class ForegroundObject {
             && fgo2.GuardingObject != null //it is already being guarded by someone
             && !isExportingUnitRelativeChart //for the exporting, we want to just look at everyone to calculate this
            ) {
-          fgo2.WorkingRange = fgo2.GuardingObject.WorkingRange;
-          if (fgo2.WorkingRange < 0)
+          if (fgo2.GuardingObject.WorkingRange < 0)
             continue;
+          fgo2.WorkingRange
+            = Mat.ApproxDistanceBetweenPointsFast(fgo2.LocationCenter, this.LocationCenter, UnitData.AttackRangeOuterAndRadius10X);
         } else {
           fgo2.WorkingRange
             = Mat.ApproxDistanceBetweenPointsFast(fgo2.LocationCenter, this.LocationCenter, UnitData.AttackRangeOuterAndRadius10X);

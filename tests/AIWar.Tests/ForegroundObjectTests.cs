@@ -1,3 +1,4 @@
+using System.Reflection;
 using Xunit;
 
 public class ForegroundObjectTests
@@ -132,5 +133,40 @@ public class ForegroundObjectTests
         other.IsFreeRoaming = true;
         Assert.True( AggregateTargetting.SetAggregateTargeting( other, true ) );
         Assert.Same( leader, other.AggregateTargettingDataSource );
+    }
+
+    // A player's ship on an AI planet ranges a guardian by the guardian's own place: one that left
+    // its guard post to come within range is a target, though its post is out of range.
+    [Fact]
+    public void AShipTargetsAGuardianInRangeWhoseGuardPostIsOutOfRange()
+    {
+        TestWorld.Reset();
+        Game.Instance.GameSecond = 1000; // the station was last angered long ago
+        Game.Instance.players[0].Type = PlayerType.Player;
+        Game.Instance.players[0].Team = 2;
+        Game.Instance.players[1].Type = PlayerType.AI;
+        Game.Instance.players[1].Team = 1;
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject station = TestWorld.AddUnit( 1, 1, ForegroundObjectType.OrbitalCommandStationAI, data => data.ShipType = ShipType.Command_Station );
+        ForegroundObject post = TestWorld.AddUnit( 2, 1, ForegroundObjectType.AIMissileGuardPost, data => { data.ShipType = ShipType.Command_Post; data.IsGuardedUnit = true; } );
+        ForegroundObject guardian = TestWorld.AddUnit( 3, 1, ForegroundObjectType.Fighter );
+        ForegroundObject ship = TestWorld.AddUnit( 4, 0, ForegroundObjectType.Fighter, data =>
+        {
+            data.AttackPower = 100;
+            data.AttackRange = 5000;
+            data.AttackRangeOuterAndRadius = 7000;
+            data.AttackRangeOuterAndRadius10X = 70000;
+            data.AttackRangeGuardOuter = 21000;
+        } );
+        station.SetPosition( 0, 20000 );
+        post.SetPosition( 15000, 0 );
+        guardian.SetPosition( 3000, 0 );
+        foreach ( ForegroundObject unit in new ForegroundObject[] { station, post, guardian, ship } )
+            unit.SetCurrentPlanet( planet, true, true );
+        planet.OrbitalCommandStation = station;
+        guardian.GuardingObject = post;
+
+        typeof( ForegroundObject ).GetMethod( "UpdateTargetList", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( ship, null );
+        Assert.Contains( guardian, ship.BestObjectsToKillWorking );
     }
 }
