@@ -212,8 +212,8 @@ public partial class ForegroundObject {
      && !isEnemyShipGoingAfterAngerer
      && !Game.Instance.HasTagTeamerAI
     ) { 
-      // This flag lets the target loop reuse each guard's range as the range of the unit it
-      // guards, instead of working it out per target.
+      // This flag lets the target loop skip the units whose guard is out of range, by each
+      // guard's range worked out once here.
       eitherIsGuarderOrIsFakeGuarderWhoIsTooCloseToTheirPlanet = true;
       List<ForegroundObject> mightGuardThis = this.CurrentRollup.EnemyGuardedUnits;
       int workingRangeRefValue = UnitData.AttackRangeGuardOuter;
