@@ -523,16 +523,14 @@ public partial class Game {
                   }
 
                   // Right-click orders only go out when at least one unit is selected. A wormhole
-                  // target comes before attack, and attack comes before move. A plain move is held
-                  // back while the attack-move key is down.
+                  // target comes before attack, and attack comes before move.
                   if ( playerUnitFound ) {
                      if ( wormholeTarget != null ) {
                         this.SendWormholeCommand( wormholeTarget, false );
                      } else if ( UnitFound ) {
                         this.SendAttackCommand( ZenmevelMouseInput.NonGUIInstance.WorldPoint );
                      } else {
-                        if ( !this.ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] )
-                           this.SendMoveCommand( ZenmevelMouseInput.NonGUIInstance.WorldPoint, playerShip );
+                        this.SendMoveCommand( ZenmevelMouseInput.NonGUIInstance.WorldPoint, playerShip );
                      }
                   }
                }

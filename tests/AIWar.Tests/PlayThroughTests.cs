@@ -32,6 +32,32 @@ public class PlayThroughTests
     }
 
     /// <summary>
+    /// In the planet view, a right click on empty space with the attack-move key (X) held sends
+    /// the selected fighter there as an attack-move.
+    /// </summary>
+    [Fact]
+    public void ARightClickWithTheAttackMoveKeyHeldSendsAnAttackMove()
+    {
+        NewGameTests.RunInFreshProgram( () => PlayAGame( AttackMoveWithTheKeyHeld ) );
+    }
+
+    private static void AttackMoveWithTheKeyHeld( Game game )
+    {
+        Planet home = game.planets.Find( p => p.PlayerHomePlanet == 0 );
+        Cheats.BuyShip( ForegroundObjectType.Fighter, 0, home.PlanetNumber, home.OrbitalCommandStation.LocationCenter );
+        ForegroundObject fighter = null;
+        NewGameTests.RunFramesUntil( () => ( fighter = home.FgPlayerUnits.Find( u => u.Type == ForegroundObjectType.Fighter ) ) != null, 50 );
+        fighter.IsSelected = true;
+        UnityEngine.EngineHost.QueueKeyDown( UnityEngine.KeyCode.X );
+        UnityEngine.EngineHost.QueueMouseMove( 200, 300 );
+        NewGameTests.RunFramesUntil( () => game.ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier], 5 );
+        UnityEngine.EngineHost.QueueMouseDown( 200, 300, 1 );
+        UnityEngine.EngineHost.QueueMouseUp( 200, 300, 1 );
+        NewGameTests.RunFramesUntil( () => fighter.IsAttackMoving, 100 );
+        UnityEngine.EngineHost.QueueKeyUp( UnityEngine.KeyCode.X );
+    }
+
+    /// <summary>
     /// The game goes on while each side has a home command station, and ends once the AI players'
     /// home command stations are gone: the human side has won, the AI side has not.
     /// </summary>
