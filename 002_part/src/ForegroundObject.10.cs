@@ -354,12 +354,9 @@ public partial class ForegroundObject {
            ) {
           if (fgo2.GuardingObject.WorkingRange < 0)
             continue;
-          fgo2.WorkingRange
-            = Mat.ApproxDistanceBetweenPointsFast(fgo2.LocationCenter, this.LocationCenter, UnitData.AttackRangeOuterAndRadius10X);
-        } else {
-          fgo2.WorkingRange
-            = Mat.ApproxDistanceBetweenPointsFast(fgo2.LocationCenter, this.LocationCenter, UnitData.AttackRangeOuterAndRadius10X);
         }
+        fgo2.WorkingRange
+          = Mat.ApproxDistanceBetweenPointsFast(fgo2.LocationCenter, this.LocationCenter, UnitData.AttackRangeOuterAndRadius10X);
       }
 
       if (this.IsFreeRoaming) { //if free roaming, use quad range
