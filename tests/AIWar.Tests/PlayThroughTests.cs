@@ -134,10 +134,6 @@ public class PlayThroughTests
     }
 
     /// <summary>
-    /// Starts the program, opens the lobby and presses its Start Game button, runs Body in the
-    /// running game, then quits to the main menu; a failure is handed back to the test.
-    /// </summary>
-    /// <summary>
     /// A human player's exo shield placed on a metal harvester of the home planet is built guarding
     /// it; placed by a construction template (an eleventh value of 1), the collision cancels it.
     /// </summary>
@@ -173,6 +169,10 @@ public class PlayThroughTests
         game.RequestGameCommand( command );
     }
 
+    /// <summary>
+    /// Starts the program, opens the lobby and presses its Start Game button, runs Body in the
+    /// running game, then quits to the main menu; a failure is handed back to the test.
+    /// </summary>
     private static void PlayAGame( Action<Game> Body )
     {
         Game game = Game.Instance;
