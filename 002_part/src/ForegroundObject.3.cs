@@ -868,10 +868,20 @@ public partial class ForegroundObject
         }
         else
         {
-            // A negative adjustment that drops the count to zero or below removes the entry.
+            // A negative adjustment that drops the count to zero or below removes the entry. The
+            // front entry gives back what was put into its build, and the next entry is built in
+            // its place.
             BQI.NumberScheduled += AdjustmentAmount;
             if ( BQI.NumberScheduled <= 0 )
+            {
+                if ( BuyQueue[0] == BQI && NextBuildUnitData != null )
+                {
+                    NextBuildUnitData.ReturnCostsToPlayer( Player, StoredBuildMetal, StoredBuildCrystal );
+                    SetStoredBuildResources( Mat.Zero, Mat.Zero, false );
+                    NextBuildType = ForegroundObjectType.None;
+                }
                 BuyQueue.Remove( BQI );
+            }
         }
     }
 

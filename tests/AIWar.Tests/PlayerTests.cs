@@ -131,6 +131,30 @@ public class PlayerTests
         Assert.Equal( new[] { big }, player.SelfBuilders );
     }
 
+    // Taking a buy queue's front entry out gives back what its build held, and the next entry is
+    // built instead (a dock whose front type is at its cap gets going again).
+    [Fact]
+    public void RemovingTheFrontQueueEntryRefundsItsBuildAndStartsTheNext()
+    {
+        TestWorld.Reset();
+        Player player = Game.Instance.players[0];
+        player.Type = PlayerType.Player;
+        ForegroundObject dock = Unit( 1, TestWorld.AddPlanet(), data => { } );
+        player.UnitTypes[ForegroundObjectType.BomberII] = new ForegroundUnitType( ForegroundObjectType.BomberII, 0, false ) { MetalCost = 100, CrystalCost = 100 };
+        player.UnitTypes[ForegroundObjectType.ColonyShip] = new ForegroundUnitType( ForegroundObjectType.ColonyShip, 0, false );
+        dock.AdjustBuyQueue( ForegroundObjectType.BomberII, 2 );
+        dock.AdjustBuyQueue( ForegroundObjectType.ColonyShip, 1 );
+        player.PreCompileConstructionEventData();
+        dock.SetStoredBuildResources( (FInt)30, (FInt)20, false );
+
+        dock.AdjustBuyQueue( ForegroundObjectType.BomberII, -2 );
+        Assert.Equal( 30, player.StoredMetal.IntValue );
+        Assert.Equal( 20, player.StoredCrystal.IntValue );
+        Assert.Equal( Mat.Zero, dock.StoredBuildMetal );
+        player.PreCompileConstructionEventData();
+        Assert.Equal( ForegroundObjectType.ColonyShip, dock.NextBuildType );
+    }
+
     private static ForegroundObject Builder( int Number, Planet Planet, int MetalCost )
     {
         ForegroundObject unit = Unit( Number, Planet, data =>
