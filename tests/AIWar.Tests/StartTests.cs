@@ -88,6 +88,30 @@ public class StartTests
         Assert.DoesNotContain( "ReturnToGame", screens[1] );
     }
 
+    // BasicTutorial1 from the main menu shows its first step's text, Enter moves on to the next
+    // step, and a save made there loads back at that step.
+    [Fact]
+    public void ATutorialShowsItsStepsInTurnAndALoadedSaveGoesOnFromItsStep()
+    {
+        string save = Path.Combine( Path.GetDirectoryName( new Uri( typeof( TestWorld ).Assembly.CodeBase ).LocalPath ), "RuntimeData/Save/StartTestsTutorial.sav" );
+        try
+        {
+            List<string[]> runs = RunInFreshHome(
+                FirstStart + "click BasicTutorial1\nframes 60\nscreen\nkey Return\nframes 5\nscreen\n" +
+                "key Escape\nframes 5\nclick SaveGame\nframes 10\nclick 500 689\ntype StartTestsTutorial\nclick 972 717\nframes 10\n",
+                LaterStart + "click WindowHeader_LoadGame\nframes 10\nclick StartTestsTutorial\nframes 3\nclick 972 703\nframes 100\nscreen\n" );
+            Assert.Contains( "Bas_1Wel_1", runs[0][0] );
+            Assert.DoesNotContain( "Bas_Home_1", runs[0][0] );
+            Assert.Contains( "Bas_Home_1", runs[0][1] );
+            Assert.Contains( "Bas_Home_1", runs[1][0] );
+            Assert.DoesNotContain( "Bas_1Wel_1", runs[1][0] );
+        }
+        finally
+        {
+            File.Delete( save );
+        }
+    }
+
     // The station's Constructors tab (one item row) is remembered for every menu, so the dock's
     // menu then shows its one tab and no row: each button lies inside the window drawn before it.
     [Fact]
