@@ -16,7 +16,7 @@ public class CheatsTests
         string currentDirectory = Configuration.CurrentDirectory;
         try
         {
-            Configuration.CurrentDirectory = Path.Combine( Path.GetDirectoryName( new Uri( typeof( CheatsTests ).Assembly.CodeBase ).LocalPath ), "RuntimeData/" );
+            Configuration.CurrentDirectory = Path.Combine( TestWorld.ProgramFolder, "RuntimeData/" );
             Language.Initialize( "en" );
             TestWorld.Reset();
             game.SetCurrentPlanet( TestWorld.AddPlanet(), false );

@@ -93,7 +93,7 @@ public class StartTests
     [Fact]
     public void ATutorialShowsItsStepsInTurnAndALoadedSaveGoesOnFromItsStep()
     {
-        string save = Path.Combine( Path.GetDirectoryName( new Uri( typeof( TestWorld ).Assembly.CodeBase ).LocalPath ), "RuntimeData/Save/StartTestsTutorial.sav" );
+        string save = Path.Combine( TestWorld.ProgramFolder, "RuntimeData/Save/StartTestsTutorial.sav" );
         try
         {
             List<string[]> runs = RunInFreshHome(

@@ -46,14 +46,22 @@ internal static class TestWorld
     }
 
     /// <summary>
-    /// Runs the built AIWar.exe under Mono with Input on its standard input, in the folder the
-    /// program and its RuntimeData were built to (the runner may run a shadow copy of this
-    /// assembly) and with Home as the user's home. Asserts that it ends with exit code 0 within
+    /// The folder the program and its RuntimeData were built to (the runner may run a shadow copy
+    /// of this assembly).
+    /// </summary>
+    public static string ProgramFolder
+    {
+        get { return Path.GetDirectoryName( new Uri( typeof( TestWorld ).Assembly.CodeBase ).LocalPath ); }
+    }
+
+    /// <summary>
+    /// Runs the built AIWar.exe under Mono with Input on its standard input, in ProgramFolder and
+    /// with Home as the user's home. Asserts that it ends with exit code 0 within
     /// 30 seconds and hands back what it wrote to standard output and to standard error.
     /// </summary>
     public static string RunProgram( string Arguments, string Input, string Home, out string Errors )
     {
-        string folder = Path.GetDirectoryName( new Uri( typeof( TestWorld ).Assembly.CodeBase ).LocalPath );
+        string folder = ProgramFolder;
         ProcessStartInfo start = new ProcessStartInfo( "mono", "\"" + Path.Combine( folder, "AIWar.exe" ) + "\" " + Arguments );
         start.WorkingDirectory = folder;
         start.UseShellExecute = false;
