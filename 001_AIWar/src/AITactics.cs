@@ -982,7 +982,7 @@ namespace AIWar
 																	workingUnit.WorkingIsInAttackRange = workingUnit.IsAttackingCommandStation ? true : planetWasCommandUnderAttack;
 																	if ( !workingUnit.WorkingIsInAttackRange )
 																	{
-																		if ( ( unit.GuardingObject != unit ) && ( player.AIType != AIType.TagTeamer ) )
+																		if ( ( unit.GuardingObject != null ) && ( unit.GuardingObject != unit ) && ( player.AIType != AIType.TagTeamer ) )
 																			workingUnit.WorkingIsInAttackRange = ( Mat.ApproxDistanceBetweenPointsFast( unit.GuardingObject.LocationCenter, workingUnit.LocationCenter, 11000 ) < 11000 );
 																		else
 																			workingUnit.WorkingIsInAttackRange = true;
