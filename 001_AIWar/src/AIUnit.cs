@@ -103,10 +103,14 @@ namespace AIWar
             // so a type change under the same owner keeps the old UnitType.
             if ( this.PlayerNumber != newOwner || this.Type == ForegroundObjectType.None )
             {
+                if ( this.CurrentPlanet != null )
+                    this.CurrentPlanet.Units[ this.PlayerNumber ].RemoveShip( this );
                 this.PlayerNumber = newOwner;
                 this.Type = unitData.Type;
                 if ( this.PlayerNumber >= 0 && AILoop.Instance.players[ this.PlayerNumber ] != null )
                     this.UnitType = AILoop.Instance.players[ this.PlayerNumber ].UnitTypes[ this.Type ];
+                if ( this.CurrentPlanet != null )
+                    this.CurrentPlanet.Units[ this.PlayerNumber ].AddShip( this );
             }
             // This runs before PlanetNumber is assigned below, so the comparison sees the old
             // planet. Moving the assignment above it would mean the timestamp never updates.
