@@ -253,11 +253,6 @@ namespace AIWar
                     if(!RemainsRebuilders.Contains(unit))
                         RemainsRebuilders.Add(unit);
                     break;
-
-                case ForegroundObjectType.RadarJammer:
-                    if (!EnemyRadarJammers.Contains(unit))
-                        EnemyRadarJammers.Add(unit);
-                    break;
             }
 
             if (unit.UnitType.IsTurret && !MyTurrets.Contains(unit))
@@ -423,11 +418,6 @@ namespace AIWar
                     case ForegroundObjectType.RemainsRebuilderNonCloaked:
                         if(!otherUnit.RemainsRebuilders.Contains(unit))
                             otherUnit.RemainsRebuilders.Add(unit);
-                        break;
-
-                    case ForegroundObjectType.RadarJammer:
-                        if (!otherUnit.EnemyRadarJammers.Contains(unit))
-                            otherUnit.EnemyRadarJammers.Add(unit);
                         break;
                 }
             }
