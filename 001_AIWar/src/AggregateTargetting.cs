@@ -121,11 +121,11 @@ namespace AIWar
                 for ( TargettingLeaderListIndex = 0; TargettingLeaderListIndex < TargettingLeaderList.NumberOfValidElements; TargettingLeaderListIndex++ )
                 {
                     TargettingLeader = TargettingLeaderList.InternalArray[TargettingLeaderListIndex];
-                    // These tests look at fgObject, not the candidate, except for the planet
-                    // comparison, so one failing fgObject can empty the whole list.
-                    if ( fgObject.ToBeRemoved
+                    // These tests look at the candidate, so only candidates that are no longer
+                    // valid are removed from the list.
+                    if ( TargettingLeader.ToBeRemoved
                       || fgObject.CurrentPlanet != TargettingLeader.CurrentPlanet
-                      || fgObject.IsBuyQueueEnabled == false )
+                      || TargettingLeader.IsBuyQueueEnabled == false )
                     {
                         TargettingLeaderList.RemoveAt( TargettingLeaderListIndex );
                         TargettingLeaderListIndex--;
