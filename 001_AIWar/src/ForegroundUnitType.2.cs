@@ -380,7 +380,7 @@ namespace AIWar
 				// Health at or above one billion is left as is; multiplying it by five could
 				// overflow int.
 				if (MaxHealth < 1000000000)
-					MaxHealth *= 5;
+					MaxHealth = MaxHealth > int.MaxValue / 5 ? int.MaxValue : MaxHealth * 5;
 			}
 			
 			if (CanUseNeinzulRegenerator)
