@@ -93,6 +93,7 @@ namespace AIWar
                         while (needsRetry)
                         {
                             majorJunk = Mat.GetRandomPointFromCircleCenter(control_random, ZenmevelPoint.Create(0, 0), 15000, 35000);
+                            tryNumber++;
 
                             needsRetry = false;
                             foreach (OtherObject other in placedJunk)
