@@ -302,10 +302,11 @@ namespace AIWar
                                                                 {
                                                                     if (prev != null && !(prev.HumansCanSeeLinkTo(newDest)))
                                                                     {
-                                                                        // The path stays partly built but is not sent.
-                                                                        // Because it is no longer empty, later ships at the
-                                                                        // same source skip the rebuild.
+                                                                        // The path is cleared and not sent, so later ships
+                                                                        // at the same source rebuild it and are skipped
+                                                                        // the same way.
                                                                         ship_can_path = false;
+                                                                        path = "";
                                                                         break;
                                                                     }
                                                                     if (path != "")
