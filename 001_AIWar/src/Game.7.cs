@@ -1207,7 +1207,8 @@ namespace AIWar
                                         if (fo == highestSelected)
                                             highestSelected = null;
                                     }
-                                    else if (fo.UnitData.AttackPower > 0 &&
+                                    else if (fo.PlayerNumber == this.LocalPlayerNumber &&
+                                        fo.UnitData.AttackPower > 0 &&
                                         fo.UnitData.MoveSpeed > 0 &&
                                         fo.UnitData.IsScoutForListings == false &&
                                         fo.UnitData.ShipType != ShipType.Launched_Missile &&
@@ -1237,7 +1238,8 @@ namespace AIWar
                                 //wrap around to the start of the list
                                 foreach (ForegroundObject fo in objects)
                                 {
-                                    if (fo.UnitData.AttackPower > 0 &&
+                                    if (fo.PlayerNumber == this.LocalPlayerNumber &&
+                                        fo.UnitData.AttackPower > 0 &&
                                         fo.UnitData.MoveSpeed > 0 &&
                                         fo.UnitData.IsScoutForListings == false &&
                                         fo.UnitData.ShipType != ShipType.Launched_Missile &&
