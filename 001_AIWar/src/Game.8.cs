@@ -287,8 +287,8 @@ namespace AIWar {
                     }
                     
                     this.UnitTypesForExportCount = toExport.Count;
-                    // Integer division, so any remainder goes to the later chunks through the
-                    // break rule below.
+                    // Integer division; the remainder is spread one extra line each over the
+                    // first chunks through the break rule below.
                     int EachCoreSize = this.UnitTypesForExportCount / this.UnitTypesNumberOfCores;
                     int index = 0;
                     int currentInThisCore = 0;
@@ -296,18 +296,17 @@ namespace AIWar {
                         StringBuilder sb = new StringBuilder();
                         string filename = Configuration.GetLocalApplicationDataFolder() + "Data\\UnitRelativeTodo" + (i + 1) + ".dat";
                         string filename2 = Configuration.GetLocalApplicationDataFolder() + "Data\\UnitRelativeDataPart" + (i + 1) + ".dat";
-                        // The do/while adds one line before testing, so it assumes toExport is
-                        // non-empty; with no pairs, toExport[0] is read on an empty list.
-                        do {
+                        // A core left without pairs still gets an empty todo file.
+                        while (index < toExport.Count) {
                             sb.AppendLine(toExport[index]);
                             index++;
                             currentInThisCore++;
-                            // Closes the chunk once it holds more than EachCoreSize lines
-                            // (EachCoreSize + 1 entries), except on the last core, which takes
-                            // everything left. Example: 10 pairs on 4 cores gives EachCoreSize 2,
-                            // so chunks of 3, 3, 3 and 1.
-                            if (currentInThisCore > EachCoreSize && i < (this.UnitTypesNumberOfCores - 1)) break;
-                        } while (index < toExport.Count);
+                            // Closes the chunk once it holds EachCoreSize lines, plus one for the
+                            // first cores while a remainder is left, except on the last core,
+                            // which takes everything left. Example: 10 pairs on 4 cores gives
+                            // EachCoreSize 2, so chunks of 3, 3, 2 and 2.
+                            if (currentInThisCore >= EachCoreSize + (i < this.UnitTypesForExportCount % this.UnitTypesNumberOfCores ? 1 : 0) && i < (this.UnitTypesNumberOfCores - 1)) break;
+                        }
                         currentInThisCore = 0;
                         if (File.Exists(UnitTypesCoreFilename)) {
                             File.Delete(UnitTypesCoreFilename);
@@ -319,7 +318,6 @@ namespace AIWar {
                             File.Delete(filename2);
                         }
                         File.AppendAllText(filename, sb.ToString());
-                        if (index >= toExport.Count) break;
                     }
                     // This process acts as core 1 and falls through to the file-reading branch
                     // below to load its own chunk; the spawned processes receive "core2" onwards
