@@ -987,8 +987,9 @@ namespace AIWar {
                     return;
 
                 ClearButtonRowAndAbove(1); //this will disable the child list, so we don't want to do it if we just disabled the child list
-                // Unlike the Tech case, there is no check for an empty selection here, so
-                // selectedObjs[0] assumes at least one object is selected.
+                // As in the Tech case, nothing is laid out when no object is selected.
+                if (Game.Instance.selectedObjs.Count == 0)
+                    return;
                 if (Game.Instance.selectedObjs[0].UnitData.BuyCategories.Length == 0)
                 {
                     Game.Instance.PlaySound("Buzz", SoundType.Interface);
