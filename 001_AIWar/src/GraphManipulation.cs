@@ -25,7 +25,7 @@ namespace AIWar
             int height = (MaximumY - MinimumY) / MinimumDistanceBetweenNodes;
             int CurrentHeight = 0;
             int CurrentWidth = 0;
-            for (int iMostConnections = 1; iMostConnections < MostConnections; iMostConnections++)
+            for (int iMostConnections = 0; iMostConnections <= MostConnections; iMostConnections++)
             {
                 if (!SortedNodes.ContainsKey(iMostConnections)) continue;
                 foreach (IGraphNode node in SortedNodes[iMostConnections])
