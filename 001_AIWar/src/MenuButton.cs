@@ -63,11 +63,11 @@ namespace AIWar
 			if (ImageCenter != null)
 			{
 				// The center tile is shifted by the left cap width so the texture starts at the
-				// cap edge. This uses ImageLeft and ImageRight without null checks.
-				e.Graphics.TranslateTransform(ImageLeft.Width,0);
+				// cap edge. A missing cap counts as zero width.
+				e.Graphics.TranslateTransform(ImageLeft != null ? ImageLeft.Width : 0,0);
 				using (TextureBrush tb = new TextureBrush(ImageCenter))
 				{
-					e.Graphics.FillRectangle(tb, 0, 0, Width - ImageLeft.Width - ImageRight.Width, ImageCenter.Height);
+					e.Graphics.FillRectangle(tb, 0, 0, Width - (ImageLeft != null ? ImageLeft.Width : 0) - (ImageRight != null ? ImageRight.Width : 0), ImageCenter.Height);
 				}
 				e.Graphics.ResetTransform();
 
