@@ -242,9 +242,9 @@ namespace AIWar {
 					Score = (Score * 7) / 6;
 				}
 
-				// A positive difference scales the score by 100/diff. A negative one scales it by
+				// A positive difference of at least one scales the score by 100/diff. A negative one scales it by
 				// |diff|/100, both on the integer part of the FInt.
-				if (this.HandicapDiff > 0) {
+				if (this.HandicapDiff.IntValue > 0) {
 					Score *= 100;
 					Score /= this.HandicapDiff.IntValue;
 				} else if (this.HandicapDiff < 0) {
