@@ -205,8 +205,8 @@ namespace AIWar
             FInt unitRadius = (FInt)ParameterSet.UnitRadius * FInt.FromParts(1, 500);
             FInt lengthBetweenDivisions = (FInt)ParameterSet.LengthBetweenDivisions;
             FInt ringsPerDivision = (FInt)ParameterSet.RingsPerDivision;
-            // Despite the name this holds radians; later angle sums mix it with RotationInDegrees
-            // as given.
+            // Despite the name this holds radians; later angle sums combine it with RotationInDegrees
+            // converted to radians.
             FInt arcAngleInDegrees = (FInt)ParameterSet.ArcAngleInDegrees * (Mat.PI / (FInt)180);
             FInt lengthBetweenSegments = (FInt)ParameterSet.LengthBetweenSegments;
             FInt rotationInDegrees = (FInt)ParameterSet.RotationInDegrees;
@@ -221,7 +221,7 @@ namespace AIWar
 
                 // The Asin term moves the first point in from the arc edge by one unit's angular
                 // half-width.
-                angleStart = rotationInDegrees - (arcAngleInDegrees / 2) + Mat.Asin(unitRadius / currentRadius);
+                angleStart = rotationInDegrees * (Mat.PI / (FInt)180) - (arcAngleInDegrees / 2) + Mat.Asin(unitRadius / currentRadius);
 
                 // Point count is the arc divided by twice the half-angle one unit plus its gap
                 // subtends at this radius.
@@ -262,7 +262,7 @@ namespace AIWar
             {
                 currentRadius = innerRadius + (unitRadius / mathStatic) + (unitRadius * (2 * currentRing)) + (lengthBetweenDivisions * (currentRing / ringsPerDivision));
 
-                angleStart = rotationInDegrees - (arcAngleInDegrees / 2) + Math.Asin(unitRadius / currentRadius);
+                angleStart = rotationInDegrees * (Math.PI / 180) - (arcAngleInDegrees / 2) + Math.Asin(unitRadius / currentRadius);
 
                 numberOfPoints = (int)(arcAngleInDegrees / 2 / Math.Asin((2 * unitRadius + lengthBetweenSegments) / (2 * currentRadius)));
 
