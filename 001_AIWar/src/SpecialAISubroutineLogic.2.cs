@@ -1066,12 +1066,11 @@ namespace AIWar
             foreach (RefPair<AIPlanet, int> PotentialPlanet in PlanMission_PotentialAttackPlanets)
             {
                 randomNumber -= PotentialPlanet.RightItem;
-                // Once a list has picked, randomNumber is zero or less, so the next list picks its
-                // first entry as well. More than one mission can be appended this way.
+                // Once a list has picked, planning stops, so only one mission is appended.
                 if (randomNumber <= 0)
                 {
                     SubroutineControlledUnit.AppendMission(new AISubroutineMissionDescription(AISubroutineMission.AttackPlanet, PotentialPlanet.LeftItem.PlanetNumber, ForegroundObjectType.None));
-                    break;
+                    return;
                 }
             }
             foreach (RefPair<AIPlanet, int> PotentialPlanet in PlanMission_PotentialDefendPlanets)
@@ -1080,7 +1079,7 @@ namespace AIWar
                 if (randomNumber <= 0)
                 {
                     SubroutineControlledUnit.AppendMission(new AISubroutineMissionDescription(AISubroutineMission.DefendPlanet, PotentialPlanet.LeftItem.PlanetNumber, ForegroundObjectType.None));
-                    break;
+                    return;
                 }
             }
             foreach (RefPair<AIPlanet, int> PotentialPlanet in PlanMission_PotentialRecolonizePlanets)
@@ -1089,7 +1088,7 @@ namespace AIWar
                 if (randomNumber <= 0)
                 {
                     SubroutineControlledUnit.AppendMission(new AISubroutineMissionDescription(AISubroutineMission.ColonizePlanet, PotentialPlanet.LeftItem.PlanetNumber, ForegroundObjectType.None));
-                    break;
+                    return;
                 }
             }
             foreach (RefPair<AIPlanet, int> PotentialPlanet in PlanMission_PotentialBuildDefensiveStructuresPlanets)
@@ -1098,7 +1097,7 @@ namespace AIWar
                 if (randomNumber <= 0)
                 {
                     SubroutineControlledUnit.AppendMission(new AISubroutineMissionDescription(AISubroutineMission.BuildDefensiveStructure, PotentialPlanet.LeftItem.PlanetNumber, ForegroundObjectType.None));
-                    break;
+                    return;
                 }
             }
             foreach (RefPair<AIPlanet, int> PotentialPlanet in PlanMission_PotentialBuildHybridFacilitiesPlanets)
