@@ -127,10 +127,13 @@ namespace AIWar
                         }
                     }
 
-                    // The early return also skips the reset below. The charge stays full, so the
-                    // check runs again on every tick.
+                    // The early return skips the reset below, so the charge is zeroed here first,
+                    // matching the non-host machines.
                     if (CheckForSpawn_PossibleSpawnTypes.Count <= 0)
+                    {
+                        Spawner.BuildPointsGathered = Mat.Zero;
                         return; //nothing of that tech level possible
+                    }
 
                     //apply the subroutine's persona to determine which type of ship to create drones for
                     foreach (ForegroundObject Object in Spawner.CurrentRollup.AlliedHybridHives)
