@@ -354,18 +354,18 @@ public class AISubroutineTypeData
         int RandomNumber = Configuration.PermanentRandom.Next(0, ChanceTotal);
         for (int i = 0; i < UnitTypesToChooseFrom.Count; ++i)
         {
-            // Cumulative walk: an entry is returned once the running sum of weights reaches the
+            // Cumulative walk: an entry is returned once the running sum of weights exceeds the
             // drawn number. Zero-weight entries never take a turn of their own here. With weights
-            // 100, 0 and 10 (total 110, draw 0 to 109), draws 0 to 100 return the first entry and
-            // 101 to 109 return the third.
+            // 100, 0 and 10 (total 110, draw 0 to 109), draws 0 to 99 return the first entry and
+            // 100 to 109 return the third.
             RandomNumber -= PickUnitTypeForDrone_ChanceByListIndex[i];
-            if (RandomNumber <= 0)
+            if (RandomNumber < 0)
             {
                 return UnitTypesToChooseFrom[i];
             }
         }
 
-        // Reached only if the walk ends without the running sum reaching the drawn number.
+        // Reached only if the walk ends without the running sum exceeding the drawn number.
         return null;
     }
 
