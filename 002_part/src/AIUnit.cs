@@ -214,9 +214,9 @@ public class AIUnit : IAIData {
             list = rollup.ForceFields;
             for (int i = 0; i < list.Count; i++) {
                 otherObj = list[i];
-                // Weak force fields count even while switched off. Other fields only count while
+                // Weak force fields never count here. Other fields only count while
                 // they are on.
-                if (!otherObj.IsForceFieldOn && !otherObj.UnitData.IsWeakForceField) {
+                if (!otherObj.IsForceFieldOn || otherObj.UnitData.IsWeakForceField) {
                     continue;
                 }
                 if (otherObj.IsSelfBuilding || !otherObj.IsBuyQueueEnabled) {
