@@ -175,17 +175,19 @@ public abstract class AbstractZenmevelWindow
         SubclassInit();
     }
     /// <summary>
-    /// Init is called before the coordinates are reset, so any positions set during SubclassInit
-    /// are overwritten by the reset below.
+    /// The coordinates are reset before Init is called, so SubclassInit lays out from a clean
+    /// starting position.
     /// </summary>
     public void ClearAndResetWindowContent()
     {
         this.controls.Clear();
         this.freestandingButtons.Clear();
-        Init();
+        this.vertical_ScrollAreaFirstEnclosedControlIndex = -1;
+        this.vertical_ScrollAreaLastEnclosedControlIndex = -1;
         this.controlXMax = this.controlYMax = 0;
         this.nextRowOfControlsXMin = this.nextRowOfControlsYMin = 0;
         this.nextControlWithinRowXMin = this.nextControlWithinRowYMin = INVALID_COORDINATE_VALUE;
+        Init();
     }
     public bool HasInitialized
     {
