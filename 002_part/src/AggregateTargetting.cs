@@ -117,16 +117,16 @@ public static class AggregateTargetting {
 
 
 
-                // These checks look at fgObject, not at candidate. When one of them fails, each
-                // pass removes the current candidate, so the whole list is emptied.
-                if (fgObject.ToBeRemoved ||
+                // These checks look at the candidate. When one of them fails, that candidate is
+                // removed from the list.
+                if (candidate.ToBeRemoved ||
                 fgObject.CurrentPlanet != candidate.CurrentPlanet ||
                 //the next line is here to prevent old cruisers that are still moving, into harvesting mode JUST as they get right next to
                 //a harvester, thus smoothly getting into range, from also getting into the same state as the harvester. If the harvester was out of range of the planet,
                 //the other unit will be out of range of the planet too (because it is getting info from the harvester), and thus will 
                 //get into the matading list of the harvester... but before that kicks in, the cruiser will be evaluated for harvesting, will be in harvest
                 //range, and then will hover near the planet being indistinguishable from the harvesters
-                fgObject.IsBuyQueueEnabled==false) {
+                candidate.IsBuyQueueEnabled==false) {
                     #region candidate is now invalid
                     // RemoveAt shifts later items down one place, so the index is stepped back to
                     // look at the shifted item next.
@@ -182,10 +182,10 @@ public static class AggregateTargetting {
             // fire. For example, with 5 targets the offsets go 1, 2, 3, 4, 0.
             if (candidate.UnitData.AggregateTargettingRollsCopiedLists) {
                 candidate.AggregateTargettingRollAmount_All++;
-                if (candidate.AggregateTargettingRollAmount_All>=candidate.BestObjectsToKillAll.Count)
+                if (candidate.BestObjectsToKillAll == null || candidate.AggregateTargettingRollAmount_All>=candidate.BestObjectsToKillAll.Count)
                     candidate.AggregateTargettingRollAmount_All=0;
                 candidate.AggregateTargettingRollAmount_InRange++;
-                if (candidate.AggregateTargettingRollAmount_InRange>=candidate.BestObjectsToKillInRange.Count)
+                if (candidate.BestObjectsToKillInRange == null || candidate.AggregateTargettingRollAmount_InRange>=candidate.BestObjectsToKillInRange.Count)
                     candidate.AggregateTargettingRollAmount_InRange=0;
             }
             if (fgObject.BestObjectsToKillAll == null)
