@@ -43,7 +43,9 @@ public class ColorCycle
             // Moves 0.01 while far away and 0.005 when closer. For example, a gap of 0.3 takes 30
             // steps of 0.01.
             float step = difference >= 0.01f ? 0.01f : 0.005f;
-            if ( r > color.r )
+            if ( difference <= step )
+                r = color.r;
+            else if ( r > color.r )
                 r -= step;
             else
                 r += step;
@@ -52,7 +54,9 @@ public class ColorCycle
         {
             float difference = Math.Abs( g - color.g );
             float step = difference >= 0.01f ? 0.01f : 0.005f;
-            if ( g > color.g )
+            if ( difference <= step )
+                g = color.g;
+            else if ( g > color.g )
                 g -= step;
             else
                 g += step;    
@@ -61,7 +65,9 @@ public class ColorCycle
         {
             float difference = Math.Abs( b - color.b );
             float step = difference >= 0.01f ? 0.01f : 0.005f;
-            if ( b > color.b )
+            if ( difference <= step )
+                b = color.b;
+            else if ( b > color.b )
                 b -= step;
             else
                 b += step;
