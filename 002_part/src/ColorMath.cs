@@ -78,8 +78,8 @@ public class ColorMath
     public static readonly int SemiBlackSerialized = SerializeToInt(SemiBlack);
     public static readonly Color Gray = Color.gray;
     
-    public static readonly Color A120Crimson = FromARGB(120, Crimson);
-    public static readonly Color A120DarkSlateGray = FromARGB(120, DarkSlateGray);
+    public static readonly Color A120Crimson = FromARGB(120, 220, 20, 60);
+    public static readonly Color A120DarkSlateGray = FromARGB(120, 47, 79, 79);
 
     public static readonly Color A140Gray = FromRGB(140, 140, 140);
     public static readonly Color A150Gray = FromRGB(150, 150, 150);
@@ -92,7 +92,7 @@ public class ColorMath
 
     public static readonly Color A160White = FromARGB(160, 255, 255, 255);
     public static readonly Color A140White = FromARGB(140, 255, 255, 255);
-    public static readonly Color A60Plum = FromARGB(60, Plum);
+    public static readonly Color A60Plum = FromARGB(60, 221, 160, 221);
 
     public static readonly Color YouBlue = FromRGB(110, 180, 252);
     public static readonly Color AlliesYellow = FromRGB(246, 221, 80);
@@ -140,7 +140,7 @@ public class ColorMath
 
     public static readonly Color HullBonusesF = FromRGB(168, 240, 170);
     public static readonly Color StrengthsF = FromRGB(168, 170, 240);
-    public static readonly Color StrengthsB = DarkSlateBlue;
+    public static readonly Color StrengthsB = FromRGB(72, 61, 139);
     public static readonly Color WeaknessesF = FromRGB(238, 94, 94);
     public static readonly Color WeaknessesB = FromRGB(100, 0, 0);
     public static readonly Color AbilitiesF = FromRGB(176, 154, 175);
@@ -648,7 +648,7 @@ public class ColorMath
         Color[] FromColors = TextureToCopyFrom.GetPixels();
         Color[] ToColors = TextureToCopyOver.GetPixels();
         int Row = 0;
-        int Col = 0;
+        int Col = -1;
         int LocalRow = 0;
         int LocalCol = 0;
         // The target is walked in row order, and target (Row, Col) maps to source (Row -
