@@ -67,7 +67,7 @@ public partial class CurrentOptions
                 continue;
             TotalNonObstaclePlanets++;
             // Original home planets count as owned even after losing their controller.
-            if ( CurrentPlanet.WasOriginallyHomePlanet || CurrentPlanet.ControllingPlayer >= 0 )
+            if ( CurrentPlanet.WasOriginallyHomePlanet || ( CurrentPlanet.ControllingPlayer >= 0 && CurrentPlanet.ControllingPlayer < 8 ) )
                 CurrentlyOwnedNonObstaclePlanets++;
         }
 
