@@ -86,7 +86,7 @@ public class FarZoomIcon
             {
                 ColorMath.LayerTextureIntoTexture(borderTexture, finalTexture, TextureLayerType.CopyOver);
             }
-            if (this.OverlayImage != null)
+            if (this.OverlayImage != null && this.OverlayImage.Texture != null)
             {
                 ColorMath.LayerTextureIntoTexture(this.OverlayImage.Texture, finalTexture, TextureLayerType.CopyOver,
                     0.0f, true, (this.IconImage.Texture.width / 2) - (this.OverlayImage.Texture.width / 2), this.OverlayImageYOffset + ((this.OverlayImage.Height == 8 ? 2 : 0)));
