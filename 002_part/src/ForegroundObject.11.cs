@@ -208,14 +208,14 @@ public partial class ForegroundObject {
             if (!UnitData.UsesTeleportation)
             {
                 if ((!s1.UnitData.UsesTeleportation || s1.WorkingRange <= 40000) &&
-                    s2.UnitData.UsesTeleportation && s1.WorkingRange > 40000) return -1;
+                    s2.UnitData.UsesTeleportation && s2.WorkingRange > 40000) return -1;
                 if ((!s2.UnitData.UsesTeleportation || s2.WorkingRange <= 40000) &&
                     s1.UnitData.UsesTeleportation && s1.WorkingRange > 40000) return 1;
             }
 
-            // This compares s1's quad range against s2's plain range, while the mirrored line
-            // below compares quad against quad, so the two checks are not symmetric.
-            if (s1.WorkingQuadRange < s2.WorkingRange) return -1;
+            // The target with the smaller quad range wins, checked the same way in both
+            // directions.
+            if (s1.WorkingQuadRange < s2.WorkingQuadRange) return -1;
             if (s2.WorkingQuadRange < s1.WorkingQuadRange) return 1;
 
             // s1 wins only if its damage is greater than ten times s2's, so only an
