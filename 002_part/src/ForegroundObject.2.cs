@@ -107,13 +107,13 @@ public partial class ForegroundObject
             }
         }
 
-        // For the local player's own unit, the selection change is cleared here, and an active
+        // For the local player's own unit, the unit is deselected here, and an active
         // ship placement mode is cancelled so input does not stay tied to a dead builder.
         if (IsSelected)
         {
             if (PlayerNumber == Game.Instance.LocalPlayerNumber)
             {
-                Game.Instance.SelectedChanged = false;
+                IsSelected = false;
                 if (Game.Instance.InputMode == InputMode.ShipPlacement)
                 {
                     Game.Instance.InputMode = InputMode.Normal;
@@ -587,7 +587,7 @@ public partial class ForegroundObject
                                 RemovalEventCleanup_PossibleExplosionDamageTargets.Add(fgLoopTarget);
                             }
                         }
-                        if (RemovalEventCleanup_PossibleExplosionDamageTargets.Count > 0)
+                        if (RemovalEventCleanup_PossibleExplosionDamageTargets.Count > 0 || FormerTarget != null)
                         {
                             // Shuffled with the game's shared random source so that every peer
                             // picks the same targets in the same order.
@@ -595,8 +595,8 @@ public partial class ForegroundObject
                                 Game.Instance.GameRandom);
                             ForegroundObject NthTarget = null;
                             // Index -1 is a pseudo-slot for the triggering unit before the
-                            // shuffled list is walked. This whole loop runs only when at least one
-                            // other candidate exists.
+                            // shuffled list is walked. This whole loop runs only when the triggering
+                            // unit or at least one other candidate exists.
                             for (int i2 = -1; i2 < RemovalEventCleanup_PossibleExplosionDamageTargets.Count; i2++)
                             {
                                 if (i2 == -1)
