@@ -626,8 +626,8 @@ public partial class ForegroundObject
             }
             else if ( List.Count > 0 )
             {
-                // WorkingDistance is filled in, but the first valid entry is taken whatever its
-                // distance. This path skips the HasSupply check that the single-entry path makes.
+                // WorkingDistance is filled in and the nearest valid entry is taken.
+                // This path skips the HasSupply check that the single-entry path makes.
                 foreach ( ForegroundObject FGO in List )
                 {
                     if ( FGO.Health <= 0 || FGO.ToBeRemoved || FGO.IsSelfBuilding || !FGO.IsBuyQueueEnabled || ( FGO.TransportObjects != null && FGO.TransportObjects.Count >= FGO.UnitData.TransportCapacity ) )
@@ -635,7 +635,7 @@ public partial class ForegroundObject
 
                     FGO.WorkingDistance = Mat.ApproxDistanceBetweenPointsFast( LocationCenter, FGO.LocationCenter );
 
-                    if ( BestFGO == null )
+                    if ( BestFGO == null || FGO.WorkingDistance < BestFGO.WorkingDistance )
                         BestFGO = FGO;
                 }
             }
