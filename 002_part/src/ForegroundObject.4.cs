@@ -300,9 +300,9 @@ public partial class ForegroundObject {
         }
         else
         {
-            // This branch runs only when Player is null, so the Player.UnitTypes access depends on
-            // the PlayerNumber check.
-            if ( this.PlayerNumber >= 0 && this.UnitData == null && this.Player.UnitTypes.ContainsKey( this.Type ) )
+            // This branch runs only when Player is null, so Player.UnitTypes is read only after a
+            // null check.
+            if ( this.PlayerNumber >= 0 && this.UnitData == null && this.Player != null && this.Player.UnitTypes.ContainsKey( this.Type ) )
                 this.UnitData = this.Player.UnitTypes[ this.Type ];
         }
     }
