@@ -198,7 +198,7 @@ public partial class ForegroundObject {
 
                 if (LastSpeedCap > 0) {
                     // the speed cap applies if it is lower, or if gravity drills or teleport preventers stop a teleporting unit
-                    if (LastSpeedCap < AvailableMoveSpeed || (CurrentPlanet.FgGravityDrills.Count > 0 || CurrentRollup.EnemyTeleportPreventers.Count > 0) && UnitData.UsesTeleportation) {
+                    if (LastSpeedCap < AvailableMoveSpeed || ((CurrentPlanet != null && CurrentPlanet.FgGravityDrills.Count > 0) || (CurrentRollup != null && CurrentRollup.EnemyTeleportPreventers.Count > 0)) && UnitData.UsesTeleportation) {
                         EffectiveMoveSpeed = LastSpeedCap;
                     } else {
                         EffectiveMoveSpeed = AvailableMoveSpeed;
