@@ -392,11 +392,11 @@ public partial class ForegroundObject
                             plz.X += ( 80000 * Mat.Cos( rads ) ).IntValue;
                             this.SetDestination( plz, false, false );
                         }
-                        else if ( ( this.CurrentRollup != null &&
-                                    ( this.Player.GalaxySettings.NoRallyingToAlliedRallyPost == false &&
+                        else if ( ( this.CurrentRollup != null && this.Player != null &&
+                                    ( ( this.Player.GalaxySettings.NoRallyingToAlliedRallyPost == false &&
                                       this.CurrentRollup.AlliedRallyPosts.Count > 0 ) ||
                                     ( this.Player.GalaxySettings.NoRallyingToAlliedRallyPost &&
-                                      this.CurrentRollup.MyRallyPosts.Count > 0 ) ) )
+                                      this.CurrentRollup.MyRallyPosts.Count > 0 ) ) ) )
                         {
                             //find a random allied rally post to run towards
                             ZenmevelPoint here;
