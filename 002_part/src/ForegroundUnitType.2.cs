@@ -638,10 +638,10 @@ public partial class ForegroundUnitType {
             }
         }
         if (MunitionsBoostRange > 0) {
-            // A munitions boost of 100000 or more forces the area to 1. Other ranges are divided
+            // A munitions boost range of 100000 or more forces the area to 1. Other ranges are divided
             // by 100 before squaring so the fixed-point product stays small; a range of 1000 gives
             // 10*10*pi, or 314.
-            if (MunitionsBoostAmount >= 100000) {
+            if (MunitionsBoostRange >= 100000) {
                 MunitionsBoostCircularArea = 1;
             }
             else {
