@@ -88,6 +88,7 @@ public partial class Game
                     while ( isBlocked )
                     {
                         point = Mat.GetRandomPointFromCircleCenter( mainRandom, ZenmevelPoint.Create( 0, 0 ), 15000, 35000 );
+                        attempts++;
                         isBlocked = false;
                         foreach ( OtherObject other in placedObjects )
                         {
