@@ -1660,7 +1660,7 @@ public partial class Game
                                                         }
                                                         {
                                                             #region Generate Turn Order
-                                                            int seed = Configuration.RandomSeedBase;
+                                                            int seed = Configuration.RandomSeedBase + Turn + 1;
                                                             int newTurn = Turn + 1;
                                                             bool someoneDesynced = false;
                                                             foreach ( Player player in players )
