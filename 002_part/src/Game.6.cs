@@ -33,10 +33,10 @@ public partial class Game
                     if (giw.ToBeRemoved)
                         removingOther.Add(giw);
                 }
-            // Resources are run inside the listType loop, so on a full turn every resource moves
-            // twice, once after the moving list and once after the shots list.
+            // Resources are run inside the listType loop, but only on the last pass, so on a full
+            // turn every resource moves once, after the shots list.
             list = planet.FgResources;
-            if (DoFullRunOnCurrentTurn)
+            if (DoFullRunOnCurrentTurn && listType == 1)
                 for (int i = 0; i < list.Count; i++)
                 {
                     OtherObject giw = list[i];
