@@ -391,10 +391,10 @@ public partial class Game
                         }
                     }
                 }
-                else if (myControlGroup.Count > 0)
+                else if (myControlGroup.Count > 0 && !ActiveKeyBinds[52])
                 {
                     // Slot 52 turns recall into deselecting this group's units on the current
-                    // planet. That branch is reached only for an empty group.
+                    // planet. That branch is reached whether or not the group has members.
                     if (!ActiveKeyBinds[52])
                     {
                         // omittedCheck picks which members count. Normally only units not marked
@@ -1086,7 +1086,7 @@ public partial class Game
                     {
                         // A ready mobile armed unit that is not a scout or missile and can use
                         // wormholes counts as military here. The later passes use the same test
-                        // without the readiness and ownership checks.
+                        // without the readiness check.
                         if (f.PlayerNumber == this.LocalPlayerNumber
                             && f.ActionStatus == ActionStatus.Normal
                             && f.UnitData.AttackPower > 0
@@ -1115,7 +1115,8 @@ public partial class Game
                             continue;
                         }
 
-                        if (f.UnitData.AttackPower <= 0
+                        if (f.PlayerNumber != this.LocalPlayerNumber
+                            || f.UnitData.AttackPower <= 0
                             || f.UnitData.MoveSpeed <= 0
                             || f.UnitData.IsScoutForListings
                             || f.UnitData.ShipType == ShipType.Launched_Missile
@@ -1145,7 +1146,8 @@ public partial class Game
                     {
                         foreach (ForegroundObject f in list)
                         {
-                            if (f.UnitData.AttackPower <= 0
+                            if (f.PlayerNumber != this.LocalPlayerNumber
+                                || f.UnitData.AttackPower <= 0
                                 || f.UnitData.MoveSpeed <= 0
                                 || f.UnitData.IsScoutForListings
                                 || f.UnitData.ShipType == ShipType.Launched_Missile
