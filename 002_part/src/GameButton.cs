@@ -147,6 +147,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 this.ClickSound = "TabChange";
                 break;
             case GameButtonType.ConstructorQueue:
+                this.IsTagBased = true;
                 this.Image = Game.Instance.GetGameImage("ButtonEmpty");
                 this.ClickSound = "TabChange";
                 break;
@@ -910,6 +911,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 if (!IsLeftClick)
                     return;
                 this.ClearButtonRowAndAbove(1);
+                if (Game.Instance.selectedObjs.Count == 0)
+                    return;
                 if (Game.Instance.selectedObjs[0].UnitData.BuyCategories.Length == 0)
                 {
                     Game.Instance.PlaySound("Buzz", SoundType.Interface);
