@@ -1940,7 +1940,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
                 {
                     if (!ToAdd.IsBuyQueueEnabled)
                         continue;
-                    if (ToAdd.PerSecondMetalGathered.RawValue != 0 && ToAdd.PerSecondCrystalGathered.RawValue != 0)
+                    if (ToAdd.PerSecondMetalGathered.RawValue == 0 && ToAdd.PerSecondCrystalGathered.RawValue == 0)
                         continue;
                     this.resourceFlowData.Add(ResourceFlowBreakoutLineItem.Create(ToAdd.CurrentPlanet, ToAdd, ResourceFlowReason.SelfBuilding, ToAdd.PerSecondMetalGathered, ToAdd.PerSecondCrystalGathered));
                 }
