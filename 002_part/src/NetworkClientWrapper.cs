@@ -180,6 +180,8 @@ public sealed class NetworkClientWrapper
         IsDiscovering = false;
         workingMessageType = NetworkMessageType.None;
         workingMessageData = string.Empty;
+        workingExpectedMessageLength = 0;
+        workingExpectedMessageLabelText = string.Empty;
     }
 
     //Client
