@@ -74,6 +74,11 @@ public static partial class PerformanceThrottling
             // Per-cycle budgets are zeroed here and only refilled by UpdateThrottlesForNewCycle.
             for (int PerCycleActionCategoryNumber = (int)FIRST_PER_CYCLE_THROTTLE; PerCycleActionCategoryNumber < THROTTLES_PER_PLAYER; PerCycleActionCategoryNumber++)
             {
+                if (RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + PerCycleActionCategoryNumber] > 0)
+                {
+                    PlanetIDAtWhichToResumeByPlayerAndCategory[BaseIndex + PerCycleActionCategoryNumber] = -1;
+                    FGObjectNumberAtWhichToResumeByPlayerAndCategory[BaseIndex + PerCycleActionCategoryNumber] = -1;
+                }
                 RemainingThrottlingPointsByPlayerAndCategory[BaseIndex + PerCycleActionCategoryNumber] = 0;
             }
 
