@@ -633,6 +633,7 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
                     if (loopCounter > 10000)
                         break;
                 }
+                planet.DisplayOnly_MoveAlternateLayoutPositionTo(planet.DisplayOnly_EffectiveGalaxyLocationCenter);
                 workingChildren.Add(planet);
             }
 
@@ -643,7 +644,7 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
 
     private void DisplayOnly_PlacePlanetOnRandomPointAtRadius(Planet StationaryPlanet, Planet PlanetToPlace, int Radius)
     {
-        PlanetToPlace.DisplayOnly_MoveAlternateLayoutPositionTo(Mat.GetRandomPointFromCircleCenter(Configuration.PermanentRandom, StationaryPlanet.DisplayOnly_EffectiveGalaxyLocationCenter, Radius, Radius));
+        PlanetToPlace.DisplayOnly_EffectiveGalaxyLocationCenter = Mat.GetRandomPointFromCircleCenter(Configuration.PermanentRandom, StationaryPlanet.DisplayOnly_EffectiveGalaxyLocationCenter, Radius, Radius);
     }
 
     /// <summary>
@@ -1020,7 +1021,7 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
     {
         if (PlayerNumber < 0)
             return false;
-        return Units[PlayerNumber].EnemyDangerousUnits.Count > 0+FgColdStorageDangerousUnits.Count;
+        return Units[PlayerNumber].EnemyDangerousUnits.Count + FgColdStorageDangerousUnits.Count > 0;
     }
 
     /// <summary>
