@@ -252,7 +252,7 @@ public class PlayerGameResult
 			// A positive HandicapDiff means humans more handicapped. It divides by the difference,
 			// so 100 leaves the score unchanged and 200 halves it. A negative one multiplies by
 			// |diff|/100.
-			if (HandicapDiff > 0)
+			if (HandicapDiff.IntValue > 0)
 			{
 				score = score * 100 / HandicapDiff.IntValue;
 			}
