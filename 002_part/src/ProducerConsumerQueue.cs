@@ -124,17 +124,23 @@ public class ProducerConsumerQueue
 
     if (LockedTasksList != null)
     {
+      try
+      {
       for (int i = 0; i < LockedTasksList.Count; i++)
       {
         GeneralParameterlessQueueItem CurrentTask = LockedTasksList[i];
         // The writer lock is held while tasks run, so a task that enqueues into this same list
         // runs on the same thread, reacquires the lock, and gets added and then run in this loop;
-        // an exception here skips Clear and the release.
+        // an exception here still reaches Clear and the release.
         CurrentTask.Execute();
       }
+      }
+      finally
+      {
       // Clear comes after the run, so every task runs exactly once per successful pass.
       LockedTasksList.Clear();
       ReleaseTasksGeneral(true);
+      }
     }
   }
 
@@ -152,13 +158,19 @@ public class ProducerConsumerQueue
 
     if (LockedTasksList != null)
     {
+      try
+      {
       for (int i = 0; i < LockedTasksList.Count; i++)
       {
         RequestAICommandsQueueItem CurrentTask = LockedTasksList[i];
         CurrentTask.Execute();
       }
+      }
+      finally
+      {
       LockedTasksList.Clear();
       ReleaseTasksCommands(true);
+      }
     }
   }
 }
