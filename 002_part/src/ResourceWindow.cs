@@ -609,7 +609,7 @@ public class ResourceWindow : AbstractZenmevelWindow {
 
     private void DisplayAIProgressTooltip() {
         System.Text.StringBuilder theText = new System.Text.StringBuilder();
-        Player p = Game.Instance.players[Game.Instance.LocalPlayerNumber];
+        Player p = Game.Instance.players[8];
         theText.AppendLine(Language.Header_AIProgressExp);
         theText.AppendLine();
         // Each localized label is followed by its value, running from total progress through the
