@@ -637,20 +637,22 @@ public class SettingsMenu : AbstractZenmevelWindow
             Game.Instance.PlaySound("TabChange", SoundType.Interface);
 
             GameSettings config = Game.Instance.GameSettings;
-            int widthIn = Convert.ToInt32(this.gameWindowWidthTextbox.GetText());
-            int heightIn = Convert.ToInt32(this.gameWindowHeightTextbox.GetText());
+            string widthText = this.gameWindowWidthTextbox.GetText();
+            string heightText = this.gameWindowHeightTextbox.GetText();
+            int widthIn = string.IsNullOrEmpty(widthText) ? config.WindowWidth : Convert.ToInt32(widthText);
+            int heightIn = string.IsNullOrEmpty(heightText) ? config.WindowHeight : Convert.ToInt32(heightText);
 
             #region Validation
             // Width must fall in 800..6000 inclusive and height in 600..6000, e.g. 1024x768 passes
             // and 799x600 is refused.
-            if (widthIn > 6000 || widthIn < 800)
+            if (!string.IsNullOrEmpty(widthText) && (widthIn > 6000 || widthIn < 800))
             {
                 Game.Instance.ShowPopup(Language.Current.GetValue("InvalidSettings"), Language.Current.GetValue("InvalidWindowWidth"));
                 // Returning here leaves the window open and config unchanged, though any previewed
                 // volume stays in effect until Cancel or a later Save.
                 return;
             }
-            if (heightIn > 6000 || heightIn < 600)
+            if (!string.IsNullOrEmpty(heightText) && (heightIn > 6000 || heightIn < 600))
             {
                 Game.Instance.ShowPopup(Language.Current.GetValue("InvalidSettings"), Language.Current.GetValue("InvalidWindowHeight"));
                 return;
@@ -701,9 +703,9 @@ public class SettingsMenu : AbstractZenmevelWindow
 
             #region Interface
             config.SizeWindow = this.useGameWindowSizeToggle.GetIsOn();
-            // Parsed again from the same text that passed validation above.
-            config.WindowWidth = Convert.ToInt32(this.gameWindowWidthTextbox.GetText());
-            config.WindowHeight = Convert.ToInt32(this.gameWindowHeightTextbox.GetText());
+            // Uses the same values that passed validation above.
+            config.WindowWidth = widthIn;
+            config.WindowHeight = heightIn;
 
             config.ShowShipRechargeBars = this.showShipRechargeBarsToggle.GetIsOn();
             config.HideShipBarsInFarZoom = this.hideShipBarsInFarZoomToggle.GetIsOn();
