@@ -319,7 +319,7 @@ public class UnitCommand
         if (this.TargetObject.Health < this.TargetObject.UnitData.MaxHealth ||
             this.TargetObject.EngineDamage > 0 ||
             this.TargetObject.IsSelfBuilding ||
-            this.TargetObject.UnitData.EngineeringRange == 0 ||
+            this.TargetObject.UnitData.EngineeringRange > 0 ||
             (this.TargetObject.UnitData.BuyCategories.Length > 0 &&
              this.TargetObject.UnitData.HasBuildQueue))
         {
