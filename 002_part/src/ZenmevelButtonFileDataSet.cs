@@ -332,6 +332,7 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl
             byItem.x += dif.x;
             byItem.y += dif.y;
             byItem.y -= scrollPosition.y;
+            byItem.x -= scrollPosition.x;
 
             //Set mouseover text if the mouse is over this button
             if (this.itemMouseoverDelegate != null && byItem.Contains(MousePositionFromTopLeft))
