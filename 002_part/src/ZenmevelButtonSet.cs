@@ -282,7 +282,10 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
             byItem.y += dif.y;
 
             if (!this.NeverShowScrollbar)
-                byItem.y -= scrollPosition.y;
+            {
+                byItem.x += childBounds.x;
+                byItem.y += childBounds.y - scrollPosition.y;
+            }
 
             //Set mouseover text if the mouse is over this button
             if (this.itemMouseoverDelegate != null && byItem.Contains(MousePositionFromTopLeft))
