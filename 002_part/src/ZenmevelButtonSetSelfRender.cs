@@ -117,7 +117,7 @@ public class ZenmevelButtonSetSelfRender : AbstractZenmevelControl
 
             // heightPerItem must be set before rendering; the default of -1 gives a negative
             // height here and for each button.
-            scrollViewRect.height = heightPerItem * items.Count;
+            scrollViewRect.height = heightPerItem * ((items.Count + this.itemsPerRow - 1) / this.itemsPerRow);
 
             //If we are too small to contain the button...
             if (scrollViewRect.height < effBound.height)
