@@ -272,10 +272,13 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl
             currY += buttonRect.height;
             // Converts the row to the same space as MousePositionFromTopLeft: window origin plus
             // control offset.
-            buttonRect.x += windowRect.x + childBounds.x;
-            buttonRect.y += windowRect.y + childBounds.y;
+            buttonRect.x += windowRect.x;
+            buttonRect.y += windowRect.y;
             if (!NeverShowScrollbar)
             {
+                // Inside a scroll view rows start at 0,0, so the control offset is added here.
+                buttonRect.x += childBounds.x;
+                buttonRect.y += childBounds.y;
                 // Inside a scroll view the visible row sits higher by the scrolled amount.
                 buttonRect.y -= scrollPosition.y;
             }
