@@ -111,25 +111,26 @@ public class ZenmevelDoubleBufferedLabel : AbstractZenmevelControl
             }
         }
         else {
+            Rect textureRect = this.innerRect;
             if (this.CenterHorizontally)
             {
-                // Centering uses innerRect's size before it is replaced with the texture size
+                // Centering uses innerRect's size; only the drawn rect takes the texture size
                 // below.
-                this.innerRect.x = (this.innerRect.width - this.texture.width) / 2;
+                textureRect.x = (this.innerRect.width - this.texture.width) / 2;
             }
             if (CenterVertically)
             {
-                this.innerRect.y = (innerRect.height - texture.height) / 2;
+                textureRect.y = (innerRect.height - texture.height) / 2;
             }
 
-            this.innerRect.x += this.TextureOffsetX;
-            this.innerRect.y += this.TextureOffsetY;
+            textureRect.x += this.TextureOffsetX;
+            textureRect.y += this.TextureOffsetY;
 
-            // innerRect ends up at texture size. In non-scroll mode it is rebuilt from bounds on
-            // the next draw, so later centering still uses the control size.
-            this.innerRect.height = this.texture.height;
-            this.innerRect.width = this.texture.width;
-            GUI.DrawTexture(this.innerRect, this.texture);
+            // The drawn rect is at texture size. innerRect keeps its size, so later centering
+            // and the scroll content size still use it.
+            textureRect.height = this.texture.height;
+            textureRect.width = this.texture.width;
+            GUI.DrawTexture(textureRect, this.texture);
         }
         if(this.UseScrolling)
         {
