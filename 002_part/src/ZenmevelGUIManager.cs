@@ -820,8 +820,8 @@ public class ZenmevelGUIManager
                 Game.Instance.renderer = new UnityRenderer(); //set this if we're in the mainmenu screen or editor
 
 
-            // The tooltip takes a top-tier ID on first use; ReinitializeForNewGame resets the ID
-            // to -1 but not the function, so the tooltip keeps -1 afterwards.
+            // The tooltip takes a top-tier ID on first use; ReinitializeForNewGame resets both the
+            // ID and the function, so a fresh ID is taken afterwards.
             if ( tooltipWindowFunction == null )
             {
                 TooltipWindowID = GetNextWindowIDForTier( WindowOrderTier.Top );
@@ -1073,6 +1073,7 @@ public class ZenmevelGUIManager
             }
         }
         TooltipWindowID = -1;
+        tooltipWindowFunction = null;
         CloseExpandedDropdown();
         MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen = false;
     }
