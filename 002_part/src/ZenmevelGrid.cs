@@ -209,7 +209,7 @@ public class ZenmevelGrid : AbstractZenmevelControl {
 
         ZenmevelGridRow firstRow;
         float CurHeight = GRID_BORDER_WIDTH;
-        if ( this.FreezeFirstRow ) {
+        if ( this.FreezeFirstRow && this.Rows.Count > 0 ) {
             firstRow = this.Rows[0];
             CurHeight += firstRow.EffectiveHeight + 1;
         }
@@ -229,7 +229,7 @@ public class ZenmevelGrid : AbstractZenmevelControl {
 		}
 		
         //the top row rendered last, and scrolled after the rest of the rows, too, so that it can remain on top and not move along with the rest of the rows
-        if ( FreezeFirstRow ) {
+        if ( FreezeFirstRow && Rows.Count > 0 ) {
             firstRow = Rows[0];
             area2 = new Rect();
             area2.x = 0;
@@ -581,9 +581,10 @@ public class ZenmevelGridCell {
 
                     this.effectiveHeight += lastRowHeight + 1;
                     curWidth = 0;
-                    lastRowHeight = 0;
+                    lastRowHeight = imgg.Height;
                     r.x = curWidth;
                     r.y = this.effectiveHeight;
+                    curWidth += imgg.Width + 1;
                 } else {
                     r.x = curWidth;
                     r.y = this.effectiveHeight;
