@@ -188,12 +188,12 @@ public class ZenmevelLabel : AbstractZenmevelControl {
         } else {
             // If it's a texture label, we do that in here.
             if ( this.CenterHorizontally )
-                this.innerRect.x = (this.innerRect.width - texture.width) / 2f;
+                this.innerRect.x += (this.innerRect.width - texture.width) / 2f;
 
 
 
             if ( this.CenterVertically )
-                this.innerRect.y = (this.innerRect.height - texture.height) / 2f;
+                this.innerRect.y += (this.innerRect.height - texture.height) / 2f;
 
 
 
