@@ -153,8 +153,8 @@ public class ZenmevelMutiSelectToggleSet<ItemType> : AbstractZenmevelControl
 
             // The row is moved into screen space only after advancing yCoord, so the mouse test
             // uses absolute coordinates while layout stays relative.
-            bounds.x += absControlBounds.x;
-            bounds.y += absControlBounds.y;
+            bounds.x += absControlBounds.x - controlBounds.x;
+            bounds.y += absControlBounds.y - controlBounds.y;
             if ( this.itemMouseoverDelegate != null && bounds.Contains( MousePositionFromTopLeft ) )
                 this.itemMouseoverDelegate( item );
         }
