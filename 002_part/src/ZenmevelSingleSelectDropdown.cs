@@ -79,7 +79,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
                         {
                             //assume that all of them are about the same size
                             float totalWidth = asGameImages[0].Texture.width * asGameImages.Length;
-                            float totalHeight = asGameImages[0].Texture.height * asGameImages.Length;
+                            float totalHeight = asGameImages[0].Texture.height;
                             if ( longestWidth < totalWidth )
                             longestWidth = totalWidth;
                             if ( longestHeight < totalHeight )
