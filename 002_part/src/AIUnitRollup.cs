@@ -230,15 +230,6 @@ public class AIUnitRollup: IAIData
 
                 break;
 
-            // The player's own radar jammers go into its EnemyRadarJammers list here; only
-            // RadarJammer is matched, while the enemy loop also takes RadarJammerII.
-            case ForegroundObjectType.RadarJammer:
-
-                if (!this.EnemyRadarJammers.Contains(unit))
-                    this.EnemyRadarJammers.Add(unit);
-
-                break;
-
         }
 
         if (unit.UnitData.IsTurret && !MyTurrets.Contains(unit))
@@ -409,13 +400,6 @@ public class AIUnitRollup: IAIData
 
                     if (!ally.RemainsRebuilders.Contains(unit))
                         ally.RemainsRebuilders.Add(unit);
-
-                    break;
-
-                case ForegroundObjectType.RadarJammer:
-
-                    if (!ally.EnemyRadarJammers.Contains(unit))
-                        ally.EnemyRadarJammers.Add(unit);
 
                     break;
 
