@@ -354,8 +354,8 @@ namespace AIWar
                 //Strong force field shields can block this and I can't myself create them, which means that weak force fields shouldn't protect me.
                 unitList = rollup.ForceFields;
                 foreach ( AIUnit unit in unitList ) {
-                    //weak force fields can only be visited here if we're also in a strong force field; otherwise we can return IsProtectedByStrongForceField true erroneously
-                    if ( unit.IsForceFieldOn || unit.UnitType.IsWeakForceField ) {
+                    //weak force fields are never visited here; otherwise we can return IsProtectedByStrongForceField true erroneously
+                    if ( unit.IsForceFieldOn && !unit.UnitType.IsWeakForceField ) {
                         if ( !unit.IsSelfBuilding && unit.IsBuyQueueEnabled && Mat.ApproxDistanceBetweenPointsFast( unit.LocationCenter, this.LocationCenter, unit.CurrentForceFieldRadius ) <= unit.CurrentForceFieldRadius ) {
                             this.ProtectedByStrongForceField = unit;
                             break;
