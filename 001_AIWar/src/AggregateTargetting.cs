@@ -183,10 +183,10 @@ namespace AIWar
                 if ( TargettingLeader.UnitData.AggregateTargettingRollsCopiedLists )
                 {
                     TargettingLeader.AggregateTargettingRollAmount_All++;
-                    if ( TargettingLeader.AggregateTargettingRollAmount_All >= TargettingLeader.BestObjectsToKillAll.Count )
+                    if ( TargettingLeader.BestObjectsToKillAll == null || TargettingLeader.AggregateTargettingRollAmount_All >= TargettingLeader.BestObjectsToKillAll.Count )
                         TargettingLeader.AggregateTargettingRollAmount_All = 0;
                     TargettingLeader.AggregateTargettingRollAmount_InRange++;
-                    if ( TargettingLeader.AggregateTargettingRollAmount_InRange >= TargettingLeader.BestObjectsToKillInRange.Count )
+                    if ( TargettingLeader.BestObjectsToKillInRange == null || TargettingLeader.AggregateTargettingRollAmount_InRange >= TargettingLeader.BestObjectsToKillInRange.Count )
                         TargettingLeader.AggregateTargettingRollAmount_InRange = 0;
                 }
 
