@@ -217,9 +217,11 @@ public static class SpecialAISubroutineLogic
                     }
                 }
                 // If nothing matches the spawner's own level exactly, no hive is served, even one
-                // that would have used a lower-level list.
+                // that would have used a lower-level list. The points are reset first, as on a
+                // non-host.
                 if(CheckForSpawn_PossibleSpawnTypes.Count <= 0)
                 {
+                    Spawner.InternalBuildPoints = 0;
                     return;
                 }
 
@@ -285,8 +287,7 @@ public static class SpecialAISubroutineLogic
             }
 
             // This is reached after spawning or after every hive was skipped, and it starts a new
-            // charge cycle. The early return for an empty candidate list skips it and keeps the
-            // points full.
+            // charge cycle.
             Spawner.InternalBuildPoints = 0;
         }
     }
