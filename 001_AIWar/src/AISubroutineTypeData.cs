@@ -333,13 +333,12 @@ namespace AIWar
                 return FirstChoice;
 
             // Roll runs from 0 to TotalPreferability-1, and the first index whose running
-            // subtraction reaches zero or below is returned. A leading zero-weight entry catches a
-            // roll of 0 (0 - 0 = 0).
+            // subtraction goes below zero is returned, so a zero-weight entry is never picked.
             int Roll = Configuration.PermanentRandom.Next(0, TotalPreferability);
             for (int i = 0; i < UnitTypesToChooseFrom.Count; i++)
             {
                 Roll -= PickUnitTypeForDrone_ChanceByListIndex[i];
-                if (Roll <= 0)
+                if (Roll < 0)
                     return UnitTypesToChooseFrom[i];
             }
 
