@@ -790,11 +790,11 @@ namespace AIWar
 					CanBeTractoredByTugs = false;
 			}
 
-			// A boost amount of 100000 or more forces an area of 1. Otherwise the area is pi times
+			// A boost range of 100000 or more forces an area of 1. Otherwise the area is pi times
 			// (range / 100) squared; for example, a range of 1000 gives about 314.
 			if (MunitionsBoostRange > 0)
 			{
-				if (MunitionsBoostAmount >= 100000)
+				if (MunitionsBoostRange >= 100000)
 					MunitionsBoostCircularArea = 1;
 				else
 				{
