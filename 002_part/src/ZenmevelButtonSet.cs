@@ -139,9 +139,7 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
             //Put us at max left, max top
             scrollViewRect.width = childBounds.width - 20;
 
-            // Assumes a single column: with several items per row this content height is taller
-            // than needed.
-            scrollViewRect.height = heightPerItem * items.Count;
+            scrollViewRect.height = heightPerItem * ((items.Count + this.itemsPerRow - 1) / this.itemsPerRow);
 
             //If we are too small to contain the button...
             if (scrollViewRect.height < effBound.height)
