@@ -329,8 +329,8 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl
             }
 
             //reinitialize byItem for MouseOverDelegate
-            byItem.x += dif.x;
-            byItem.y += dif.y;
+            byItem.x += dif.x + childBounds.x;
+            byItem.y += dif.y + childBounds.y;
             byItem.y -= scrollPosition.y;
             byItem.x -= scrollPosition.x;
 
