@@ -198,7 +198,10 @@ public class ZenmevelButtonSetSelfRender : AbstractZenmevelControl
             }
 
             if (!this.NeverShowScrollbar)
-                byItem.y -= scrollPosition.y;
+            {
+                byItem.x += childBounds.x;
+                byItem.y += childBounds.y - scrollPosition.y;
+            }
 
             //Set mouseover text if the mouse is over this button
             if (this.itemMouseoverDelegate != null && byItem.Contains(correctedMousePosition))
