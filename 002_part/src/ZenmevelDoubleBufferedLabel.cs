@@ -116,11 +116,11 @@ public class ZenmevelDoubleBufferedLabel : AbstractZenmevelControl
             {
                 // Centering uses innerRect's size; only the drawn rect takes the texture size
                 // below.
-                textureRect.x = (this.innerRect.width - this.texture.width) / 2;
+                textureRect.x += (this.innerRect.width - this.texture.width) / 2;
             }
             if (CenterVertically)
             {
-                textureRect.y = (innerRect.height - texture.height) / 2;
+                textureRect.y += (innerRect.height - texture.height) / 2;
             }
 
             textureRect.x += this.TextureOffsetX;
