@@ -174,8 +174,7 @@ public class ZenmevelLabel : AbstractZenmevelControl {
 
         else
         {
-            // Without scrolling, the draw area is reset from the bounds every frame. Because of
-            // this, the texture offsets and size changes below never pile up across frames.
+            // Without scrolling, the draw area is reset from the bounds every frame.
             this.innerRect = bounds;
         }
         #endregion
@@ -187,24 +186,26 @@ public class ZenmevelLabel : AbstractZenmevelControl {
                 ZenmevelGUIManager.Instance.DrawTextViaRenderer( innerRect, text, this.fType, this.CenterHorizontally, this.CenterVertically, InnerColor );
         } else {
             // If it's a texture label, we do that in here.
+            Rect textureRect = this.innerRect;
             if ( this.CenterHorizontally )
-                this.innerRect.x += (this.innerRect.width - texture.width) / 2f;
+                textureRect.x += (this.innerRect.width - texture.width) / 2f;
 
 
 
             if ( this.CenterVertically )
-                this.innerRect.y += (this.innerRect.height - texture.height) / 2f;
+                textureRect.y += (this.innerRect.height - texture.height) / 2f;
 
 
 
             // The offsets are added after any centering, so they move the image away from its
             // centered spot.
-            this.innerRect.x += this.TextureOffsetX;
-            this.innerRect.y += this.TextureOffsetY;
-            // The image is drawn at its own pixel size. The label bounds do not scale it.
-            this.innerRect.height = texture.height;
-            this.innerRect.width = texture.width;
-            GUI.DrawTexture( innerRect, texture );
+            textureRect.x += this.TextureOffsetX;
+            textureRect.y += this.TextureOffsetY;
+            // The image is drawn at its own pixel size. The label bounds do not scale it, and
+            // innerRect keeps its size for the scroll content.
+            textureRect.height = texture.height;
+            textureRect.width = texture.width;
+            GUI.DrawTexture( textureRect, texture );
         }
 
         if ( this.UseScrolling ) {
