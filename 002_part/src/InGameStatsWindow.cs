@@ -1950,7 +1950,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
                         continue;
                     if (!ToAdd.IsBuyQueueEnabled)
                         continue;
-                    if (ToAdd.PerSecondMetalGathered.IntValue != 0 && ToAdd.PerSecondCrystalGathered.IntValue != 0)
+                    if (ToAdd.PerSecondMetalGathered.IntValue == 0 && ToAdd.PerSecondCrystalGathered.IntValue == 0)
                         continue;
                     this.resourceFlowData.Add(ResourceFlowBreakoutLineItem.Create(ToAdd.CurrentPlanet, ToAdd, ResourceFlowReason.BuyQueue, ToAdd.PerSecondMetalGathered, ToAdd.PerSecondCrystalGathered));
                 }
