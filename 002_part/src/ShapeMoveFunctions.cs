@@ -218,7 +218,7 @@ public static class ShapeMoveFunctions {
         FInt ringsPerBorder = (FInt)ParameterSet.RingsPerDivision;
         FInt arcInDegrees = ((FInt)ParameterSet.ArcAngleInDegrees*(Mat.PI / ((FInt)180)));
         FInt segmentBorder = (FInt)ParameterSet.LengthBetweenSegments;
-        FInt offset = (FInt)ParameterSet.RotationInDegrees;
+        FInt offset = (FInt)ParameterSet.RotationInDegrees*(Mat.PI / ((FInt)180));
         FInt ringCounter, segmentCounter;
         FInt sinQuarterPi = Mat.Sin(Mat.QuarterPIF);
 
@@ -250,7 +250,7 @@ public static class ShapeMoveFunctions {
         double ringsPerBorder = (float)ParameterSet.RingsPerDivision;
         double arcInDegrees = ((float)ParameterSet.ArcAngleInDegrees * (System.Math.PI / 180));
         double segmentBorder = (float)ParameterSet.LengthBetweenSegments;
-        double offset = (float)ParameterSet.RotationInDegrees;
+        double offset = (float)ParameterSet.RotationInDegrees * (System.Math.PI / 180);
         double ringCounter;
         int segments, segmentCounter;
         double numRings = (float)ParameterSet.RingCount;
