@@ -135,6 +135,29 @@ public class ForegroundObjectTests
         Assert.Same( leader, other.AggregateTargettingDataSource );
     }
 
+    // A leader whose own target search has not run yet (it was throttled) has no lists; a unit of
+    // a type that rolls copied lists still joins it, starting its copy at the front.
+    [Fact]
+    public void AUnitJoinsALeaderThatHasNoTargetListsYet()
+    {
+        TestWorld.Reset();
+        AggregateTargetting.PerformCleanupForClearEntireGame();
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject leader = TestWorld.AddUnit( 1, 0, ForegroundObjectType.Fighter, data => { data.AggregateTargettingInclusionRadius = 1250; data.AggregateTargettingRollsCopiedLists = true; } );
+        ForegroundObject other = TestWorld.AddUnit( 2, 0, ForegroundObjectType.Fighter, data => { data.AggregateTargettingInclusionRadius = 1250; data.AggregateTargettingRollsCopiedLists = true; } );
+        foreach ( ForegroundObject unit in new ForegroundObject[] { leader, other } )
+        {
+            unit.SetCurrentPlanet( planet, true, true );
+            unit.IsBuyQueueEnabled = true;
+            unit.IsFreeRoaming = true;
+            unit.EffectiveMoveSpeed = 40;
+        }
+        AggregateTargetting.SetAggregateTargeting( leader, true );
+        Assert.True( AggregateTargetting.SetAggregateTargeting( other, true ) );
+        Assert.Same( leader, other.AggregateTargettingDataSource );
+        Assert.Equal( 0, leader.AggregateTargettingRollAmount_All );
+    }
+
     // A player's ship on an AI planet ranges a guardian by the guardian's own place: one that left
     // its guard post to come within range is a target, though its post is out of range.
     [Fact]
