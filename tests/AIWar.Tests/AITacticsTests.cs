@@ -42,4 +42,34 @@ public class AITacticsTests
         Assert.False( AITactics.Attack( new List<AIUnit> { busy, unarmed }, 77, 40, false, 1, true, true ) );
         Assert.Empty( sent );
     }
+
+    // Only a strong force field shields a unit from the AI's targeting: a weak one over it, on or
+    // off, leaves it unprotected.
+    [Fact]
+    public void AWeakForceFieldDoesNotProtectAUnit()
+    {
+        AIPlanet planet = new AIPlanet( 0 );
+        AIUnit field = Unit( 1, 0 );
+        field.UnitData.CreatesForceField = true;
+        field.UnitData.IsWeakForceField = true;
+        field.IsBuyQueueEnabled = true;
+        field.CurrentForceFieldRadius = 1000;
+        planet.Units[8].ForceFields.Add( field );
+        planet.Units[8].EnemyUnits.Add( Unit( 3, 100 ) );
+        AIUnit ship = Unit( 2, 100 );
+        ship.PlayerNumber = 8;
+        ship.CurrentPlanet = planet;
+
+        field.IsForceFieldOn = true;
+        ship.RecalculateIsProtectedBy( false );
+        Assert.Null( ship.ProtectedByStrongForceField );
+        field.IsForceFieldOn = false;
+        ship.RecalculateIsProtectedBy( false );
+        Assert.Null( ship.ProtectedByStrongForceField );
+
+        field.UnitData.IsWeakForceField = false;
+        field.IsForceFieldOn = true;
+        ship.RecalculateIsProtectedBy( false );
+        Assert.Same( field, ship.ProtectedByStrongForceField );
+    }
 }
