@@ -192,4 +192,30 @@ public class ForegroundObjectTests
         typeof( ForegroundObject ).GetMethod( "UpdateTargetList", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( ship, null );
         Assert.Contains( guardian, ship.BestObjectsToKillWorking );
     }
+
+    // An explosion that hits a set number of units (NumberSecondaryShots) hits the unit that set
+    // it off first, also when no other unit is in its range.
+    [Fact]
+    public void AnExplosionHitsTheUnitThatSetItOffWhenItIsAlone()
+    {
+        TestWorld.Reset();
+        Game.Instance.players[0].Type = PlayerType.Player;
+        Game.Instance.players[0].Team = 2;
+        Game.Instance.players[1].Type = PlayerType.AI;
+        Game.Instance.players[1].Team = 1;
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject ship = TestWorld.AddUnit( 1, 0, ForegroundObjectType.Fighter );
+        ForegroundObject mine = TestWorld.AddUnit( 2, 1, ForegroundObjectType.Fighter, data =>
+        {
+            data.AttackPower = 30;
+            data.ExplosionsEqualsDeath = true;
+            data.ExplosionRange = 1000;
+            data.NumberSecondaryShots = 1;
+        } );
+        ship.SetCurrentPlanet( planet, true, true );
+        mine.SetCurrentPlanet( planet, true, true );
+        mine.ObjectThatTriggeredAreaDamage = ship;
+        mine.RemovalEventCleanup( true );
+        Assert.Equal( 70, ship.Health );
+    }
 }
