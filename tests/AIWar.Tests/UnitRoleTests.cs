@@ -202,4 +202,24 @@ public class UnitRoleTests
         shield.SetGuardingObject( harvester, false );
         Assert.Same( shield, harvester.ProtectingExoShield );
     }
+
+    // An assist order stays on a unit that can engineer, though at full health; on one that needs
+    // nothing and can neither engineer nor build it is a plain move there and ends at once.
+    [Fact]
+    public void AnAssistOrderStaysOnAnEngineerAndIsAMoveOnAUnitThatNeedsNothing()
+    {
+        TestWorld.Reset();
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject engineer = Unit( 1, 0, planet, 0, data => data.EngineeringRange = 1000 );
+        ForegroundObject fighter = Unit( 2, 0, planet, 0, data => data.BuyCategories = new BuyCategory[0] );
+        foreach ( ForegroundObject target in new[] { engineer, fighter } )
+        {
+            ForegroundObject unit = Unit( target.FGObjectNumber + 10, 0, planet, 500, null );
+            UnitCommand command = UnitCommand.Create( UnitCommandType.Assist );
+            command.Fill( new object[] { target.FGObjectNumber, 0, -1 } );
+            command.Parse( null, unit );
+            command.Execute( unit );
+            Assert.Equal( target == fighter, command.ToBeRemoved );
+        }
+    }
 }
