@@ -10,6 +10,22 @@ public class GameCommandTests
         return command;
     }
 
+    // The AI thread hands its work to the main thread through this queue: a task that fails must
+    // not leave the queue locked and full, or every later task from that thread is dropped.
+    [Fact]
+    public void AFailedQueuedTaskLetsLaterTasksFromAnotherThreadThrough()
+    {
+        ProducerConsumerQueue queue = new ProducerConsumerQueue();
+        queue.EnqueueGeneralTask( GeneralParameterlessQueueItem.Create( delegate { throw new InvalidOperationException(); } ) );
+        Assert.Throws<InvalidOperationException>( () => queue.DoGeneralTasks() );
+        bool ran = false;
+        System.Threading.Thread aiThread = new System.Threading.Thread( () => queue.EnqueueGeneralTask( GeneralParameterlessQueueItem.Create( delegate { ran = true; } ) ) );
+        aiThread.Start();
+        aiThread.Join();
+        queue.DoGeneralTasks();
+        Assert.True( ran );
+    }
+
     // A command travels as one line inside '|'-separated messages: the text it carries must come
     // back unchanged, and nothing in the line may break the message apart.
     [Fact]
