@@ -32,6 +32,28 @@ public class NetworkTests
     }
 
     /// <summary>
+    /// A client whose connection was lost while a sync came in pieces connects again: the host's
+    /// messages then reach it whole, not as more pieces of the lost sync, and it joins.
+    /// </summary>
+    [Fact]
+    public void AClientCutOffDuringASyncReadsTheHostsMessagesAfterItConnectsAgain()
+    {
+        SetUpLobby( 1 );
+        try
+        {
+            NetworkClientWrapper.Instance.workingExpectedMessageLength = 100000;
+            NetworkClientWrapper.Instance.ShutDown( false );
+            Connect();
+            // The host's questions come through, and the client gets the open seat.
+            PollUntil( () => Game.Instance.players[1].Type == PlayerType.Player );
+        }
+        finally
+        {
+            ShutDown();
+        }
+    }
+
+    /// <summary>
     /// A fresh program opens its lobby as the host, and a client connects to it: the client gets
     /// the first seat the lobby shows open, and the next one stays open.
     /// </summary>
