@@ -96,4 +96,31 @@ public class PlanetTests
         ShipType unlocked = Assert.Single( human.UnlockedBonusShipTypes.Keys );
         Assert.False( DatabaseContent.IsShipTypeDisabled( unlocked, true, false ) );
     }
+
+    // Pulling in a chain places a planet that lies on its parent at the first free spot near it
+    // and sends that spot once.
+    [Fact]
+    public void PullingInAChainPlacesTheLinkedPlanetNearItsParentWithOneCommand()
+    {
+        TestWorld.Reset();
+        Planet parent = TestWorld.AddPlanet();
+        Planet child = TestWorld.AddPlanet();
+        parent.AddLinkedPlanet( child );
+        parent.DisplayOnly_EffectiveGalaxyLocationCenter = ZenmevelPoint.Create( 500, 400 );
+        child.DisplayOnly_EffectiveGalaxyLocationCenter = ZenmevelPoint.Create( 500, 400 );
+        Game.Instance.ClientRequestedCommands.Clear();
+        Game.Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer = Game.Instance.LocalPlayerNumber;
+        try
+        {
+            parent.DisplayOnly_AlternateLayoutOperation_PullInChains();
+        }
+        finally
+        {
+            Game.Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer = -1;
+        }
+        ZenmevelPoint placed = child.DisplayOnly_AlternateGalaxyLayoutLocationCenters[Game.Instance.LocalPlayerNumber];
+        Assert.InRange( Mat.DistanceBetweenPoints( parent.DisplayOnly_EffectiveGalaxyLocationCenter, placed ), 20, 60 );
+        Assert.Single( Game.Instance.ClientRequestedCommands );
+        Game.Instance.ClientRequestedCommands.Clear();
+    }
 }
