@@ -159,4 +159,46 @@ public class GameCommandTests
         Assert.Equal( -1, planet.PlanetPriorities[2] );
         Assert.Equal( -1, planet.PlanetPriorities[8] );
     }
+
+    // The host gives each turn its own seed, so the random draws of a turn do not repeat in the next.
+    [Fact]
+    public void TheHostGivesEachTurnItsOwnSeed()
+    {
+        TestWorld.Reset();
+        TestWorld.AddPlanet();
+        Game game = Game.Instance;
+        if ( Language.Current == null )
+            Language.Initialize( "en" );
+        game.Options = new CurrentOptions();
+        game.Options.Performance = new PerformanceModeData( PerformanceMode.High );
+        if ( game.GameSettings == null )
+            game.GameSettings = new GameSettings();
+        game.GameSettings.UseTBSFriendlyPause = true;
+        RunStatus status = game.RunStatus;
+        game.RunStatus = RunStatus.Paused;
+        game.IsGameHost = true;
+        Player local = game.players[game.LocalPlayerNumber];
+        local.Type = PlayerType.Player;
+        local.IsLastStartedTurnSet = true;
+        System.Reflection.MethodInfo runCycle = typeof( Game ).GetMethod( "RunOneCycleOfSimulation",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic );
+        int[] seeds = new int[2];
+        try
+        {
+            for ( int turn = 1; turn <= 2; turn++ )
+            {
+                game.Turn = game.ProcessingTurn = local.LastStartedTurn = turn;
+                game.NextTurns.Clear();
+                runCycle.Invoke( game, null );
+                seeds[turn - 1] = Assert.Single( game.NextTurns ).NextRandom;
+            }
+        }
+        finally
+        {
+            game.IsGameHost = false;
+            game.RunStatus = status;
+            game.NextTurns.Clear();
+        }
+        Assert.NotEqual( seeds[0], seeds[1] );
+    }
 }
