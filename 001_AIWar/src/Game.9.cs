@@ -762,8 +762,8 @@ namespace AIWar
 
             if (target == null)
                 return;
-            // Targets excluded from player auto-targeting can be ordered only on planets whose
-            // controller is below 0 or at least 8.
+            // Targets excluded from player auto-targeting are refused with a buzz on planets whose
+            // controller is below 0 or at least 8 (no human controller).
             if (target.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Standard)
                 if (target.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None)
                     if (CurrentPlanet.ControllingPlayer < 0 || CurrentPlanet.ControllingPlayer >= 8)
