@@ -394,11 +394,12 @@ public partial class Game {
                                              Planet last = null;
                                              foreach ( Planet possible in path ) {
                                                 // The route stops at the first link humans cannot
-                                                // see. Only the first unit builds the path, so the
-                                                // units after it reuse the partly built string and
-                                                // are not blocked.
+                                                // see. The path is cleared and not sent, so the
+                                                // units after it rebuild it and are skipped the
+                                                // same way.
                                                 if ( last != null && !last.HumansCanSeeLinkTo( possible ) ) {
                                                    canMove = false;
+                                                   waypoints = string.Empty;
                                                    break;
                                                 }
                                                 if ( waypoints != string.Empty )
