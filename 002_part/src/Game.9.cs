@@ -611,9 +611,9 @@ public partial class Game
                         units.Add((int)unit1.Type + "," + (int)unit2.Type);
                     }
                 UnitTypesForExportCount = units.Count;
-                // The loop below puts unitTypesPerThread + 1 pairs in each file, and the last file
-                // takes the rest. Example: 100 pairs on 4 cores gives 26, 26, 26 and 22. The loop
-                // assumes at least one pair exists; an empty list makes units[0] throw.
+                // The loop below puts unitTypesPerThread pairs in each file, one more in the first
+                // files while a remainder is left, and the last file takes the rest. Example: 10
+                // pairs on 4 cores gives 3, 3, 2 and 2; a core left without pairs gets an empty file.
                 int unitTypesPerThread = UnitTypesForExportCount / UnitTypesNumberOfCores;
                 int unitTypesIndex = 0;
                 int currentUnitTypesIndex = 0;
@@ -623,14 +623,12 @@ public partial class Game
                     StringBuilder unitTypesTodo = new StringBuilder();
                     string filename = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeTodo" + (j + 1) + ".dat";
                     string filenameData = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeDataPart" + (j + 1) + ".dat";
-                    while (true)
+                    while (unitTypesIndex < units.Count)
                     {
                         unitTypesTodo.AppendLine(units[unitTypesIndex]);
                         unitTypesIndex++;
                         currentUnitTypesIndex++;
-                        if (currentUnitTypesIndex > unitTypesPerThread && j < UnitTypesNumberOfCores - 1)
-                            break;
-                        if (unitTypesIndex >= units.Count)
+                        if (currentUnitTypesIndex >= unitTypesPerThread + (j < UnitTypesForExportCount % UnitTypesNumberOfCores ? 1 : 0) && j < UnitTypesNumberOfCores - 1)
                             break;
                     }
                     currentUnitTypesIndex = 0;
@@ -643,8 +641,6 @@ public partial class Game
                     if (File.Exists(filenameData))
                         File.Delete(filenameData);
                     File.AppendAllText(filename, unitTypesTodo.ToString());
-                    if (unitTypesIndex >= units.Count)
-                        break;
                 }
                 UnitTypesCoreIndex = 1;
                 for (int renderIndex = 2; renderIndex <= UnitTypesNumberOfCores; renderIndex++)
