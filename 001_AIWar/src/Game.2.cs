@@ -146,6 +146,7 @@ namespace AIWar
                     while (needsRetry)
                     {
                         majorJunk = Mat.GetRandomPointFromCircleCenter(control_random, ZenmevelPoint.Create(0, 0), 25000, 25000+25000);
+                        tryNumber++;
 
                         needsRetry = false;
                         foreach (OtherObject other in placedJunk)

@@ -147,6 +147,7 @@ public partial class Game
                 while ( isBlocked )
                 {
                     clusterCenter = Mat.GetRandomPointFromCircleCenter( mainRandom, ZenmevelPoint.Create( 0, 0 ), 25000, 50000 );
+                    attempts++;
                     isBlocked = false;
                     foreach ( OtherObject other in placedObjects )
                     {
