@@ -216,6 +216,7 @@ namespace AIWar {
                 ClickSound = "TabChange";
                 break;
             case GameButtonType.ConstructorQueue:
+                IsTagBased = true;
                 Image = Game.Instance.GetGameImage("ButtonBuyBlank");
                 ClickSound = "TabChange";
                 break;
