@@ -260,4 +260,31 @@ public class PlayerTests
         Assert.Equal( 0, ai.AIProgressionLevelEffective );
         Assert.Equal( 1, ai.NextWaveSize.IntValue );
     }
+
+    // Two humans with handicaps 1 and 0 against an AI with none differ from it by a half: the
+    // result's adjusted score (logged at the end of a game) is then worked out as with no
+    // difference.
+    [Fact]
+    public void AHandicapDifferenceBelowOneLeavesTheAdjustedScoreUnscaled()
+    {
+        TestWorld.Reset();
+        Player[] players = Game.Instance.players;
+        players[0].Type = PlayerType.Player;
+        players[0].Handicap = 1;
+        players[0].Score = 60000;
+        players[1].Type = PlayerType.Player;
+        players[8].Type = PlayerType.AI;
+        if ( Language.Current == null )
+            Language.Initialize( "en" );
+        if ( PerformanceModeData.DefaultData == null )
+            PerformanceModeData.Initialize();
+        if ( UnitCapScaleData.DefaultData == null )
+            UnitCapScaleData.Initialize();
+        PlayerGameResult result = new PlayerGameResult( 1, new CurrentOptions(), players, 0, 600, true );
+        Assert.Equal( FInt.FromParts( 0, 500 ).RawValue, result.HandicapDiff.RawValue );
+
+        int score = result.AdjustedScore;
+        result.HandicapDiff = Mat.Zero;
+        Assert.Equal( result.AdjustedScore, score );
+    }
 }
