@@ -103,10 +103,14 @@ namespace AIWar
             // so a type change under the same owner keeps the old UnitType.
             if ( this.PlayerNumber != newOwner || this.Type == ForegroundObjectType.None )
             {
+                if ( this.CurrentPlanet != null )
+                    this.CurrentPlanet.Units[ this.PlayerNumber ].RemoveShip( this );
                 this.PlayerNumber = newOwner;
                 this.Type = unitData.Type;
                 if ( this.PlayerNumber >= 0 && AILoop.Instance.players[ this.PlayerNumber ] != null )
                     this.UnitType = AILoop.Instance.players[ this.PlayerNumber ].UnitTypes[ this.Type ];
+                if ( this.CurrentPlanet != null )
+                    this.CurrentPlanet.Units[ this.PlayerNumber ].AddShip( this );
             }
             // This runs before PlanetNumber is assigned below, so the comparison sees the old
             // planet. Moving the assignment above it would mean the timestamp never updates.
@@ -350,8 +354,8 @@ namespace AIWar
                 //Strong force field shields can block this and I can't myself create them, which means that weak force fields shouldn't protect me.
                 unitList = rollup.ForceFields;
                 foreach ( AIUnit unit in unitList ) {
-                    //weak force fields can only be visited here if we're also in a strong force field; otherwise we can return IsProtectedByStrongForceField true erroneously
-                    if ( unit.IsForceFieldOn || unit.UnitType.IsWeakForceField ) {
+                    //weak force fields are never visited here; otherwise we can return IsProtectedByStrongForceField true erroneously
+                    if ( unit.IsForceFieldOn && !unit.UnitType.IsWeakForceField ) {
                         if ( !unit.IsSelfBuilding && unit.IsBuyQueueEnabled && Mat.ApproxDistanceBetweenPointsFast( unit.LocationCenter, this.LocationCenter, unit.CurrentForceFieldRadius ) <= unit.CurrentForceFieldRadius ) {
                             this.ProtectedByStrongForceField = unit;
                             break;

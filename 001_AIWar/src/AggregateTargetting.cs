@@ -121,11 +121,11 @@ namespace AIWar
                 for ( TargettingLeaderListIndex = 0; TargettingLeaderListIndex < TargettingLeaderList.NumberOfValidElements; TargettingLeaderListIndex++ )
                 {
                     TargettingLeader = TargettingLeaderList.InternalArray[TargettingLeaderListIndex];
-                    // These tests look at fgObject, not the candidate, except for the planet
-                    // comparison, so one failing fgObject can empty the whole list.
-                    if ( fgObject.ToBeRemoved
+                    // These tests look at the candidate, so only candidates that are no longer
+                    // valid are removed from the list.
+                    if ( TargettingLeader.ToBeRemoved
                       || fgObject.CurrentPlanet != TargettingLeader.CurrentPlanet
-                      || fgObject.IsBuyQueueEnabled == false )
+                      || TargettingLeader.IsBuyQueueEnabled == false )
                     {
                         TargettingLeaderList.RemoveAt( TargettingLeaderListIndex );
                         TargettingLeaderListIndex--;
@@ -183,10 +183,10 @@ namespace AIWar
                 if ( TargettingLeader.UnitData.AggregateTargettingRollsCopiedLists )
                 {
                     TargettingLeader.AggregateTargettingRollAmount_All++;
-                    if ( TargettingLeader.AggregateTargettingRollAmount_All >= TargettingLeader.BestObjectsToKillAll.Count )
+                    if ( TargettingLeader.BestObjectsToKillAll == null || TargettingLeader.AggregateTargettingRollAmount_All >= TargettingLeader.BestObjectsToKillAll.Count )
                         TargettingLeader.AggregateTargettingRollAmount_All = 0;
                     TargettingLeader.AggregateTargettingRollAmount_InRange++;
-                    if ( TargettingLeader.AggregateTargettingRollAmount_InRange >= TargettingLeader.BestObjectsToKillInRange.Count )
+                    if ( TargettingLeader.BestObjectsToKillInRange == null || TargettingLeader.AggregateTargettingRollAmount_InRange >= TargettingLeader.BestObjectsToKillInRange.Count )
                         TargettingLeader.AggregateTargettingRollAmount_InRange = 0;
                 }
 

@@ -329,9 +329,10 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl
             }
 
             //reinitialize byItem for MouseOverDelegate
-            byItem.x += dif.x;
-            byItem.y += dif.y;
+            byItem.x += dif.x + childBounds.x;
+            byItem.y += dif.y + childBounds.y;
             byItem.y -= scrollPosition.y;
+            byItem.x -= scrollPosition.x;
 
             //Set mouseover text if the mouse is over this button
             if (this.itemMouseoverDelegate != null && byItem.Contains(MousePositionFromTopLeft))

@@ -139,9 +139,7 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
             //Put us at max left, max top
             scrollViewRect.width = childBounds.width - 20;
 
-            // Assumes a single column: with several items per row this content height is taller
-            // than needed.
-            scrollViewRect.height = heightPerItem * items.Count;
+            scrollViewRect.height = heightPerItem * ((items.Count + this.itemsPerRow - 1) / this.itemsPerRow);
 
             //If we are too small to contain the button...
             if (scrollViewRect.height < effBound.height)
@@ -282,7 +280,10 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
             byItem.y += dif.y;
 
             if (!this.NeverShowScrollbar)
-                byItem.y -= scrollPosition.y;
+            {
+                byItem.x += childBounds.x;
+                byItem.y += childBounds.y - scrollPosition.y;
+            }
 
             //Set mouseover text if the mouse is over this button
             if (this.itemMouseoverDelegate != null && byItem.Contains(MousePositionFromTopLeft))

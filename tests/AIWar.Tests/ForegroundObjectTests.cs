@@ -135,6 +135,29 @@ public class ForegroundObjectTests
         Assert.Same( leader, other.AggregateTargettingDataSource );
     }
 
+    // A leader whose own target search has not run yet (it was throttled) has no lists; a unit of
+    // a type that rolls copied lists still joins it, starting its copy at the front.
+    [Fact]
+    public void AUnitJoinsALeaderThatHasNoTargetListsYet()
+    {
+        TestWorld.Reset();
+        AggregateTargetting.PerformCleanupForClearEntireGame();
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject leader = TestWorld.AddUnit( 1, 0, ForegroundObjectType.Fighter, data => { data.AggregateTargettingInclusionRadius = 1250; data.AggregateTargettingRollsCopiedLists = true; } );
+        ForegroundObject other = TestWorld.AddUnit( 2, 0, ForegroundObjectType.Fighter, data => { data.AggregateTargettingInclusionRadius = 1250; data.AggregateTargettingRollsCopiedLists = true; } );
+        foreach ( ForegroundObject unit in new ForegroundObject[] { leader, other } )
+        {
+            unit.SetCurrentPlanet( planet, true, true );
+            unit.IsBuyQueueEnabled = true;
+            unit.IsFreeRoaming = true;
+            unit.EffectiveMoveSpeed = 40;
+        }
+        AggregateTargetting.SetAggregateTargeting( leader, true );
+        Assert.True( AggregateTargetting.SetAggregateTargeting( other, true ) );
+        Assert.Same( leader, other.AggregateTargettingDataSource );
+        Assert.Equal( 0, leader.AggregateTargettingRollAmount_All );
+    }
+
     // A player's ship on an AI planet ranges a guardian by the guardian's own place: one that left
     // its guard post to come within range is a target, though its post is out of range.
     [Fact]
@@ -168,5 +191,31 @@ public class ForegroundObjectTests
 
         typeof( ForegroundObject ).GetMethod( "UpdateTargetList", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( ship, null );
         Assert.Contains( guardian, ship.BestObjectsToKillWorking );
+    }
+
+    // An explosion that hits a set number of units (NumberSecondaryShots) hits the unit that set
+    // it off first, also when no other unit is in its range.
+    [Fact]
+    public void AnExplosionHitsTheUnitThatSetItOffWhenItIsAlone()
+    {
+        TestWorld.Reset();
+        Game.Instance.players[0].Type = PlayerType.Player;
+        Game.Instance.players[0].Team = 2;
+        Game.Instance.players[1].Type = PlayerType.AI;
+        Game.Instance.players[1].Team = 1;
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject ship = TestWorld.AddUnit( 1, 0, ForegroundObjectType.Fighter );
+        ForegroundObject mine = TestWorld.AddUnit( 2, 1, ForegroundObjectType.Fighter, data =>
+        {
+            data.AttackPower = 30;
+            data.ExplosionsEqualsDeath = true;
+            data.ExplosionRange = 1000;
+            data.NumberSecondaryShots = 1;
+        } );
+        ship.SetCurrentPlanet( planet, true, true );
+        mine.SetCurrentPlanet( planet, true, true );
+        mine.ObjectThatTriggeredAreaDamage = ship;
+        mine.RemovalEventCleanup( true );
+        Assert.Equal( 70, ship.Health );
     }
 }
