@@ -1142,7 +1142,7 @@ public abstract class AbstractZenmevelWindow
             this.windowBoxBounds = new Rect(0, 0, Game.Instance.ActualWidth, Game.Instance.ActualHeight);
             if (this.windowFunction == null)
                 this.windowFunction = new UnityEngine.GUI.WindowFunction(this.WindowFunctionCall);
-            Rect Result = GUI.Window(this.WindowID, this.windowBoxBounds, this.windowFunction, String.Empty, MainCameraLogic.Instance.CurrentSkin.customStyles[7]);
+            Rect Result = GUI.Window(this.WindowID, this.windowBoxBounds, this.windowFunction, String.Empty, MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_PANEL_DARKNESS]);
             // Result is kept only when dragging is allowed. Otherwise the full-screen box is
             // rebuilt on the next render anyway.
             if (this.AllowsDragging)

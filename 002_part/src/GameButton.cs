@@ -109,7 +109,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             imgTech = Game.Instance.GetGameImage("ButtonTech");
         if (imgEmpty == null)
             imgEmpty = Game.Instance.GetGameImage("ButtonEmpty");
-        this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[1];
+        this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_CUSTOM_BUTTON];
     }
 
     /// <summary>

@@ -943,7 +943,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
             this.CurrentTab = NewTab;
 
             this.tabButtons[(int)this.CurrentTab].TextColor = ColorMath.Yellow;
-            this.tabButtons[(int)this.CurrentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[8];
+            this.tabButtons[(int)this.CurrentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_BUTTON_HIGHLIGHTED];
 
             HideAllTabSpecificElements();
             // Switching tabs forces the newly shown live grid to rebuild at once instead of
@@ -1291,7 +1291,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
         this.objectivesTextlineSet.CenterTextHorizontally = false;
         this.objectivesTextlineSet.SetGetGUIStyleForItemDelegate(delegate (TextLine a)
         {
-            return MainCameraLogic.Instance.CurrentSkin.customStyles[1];
+            return MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_CUSTOM_BUTTON];
         });
 
         StartAddingControlsToTab(StatsWindowTab.Chat);
@@ -1310,7 +1310,7 @@ public class InGameStatsWindow : AbstractZenmevelWindow
         this.chatTextlineSet.CenterTextHorizontally = false;
         this.chatTextlineSet.SetGetGUIStyleForItemDelegate(delegate (TextLine a)
         {
-            return MainCameraLogic.Instance.CurrentSkin.customStyles[1];
+            return MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_CUSTOM_BUTTON];
         });
         BeginRow();
         AddControlToCurrentTab(this.chatTextbox = this.AddTextbox(500, 26, string.Empty));

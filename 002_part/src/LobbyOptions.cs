@@ -127,7 +127,7 @@ public class LobbyOptions : AbstractZenmevelWindow
 			tabButtons[(int)currentTab].Style = null;
 			currentTab = NewTab;
 			tabButtons[(int)currentTab].TextColor = ColorMath.Yellow;
-			tabButtons[(int)currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[8];
+			tabButtons[(int)currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_BUTTON_HIGHLIGHTED];
 			HideAllTabSpecificElements();
 			// Closing any open dropdown prevents a list from a now-hidden tab staying expanded
 			// over the new tab.

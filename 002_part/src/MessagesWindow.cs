@@ -53,7 +53,7 @@ public class MessagesWindow : AbstractZenmevelWindow
 		});
 		buttonSet.AlwaysShowScrollbar = false;
 		buttonSet.CenterTextHorizontally = false;
-		buttonSet.SetGetGUIStyleForItemDelegate((TextLine a) => MainCameraLogic.Instance.CurrentSkin.customStyles[1]);
+		buttonSet.SetGetGUIStyleForItemDelegate((TextLine a) => MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_CUSTOM_BUTTON]);
 		SetFromControls();
 	}
 

@@ -103,7 +103,7 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow
         buttonSet.SetGetGUIStyleForItemDelegate(
             delegate (ForegroundUnitType Item)
             {
-                return MainCameraLogic.Instance.CurrentSkin.customStyles[1];
+                return MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_CUSTOM_BUTTON];
             }
         );
 

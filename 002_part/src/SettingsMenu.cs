@@ -161,7 +161,7 @@ public class SettingsMenu : AbstractZenmevelWindow
             this.tabButtons[(int)currentTab].Style = null;
             currentTab = NewTab;
             this.tabButtons[(int)currentTab].TextColor = ColorMath.Yellow;
-            this.tabButtons[(int)currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[8];
+            this.tabButtons[(int)currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_BUTTON_HIGHLIGHTED];
             // Every tab's controls are hidden first, then only the new tab's are shown, so
             // controls from two tabs never show at once.
             HideAllTabSpecificElements();

@@ -63,8 +63,8 @@ public class ShipTypeSummary : IBoundedSelfRenderer
                 this.ProtoType = DatabaseContent.FgPrototypes[ Type ];
             this.GroupIdentifier = GroupIdentifier;            
             this.GroupAllegianceType = GroupAllegianceType;
-            // The skin must already be loaded, because customStyles[1] is read here.
-            this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[ 1 ];
+            // The skin must already be loaded, because customStyles[Game.STYLE_CUSTOM_BUTTON] is read here.
+            this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[ Game.STYLE_CUSTOM_BUTTON ];
 		}
         public ShipTypeSummary(int ControlGroupNumber, int GroupIdentifier,  int GroupAllegianceType)
         {
@@ -84,7 +84,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
                     this.ProtoType = DatabaseContent.FgPrototypes[ForegroundObjectType.Fighter];
                     break;
             }
-            this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[1];
+            this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[Game.STYLE_CUSTOM_BUTTON];
         }
 	#endregion
     #region Properties

@@ -271,7 +271,7 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl
         bool isSelected = false;
 
         // The alternate button style marks selected rows.
-        GUIStyle style = GUI.skin.customStyles[8];
+        GUIStyle style = GUI.skin.customStyles[Game.STYLE_BUTTON_HIGHLIGHTED];
         Color selectedCol = ColorMath.Yellow;
 
         int index = 0;

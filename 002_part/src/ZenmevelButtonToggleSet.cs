@@ -261,7 +261,7 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
         bool isSelected = false;
         // The highlight style for selected items is taken from the skin's custom styles list by
         // index, so the skin must define at least nine.
-        GUIStyle selectedStyle = GUI.skin.customStyles[8];
+        GUIStyle selectedStyle = GUI.skin.customStyles[Game.STYLE_BUTTON_HIGHLIGHTED];
         Color selectedStyleMultiplyColor = ColorMath.Yellow;
         Rect buttonRect;
         Rect buttonAbsRect;

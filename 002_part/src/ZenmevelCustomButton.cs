@@ -54,7 +54,7 @@ public class ZenmevelCustomButton : AbstractZenmevelControl
         if(this.IsRepeatButton)
         {
             if (GUI.RepeatButton(
-                bounds, string.Empty, GUI.skin.customStyles[1]
+                bounds, string.Empty, GUI.skin.customStyles[Game.STYLE_CUSTOM_BUTTON]
             ) && this.IsEnabled)
             {
                 this.IsMouseDown = true;
@@ -73,7 +73,7 @@ public class ZenmevelCustomButton : AbstractZenmevelControl
         }
         else {
             if (GUI.Button(
-                bounds, string.Empty, GUI.skin.customStyles[1]
+                bounds, string.Empty, GUI.skin.customStyles[Game.STYLE_CUSTOM_BUTTON]
                 ) && this.IsEnabled)
             {
                 this.IsMouseDown = true;

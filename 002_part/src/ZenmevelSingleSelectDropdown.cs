@@ -229,7 +229,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
         }
 
         // The button is drawn with no label; the text or images are drawn over it afterwards.
-        bool clicked = GUI.Button(controlBounds, string.Empty, GUI.skin.customStyles[9]);
+        bool clicked = GUI.Button(controlBounds, string.Empty, GUI.skin.customStyles[Game.STYLE_SINGLE_SELECT_LABEL]);
         clicked = this.IsEnabled && clicked;
         if ( clicked )
         {
@@ -381,7 +381,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
         {
             asDrawn = new Rect(0, yCoord, scrollViewAdjustedRectBounds.width, this.heightPerItem);
             // Clearing the selection notifies the delegate with default and closes the pop-up.
-            if ( GUI.Button(asDrawn, string.Empty, GUI.skin.customStyles[0] ) )
+            if ( GUI.Button(asDrawn, string.Empty, GUI.skin.customStyles[Game.STYLE_SINGLE_SELECT_DROPDOWN] ) )
             {
                 this.ClearSelectedItem();
                 if ( this.selectionChangedDelegate != null )
@@ -411,7 +411,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
                     images = (GameImage[])realContent;
             }
             asDrawn = new Rect(0, yCoord, scrollViewAdjustedRectBounds.width, this.heightPerItem);
-            if ( GUI.Button(asDrawn, string.Empty, GUI.skin.customStyles[0] ) )
+            if ( GUI.Button(asDrawn, string.Empty, GUI.skin.customStyles[Game.STYLE_SINGLE_SELECT_DROPDOWN] ) )
             {
                 this.SetSelectedItem( item );
                 if ( this.selectionChangedDelegate != null )
