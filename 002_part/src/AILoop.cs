@@ -64,7 +64,7 @@ public sealed class AILoop
         if (TechPrototypes.Count == 0)
         {
             // TechType values 0 to 184 are built once. This count must follow the TechType enum.
-            for (int i = 0; i < 185; i++)
+            for (int i = 0; i < (int)TechType.Length; i++)
             {
                 Tech tNew = new Tech((TechType)i);
                 TechPrototypes[tNew.Type] = tNew;

@@ -205,7 +205,7 @@ public partial class ForegroundUnitType {
         this.Type = Type;
         this.PlayerNumber = PlayerNumber;
         this.IsForAILoop = IsForAILoop;
-        AttackAgainstHullTypeBonuses = new FInt[17];
+        AttackAgainstHullTypeBonuses = new FInt[(int)HullType.Length];
         for (int i = 0; i < AttackAgainstHullTypeBonuses.Length; i++) {
             AttackAgainstHullTypeBonuses[i] = Mat.One;
         }

@@ -2265,12 +2265,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
     /// buyTypeImages and queueTypeImages use ForegroundObjectType, and the two tech arrays use
     /// TechType. A larger enum value throws IndexOutOfRangeException on draw.
     /// </summary>
-    private static GameButton.GameButtonImage[] typeImages = new GameButton.GameButtonImage[30];
-    private static GameButton.GameButtonImage[] typeAltImages = new GameButton.GameButtonImage[30];
+    private static GameButton.GameButtonImage[] typeImages = new GameButton.GameButtonImage[(int)GameButtonType.Length];
+    private static GameButton.GameButtonImage[] typeAltImages = new GameButton.GameButtonImage[(int)GameButtonType.Length];
     private static GameButton.GameButtonImage[] buyTypeImages = new GameButton.GameButtonImage[922];
     private static GameButton.GameButtonImage[] queueTypeImages = new GameButton.GameButtonImage[922];
-    private static GameButton.GameButtonImage[] techTypeImages = new GameButton.GameButtonImage[185];
-    private static GameButton.GameButtonImage[] techTypeCheckedImages = new GameButton.GameButtonImage[185];
+    private static GameButton.GameButtonImage[] techTypeImages = new GameButton.GameButtonImage[(int)TechType.Length];
+    private static GameButton.GameButtonImage[] techTypeCheckedImages = new GameButton.GameButtonImage[(int)TechType.Length];
 
     private static readonly Dictionary<ForegroundUnitType, int> PopulateListboxForParentShipList_UnitTypeCounts = new Dictionary<ForegroundUnitType, int>();
     private static readonly List<ForegroundUnitType> PopulateListboxForParentShipList_UnitTypes = new List<ForegroundUnitType>();

@@ -71,7 +71,7 @@ public class GameButtonTypeData {
             GameButtonTypeData.HasInitialized = true;
             // Builds entries for numeric values 0 through 29. Types beyond 29 get no entry, and a
             // Dictionary lookup for them throws KeyNotFoundException.
-            for (GameButtonType EachType = GameButtonType.None; (int)EachType < 30; ++EachType) {
+            for (GameButtonType EachType = GameButtonType.None; (int)EachType < (int)GameButtonType.Length; ++EachType) {
                 GameButtonTypeData NewObject = new GameButtonTypeData(EachType);
                 GameButtonTypeData.List.Add(NewObject);
                 GameButtonTypeData.Dictionary[EachType] = NewObject;

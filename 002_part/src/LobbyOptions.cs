@@ -101,7 +101,7 @@ public class LobbyOptions : AbstractZenmevelWindow
 	private LobbyOptions()
 		: base(WindowOrderTier.Bottom)
 	{
-		tabButtons = new ZenmevelButton[5];
+		tabButtons = new ZenmevelButton[(int)LobbyOptionsWindowTab.Length];
 		tabSpecificControls = new Dictionary<LobbyOptionsWindowTab, List<AbstractZenmevelControl>>();
 		NeedToPopulateControlsFromSettings = true;
 		NeedToPopulateOptionsFromControls = true;
