@@ -517,7 +517,7 @@ public partial class Game {
       }
       Achievement.Initialize();
 
-      Instance.BaseStarfieldStyle = Configuration.PermanentRandom.Next(1, 14000001);
+      Instance.BaseStarfieldStyle = Configuration.PermanentRandom.Next(1, Starfield.MAX_STARFIELD_INDEX + 1);
 
       if (!IsValidLicenseKey(this.GameSettings.LicenseKey)) {
         SetViewportCenter(0, 0);

@@ -198,7 +198,7 @@ public partial class Game
             Configuration.Randomize( coloredPlanets, minorRandom );
             Configuration.Randomize( coloredPlanets, minorRandom );
 
-            int starfieldStyle = minorRandom.Next( 1, 14000000 );
+            int starfieldStyle = minorRandom.Next( 1, Starfield.MAX_STARFIELD_INDEX );
             if ( coloredPlanets.Count > 0 )
                 coloredPlanets[ 0 ].SetRandomColor( minorRandom );
 
@@ -207,7 +207,7 @@ public partial class Game
                 planet.SetNextColor();
                 planet.StarfieldStyle = starfieldStyle;
                 starfieldStyle++;
-                if ( starfieldStyle > 14000000 )
+                if ( starfieldStyle > Starfield.MAX_STARFIELD_INDEX )
                     starfieldStyle = 1;
             }
 

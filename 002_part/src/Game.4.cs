@@ -324,7 +324,7 @@ public partial class Game
                 {
                     // The upper bound of Next is exclusive, so the style falls in 1 to 14000000
                     // inclusive.
-                    Instance.BaseStarfieldStyle = Configuration.PermanentRandom.Next( 1, 14000000 + 1 );
+                    Instance.BaseStarfieldStyle = Configuration.PermanentRandom.Next( 1, Starfield.MAX_STARFIELD_INDEX + 1 );
 
                     this.SetViewportCenter( 0, 0 );
                     this.SetZoomWithSpeed( Mat.One, true, true, Mat.Zero );

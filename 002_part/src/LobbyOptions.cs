@@ -681,7 +681,7 @@ public class LobbyOptions : AbstractZenmevelWindow
 			zenmevelButton.IsEnabled = true;
 		}
 		SwitchToTab(LobbyOptionsWindowTab.Map, true);
-		Game.Instance.BaseStarfieldStyle = Configuration.PermanentRandom.Next(1, 14000001);
+		Game.Instance.BaseStarfieldStyle = Configuration.PermanentRandom.Next(1, Starfield.MAX_STARFIELD_INDEX + 1);
 		HasInitializedSinceLastNonDraw = true;
 	}
 
