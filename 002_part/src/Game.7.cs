@@ -77,7 +77,7 @@ public partial class Game
                 {
                     this.DebugText = string.Empty;
                 }
-                else if (ActiveKeyBinds[9])
+                else if (ActiveKeyBinds[(int)KeyBind.Shift])
                 {
                     this.DebugOutputOn = false;
                     this.NetworkOutputOn = !this.NetworkOutputOn;
@@ -117,10 +117,10 @@ public partial class Game
                 break;
             case KeyBind.SimSpeedPlus:
             case KeyBind.AliasSimSpeedPlus:
-                // With modifier slot 5 held, the same key asks the server for a network change
+                // With modifier KeyBind.Ctrl held, the same key asks the server for a network change
                 // instead of a sim speed change. Either way the client only sends a request and
                 // changes nothing locally.
-                if (ActiveKeyBinds[5])
+                if (ActiveKeyBinds[(int)KeyBind.Ctrl])
                 {
                     NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_RequestNetworkChange, "1");
                 }
@@ -131,7 +131,7 @@ public partial class Game
                 break;
             case KeyBind.SimSpeedMinus:
             case KeyBind.AliasSimSpeedMinus:
-                if (ActiveKeyBinds[5])
+                if (ActiveKeyBinds[(int)KeyBind.Ctrl])
                 {
                     NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_RequestNetworkChange, "-1");
                 }
@@ -141,7 +141,7 @@ public partial class Game
                 }
                 break;
             case KeyBind.SwitchBetweenPlanetAndGalaxyView:
-                if (!ActiveKeyBinds[8])
+                if (!ActiveKeyBinds[(int)KeyBind.Alt])
                 {
                     this.SwitchBetweenPlanetAndGalaxyView();
                     this.PlaySound("TabChange", SoundType.Interface);
@@ -275,17 +275,17 @@ public partial class Game
             case KeyBind.ControlGroup_7:
             case KeyBind.ControlGroup_8:
             case KeyBind.ControlGroup_9:
-                // Control groups need a current planet and do nothing while loading. Modifier slot
-                // 23 turns the whole bind off.
+                // Control groups need a current planet and do nothing while loading. Modifier
+                // KeyBind.ActivateSelectionFilter_UKB1 turns the whole bind off.
                 if (this.CurrentPlanet == null || this.RunStatus == RunStatus.GameStart) { break; }
-                if (ActiveKeyBinds[23]) { break; }
+                if (ActiveKeyBinds[(int)KeyBind.ActivateSelectionFilter_UKB1]) { break; }
                 // The group index comes from the enum name, so the names must stay "ControlGroup_"
                 // followed by one digit 0 to 9, matching the ControlGroups index.
                 int controlGroupNumber = Convert.ToInt32(Bind.ToString().Replace("ControlGroup_", string.Empty));
                 List<ForegroundObject> myControlGroup = this.players[this.LocalPlayerNumber].ControlGroups[controlGroupNumber];
-                // Slots 117 and 118 are the assign modifiers. Without them the press recalls the
+                // KeyBind.AssignToControlGroup_UKB1 and KeyBind.AliasAssignToControlGroup are the assign modifiers. Without them the press recalls the
                 // group.
-                if (ActiveKeyBinds[117] || ActiveKeyBinds[118])
+                if (ActiveKeyBinds[(int)KeyBind.AssignToControlGroup_UKB1] || ActiveKeyBinds[(int)KeyBind.AliasAssignToControlGroup])
                 {
                     // The selection is keyed by FGObjectNumber, so the set and unset lists below
                     // can look units up by number.
@@ -316,13 +316,13 @@ public partial class Game
                         }
                     }
 
-                    // Slot 51 chooses the remove-only path. Otherwise the group is rebuilt to
+                    // KeyBind.RemoveFromControlGroup chooses the remove-only path. Otherwise the group is rebuilt to
                     // match the selection.
-                    if (!ActiveKeyBinds[51])
+                    if (!ActiveKeyBinds[(int)KeyBind.RemoveFromControlGroup])
                     {
                         //If not set exclusively, I have to remove the objects from the existing bin where they are
-                        bool omittedCheck = ActiveKeyBinds[49];
-                        // Unless slot 49 is held, group members that are not currently selected
+                        bool omittedCheck = ActiveKeyBinds[(int)KeyBind.MakeControlGroupAssignmentAdditive];
+                        // Unless KeyBind.MakeControlGroupAssignmentAdditive is held, group members that are not currently selected
                         // are unset first, so the group ends up holding only the selection.
                         if (!omittedCheck)
                         {
@@ -348,10 +348,10 @@ public partial class Game
                         }
                         //now put them into the other bin
                         StringBuilder setExcluded = new StringBuilder();
-                        bool addingOverrides = ActiveKeyBinds[50];
+                        bool addingOverrides = ActiveKeyBinds[(int)KeyBind.MakeControlGroupAssignmentExclusive];
                         foreach (ForegroundObject f in currentSelection.Values)
                         {
-                            // Units already in this group are skipped unless slot 50 (adding
+                            // Units already in this group are skipped unless KeyBind.MakeControlGroupAssignmentExclusive (adding
                             // overrides) is held. The same flag goes with the command, so the
                             // receiving side knows overrides are intended.
                             if (f.ControlGroup != null && f.ControlGroup[controlGroupNumber]== true && !addingOverrides)
@@ -391,17 +391,17 @@ public partial class Game
                         }
                     }
                 }
-                else if (myControlGroup.Count > 0 && !ActiveKeyBinds[52])
+                else if (myControlGroup.Count > 0 && !ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionSubtractive])
                 {
-                    // Slot 52 turns recall into deselecting this group's units on the current
+                    // KeyBind.MakeControlGroupSelectionSubtractive turns recall into deselecting this group's units on the current
                     // planet. That branch is reached whether or not the group has members.
-                    if (!ActiveKeyBinds[52])
+                    if (!ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionSubtractive])
                     {
                         // omittedCheck picks which members count. Normally only units not marked
-                        // as omitted from group selection, with slot 54 only the omitted ones.
-                        bool omittedCheck = ActiveKeyBinds[54];
-                        bool unselectedOmitted = ActiveKeyBinds[53];
-                        // Unless slot 53 is held, any selected unit not in this group, or on the
+                        // as omitted from group selection, with KeyBind.MakeControlGroupSelectionUseOmittedUnitsInstead only the omitted ones.
+                        bool omittedCheck = ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionUseOmittedUnitsInstead];
+                        bool unselectedOmitted = ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionAdditive];
+                        // Unless KeyBind.MakeControlGroupSelectionAdditive is held, any selected unit not in this group, or on the
                         // wrong side of the omitted filter, is deselected so the result is just
                         // the group.
                         if (unselectedOmitted == false)
@@ -534,10 +534,10 @@ public partial class Game
                                         f.IsSelected = false;
                                 }
                                 this.SetCurrentPlanet(planetToSelectGroupToOn, this.GameSettings.RestoreZoomWhenActivatingControlGroup);
-                                // Unless slot 9 is held, any selection left on the destination
+                                // Unless KeyBind.Shift is held, any selection left on the destination
                                 // planet is also cleared, so only the group ends up selected
                                 // there.
-                                if (!ActiveKeyBinds[9])
+                                if (!ActiveKeyBinds[(int)KeyBind.Shift])
                                 {
                                     foreach (ForegroundObject f in this.CurrentPlanet.FgPlayerUnits)
                                     {
@@ -564,7 +564,7 @@ public partial class Game
                             this.SetViewportCenteredOnSelectedUnits();
                     }
                 }
-                else if (ActiveKeyBinds[52])
+                else if (ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionSubtractive])
                 {
                     List<ForegroundObject> all = this.CurrentPlanet.FgPlayerUnits;
                     foreach (ForegroundObject f in all)
@@ -579,9 +579,9 @@ public partial class Game
             case KeyBind.SetPriorityTo_0:
                 if (priority0 != null)
                 {
-                    // Priority keys act only with slot 8 held and slots 9 and 5 released, so they
+                    // Priority keys act only with KeyBind.Alt held and KeyBind.Shift and KeyBind.Ctrl released, so they
                     // can share keys with other binds.
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority0.DoTypeClicked(true, false);
                     }
@@ -590,7 +590,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_1:
                 if (priority1 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority1.DoTypeClicked(true, false);
                     }
@@ -599,7 +599,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_2:
                 if (priority2 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority2.DoTypeClicked(true, false);
                     }
@@ -608,7 +608,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_3:
                 if (priority3 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority3.DoTypeClicked(true, false);
                     }
@@ -617,7 +617,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_4:
                 if (priority4 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority4.DoTypeClicked(true, false);
                     }
@@ -626,7 +626,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_5:
                 if (priority5 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority5.DoTypeClicked(true, false);
                     }
@@ -635,7 +635,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_6:
                 if (priority6 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority6.DoTypeClicked(true, false);
                     }
@@ -644,7 +644,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_7:
                 if (priority7 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority7.DoTypeClicked(true, false);
                     }
@@ -653,7 +653,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_8:
                 if (priority8 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority8.DoTypeClicked(true, false);
                     }
@@ -662,7 +662,7 @@ public partial class Game
             case KeyBind.SetPriorityTo_9:
                 if (priority9 != null)
                 {
-                    if (ActiveKeyBinds[8] && !ActiveKeyBinds[9] && !ActiveKeyBinds[5])
+                    if (ActiveKeyBinds[(int)KeyBind.Alt] && !ActiveKeyBinds[(int)KeyBind.Shift] && !ActiveKeyBinds[(int)KeyBind.Ctrl])
                     {
                         priority9.DoTypeClicked(true, false);
                     }
@@ -827,9 +827,9 @@ public partial class Game
                     // Colony ships are used only when none of those exist.
                     if (onlyBuilders.Count == 0)
                         onlyBuilders = builders;
-                    // Slots 101 and 102 are passed as the two cycling flags for all of the
+                    // KeyBind.SelectionModifier_SelectAll and KeyBind.SelectionModifier_AddToSelection are passed as the two cycling flags for all of the
                     // select-by-type binds.
-                    GotoNextSelectedFromGroup(onlyBuilders, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(onlyBuilders, list, ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll], ActiveKeyBinds[(int)KeyBind.SelectionModifier_AddToSelection], false, false);
                 }
                 break;
 
@@ -851,7 +851,7 @@ public partial class Game
                                 scienceLabs.Add(f);
                         }
                     }
-                    GotoNextSelectedFromGroup(scienceLabs, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(scienceLabs, list, ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll], ActiveKeyBinds[(int)KeyBind.SelectionModifier_AddToSelection], false, false);
                 }
                 break;
 
@@ -873,7 +873,7 @@ public partial class Game
                                 spaceDocks.Add(f);
                         }
                     }
-                    GotoNextSelectedFromGroup(spaceDocks, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(spaceDocks, list, ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll], ActiveKeyBinds[(int)KeyBind.SelectionModifier_AddToSelection], false, false);
                 }
                 break;
             case KeyBind.SelectStarship:
@@ -886,7 +886,7 @@ public partial class Game
                         if (f.UnitData.IsStarship && f.PlayerNumber == this.LocalPlayerNumber)
                             starships.Add(f);
                     }
-                    GotoNextSelectedFromGroup(starships, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(starships, list, ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll], ActiveKeyBinds[(int)KeyBind.SelectionModifier_AddToSelection], false, false);
                 }
                 break;
             case KeyBind.SelectScout:
@@ -899,7 +899,7 @@ public partial class Game
                         if (f.UnitData.IsScoutForListings && f.PlayerNumber == this.LocalPlayerNumber)
                             scouts.Add(f);
                     }
-                    GotoNextSelectedFromGroup(scouts, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(scouts, list, ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll], ActiveKeyBinds[(int)KeyBind.SelectionModifier_AddToSelection], false, false);
                 }
                 break;
             case KeyBind.SelectEngineer:
@@ -912,7 +912,7 @@ public partial class Game
                         if (f.UnitData.ShipType == ShipType.Engineer && f.PlayerNumber == this.LocalPlayerNumber)
                             engs.Add(f);
                     }
-                    GotoNextSelectedFromGroup(engs, list, ActiveKeyBinds[101], ActiveKeyBinds[102], false, false);
+                    GotoNextSelectedFromGroup(engs, list, ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll], ActiveKeyBinds[(int)KeyBind.SelectionModifier_AddToSelection], false, false);
                 }
                 break;
             case KeyBind.CenterOnWormhole:
@@ -1206,9 +1206,9 @@ public partial class Game
                 }
                 break;
             case KeyBind.ShowUnitGuidesInsteadOfPlanetarySummary:
-                // Slot 111 resets the guide mark to -1. Otherwise each press steps it up, wrapping
+                // KeyBind.ShowPlanetarySummaryInsteadOfUnitGuides resets the guide mark to -1. Otherwise each press steps it up, wrapping
                 // from past 5 back to -1, so it cycles through -1 to 5.
-                if (ActiveKeyBinds[111])
+                if (ActiveKeyBinds[(int)KeyBind.ShowPlanetarySummaryInsteadOfUnitGuides])
                     this.ShowGuideForMark = -1;
                 else
                     this.ShowGuideForMark++;
