@@ -297,7 +297,7 @@ public partial class Game
     private readonly ZenmevelCharacterBuffer tempGameCommandBuffer = new ZenmevelCharacterBuffer();
     private readonly ZenmevelCharacterBuffer tempNextTurnDataBuffer = new ZenmevelCharacterBuffer();
     public bool CanDoFullInputCheck = true;
-    public bool[] ActiveKeyBinds = new bool[175];
+    public bool[] ActiveKeyBinds = new bool[(int)KeyBind.Length];
     public List<KeyBind> KeyBindsActivatedByGUIAliasLastFrame = new List<KeyBind>();
     /// <summary>
     /// Sized to the highest KeyCode value plus one, so any key code up to Joystick3Button19 can be
