@@ -327,7 +327,7 @@ public partial class Game {
             else if ( Game.Instance.RunStatus != RunStatus.GameStart ) {
                 this.DrawGame();
                 miniMap.DrewMiniMapLastFrame = false;
-                if ( this.ActiveKeyBinds[151] || MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen || ( ZenmevelMouseInput.NonGUIInstance.MiddleBeingHeldDown && this.ActiveKeyBinds[150] ) )
+                if ( this.ActiveKeyBinds[(int)KeyBind.ToggleMinimap] || MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen || ( ZenmevelMouseInput.NonGUIInstance.MiddleBeingHeldDown && this.ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale] ) )
                     this.DrawMinimap();
             } else
                 Starfield.RenderStarfield( renderer, this.BaseStarfieldStyle, true );
