@@ -358,7 +358,7 @@ public partial class ForegroundObject
         bool isFriendly = Player.AreSameTeam(this.PlayerNumber, Game.Instance.LocalPlayerNumber);
         // In test mode this key bind makes every unit draw as friendly, which also shows cloaked
         // enemies.
-        if (Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[5])
+        if (Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl])
         {
             isFriendly = true;
         }
