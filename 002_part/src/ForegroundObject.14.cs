@@ -144,9 +144,9 @@ public partial class ForegroundObject {
     }
 
     private void RenderOverlays( UnityRenderer R ) {
-        // The control-group icons show only for the local player's own units while key bind 137 is
+        // The control-group icons show only for the local player's own units while KeyBind.ShowControlGroupAssignments is
         // active.
-        if ( PlayerNumber == Game.Instance.LocalPlayerNumber && Game.Instance.ActiveKeyBinds[137] ) {
+        if ( PlayerNumber == Game.Instance.LocalPlayerNumber && Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowControlGroupAssignments] ) {
             ShipLevelImagesToDraw.Clear();
             if ( ControlGroup != null ) {
                 for ( int group = 0; group < 10; group++ ) {
@@ -164,8 +164,8 @@ public partial class ForegroundObject {
             }
         }
 
-        // While key bind 139 is active, every overlay below is hidden.
-        if ( Game.Instance.ActiveKeyBinds[139] )
+        // While KeyBind.HideAllShipTextPopups is active, every overlay below is hidden.
+        if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.HideAllShipTextPopups] )
             return;
 
         // Status text is shown only for teammates that are in the Normal action status.
@@ -245,9 +245,9 @@ public partial class ForegroundObject {
                 // Returning here keeps the attack modifier from overlapping the knowledge label.
                 return;
             }
-            // A weakened modifier (below 1) always shows, while a boosted one shows only while key
-            // bind 138 is active. For example, 0.75 is drawn as "75%" in red.
-            if ( LastAttackModifier > 0 && ( Game.Instance.ActiveKeyBinds[138] || LastAttackModifier < 1 ) ) {
+            // A weakened modifier (below 1) always shows, while a boosted one shows only while
+            // KeyBind.ShowAttackPowerModifiers is active. For example, 0.75 is drawn as "75%" in red.
+            if ( LastAttackModifier > 0 && ( Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowAttackPowerModifiers] || LastAttackModifier < 1 ) ) {
                 string modifierText = ( LastAttackModifier.ToDoubleNonSim() * 100d ).ToString( "0" ) + "%";
                 ZenmevelPoint modifierPoint = GetTopOfImageScreenPoint();
                 modifierPoint.X -= modifierText.Length * 5;
