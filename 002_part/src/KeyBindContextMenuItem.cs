@@ -98,8 +98,8 @@ public class KeyBindContextMenuItem : ContextMenuItem {
     }
     
     public override void HandleMouseover() {
-        // The tooltip text is only added while the key bind at slot 170 is held.
-        if ( Game.Instance.ActiveKeyBinds[170] ) {
+        // The tooltip text is only added while the key bind KeyBind.ShowContextualHelpTooltip is held.
+        if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowContextualHelpTooltip] ) {
             string displayText;
             if ( rightClickKeyBind == KeyBind.None ) {
                 displayText = bindData.Description;
