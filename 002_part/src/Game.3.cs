@@ -90,8 +90,8 @@ public partial class Game {
                 CurrentPlanet.Render( renderer );
                 var allUnitsLists = CurrentPlanet.AllUnitLists;
                 var playersUnits = CurrentPlanet.Units[ LocalPlayerNumber ];
-                bool renderUnits = ActiveKeyBinds[ LAYER_NORMAL ];
-                bool clipToGameplay = ActiveKeyBinds[ LAYER_CLIPPED_TO_GAMEPLAY ];
+                bool renderUnits = ActiveKeyBinds[ (int)KeyBind.ShowRanges ];
+                bool clipToGameplay = ActiveKeyBinds[ (int)KeyBind.SuppressShowRangesFilter ];
                 List<ForegroundObject> fgList = null;
                 ForegroundObject fg = null;
                 #region Render unit attack ranges
