@@ -388,7 +388,7 @@ public partial class Game
         }
         bool flag = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
         // This key binding flips the player's grouped-movement setting for this one order.
-        if (ActiveKeyBinds[119])
+        if (ActiveKeyBinds[(int)KeyBind.GroupMoveModifier])
         {
             flag = !flag;
         }
@@ -412,11 +412,11 @@ public partial class Game
                 }
             }
         }
-        bool flag2 = ActiveKeyBinds[120];
+        bool flag2 = ActiveKeyBinds[(int)KeyBind.FormationMoveModifier];
         // Attack-move mode: 2 if the first binding is held, 1 if only the second is held,
         // otherwise 0.
-        int num2 = (ActiveKeyBinds[121] ? 2 : (ActiveKeyBinds[122] ? 1 : 0));
-        int attackQueue = (ActiveKeyBinds[123] ? 1 : 0);
+        int num2 = (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0));
+        int attackQueue = (ActiveKeyBinds[(int)KeyBind.WaypointMoveModifier] ? 1 : 0);
         bool flag3 = true;
         StringBuilder stringBuilder = new StringBuilder();
         bool flag4 = true;
@@ -839,7 +839,7 @@ public partial class Game
             return;
         }
         bool flag2 = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
-        if (ActiveKeyBinds[119])
+        if (ActiveKeyBinds[(int)KeyBind.GroupMoveModifier])
         {
             flag2 = !flag2;
         }
@@ -861,9 +861,9 @@ public partial class Game
                 }
             }
         }
-        int attackMove = (ActiveKeyBinds[121] ? 2 : (ActiveKeyBinds[122] ? 1 : 0));
-        // Queueing uses binding 9 here, while the move order uses binding 123.
-        int attackQueue = (ActiveKeyBinds[9] ? 1 : 0);
+        int attackMove = (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0));
+        // Queueing uses the Shift binding here, while the move order uses WaypointMoveModifier.
+        int attackQueue = (ActiveKeyBinds[(int)KeyBind.Shift] ? 1 : 0);
         bool flag3 = true;
         StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
         foreach (ForegroundObject item4 in list)
@@ -986,11 +986,11 @@ public partial class Game
     private void SendWormholeCommand(Planet DestinationPlanet, bool IsImplicitWormholeChoice)
     {
         List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
-        bool attackQueue = ActiveKeyBinds[9];
+        bool attackQueue = ActiveKeyBinds[(int)KeyBind.Shift];
         List<ForegroundObject> list = new List<ForegroundObject>();
         int num = -1;
         bool flag = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
-        if (ActiveKeyBinds[119])
+        if (ActiveKeyBinds[(int)KeyBind.GroupMoveModifier])
         {
             flag = !flag;
         }
@@ -1013,7 +1013,7 @@ public partial class Game
                 }
             }
         }
-        int attackMove = (ActiveKeyBinds[121] ? 2 : (ActiveKeyBinds[122] ? 1 : 0));
+        int attackMove = (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0));
         StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
         bool flag2 = true;
         foreach (ForegroundObject item2 in list)
