@@ -69,8 +69,7 @@ public partial class Game
                     // Marked as read only after ReadAllLines succeeds, so a file that throws while
                     // being read is not skipped silently on later passes.
                     array2[j] = true;
-                    string[] array4 = array3;
-                    foreach (string text2 in array4)
+                    foreach (string text2 in array3)
                     {
                         // Lines that do not parse come back as null and are dropped, so blank or
                         // partial lines in a part file do not stop the merge.
@@ -480,18 +479,17 @@ public partial class Game
         }
         if (stringBuilder3.Length > 0)
         {
-            ZenmevelPoint zenmevelPoint = CommandPoint;
             GameCommand gameCommand3;
             // The formation order sends the same arguments as a plain move plus a trailing 1.
             if (flag2)
             {
                 gameCommand3 = GameCommand.Create(GameCommandType.SetFormation, false);
-                gameCommand3.Fill(stringBuilder3, zenmevelPoint.X, zenmevelPoint.Y, num2, attackQueue, num, flag2 ? 1 : 0);
+                gameCommand3.Fill(stringBuilder3, CommandPoint.X, CommandPoint.Y, num2, attackQueue, num, flag2 ? 1 : 0);
             }
             else
             {
                 gameCommand3 = GameCommand.Create(GameCommandType.SetMoveDestination, false);
-                gameCommand3.Fill(stringBuilder3, zenmevelPoint.X, zenmevelPoint.Y, num2, attackQueue, num);
+                gameCommand3.Fill(stringBuilder3, CommandPoint.X, CommandPoint.Y, num2, attackQueue, num);
             }
             RequestGameCommand(gameCommand3);
         }
