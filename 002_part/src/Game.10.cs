@@ -20,10 +20,10 @@ public partial class Game
         // only core 1 merges the parts and builds the chart and data file.
         if (UnitTypesCoreIndex > 1)
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            foreach (UnitRelativeStrengthResult unitRelativeStrengthResult in UnitRelativeStrengthResults)
+            StringBuilder partBuilder = new StringBuilder();
+            foreach (UnitRelativeStrengthResult result in UnitRelativeStrengthResults)
             {
-                unitRelativeStrengthResult.CreateStateString(stringBuilder);
+                result.CreateStateString(partBuilder);
             }
             // AppendAllText would add to an existing file, so it is deleted first to make the
             // write a full replacement.
@@ -31,52 +31,52 @@ public partial class Game
             {
                 File.Delete(UnitTypesCoreFilename);
             }
-            File.AppendAllText(UnitTypesCoreFilename, stringBuilder.ToString());
+            File.AppendAllText(UnitTypesCoreFilename, partBuilder.ToString());
             Application.Quit();
             return;
         }
         if (UnitTypesCoreIndex == 1)
         {
-            string[] array = new string[UnitTypesNumberOfCores - 1];
-            for (int i = 0; i < array.Length; i++)
+            string[] otherFilenames = new string[UnitTypesNumberOfCores - 1];
+            for (int i = 0; i < otherFilenames.Length; i++)
             {
-                array[i] = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeDataPart" + (i + 2) + ".dat";
+                otherFilenames[i] = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeDataPart" + (i + 2) + ".dat";
             }
-            bool[] array2 = new bool[UnitTypesNumberOfCores - 1];
-            string text = "2";
-            // Polls until every part file from cores 2..N has been read; text starts non-empty
+            bool[] otherSuccess = new bool[UnitTypesNumberOfCores - 1];
+            string localStatus = "2";
+            // Polls until every part file from cores 2..N has been read; localStatus starts non-empty
             // only to enter the loop, and each pass rebuilds it as the list of still-missing part
             // numbers (e.g. "3, 5"). If a part file never appears, this loop never ends.
-            while (text != string.Empty)
+            while (localStatus != string.Empty)
             {
-                text = string.Empty;
-                for (int j = 0; j < array2.Length; j++)
+                localStatus = string.Empty;
+                for (int j = 0; j < otherSuccess.Length; j++)
                 {
-                    if (array2[j])
+                    if (otherSuccess[j])
                     {
                         continue;
                     }
-                    if (!File.Exists(array[j]))
+                    if (!File.Exists(otherFilenames[j]))
                     {
-                        if (text != string.Empty)
+                        if (localStatus != string.Empty)
                         {
-                            text += ", ";
+                            localStatus += ", ";
                         }
-                        text += (j + 2);
+                        localStatus += (j + 2);
                         continue;
                     }
-                    string[] array3 = File.ReadAllLines(array[j]);
+                    string[] lines = File.ReadAllLines(otherFilenames[j]);
                     // Marked as read only after ReadAllLines succeeds, so a file that throws while
                     // being read is not skipped silently on later passes.
-                    array2[j] = true;
-                    foreach (string text2 in array3)
+                    otherSuccess[j] = true;
+                    foreach (string line in lines)
                     {
                         // Lines that do not parse come back as null and are dropped, so blank or
                         // partial lines in a part file do not stop the merge.
-                        UnitRelativeStrengthResult unitRelativeStrengthResult = UnitRelativeStrengthResult.CreateFromStateString(text2);
-                        if (unitRelativeStrengthResult != null)
+                        UnitRelativeStrengthResult result = UnitRelativeStrengthResult.CreateFromStateString(line);
+                        if (result != null)
                         {
-                            UnitRelativeStrengthResults.Add(unitRelativeStrengthResult);
+                            UnitRelativeStrengthResults.Add(result);
                         }
                     }
                 }
@@ -85,73 +85,73 @@ public partial class Game
         }
         // Collects every type that took part on either side of any result, so the chart has a
         // column even for types that only ever defended.
-        Dictionary<ForegroundObjectType, bool> dictionary = new Dictionary<ForegroundObjectType, bool>();
-        foreach (UnitRelativeStrengthResult unitRelativeStrengthResult2 in UnitRelativeStrengthResults)
+        Dictionary<ForegroundObjectType, bool> types = new Dictionary<ForegroundObjectType, bool>();
+        foreach (UnitRelativeStrengthResult result in UnitRelativeStrengthResults)
         {
-            dictionary[unitRelativeStrengthResult2.AttackingType] = true;
-            dictionary[unitRelativeStrengthResult2.DefendingType] = true;
+            types[result.AttackingType] = true;
+            types[result.DefendingType] = true;
         }
-        List<ForegroundUnitType> list = new List<ForegroundUnitType>();
+        List<ForegroundUnitType> actualTypes = new List<ForegroundUnitType>();
         Dictionary<ForegroundObjectType, ForegroundUnitType> unitTypes = players[0].UnitTypes;
-        foreach (ForegroundObjectType key in dictionary.Keys)
+        foreach (ForegroundObjectType type in types.Keys)
         {
             // Types the first player has no unit data for are left out of the chart and the data
             // file entirely.
-            if (unitTypes.ContainsKey(key))
+            if (unitTypes.ContainsKey(type))
             {
-                list.Add(unitTypes[key]);
+                actualTypes.Add(unitTypes[type]);
             }
         }
         // Orders by short name, then by enum name as a tie-break, so the column order is stable
         // when two types share a short name.
-        list.Sort(delegate (ForegroundUnitType r1, ForegroundUnitType r2)
+        actualTypes.Sort(delegate (ForegroundUnitType r1, ForegroundUnitType r2)
         {
-            int num = r1.ShortName.CompareTo(r2.ShortName);
-            if (num == 0)
+            int val = r1.ShortName.CompareTo(r2.ShortName);
+            if (val == 0)
             {
-                num = r1.Type.ToString().CompareTo(r2.Type.ToString());
+                val = r1.Type.ToString().CompareTo(r2.Type.ToString());
             }
-            return num;
+            return val;
         }
         );
-        Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>> dictionary2 = new Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>>();
-        foreach (UnitRelativeStrengthResult unitRelativeStrengthResult3 in UnitRelativeStrengthResults)
+        Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>> results = new Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>>();
+        foreach (UnitRelativeStrengthResult result in UnitRelativeStrengthResults)
         {
-            if (!dictionary2.ContainsKey(unitRelativeStrengthResult3.AttackingType))
+            if (!results.ContainsKey(result.AttackingType))
             {
-                dictionary2[unitRelativeStrengthResult3.AttackingType] = new Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>();
+                results[result.AttackingType] = new Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>();
             }
             // Indexes results by attacker then defender; a later duplicate pair overwrites the
             // earlier one, so the last result read wins.
-            dictionary2[unitRelativeStrengthResult3.AttackingType][unitRelativeStrengthResult3.DefendingType] = unitRelativeStrengthResult3;
+            results[result.AttackingType][result.DefendingType] = result;
         }
-        string text3 = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeChart.xls";
+        string path = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeChart.xls";
         ExcelDataTable excelDataTable = new ExcelDataTable();
         excelDataTable.TableName = "Relative Ship Strengths " + GameVersionString;
         ExcelDataRow excelDataRow = excelDataTable.AddRow();
         excelDataRow.AddCell("Attacking --&gt;", "s22");
-        foreach (ForegroundUnitType item in list)
+        foreach (ForegroundUnitType header in actualTypes)
         {
-            excelDataRow.AddCell(item.ShortName, "s22");
+            excelDataRow.AddCell(header.ShortName, "s22");
         }
-        bool flag = false;
-        UnitRelativeStrengthResult unitRelativeStrengthResult5 = null;
-        foreach (ForegroundUnitType item2 in list)
+        bool swapStyle = false;
+        UnitRelativeStrengthResult attack = null;
+        foreach (ForegroundUnitType attacker in actualTypes)
         {
             // Only types with attack power that have at least one result as attacker get a row;
             // every type still gets a column.
-            if (item2.AttackPower <= 0 || !dictionary2.ContainsKey(item2.Type))
+            if (attacker.AttackPower <= 0 || !results.ContainsKey(attacker.Type))
             {
                 continue;
             }
             excelDataRow = excelDataTable.AddRow();
             // The flag alternates the style of each row so neighbouring attacker rows are shaded
             // differently.
-            excelDataRow.AddCell(item2.ShortName, flag ? "s27" : "s22");
+            excelDataRow.AddCell(attacker.ShortName, swapStyle ? "s27" : "s22");
             string styleID;
-            foreach (ForegroundUnitType item3 in list)
+            foreach (ForegroundUnitType defender in actualTypes)
             {
-                if (flag)
+                if (swapStyle)
                 {
                     styleID = "s26";
                 }
@@ -159,26 +159,26 @@ public partial class Game
                 {
                     styleID = "s23";
                 }
-                if (dictionary2.ContainsKey(item2.Type) && dictionary2[item2.Type].ContainsKey(item3.Type))
+                if (results.ContainsKey(attacker.Type) && results[attacker.Type].ContainsKey(defender.Type))
                 {
-                    unitRelativeStrengthResult5 = dictionary2[item2.Type][item3.Type];
+                    attack = results[attacker.Type][defender.Type];
                 }
                 else
                 {
-                    unitRelativeStrengthResult5 = null;
+                    attack = null;
                 }
                 // Cells at or above the time cap show the cap rather than the time, e.g. ">" + cap
                 // + "s". This test comes before the ships-remaining test, so a capped fight shows
                 // the cap even when ships survived.
-                if (unitRelativeStrengthResult5 != null && unitRelativeStrengthResult5.TimeTaken >= MAX_RELATIVE_TIME)
+                if (attack != null && attack.TimeTaken >= MAX_RELATIVE_TIME)
                 {
                     excelDataRow.AddCell("&gt;" + MAX_RELATIVE_TIME + "s", styleID);
                 }
-                else if (unitRelativeStrengthResult5 != null && unitRelativeStrengthResult5.ShipsRemaining > 0)
+                else if (attack != null && attack.ShipsRemaining > 0)
                 {
                     // Time is shown with thousands separators and health as a whole percent, e.g.
                     // 1234.6 seconds and 57.4% gives "1,235s 57%".
-                    excelDataRow.AddCell(unitRelativeStrengthResult5.TimeTaken.ToString("#,##0") + "s " + unitRelativeStrengthResult5.HealthPercentRemaining.ToString("##0") + "%", styleID);
+                    excelDataRow.AddCell(attack.TimeTaken.ToString("#,##0") + "s " + attack.HealthPercentRemaining.ToString("##0") + "%", styleID);
                 }
                 else
                 {
@@ -187,67 +187,67 @@ public partial class Game
                     excelDataRow.AddCell(string.Empty, styleID);
                 }
             }
-            flag = !flag;
+            swapStyle = !swapStyle;
         }
-        ExcelExport.ExportExcel(text3, excelDataTable);
-        list.Sort(delegate (ForegroundUnitType r1, ForegroundUnitType r2)
+        ExcelExport.ExportExcel(path, excelDataTable);
+        actualTypes.Sort(delegate (ForegroundUnitType r1, ForegroundUnitType r2)
         {
-            int num = r1.ShortName.CompareTo(r2.ShortName);
-            if (num == 0)
+            int val = r1.ShortName.CompareTo(r2.ShortName);
+            if (val == 0)
             {
-                num = r1.Type.ToString().CompareTo(r2.Type.ToString());
+                val = r1.Type.ToString().CompareTo(r2.Type.ToString());
             }
-            return num;
+            return val;
         }
         );
-        string text4 = Configuration.GetLocalApplicationDataFolder() + "UnitRelative.dat";
-        if (File.Exists(text4))
+        string filename = Configuration.GetLocalApplicationDataFolder() + "UnitRelative.dat";
+        if (File.Exists(filename))
         {
-            File.Delete(text4);
+            File.Delete(filename);
         }
-        StringBuilder stringBuilder2 = new StringBuilder();
-        UnitRelativeStrengthResult unitRelativeStrengthResult7;
-        foreach (ForegroundUnitType item4 in list)
+        StringBuilder sb = new StringBuilder();
+        UnitRelativeStrengthResult fightTo;
+        foreach (ForegroundUnitType attacker in actualTypes)
         {
-            if (!dictionary2.ContainsKey(item4.Type))
+            if (!results.ContainsKey(attacker.Type))
             {
                 continue;
             }
             // Each line is "attackerType|defender,health,time:defender,health,time…" using the
             // enum's integer values. Lines are joined with "\n" and there is no trailing newline.
-            if (stringBuilder2.Length > 0)
+            if (sb.Length > 0)
             {
-                stringBuilder2.Append("\n");
+                sb.Append("\n");
             }
-            stringBuilder2.Append((int)item4.Type + "|");
-            bool flag2 = true;
-            foreach (ForegroundUnitType item5 in list)
+            sb.Append((int)attacker.Type + "|");
+            bool first = true;
+            foreach (ForegroundUnitType defender in actualTypes)
             {
-                if (dictionary2.ContainsKey(item4.Type) && dictionary2[item4.Type].ContainsKey(item5.Type))
+                if (results.ContainsKey(attacker.Type) && results[attacker.Type].ContainsKey(defender.Type))
                 {
-                    unitRelativeStrengthResult7 = dictionary2[item4.Type][item5.Type];
+                    fightTo = results[attacker.Type][defender.Type];
                 }
                 else
                 {
-                    unitRelativeStrengthResult7 = null;
+                    fightTo = null;
                 }
                 // Only pairs that have a result are written, unlike the chart, and that includes
                 // fights that ran to the time cap or left no ships.
-                if (unitRelativeStrengthResult7 != null)
+                if (fightTo != null)
                 {
-                    if (flag2)
+                    if (first)
                     {
-                        flag2 = false;
+                        first = false;
                     }
                     else
                     {
-                        stringBuilder2.Append(":");
+                        sb.Append(":");
                     }
-                    stringBuilder2.Append((int)item5.Type + "," + unitRelativeStrengthResult7.HealthPercentRemaining + "," + unitRelativeStrengthResult7.TimeTaken);
+                    sb.Append((int)defender.Type + "," + fightTo.HealthPercentRemaining + "," + fightTo.TimeTaken);
                 }
             }
         }
-        File.AppendAllText(text4, stringBuilder2.ToString());
+        File.AppendAllText(filename, sb.ToString());
         Instance.DebugText = "Export Completed Successfully for " + UnitRelativeStrengthResults.Count.ToString("#,##0") + " combat scenarios.";
         // A UI-less run has nothing left to show once its files are written.
         if (IsUILess)
