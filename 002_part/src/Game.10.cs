@@ -343,32 +343,32 @@ public partial class Game
     public void SendMoveCommand(ZenmevelPoint CommandPoint, ForegroundObject ClickedAlly)
     {
         List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
-        List<ForegroundObject> list = new List<ForegroundObject>();
-        List<ForegroundObject> list2 = new List<ForegroundObject>();
-        List<ForegroundObject> list3 = new List<ForegroundObject>();
-        foreach (ForegroundObject item in fgPlayerUnits)
+        List<ForegroundObject> selected = new List<ForegroundObject>();
+        List<ForegroundObject> nonMover = new List<ForegroundObject>();
+        List<ForegroundObject> moveToGather = new List<ForegroundObject>();
+        foreach (ForegroundObject fgo in fgPlayerUnits)
         {
-            if (item.IsSelected && item.CanBeSelected)
+            if (fgo.IsSelected && fgo.CanBeSelected)
             {
-                if (item.MoveSpeed == 0)
+                if (fgo.MoveSpeed == 0)
                 {
-                    if (item.UnitData.HasBuildQueue && item.UnitData.BuyCategories.Length > 0)
+                    if (fgo.UnitData.HasBuildQueue && fgo.UnitData.BuyCategories.Length > 0)
                     {
-                        list3.Add(item);
+                        moveToGather.Add(fgo);
                     }
-                    list2.Add(item);
+                    nonMover.Add(fgo);
                 }
                 else
                 {
-                    list.Add(item);
+                    selected.Add(fgo);
                 }
             }
         }
         // With no movers and no builders, a buzz plays only if something stationary was selected.
         // An empty selection returns without any sound.
-        if (list.Count == 0 && list3.Count == 0)
+        if (selected.Count == 0 && moveToGather.Count == 0)
         {
-            if (list2.Count > 0)
+            if (nonMover.Count > 0)
             {
                 PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
             }
@@ -376,130 +376,130 @@ public partial class Game
         }
         // When any mover is selected, builders do not get gather points, so a mixed selection only
         // moves the ships.
-        if (list.Count > 0)
+        if (selected.Count > 0)
         {
-            foreach (ForegroundObject item2 in list2)
+            foreach (ForegroundObject fgo in nonMover)
             {
-                list.Remove(item2);
+                selected.Remove(fgo);
             }
             SetSelectedCenter();
-            list3.Clear();
+            moveToGather.Clear();
         }
-        bool flag = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
+        bool isGrouped = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
         // This key binding flips the player's grouped-movement setting for this one order.
         if (ActiveKeyBinds[(int)KeyBind.GroupMoveModifier])
         {
-            flag = !flag;
+            isGrouped = !isGrouped;
         }
         // -1 means ungrouped; otherwise this holds the slowest real move speed among the movers,
         // and that speed is sent with the order.
-        int num = -1;
-        if (flag)
+        int slowestMove = -1;
+        if (isGrouped)
         {
-            foreach (ForegroundObject item3 in list)
+            foreach (ForegroundObject fgo in selected)
             {
-                if (item3.UnitData.MoveSpeed >= 1 && !item3.UnitData.UsesTeleportation)
+                if (fgo.UnitData.MoveSpeed >= 1 && !fgo.UnitData.UsesTeleportation)
                 {
-                    if (num <= 0)
+                    if (slowestMove <= 0)
                     {
-                        num = item3.UnitData.MoveSpeed;
+                        slowestMove = fgo.UnitData.MoveSpeed;
                     }
-                    else if (item3.UnitData.MoveSpeed < num)
+                    else if (fgo.UnitData.MoveSpeed < slowestMove)
                     {
-                        num = item3.UnitData.MoveSpeed;
+                        slowestMove = fgo.UnitData.MoveSpeed;
                     }
                 }
             }
         }
-        bool flag2 = ActiveKeyBinds[(int)KeyBind.FormationMoveModifier];
+        bool formationMove = ActiveKeyBinds[(int)KeyBind.FormationMoveModifier];
         // Attack-move mode: 2 if the first binding is held, 1 if only the second is held,
         // otherwise 0.
-        int num2 = (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0));
+        int attackMove = (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0));
         int attackQueue = (ActiveKeyBinds[(int)KeyBind.WaypointMoveModifier] ? 1 : 0);
-        bool flag3 = true;
-        StringBuilder stringBuilder = new StringBuilder();
-        bool flag4 = true;
-        StringBuilder stringBuilder2 = new StringBuilder();
-        bool flag5 = true;
-        StringBuilder stringBuilder3 = new StringBuilder(list.Count * 7);
-        foreach (ForegroundObject item4 in list)
+        bool firstTransport = true;
+        StringBuilder transports = new StringBuilder();
+        bool firstAssist = true;
+        StringBuilder assisters = new StringBuilder();
+        bool first = true;
+        StringBuilder others = new StringBuilder(selected.Count * 7);
+        foreach (ForegroundObject fgo in selected)
         {
             // Transport takes priority over assist: a transportable ship clicked onto an ally that
             // can take it, is not self-building and does not block ships from entering, boards it.
             // Otherwise a ship with an engineering range that does not repair everything nearby
             // assists the ally. Any other ship moves. A unit never targets itself.
-            if (item4.UnitData.CanBeTransported && ClickedAlly != null && ClickedAlly != item4 && ClickedAlly.UnitData.TransportCapacity > 0 && !ClickedAlly.IsSelfBuilding && !ClickedAlly.UnitData.BlocksShipsFromEnteringTransport)
+            if (fgo.UnitData.CanBeTransported && ClickedAlly != null && ClickedAlly != fgo && ClickedAlly.UnitData.TransportCapacity > 0 && !ClickedAlly.IsSelfBuilding && !ClickedAlly.UnitData.BlocksShipsFromEnteringTransport)
             {
-                if (flag3)
+                if (firstTransport)
                 {
-                    flag3 = false;
+                    firstTransport = false;
                 }
                 else
                 {
-                    stringBuilder.Append(",");
+                    transports.Append(",");
                 }
-                stringBuilder.Append(item4.FGObjectNumber);
+                transports.Append(fgo.FGObjectNumber);
             }
-            else if (item4.UnitData.EngineeringRange > 0 && !item4.UnitData.RepairsAllNearby && ClickedAlly != null && ClickedAlly != item4)
+            else if (fgo.UnitData.EngineeringRange > 0 && !fgo.UnitData.RepairsAllNearby && ClickedAlly != null && ClickedAlly != fgo)
             {
-                if (flag4)
+                if (firstAssist)
                 {
-                    flag4 = false;
+                    firstAssist = false;
                 }
                 else
                 {
-                    stringBuilder2.Append(",");
+                    assisters.Append(",");
                 }
-                stringBuilder2.Append(item4.FGObjectNumber);
+                assisters.Append(fgo.FGObjectNumber);
             }
             else
             {
-                if (flag5)
+                if (first)
                 {
-                    flag5 = false;
+                    first = false;
                 }
                 else
                 {
-                    stringBuilder3.Append(",");
+                    others.Append(",");
                 }
-                stringBuilder3.Append(item4.FGObjectNumber);
+                others.Append(fgo.FGObjectNumber);
             }
         }
-        if (stringBuilder.Length > 0 && ClickedAlly != null)
+        if (transports.Length > 0 && ClickedAlly != null)
         {
-            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetTransportTarget, false);
-            gameCommand.Fill(stringBuilder, ClickedAlly.FGObjectNumber, num2, attackQueue, num);
-            RequestGameCommand(gameCommand);
+            GameCommand command = GameCommand.Create(GameCommandType.SetTransportTarget, false);
+            command.Fill(transports, ClickedAlly.FGObjectNumber, attackMove, attackQueue, slowestMove);
+            RequestGameCommand(command);
         }
-        if (stringBuilder2.Length > 0 && ClickedAlly != null)
+        if (assisters.Length > 0 && ClickedAlly != null)
         {
-            GameCommand gameCommand2 = GameCommand.Create(GameCommandType.SetAssistTarget, false);
-            gameCommand2.Fill(stringBuilder2, ClickedAlly.FGObjectNumber, num2, attackQueue, num);
-            RequestGameCommand(gameCommand2);
+            GameCommand command = GameCommand.Create(GameCommandType.SetAssistTarget, false);
+            command.Fill(assisters, ClickedAlly.FGObjectNumber, attackMove, attackQueue, slowestMove);
+            RequestGameCommand(command);
         }
-        if (stringBuilder3.Length > 0)
+        if (others.Length > 0)
         {
-            GameCommand gameCommand3;
+            GameCommand command;
             // The formation order sends the same arguments as a plain move plus a trailing 1.
-            if (flag2)
+            if (formationMove)
             {
-                gameCommand3 = GameCommand.Create(GameCommandType.SetFormation, false);
-                gameCommand3.Fill(stringBuilder3, CommandPoint.X, CommandPoint.Y, num2, attackQueue, num, flag2 ? 1 : 0);
+                command = GameCommand.Create(GameCommandType.SetFormation, false);
+                command.Fill(others, CommandPoint.X, CommandPoint.Y, attackMove, attackQueue, slowestMove, formationMove ? 1 : 0);
             }
             else
             {
-                gameCommand3 = GameCommand.Create(GameCommandType.SetMoveDestination, false);
-                gameCommand3.Fill(stringBuilder3, CommandPoint.X, CommandPoint.Y, num2, attackQueue, num);
+                command = GameCommand.Create(GameCommandType.SetMoveDestination, false);
+                command.Fill(others, CommandPoint.X, CommandPoint.Y, attackMove, attackQueue, slowestMove);
             }
-            RequestGameCommand(gameCommand3);
+            RequestGameCommand(command);
         }
-        foreach (ForegroundObject item5 in list3)
+        foreach (ForegroundObject fgo in moveToGather)
         {
-            GameCommand gameCommand4 = GameCommand.Create(GameCommandType.SetGatherPoint, false);
+            GameCommand command = GameCommand.Create(GameCommandType.SetGatherPoint, false);
             // A builder that was itself the clicked unit gets a gather point of (0,0); every other
             // builder gets the clicked point.
-            gameCommand4.Fill(item5.FGObjectNumber, (item5 != ClickedAlly) ? CommandPoint.X : 0, (item5 != ClickedAlly) ? CommandPoint.Y : 0, num2);
-            RequestGameCommand(gameCommand4);
+            command.Fill(fgo.FGObjectNumber, (fgo != ClickedAlly) ? CommandPoint.X : 0, (fgo != ClickedAlly) ? CommandPoint.Y : 0, attackMove);
+            RequestGameCommand(command);
         }
         // Recomputed after the orders are sent; SetSelectedCenter also runs earlier, when any
         // mover is selected.
