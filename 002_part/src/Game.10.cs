@@ -514,23 +514,23 @@ public partial class Game
     public void SetSelectedCenter()
     {
         List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
-        long num = 0L;
-        long num2 = 0L;
-        int num3 = 0;
-        foreach (ForegroundObject item in fgPlayerUnits)
+        long totalX = 0L;
+        long totalY = 0L;
+        int count = 0;
+        foreach (ForegroundObject fgo in fgPlayerUnits)
         {
-            if (item.IsSelected && item.CanBeSelected)
+            if (fgo.IsSelected && fgo.CanBeSelected)
             {
-                num += item.LocationCenter.X;
-                num2 += item.LocationCenter.Y;
-                num3++;
+                totalX += fgo.LocationCenter.X;
+                totalY += fgo.LocationCenter.Y;
+                count++;
             }
         }
         try
         {
-            if (num3 > 0)
+            if (count > 0)
             {
-                SelectedCenter = ZenmevelPoint.Create(Convert.ToInt32(num / num3), Convert.ToInt32(num2 / num3));
+                SelectedCenter = ZenmevelPoint.Create(Convert.ToInt32(totalX / count), Convert.ToInt32(totalY / count));
             }
             else
             {
@@ -608,95 +608,95 @@ public partial class Game
             return ZenmevelPoint.Create(0, 0);
         }
         List<ForegroundObject> fgPlayerUnits = P.FgPlayerUnits;
-        long num = 0L;
-        long num2 = 0L;
-        int num3 = 0;
-        long num4 = 0L;
-        long num5 = 0L;
-        int num6 = 0;
-        ZenmevelPoint zenmevelPoint = ZenmevelPoint.Create(0, 0);
-        ZenmevelPoint zenmevelPoint2 = ZenmevelPoint.Create(0, 0);
-        ZenmevelPoint zenmevelPoint3 = ZenmevelPoint.Create(0, 0);
-        ZenmevelPoint zenmevelPoint4 = ZenmevelPoint.Create(0, 0);
-        foreach (ForegroundObject item in fgPlayerUnits)
+        long totalX = 0L;
+        long totalY = 0L;
+        int count = 0;
+        long totalCoreX = 0L;
+        long totalCoreY = 0L;
+        int coreCount = 0;
+        ZenmevelPoint commandPoint = ZenmevelPoint.Create(0, 0);
+        ZenmevelPoint constructorPoint = ZenmevelPoint.Create(0, 0);
+        ZenmevelPoint alliedConstructorPoint = ZenmevelPoint.Create(0, 0);
+        ZenmevelPoint alliedCommandPoint = ZenmevelPoint.Create(0, 0);
+        foreach (ForegroundObject fgo in fgPlayerUnits)
         {
             // Minor-faction units are never counted, whichever player number they carry.
-            if (item.ActionStatus == ActionStatus.MinorFaction)
+            if (fgo.ActionStatus == ActionStatus.MinorFaction)
             {
                 continue;
             }
-            if (item.PlayerNumber == PlayerNumber)
+            if (fgo.PlayerNumber == PlayerNumber)
             {
                 // Counts units that can attack or move; constructors are excluded because they
                 // have a fallback of their own.
-                if (item.UnitData.AttackPower > 0 || item.UnitData.MoveSpeed > 0)
+                if (fgo.UnitData.AttackPower > 0 || fgo.UnitData.MoveSpeed > 0)
                 {
-                    if (item.UnitData.ShipType != ShipType.Constructor)
+                    if (fgo.UnitData.ShipType != ShipType.Constructor)
                     {
-                        num4 += item.LocationCenter.X;
-                        num5 += item.LocationCenter.Y;
-                        num6++;
+                        totalCoreX += fgo.LocationCenter.X;
+                        totalCoreY += fgo.LocationCenter.Y;
+                        coreCount++;
                     }
                 }
-                if (item.UnitData.ShipType == ShipType.Constructor)
+                if (fgo.UnitData.ShipType == ShipType.Constructor)
                 {
-                    zenmevelPoint2 = item.LocationCenter;
+                    constructorPoint = fgo.LocationCenter;
                 }
-                if (item.UnitData.ShipType == ShipType.Command_Station)
+                if (fgo.UnitData.ShipType == ShipType.Command_Station)
                 {
-                    zenmevelPoint = item.LocationCenter;
+                    commandPoint = fgo.LocationCenter;
                 }
             }
             else
             {
-                if (!Player.AreSameTeam(item.PlayerNumber, PlayerNumber))
+                if (!Player.AreSameTeam(fgo.PlayerNumber, PlayerNumber))
                 {
                     continue;
                 }
-                if (item.UnitData.AttackPower > 0 || item.UnitData.MoveSpeed > 0)
+                if (fgo.UnitData.AttackPower > 0 || fgo.UnitData.MoveSpeed > 0)
                 {
-                    if (item.UnitData.ShipType != ShipType.Constructor)
+                    if (fgo.UnitData.ShipType != ShipType.Constructor)
                     {
-                        num += item.LocationCenter.X;
-                        num2 += item.LocationCenter.Y;
-                        num3++;
+                        totalX += fgo.LocationCenter.X;
+                        totalY += fgo.LocationCenter.Y;
+                        count++;
                     }
                 }
-                if (item.UnitData.ShipType == ShipType.Constructor)
+                if (fgo.UnitData.ShipType == ShipType.Constructor)
                 {
-                    zenmevelPoint3 = item.LocationCenter;
+                    alliedConstructorPoint = fgo.LocationCenter;
                 }
-                if (item.UnitData.ShipType == ShipType.Command_Station)
+                if (fgo.UnitData.ShipType == ShipType.Command_Station)
                 {
-                    zenmevelPoint4 = item.LocationCenter;
+                    alliedCommandPoint = fgo.LocationCenter;
                 }
             }
         }
-        if (!Mat.IsPointEmpty(zenmevelPoint))
+        if (!Mat.IsPointEmpty(commandPoint))
         {
-            return zenmevelPoint;
+            return commandPoint;
         }
-        if (!Mat.IsPointEmpty(zenmevelPoint2))
+        if (!Mat.IsPointEmpty(constructorPoint))
         {
-            return zenmevelPoint2;
+            return constructorPoint;
         }
-        if (!Mat.IsPointEmpty(zenmevelPoint4))
+        if (!Mat.IsPointEmpty(alliedCommandPoint))
         {
-            return zenmevelPoint4;
+            return alliedCommandPoint;
         }
-        if (!Mat.IsPointEmpty(zenmevelPoint3))
+        if (!Mat.IsPointEmpty(alliedConstructorPoint))
         {
-            return zenmevelPoint3;
+            return alliedConstructorPoint;
         }
         try
         {
-            if (num6 > 0)
+            if (coreCount > 0)
             {
-                return ZenmevelPoint.Create(Convert.ToInt32(num4 / num6), Convert.ToInt32(num5 / num6));
+                return ZenmevelPoint.Create(Convert.ToInt32(totalCoreX / coreCount), Convert.ToInt32(totalCoreY / coreCount));
             }
-            if (num3 > 0)
+            if (count > 0)
             {
-                return ZenmevelPoint.Create(Convert.ToInt32(num / num3), Convert.ToInt32(num2 / num3));
+                return ZenmevelPoint.Create(Convert.ToInt32(totalX / count), Convert.ToInt32(totalY / count));
             }
         }
         catch
@@ -716,24 +716,24 @@ public partial class Game
             return ZenmevelPoint.Create(0, 0);
         }
         List<ForegroundObject> fgPlayerUnits = P.FgPlayerUnits;
-        long num = 0L;
-        long num2 = 0L;
-        int num3 = 0;
-        foreach (ForegroundObject item in fgPlayerUnits)
+        long totalX = 0L;
+        long totalY = 0L;
+        int count = 0;
+        foreach (ForegroundObject fgo in fgPlayerUnits)
         {
-            if (item.PlayerNumber != PlayerNumber || !item.IsSelected)
+            if (fgo.PlayerNumber != PlayerNumber || !fgo.IsSelected)
             {
                 continue;
             }
-            num += item.LocationCenter.X;
-            num2 += item.LocationCenter.Y;
-            num3++;
+            totalX += fgo.LocationCenter.X;
+            totalY += fgo.LocationCenter.Y;
+            count++;
         }
         try
         {
-            if (num3 > 0)
+            if (count > 0)
             {
-                return ZenmevelPoint.Create(Convert.ToInt32(num / num3), Convert.ToInt32(num2 / num3));
+                return ZenmevelPoint.Create(Convert.ToInt32(totalX / count), Convert.ToInt32(totalY / count));
             }
         }
         catch
