@@ -544,22 +544,22 @@ public partial class Game
 
     public void SetViewportCenteredOnWormhole(Planet WormholeFrom)
     {
-        ZenmevelPoint zenmevelPoint = ZenmevelPoint.Create(0, 0);
+        ZenmevelPoint worm = ZenmevelPoint.Create(0, 0);
         foreach (OtherObject fgWormhole in CurrentPlanet.FgWormholes)
         {
             if (fgWormhole.WormholeEndpoint == WormholeFrom)
             {
-                zenmevelPoint = fgWormhole.LocationCenter;
+                worm = fgWormhole.LocationCenter;
                 break;
             }
         }
         // If no wormhole leads to the given planet, or that wormhole sits at (0,0), the view
         // centres on friendly units instead.
-        if (Mat.IsPointEmpty(zenmevelPoint))
+        if (Mat.IsPointEmpty(worm))
         {
-            zenmevelPoint = GetFriendlyUnitCenterAtPlanet(CurrentPlanet, LocalPlayerNumber);
+            worm = GetFriendlyUnitCenterAtPlanet(CurrentPlanet, LocalPlayerNumber);
         }
-        SetViewportCenter(zenmevelPoint.X, zenmevelPoint.Y);
+        SetViewportCenter(worm.X, worm.Y);
     }
 
     public void SetViewportCenteredOnFriendlyUnits()
@@ -568,18 +568,18 @@ public partial class Game
         {
             return;
         }
-        ZenmevelPoint zenmevelPoint = GetFriendlyUnitCenterAtPlanet(CurrentPlanet, LocalPlayerNumber);
+        ZenmevelPoint pointToLookAt = GetFriendlyUnitCenterAtPlanet(CurrentPlanet, LocalPlayerNumber);
         // The orbital command station is used only when it is on the local player's team and there
         // is no friendly centre to use.
-        if (Mat.IsPointEmpty(zenmevelPoint) && CurrentPlanet.OrbitalCommandStation != null && Player.AreSameTeam(CurrentPlanet.OrbitalCommandStation.PlayerNumber, LocalPlayerNumber))
+        if (Mat.IsPointEmpty(pointToLookAt) && CurrentPlanet.OrbitalCommandStation != null && Player.AreSameTeam(CurrentPlanet.OrbitalCommandStation.PlayerNumber, LocalPlayerNumber))
         {
-            zenmevelPoint = CurrentPlanet.OrbitalCommandStation.LocationCenter;
+            pointToLookAt = CurrentPlanet.OrbitalCommandStation.LocationCenter;
         }
-        if (Mat.IsPointEmpty(zenmevelPoint))
+        if (Mat.IsPointEmpty(pointToLookAt))
         {
-            zenmevelPoint = ZenmevelPoint.Create(0, 0);
+            pointToLookAt = ZenmevelPoint.Create(0, 0);
         }
-        SetViewportCenter(zenmevelPoint.X, zenmevelPoint.Y);
+        SetViewportCenter(pointToLookAt.X, pointToLookAt.Y);
     }
 
     public void SetViewportCenteredOnSelectedUnits()
