@@ -749,112 +749,112 @@ public partial class Game
     private void SendAttackCommand(ZenmevelPoint CommandPoint)
     {
         List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
-        List<ForegroundObject> list = new List<ForegroundObject>();
-        ForegroundObject foregroundObject = null;
+        List<ForegroundObject> selected = new List<ForegroundObject>();
+        ForegroundObject target = null;
         bool isFarZoom = GetIsFarZoom();
-        ForegroundObject foregroundObject2 = null;
-        foreach (ForegroundObject item in fgPlayerUnits)
+        ForegroundObject altCommand = null;
+        foreach (ForegroundObject fgo in fgPlayerUnits)
         {
             // Modules of selected ships are added after their parent. The Contains check keeps a
             // selected module from being listed twice when it comes after its parent.
-            if (item.IsSelected && item.CanBeSelected && (item.UnitData.ShipType != ShipType.ShipModule || !list.Contains(item)))
+            if (fgo.IsSelected && fgo.CanBeSelected && (fgo.UnitData.ShipType != ShipType.ShipModule || !selected.Contains(fgo)))
             {
-                list.Add(item);
-                if (item.Modules != null)
+                selected.Add(fgo);
+                if (fgo.Modules != null)
                 {
-                    foreach (ForegroundObject module in item.Modules)
+                    foreach (ForegroundObject module in fgo.Modules)
                     {
-                        if (module != null && !module.ToBeRemoved && module.Health > 0 && !list.Contains(module))
+                        if (module != null && !module.ToBeRemoved && module.Health > 0 && !selected.Contains(module))
                         {
-                            list.Add(module);
+                            selected.Add(module);
                         }
                     }
                 }
             }
             // Runs for every unit, whether selected or not, so the hover state is refreshed as a
             // side effect.
-            item.SetCursorIsOver(isFarZoom, true);
-            if (!item.CursorIsOver)
+            fgo.SetCursorIsOver(isFarZoom, true);
+            if (!fgo.CursorIsOver)
             {
                 continue;
             }
-            if (item.ActionStatus == ActionStatus.MinorFaction)
+            if (fgo.ActionStatus == ActionStatus.MinorFaction)
             {
-                switch (item.UnitData.MinorFactionStance)
+                switch (fgo.UnitData.MinorFactionStance)
                 {
                 case MinorFactionStance.PlayerAlly:
                 case MinorFactionStance.AllyToAll:
-                    foregroundObject2 = item;
+                    altCommand = fgo;
                     break;
                 case MinorFactionStance.EnemyToAll:
                 case MinorFactionStance.AIAlly:
                     // Fully cloaked hostile minor-faction units cannot be targeted by clicking on
                     // them.
-                    if (item.CloakingLevel != CloakingLevel.Full)
+                    if (fgo.CloakingLevel != CloakingLevel.Full)
                     {
-                        foregroundObject = item;
+                        target = fgo;
                     }
                     break;
                 }
             }
-            else if (!Player.AreSameTeam(item.PlayerNumber, LocalPlayerNumber))
+            else if (!Player.AreSameTeam(fgo.PlayerNumber, LocalPlayerNumber))
             {
-                foregroundObject = item;
+                target = fgo;
             }
             else
             {
-                foregroundObject2 = item;
+                altCommand = fgo;
             }
         }
-        if (foregroundObject == null && foregroundObject2 != null)
+        if (target == null && altCommand != null)
         {
-            SendMoveCommand(CommandPoint, foregroundObject2);
+            SendMoveCommand(CommandPoint, altCommand);
             return;
         }
-        if (list.Count == 0 || foregroundObject == null)
+        if (selected.Count == 0 || target == null)
         {
             PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
             return;
         }
-        bool flag = false;
-        foreach (ForegroundObject item2 in list)
+        bool enoughToAttackAtAll = false;
+        foreach (ForegroundObject fgo in selected)
         {
-            if (!flag)
+            if (!enoughToAttackAtAll)
             {
-                flag = item2.UnitData.AttackPower > 0;
+                enoughToAttackAtAll = fgo.UnitData.AttackPower > 0;
             }
         }
-        if (!flag)
+        if (!enoughToAttackAtAll)
         {
             PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
             return;
         }
         // A target that does not allow player targeting is refused with a buzz when the planet has
         // no controller, or the controller number falls outside 0..7.
-        if (foregroundObject != null && foregroundObject.UnitData.PlayerAutoTargetLevel != 0 && foregroundObject.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None && (CurrentPlanet.ControllingPlayer < 0 || CurrentPlanet.ControllingPlayer >= 8))
+        if (target != null && target.UnitData.PlayerAutoTargetLevel != 0 && target.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None && (CurrentPlanet.ControllingPlayer < 0 || CurrentPlanet.ControllingPlayer >= 8))
         {
             PlaySound("Buzz", SoundType.Interface);
             return;
         }
-        bool flag2 = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
+        bool isGrouped = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
         if (ActiveKeyBinds[(int)KeyBind.GroupMoveModifier])
         {
-            flag2 = !flag2;
+            isGrouped = !isGrouped;
         }
         int slowestMove = -1;
-        if (flag2)
+        if (isGrouped)
         {
-            foreach (ForegroundObject item3 in list)
+            foreach (ForegroundObject fgo in selected)
             {
-                if (item3.UnitData.MoveSpeed >= 1 && !item3.UnitData.UsesTeleportation)
+                if (fgo.UnitData.MoveSpeed >= 1 && !fgo.UnitData.UsesTeleportation)
                 {
                     if (slowestMove <= 0)
                     {
-                        slowestMove = item3.UnitData.MoveSpeed;
+                        slowestMove = fgo.UnitData.MoveSpeed;
                     }
-                    else if (item3.UnitData.MoveSpeed < slowestMove)
+                    else if (fgo.UnitData.MoveSpeed < slowestMove)
                     {
-                        slowestMove = item3.UnitData.MoveSpeed;
+                        slowestMove = fgo.UnitData.MoveSpeed;
                     }
                 }
             }
@@ -862,25 +862,25 @@ public partial class Game
         int attackMove = (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0));
         // Queueing uses the Shift binding here, while the move order uses WaypointMoveModifier.
         int attackQueue = (ActiveKeyBinds[(int)KeyBind.Shift] ? 1 : 0);
-        bool flag3 = true;
-        StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
-        foreach (ForegroundObject item4 in list)
+        bool first = true;
+        StringBuilder attackerNumbers = new StringBuilder(selected.Count * 7);
+        foreach (ForegroundObject fgo in selected)
         {
-            if (flag3)
+            if (first)
             {
-                flag3 = false;
+                first = false;
             }
             else
             {
-                stringBuilder.Append(",");
+                attackerNumbers.Append(",");
             }
-            stringBuilder.Append(item4.FGObjectNumber);
+            attackerNumbers.Append(fgo.FGObjectNumber);
         }
-        if (stringBuilder.Length > 0)
+        if (attackerNumbers.Length > 0)
         {
-            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetAttackTarget, false);
-            gameCommand.Fill(stringBuilder, foregroundObject.FGObjectNumber, attackMove, attackQueue, slowestMove, 0);
-            RequestGameCommand(gameCommand);
+            GameCommand command = GameCommand.Create(GameCommandType.SetAttackTarget, false);
+            command.Fill(attackerNumbers, target.FGObjectNumber, attackMove, attackQueue, slowestMove, 0);
+            RequestGameCommand(command);
         }
     }
 
@@ -891,93 +891,93 @@ public partial class Game
     public void SendAttackCommand(List<ForegroundObject> Targets, int AttackMove, int AttackQueue, int SlowestMove, bool RequestAutoTargetSort)
     {
         List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
-        List<ForegroundObject> list = new List<ForegroundObject>();
+        List<ForegroundObject> selected = new List<ForegroundObject>();
         bool isFarZoom = GetIsFarZoom();
-        foreach (ForegroundObject item in fgPlayerUnits)
+        foreach (ForegroundObject fgo in fgPlayerUnits)
         {
-            if (item.IsSelected && item.CanBeSelected && (item.UnitData.ShipType != ShipType.ShipModule || !list.Contains(item)))
+            if (fgo.IsSelected && fgo.CanBeSelected && (fgo.UnitData.ShipType != ShipType.ShipModule || !selected.Contains(fgo)))
             {
-                list.Add(item);
-                if (item.Modules != null)
+                selected.Add(fgo);
+                if (fgo.Modules != null)
                 {
-                    foreach (ForegroundObject module in item.Modules)
+                    foreach (ForegroundObject module in fgo.Modules)
                     {
-                        if (module != null && !module.ToBeRemoved && module.Health > 0 && !list.Contains(module))
+                        if (module != null && !module.ToBeRemoved && module.Health > 0 && !selected.Contains(module))
                         {
-                            list.Add(module);
+                            selected.Add(module);
                         }
                     }
                 }
             }
         }
-        if (list.Count == 0 || Targets.Count == 0)
+        if (selected.Count == 0 || Targets.Count == 0)
         {
             PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
             return;
         }
-        bool flag = false;
-        foreach (ForegroundObject item2 in list)
+        bool enoughToAttackAtAll = false;
+        foreach (ForegroundObject fgo in selected)
         {
-            if (!flag)
+            if (!enoughToAttackAtAll)
             {
-                flag = item2.UnitData.AttackPower > 0;
+                enoughToAttackAtAll = fgo.UnitData.AttackPower > 0;
             }
-            if (flag)
+            if (enoughToAttackAtAll)
             {
                 break;
             }
         }
-        if (!flag)
+        if (!enoughToAttackAtAll)
         {
             PlaySoundIfNotPlaying("Buzz", SoundType.Interface);
             return;
         }
-        for (int num = 0; num < Targets.Count; num++)
+        for (int i = 0; i < Targets.Count; i++)
         {
-            if (Targets[num].UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None)
+            if (Targets[i].UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None)
             {
-                Targets.RemoveAt(num);
+                Targets.RemoveAt(i);
                 // The index steps back after each removal so the next element is not skipped.
-                num--;
+                i--;
             }
         }
         if (Targets.Count == 0)
         {
             return;
         }
-        bool flag2 = true;
-        StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
-        foreach (ForegroundObject item3 in list)
+        bool first = true;
+        StringBuilder attackerNumbers = new StringBuilder(selected.Count * 7);
+        foreach (ForegroundObject fgo in selected)
         {
-            if (flag2)
+            if (first)
             {
-                flag2 = false;
+                first = false;
             }
             else
             {
-                stringBuilder.Append(",");
+                attackerNumbers.Append(",");
             }
-            stringBuilder.Append(item3.FGObjectNumber);
+            attackerNumbers.Append(fgo.FGObjectNumber);
         }
-        flag2 = true;
-        StringBuilder stringBuilder2 = new StringBuilder(Targets.Count * 7);
+        first = true;
+        StringBuilder targetNumbers = new StringBuilder(Targets.Count * 7);
         foreach (ForegroundObject target in Targets)
         {
-            if (flag2)
+            if (first)
             {
-                flag2 = false;
+                first = false;
             }
             else
             {
-                stringBuilder2.Append(",");
+                targetNumbers.Append(",");
             }
-            stringBuilder2.Append(target.FGObjectNumber);
+            targetNumbers.Append(target.FGObjectNumber);
         }
-        if (stringBuilder.Length > 0 && stringBuilder2.Length > 0)
+        if (attackerNumbers.Length > 0 && targetNumbers.Length > 0)
         {
-            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetAttackTarget, false);
-            gameCommand.Fill(stringBuilder, stringBuilder2, AttackMove, AttackQueue, SlowestMove, 0, RequestAutoTargetSort ? 1 : 0);
-            RequestGameCommand(gameCommand);
+            GameCommand command = GameCommand.Create(GameCommandType.SetAttackTarget, false);
+            command.Fill(attackerNumbers, targetNumbers, AttackMove, AttackQueue, SlowestMove, 0, RequestAutoTargetSort ? 1 : 0);
+            RequestGameCommand(command);
         }
     }
 
