@@ -831,7 +831,7 @@ public partial class Game
         }
         // A target that does not allow player targeting is refused with a buzz when the planet has
         // no controller, or the controller number falls outside 0..7.
-        if (target != null && target.UnitData.PlayerAutoTargetLevel != 0 && target.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None && (CurrentPlanet.ControllingPlayer < 0 || CurrentPlanet.ControllingPlayer >= 8))
+        if (target != null && target.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Normal && target.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None && (CurrentPlanet.ControllingPlayer < 0 || CurrentPlanet.ControllingPlayer >= 8))
         {
             PlaySound("Buzz", SoundType.Interface);
             return;
