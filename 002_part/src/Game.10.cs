@@ -985,53 +985,53 @@ public partial class Game
     {
         List<ForegroundObject> fgPlayerUnits = CurrentPlanet.FgPlayerUnits;
         bool attackQueue = ActiveKeyBinds[(int)KeyBind.Shift];
-        List<ForegroundObject> list = new List<ForegroundObject>();
-        int num = -1;
-        bool flag = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
+        List<ForegroundObject> newCurrentMovers = new List<ForegroundObject>();
+        int slowestMove = -1;
+        bool isGrouped = players[LocalPlayerNumber].GalaxySettings.IsShipMovementGrouped;
         if (ActiveKeyBinds[(int)KeyBind.GroupMoveModifier])
         {
-            flag = !flag;
+            isGrouped = !isGrouped;
         }
-        foreach (ForegroundObject item in fgPlayerUnits)
+        foreach (ForegroundObject fgo in fgPlayerUnits)
         {
             // Ships are sent only to a planet the player knows about, unless the ship is a scout.
-            if (item.IsSelected && item.CanBeSelected && (DestinationPlanet.KnownToHumans() || item.UnitData.IsScout))
+            if (fgo.IsSelected && fgo.CanBeSelected && (DestinationPlanet.KnownToHumans() || fgo.UnitData.IsScout))
             {
-                list.Add(item);
-                if (flag && item.UnitData.MoveSpeed >= 1 && !item.UnitData.UsesTeleportation)
+                newCurrentMovers.Add(fgo);
+                if (isGrouped && fgo.UnitData.MoveSpeed >= 1 && !fgo.UnitData.UsesTeleportation)
                 {
-                    if (num <= 0)
+                    if (slowestMove <= 0)
                     {
-                        num = item.UnitData.MoveSpeed;
+                        slowestMove = fgo.UnitData.MoveSpeed;
                     }
-                    else if (item.UnitData.MoveSpeed < num)
+                    else if (fgo.UnitData.MoveSpeed < slowestMove)
                     {
-                        num = item.UnitData.MoveSpeed;
+                        slowestMove = fgo.UnitData.MoveSpeed;
                     }
                 }
             }
         }
         int attackMove = (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0));
-        StringBuilder stringBuilder = new StringBuilder(list.Count * 7);
-        bool flag2 = true;
-        foreach (ForegroundObject item2 in list)
+        StringBuilder sb = new StringBuilder(newCurrentMovers.Count * 7);
+        bool first = true;
+        foreach (ForegroundObject fgo in newCurrentMovers)
         {
-            if (flag2)
+            if (first)
             {
-                flag2 = false;
+                first = false;
             }
             else
             {
-                stringBuilder.Append(",");
+                sb.Append(",");
             }
-            stringBuilder.Append(item2.FGObjectNumber);
+            sb.Append(fgo.FGObjectNumber);
         }
-        if (stringBuilder.Length > 0)
+        if (sb.Length > 0)
         {
-            GameCommand gameCommand = GameCommand.Create(GameCommandType.SetWormholePath, false);
+            GameCommand command = GameCommand.Create(GameCommandType.SetWormholePath, false);
             // The destination is sent as "A" followed by the planet number.
-            gameCommand.Fill(stringBuilder, "A" + DestinationPlanet.PlanetNumber, attackMove, attackQueue ? 1 : 0, num, IsImplicitWormholeChoice ? 1 : 0);
-            RequestGameCommand(gameCommand);
+            command.Fill(sb, "A" + DestinationPlanet.PlanetNumber, attackMove, attackQueue ? 1 : 0, slowestMove, IsImplicitWormholeChoice ? 1 : 0);
+            RequestGameCommand(command);
         }
     }
 
