@@ -1042,29 +1042,29 @@ public partial class Game
     /// </summary>
     public List<Planet> FindShortestPathBetweenPlanetsNonSim(Planet StartPlanet, Planet DestPlanet, bool PreferFriendliness, bool RequireVisibility)
     {
-        List<Planet> list = new List<Planet>();
+        List<Planet> result = new List<Planet>();
         // A planet next to the start returns straight away without running the distance search.
         if (DestPlanet.LinkedPlanets.Contains(StartPlanet) && (!RequireVisibility || StartPlanet.HumansCanSeeLinkTo(DestPlanet)))
         {
-            list.Add(DestPlanet);
-            return list;
+            result.Add(DestPlanet);
+            return result;
         }
         MapGenerator.FindDistancesFromOtherPlanetsNonSim(Instance.LocalPlayerNumber, PreferFriendliness, RequireVisibility, new Planet[] { StartPlanet });
-        Planet planet = DestPlanet;
-        list.Add(DestPlanet);
-        Planet planet2 = null;
-        while (planet != StartPlanet)
+        Planet walkPlanet = DestPlanet;
+        result.Add(DestPlanet);
+        Planet nextPlanet = null;
+        while (walkPlanet != StartPlanet)
         {
-            planet2 = null;
-            foreach (Planet linkedPlanet in planet.LinkedPlanets)
+            nextPlanet = null;
+            foreach (Planet linkedPlanet in walkPlanet.LinkedPlanets)
             {
-                if (RequireVisibility && !planet.HumansCanSeeLinkTo(linkedPlanet))
+                if (RequireVisibility && !walkPlanet.HumansCanSeeLinkTo(linkedPlanet))
                 {
                     continue;
                 }
-                if (planet2 == null)
+                if (nextPlanet == null)
                 {
-                    planet2 = linkedPlanet;
+                    nextPlanet = linkedPlanet;
                 }
                 else
                 {
@@ -1072,57 +1072,57 @@ public partial class Game
                     // with a friendly path is preferred, then one that is closer.
                     if (linkedPlanet == StartPlanet)
                     {
-                        planet2 = linkedPlanet;
+                        nextPlanet = linkedPlanet;
                         break;
                     }
-                    if (linkedPlanet.HasFriendlyPathToOtherPlanet && !planet2.HasFriendlyPathToOtherPlanet && !list.Contains(linkedPlanet))
+                    if (linkedPlanet.HasFriendlyPathToOtherPlanet && !nextPlanet.HasFriendlyPathToOtherPlanet && !result.Contains(linkedPlanet))
                     {
-                        planet2 = linkedPlanet;
+                        nextPlanet = linkedPlanet;
                     }
-                    else if (linkedPlanet.DistanceFromOtherPlanet < planet.DistanceFromOtherPlanet && (!planet2.HasFriendlyPathToOtherPlanet || linkedPlanet.HasFriendlyPathToOtherPlanet))
+                    else if (linkedPlanet.DistanceFromOtherPlanet < walkPlanet.DistanceFromOtherPlanet && (!nextPlanet.HasFriendlyPathToOtherPlanet || linkedPlanet.HasFriendlyPathToOtherPlanet))
                     {
-                        planet2 = linkedPlanet;
+                        nextPlanet = linkedPlanet;
                     }
                 }
             }
             // Stops if there is no step, or if the step would revisit a planet already on the
             // route, so a cycle cannot loop forever.
-            if (planet2 != null && !list.Contains(planet2))
+            if (nextPlanet != null && !result.Contains(nextPlanet))
             {
-                planet = planet2;
-                list.Add(planet2);
+                walkPlanet = nextPlanet;
+                result.Add(nextPlanet);
                 continue;
             }
             break;
         }
-        list.Reverse();
-        if (list.Count > 0)
+        result.Reverse();
+        if (result.Count > 0)
         {
-            if (list[0] == StartPlanet)
+            if (result[0] == StartPlanet)
             {
-                list.RemoveAt(0);
+                result.RemoveAt(0);
             }
             else if (RequireVisibility)
             {
-                list.Clear();
-                return list;
+                result.Clear();
+                return result;
             }
-            if (list.Count > 0)
+            if (result.Count > 0)
             {
                 Planet linkingPlanet = StartPlanet;
-                foreach (Planet item in list)
+                foreach (Planet pathStep in result)
                 {
                     // Checks that each step is linked to the one before it; if any step is not, an
                     // empty route is returned.
-                    if (!linkingPlanet.LinkedPlanets.Contains(item))
+                    if (!linkingPlanet.LinkedPlanets.Contains(pathStep))
                     {
-                        list.Clear();
-                        return list;
+                        result.Clear();
+                        return result;
                     }
-                    linkingPlanet = item;
+                    linkingPlanet = pathStep;
                 }
             }
         }
-        return list;
+        return result;
     }
 }
