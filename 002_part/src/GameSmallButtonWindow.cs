@@ -60,38 +60,38 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
 		{
 			// Buttons are spaced 26 pixels apart from y = 90, so the fifteenth button sits at 90 +
 			// 14 * 26 = 454.
-			int num = 8;
-			int num2 = 90;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority0, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority1, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority2, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority3, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority4, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority5, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority6, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority7, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority8, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.Priority9, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.NotesGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.FlareGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.FindGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.DisplayGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
-			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(num, num2, GameSmallButtonType.FilterGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
-			num2 += 26;
+			int x = 8;
+			int y = 90;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority0, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority1, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority2, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority3, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority4, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority5, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority6, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority7, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority8, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.Priority9, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.NotesGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.FlareGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.FindGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.DisplayGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
+			Game.Instance.GalaxySmallButtons.Add(new GameSmallButton(x, y, GameSmallButtonType.FilterGalaxy, Game.Instance.renderer, GameSmallButtonSize.Normal));
+			y += 26;
 		}
 		// Items are copied into the set only while it is empty; otherwise every show would add the
 		// same buttons again.
@@ -279,23 +279,23 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
 		case GameSmallButtonType.FilterGalaxy:
 		{
 			// Any filter not matched below falls back to the "all" label.
-			string text9 = Language.BFilterAll;
+			string filterLabel = Language.BFilterAll;
 			switch (Game.Instance.GalaxyFilter)
 			{
 			case GalaxyDisplayFilter.My:
-				text9 = Language.BFilterMy;
+				filterLabel = Language.BFilterMy;
 				break;
 			case GalaxyDisplayFilter.MyAndAllied:
-				text9 = Language.BFilterTeam;
+				filterLabel = Language.BFilterTeam;
 				break;
 			case GalaxyDisplayFilter.Allied:
-				text9 = Language.BFilterAllied;
+				filterLabel = Language.BFilterAllied;
 				break;
 			case GalaxyDisplayFilter.MobileMilitary:
-				text9 = Language.BFilterMilitary;
+				filterLabel = Language.BFilterMilitary;
 				break;
 			}
-			nextFree.SecondaryText = text9;
+			nextFree.SecondaryText = filterLabel;
 			nextFree.SecondaryTextMainColor = ColorMath.White;
 			nextFree.SecondaryTextFont = FontType.TinyBold;
 			break;
