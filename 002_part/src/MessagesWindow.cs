@@ -67,7 +67,7 @@ public class MessagesWindow : AbstractZenmevelWindow
 
 	public override void PerformPreGUILogic()
 	{
-		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[139])
+		if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[(int)KeyBind.HideAllShipTextPopups])
 		{
 			base.ShouldBeDrawnNextGUIFrame = false;
 			return;
@@ -131,25 +131,25 @@ public class MessagesWindow : AbstractZenmevelWindow
 
 	protected override bool SubclassPreRender()
 	{
-		float num = buttonSet.GetTotalHeightOfItems();
+		float height = buttonSet.GetTotalHeightOfItems();
 		// Height follows the content up to a 115-pixel cap; past that the set scrolls.
-		if (num > 115f)
+		if (height > 115f)
 		{
-			num = 115f;
+			height = 115f;
 		}
-		buttonSet.SetHeight(num);
-		int num2 = 100;
+		buttonSet.SetHeight(height);
+		int widestLineWidth = 100;
 		foreach (TextLine messageTextLine in messageTextLines)
 		{
 			messageTextLine.SetLastActualWidth();
 			// Widths of 10000 or more are ignored, and the width never drops below 100; the result
 			// gets 25 pixels of padding.
-			if (messageTextLine.LastActualWidth < 10000 && messageTextLine.LastActualWidth > num2)
+			if (messageTextLine.LastActualWidth < 10000 && messageTextLine.LastActualWidth > widestLineWidth)
 			{
-				num2 = messageTextLine.LastActualWidth;
+				widestLineWidth = messageTextLine.LastActualWidth;
 			}
 		}
-		buttonSet.SetWidth(num2 + 20 + 5);
+		buttonSet.SetWidth(widestLineWidth + 20 + 5);
 		SetFromControls();
 		// The bottom edge sits 15 pixels above y = 190, so taller content grows the window upward.
 		SetPosition(Game.Instance.ActualWidth - base.Bounds.width - 10f, 190f - base.Bounds.height - 15f);
