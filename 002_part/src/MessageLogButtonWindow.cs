@@ -41,25 +41,25 @@ public class MessageLogButtonWindow : AbstractZenmevelWindow
 	{
 		// Right-aligned with a 10-pixel margin; if that would overlap the resource window, it
 		// drops below it or moves off-screen to y = -400.
-		float num = Game.Instance.ActualWidth - base.Bounds.width - 10f;
-		float num2 = 10f;
-		if (num < ResourceWindow.Instance.Bounds.xMax)
+		float x = Game.Instance.ActualWidth - base.Bounds.width - 10f;
+		float y = 10f;
+		if (x < ResourceWindow.Instance.Bounds.xMax)
 		{
 			if (Game.Instance.ShowGalaxyView)
 			{
-				num2 = -400f;
+				y = -400f;
 			}
 			else
 			{
-				num2 = ResourceWindow.Instance.Bounds.yMax + 15f;
+				y = ResourceWindow.Instance.Bounds.yMax + 15f;
 				// Moved off-screen when it would cover the visible message list.
-				if (MessagesWindow.Instance.ShouldBeDrawnNextGUIFrame && num2 + base.Bounds.height > MessagesWindow.Instance.Bounds.yMin)
+				if (MessagesWindow.Instance.ShouldBeDrawnNextGUIFrame && y + base.Bounds.height > MessagesWindow.Instance.Bounds.yMin)
 				{
-					num2 = -400f;
+					y = -400f;
 				}
 			}
 		}
-		SetPosition(num, num2);
+		SetPosition(x, y);
 		return true;
 	}
 }
