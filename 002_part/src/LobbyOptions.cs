@@ -293,30 +293,30 @@ public class LobbyOptions : AbstractZenmevelWindow
 			{
 			case ShipDifficulty.Simple:
 			{
-				StringBuilder stringBuilder2 = new StringBuilder();
+				StringBuilder simpleShipLines = new StringBuilder();
 				foreach (ShipType simpleShipType in DatabaseContent.SimpleShipTypeList)
 				{
 					if (DatabaseContent.IsShipTypeDisabled(simpleShipType, true, true))
 					{
 						continue;
 					}
-					stringBuilder2.AppendLine(" - " + ShipTypeData.Dictionary[simpleShipType].Name);
+					simpleShipLines.AppendLine(" - " + ShipTypeData.Dictionary[simpleShipType].Name);
 				}
-				arg = "\n\n" + stringBuilder2.ToString();
+				arg = "\n\n" + simpleShipLines.ToString();
 				break;
 			}
 			case ShipDifficulty.Normal:
 			{
-				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder complexShipLines = new StringBuilder();
 				foreach (ShipType complexShipType in DatabaseContent.ComplexShipTypeList)
 				{
 					if (DatabaseContent.IsShipTypeDisabled(complexShipType, true, true))
 					{
 						continue;
 					}
-					stringBuilder.AppendLine(" - " + ShipTypeData.Dictionary[complexShipType].Name);
+					complexShipLines.AppendLine(" - " + ShipTypeData.Dictionary[complexShipType].Name);
 				}
-				arg = "\n\n" + stringBuilder.ToString();
+				arg = "\n\n" + complexShipLines.ToString();
 				break;
 			}
 			default:
@@ -552,12 +552,12 @@ public class LobbyOptions : AbstractZenmevelWindow
 			EnabledExpansionsToggleSet.SetItems(tempExpansions);
 			EnabledExpansionsToggleSet.AddSelectedItems(tempExpansions);
 			tempMapStyleEntries.Clear();
-			foreach (MapStyleEntry item in MapStyleEntry.List)
+			foreach (MapStyleEntry mapStyle in MapStyleEntry.List)
 			{
 				// AssociatedExpansion 0 marks base-game entries, which are always offered.
-				if (item.AssociatedExpansion == 0 || tempExpansions.Contains(item.AssociatedExpansion))
+				if (mapStyle.AssociatedExpansion == 0 || tempExpansions.Contains(mapStyle.AssociatedExpansion))
 				{
-					tempMapStyleEntries.Add(item);
+					tempMapStyleEntries.Add(mapStyle);
 				}
 			}
 			MapStyleSelect.SetItems(tempMapStyleEntries);
@@ -616,11 +616,11 @@ public class LobbyOptions : AbstractZenmevelWindow
 			EnableCheatsToggle.SetIsOn(gameSettings.LastEnableCheats);
 			ShowUnexploredPlanetsToggle.SetIsOn(gameSettings.LastShowsNonScoutedWormholeLinks);
 			tempMinorFactions.Clear();
-			foreach (AIMinorFactionData item2 in AIMinorFactionData.List)
+			foreach (AIMinorFactionData minorFaction in AIMinorFactionData.List)
 			{
-				if (item2.AssociatedExpansion == 0 || tempExpansions.Contains(item2.AssociatedExpansion))
+				if (minorFaction.AssociatedExpansion == 0 || tempExpansions.Contains(minorFaction.AssociatedExpansion))
 				{
-					tempMinorFactions.Add(item2);
+					tempMinorFactions.Add(minorFaction);
 				}
 			}
 			MinorFactionToggleSet.SetItems(tempMinorFactions);
@@ -643,11 +643,11 @@ public class LobbyOptions : AbstractZenmevelWindow
 			AutoAIProgressAmountSelect.SetSelectedItem(gameSettings.LastAutoAIProgressAmount);
 			AutoAIProgressIntervalSelect.SetSelectedItem(gameSettings.LastAutoAIProgressMinutes);
 			tempAIPlots.Clear();
-			foreach (AIPlotData item3 in AIPlotData.ListOfAll)
+			foreach (AIPlotData plot in AIPlotData.ListOfAll)
 			{
-				if (item3.AssociatedExpansion == 0 || tempExpansions.Contains(item3.AssociatedExpansion))
+				if (plot.AssociatedExpansion == 0 || tempExpansions.Contains(plot.AssociatedExpansion))
 				{
-					tempAIPlots.Add(item3);
+					tempAIPlots.Add(plot);
 				}
 			}
 			FirstAIPlayerPlotsToggleSet.SetItems(tempAIPlots);
@@ -675,8 +675,7 @@ public class LobbyOptions : AbstractZenmevelWindow
 		{
 			control.IsEnabled = Game.Instance.IsGameHost;
 		}
-		ZenmevelButton[] array = tabButtons;
-		foreach (ZenmevelButton zenmevelButton in array)
+		foreach (ZenmevelButton zenmevelButton in tabButtons)
 		{
 			zenmevelButton.IsEnabled = true;
 		}
