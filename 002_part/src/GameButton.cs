@@ -600,7 +600,6 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // once images are picked in RenderSelf from that owner's looping flag.
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject obj = (ForegroundObject)this.Tag;
                 this.Image = Game.Instance.GetGameImage("BuyQueueRepeat");
                 this.ImageAlt = Game.Instance.GetGameImage("BuyQueueOnce");
                 this.ClickSound = "ButtonClick";
@@ -615,7 +614,6 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // even when it has no owner object.
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     break;
-                ForegroundObject obj2 = (ForegroundObject)this.Tag;
                 break;
             case GameButtonType.BuyQueueReset:
                 this.Image = Game.Instance.GetGameImage("BuyQueueReset");
@@ -919,7 +917,6 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     return;
                 }
 
-                ForegroundObjectType fgType2 = Game.Instance.selectedObjs[0].Type;
                 ForegroundObject first = Game.Instance.selectedObjs[0];
                 BuyCategory[] buyCategories = first.UnitData.BuyCategories;
 
@@ -1168,7 +1165,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         // AdjustBuyQueue fields are: object number, type, signed amount, a fourth
                         // value (0 here) and template index. The BuyQueueItemDisplay branch sends
                         // amount 0 and uses the fourth value for its Alt step.
-                        cmd.Fill(new object[] { obj.FGObjectNumber, (int)purchaseType.Type, Amount, (int)0, TemplateIndex });
+                        cmd.Fill(new object[] { obj.FGObjectNumber, (int)purchaseType.Type, Amount, 0, TemplateIndex });
                         Game.Instance.RequestGameCommand(cmd);
                     }
                 }
@@ -1305,7 +1302,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Alt])
                     {
                         GameCommand cmd = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                        cmd.Fill(new object[] { obj.FGObjectNumber, (int)desiredType, (int)0, IsLeftClick ? 1 : -1, desiredTemplateIndex });
+                        cmd.Fill(new object[] { obj.FGObjectNumber, (int)desiredType, 0, IsLeftClick ? 1 : -1, desiredTemplateIndex });
                         Game.Instance.RequestGameCommand(cmd);
                     }
                     else
@@ -1316,7 +1313,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             Amount *= -1;
 
                         GameCommand cmd = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                        cmd.Fill(new object[] { obj.FGObjectNumber, (int)desiredType, Amount, (int)0, desiredTemplateIndex });
+                        cmd.Fill(new object[] { obj.FGObjectNumber, (int)desiredType, Amount, 0, desiredTemplateIndex });
                         Game.Instance.RequestGameCommand(cmd);
                     }                   
                 }
@@ -2047,20 +2044,20 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             case GameButtonType.BuyQueueType:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject obj = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(obj.IsBuyQueueLooping ? Language.IsLooping : Language.IsNotLooping, TooltipLinePriorityType.Normal);
+                ForegroundObject queueOwner = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(queueOwner.IsBuyQueueLooping ? Language.IsLooping : Language.IsNotLooping, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.BuyQueuePlayPause:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject obj2 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(obj2.IsBuyQueueEnabled ? Language.DockIsNotPaused : Language.DockIsPaused, TooltipLinePriorityType.Normal);
+                ForegroundObject dock = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(dock.IsBuyQueueEnabled ? Language.DockIsNotPaused : Language.DockIsPaused, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.ProductionPlayPause:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject obj3 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(obj3.IsBuyQueueEnabled ? Language.IsNotLowPower : Language.IsLowPower, TooltipLinePriorityType.Normal);
+                ForegroundObject producer = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(producer.IsBuyQueueEnabled ? Language.IsNotLowPower : Language.IsLowPower, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.BuyQueueReset:
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.DockClear, TooltipLinePriorityType.Normal);
@@ -2562,8 +2559,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         {
             // The texture is drawn at its own pixel size, offset 11 left and 18 up, because the
             // art is larger than the 40 by 35 button area.
-            Rect rect2 = new Rect(buttonRect.xMin - 11, buttonRect.yMin - 18, bgTexture.width, bgTexture.height);
-            GUI.DrawTexture(rect2, bgTexture, ScaleMode.ScaleAndCrop, true);
+            Rect bgRect = new Rect(buttonRect.xMin - 11, buttonRect.yMin - 18, bgTexture.width, bgTexture.height);
+            GUI.DrawTexture(bgRect, bgTexture, ScaleMode.ScaleAndCrop, true);
         }
 
         if (this.CenterText != String.Empty)
@@ -2661,13 +2658,13 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
 
                 break;
             case GameButtonType.BuyQueueItemDisplay:
-                BuyQueueItem item2 = ((BuyQueueItem)this.Tag);
-                ForegroundUnitType uType2 = Game.Instance.players[Game.Instance.relatedPlayer].UnitTypes[item2.TypeToBuild];
+                BuyQueueItem queueItem = ((BuyQueueItem)this.Tag);
+                ForegroundUnitType uType2 = Game.Instance.players[Game.Instance.relatedPlayer].UnitTypes[queueItem.TypeToBuild];
                 bool ShipCapValid = true;
                 // A red counter means the queued item cannot currently be built. For a module, no
                 // free attachment point remains on its builder. For a capped unit, no cap is left.
                 if (uType2.ShipType == ShipType.ShipModule)
-                    ShipCapValid = ShipModuleFunctions.GetNumberOfAttachmentPointsAvailableForModuleType(item2.Parent, uType2.Type, true) > 0;
+                    ShipCapValid = ShipModuleFunctions.GetNumberOfAttachmentPointsAvailableForModuleType(queueItem.Parent, uType2.Type, true) > 0;
                 else if ((uType2.UsesShipCap && Game.Instance.Options.UseShipCap))
                     ShipCapValid = uType2.ShipCapRemaining > 0;
 
@@ -2682,7 +2679,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
 
                 // Shows built/scheduled, for example "2/5", with the template abbreviation on the
                 // line above for modular entries.
-                String fullTopRightText = item2.NumberBuilt.ToString("##0") + "/" + item2.NumberScheduled.ToString("##0");
+                String fullTopRightText = queueItem.NumberBuilt.ToString("##0") + "/" + queueItem.NumberScheduled.ToString("##0");
                 int oldLength = fullTopRightText.Length * 5;
                 fullTopRightText = template2 == null ? fullTopRightText : template2.Abbreviation + "\n" + fullTopRightText;
 
@@ -2693,11 +2690,11 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // The time left is drawn only on the entry being built now: the type matches the
                 // next build type, and the template matches the queue head. It also needs stored
                 // resources and an enabled queue.
-                if (item2.TypeToBuild == item2.Parent.NextBuildType)
+                if (queueItem.TypeToBuild == queueItem.Parent.NextBuildType)
                 {
-                    if (item2.Parent.BuyQueue == null || item2.Parent.BuyQueue.Count == 0 || item2.TemplateIndex == item2.Parent.BuyQueue[0].TemplateIndex)
+                    if (queueItem.Parent.BuyQueue == null || queueItem.Parent.BuyQueue.Count == 0 || queueItem.TemplateIndex == queueItem.Parent.BuyQueue[0].TemplateIndex)
                     {
-                        FInt percent = item2.Parent.UnitData.GetBuildPercent(item2.Parent.StoredBuildMetal, item2.Parent.StoredBuildCrystal);
+                        FInt percent = queueItem.Parent.UnitData.GetBuildPercent(queueItem.Parent.StoredBuildMetal, queueItem.Parent.StoredBuildCrystal);
                         if (percent < Mat.Zero)
                             percent = Mat.Zero;
                         if (percent > Mat.One)
@@ -2705,11 +2702,11 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
 
                         int xWidthMaxForButton = ((FInt)BUTTON_WIDTH * FInt.FromParts(0, 800)).IntValue;
                         int xWidthForButton = ((FInt)(xWidthMaxForButton - 2) * percent).IntValue;
-                        if (item2.Parent.StoredBuildMetal > Mat.Zero || item2.Parent.StoredBuildCrystal > Mat.Zero)
+                        if (queueItem.Parent.StoredBuildMetal > Mat.Zero || queueItem.Parent.StoredBuildCrystal > Mat.Zero)
                         {
-                            if (item2.Parent.IsBuyQueueEnabled)
+                            if (queueItem.Parent.IsBuyQueueEnabled)
                             {
-                                int SecondsRemaining = item2.Parent.NextBuildUnitData.GetBuildSecondsDisplayOnly(item2.Parent.AssistingObjects, item2.Parent.StoredBuildMetal, item2.Parent.StoredBuildCrystal);
+                                int SecondsRemaining = queueItem.Parent.NextBuildUnitData.GetBuildSecondsDisplayOnly(queueItem.Parent.AssistingObjects, queueItem.Parent.StoredBuildMetal, queueItem.Parent.StoredBuildCrystal);
                                 string infoString = Configuration.ToMinutesString(SecondsRemaining);
                                 ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y - 10, buttonRect.width, buttonRect.height), infoString, FontType.TinyBold, true, false, ColorMath.White);
                             }
@@ -2725,11 +2722,11 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     double percent = 0;
                     if (fg2.BuyQueue != null)
                     {
-                        foreach (BuyQueueItem item5 in fg2.BuyQueue)
+                        foreach (BuyQueueItem queueEntry in fg2.BuyQueue)
                         {
                             // A looping queue counts its full schedule. Otherwise only the units
                             // still to build are counted: scheduled 5 and built 2 gives 3.
-                            howMany += item5.NumberScheduled - (fg2.IsBuyQueueLooping ? 0 : item5.NumberBuilt);
+                            howMany += queueEntry.NumberScheduled - (fg2.IsBuyQueueLooping ? 0 : queueEntry.NumberBuilt);
                         }
                     }
                     if (fg2.NextBuildUnitData != null)
