@@ -2074,10 +2074,10 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
                 }
             }
 
-            int num = this.PlanetNumber & ExplodedPlanetImages.Length;
-            if (num >= ExplodedPlanetImages.Length)
-                num = ExplodedPlanetImages.Length - 1;
-            GameImage workingImage = ExplodedPlanetImages[num];
+            int imageIndex = this.PlanetNumber & ExplodedPlanetImages.Length;
+            if (imageIndex >= ExplodedPlanetImages.Length)
+                imageIndex = ExplodedPlanetImages.Length - 1;
+            GameImage workingImage = ExplodedPlanetImages[imageIndex];
 
             Color dstOff = ColorMath.FromRGB(255 - DestroyedOffset, 255 - DestroyedOffset, 255 - DestroyedOffset);
             R.DrawImage(workingImage, relCenterX, relCenterY, dstOff, ShaderType.Normal, this.PlanetRotationDegrees, DrawFrom.CenterScreen);
@@ -2373,10 +2373,10 @@ public void DisplayOnly_MoveAlternateLayoutPositionTo(ZenmevelPoint NewPoint)
                     {
                         if (this.AIOriginalTechLevel > 2 || AIUpgradeTechLevelAmount > 0 || PlayerHomePlanet >= 0)
                         {
-                            int num = AIOriginalTechLevel;
+                            int levelIndex = AIOriginalTechLevel;
                             if (this.PlayerHomePlanet >= 0)
-                                num = 5;
-                            GameImage levelImage = ForegroundObject.ShipLevelImages[num];
+                                levelIndex = 5;
+                            GameImage levelImage = ForegroundObject.ShipLevelImages[levelIndex];
                             R.DrawImage(levelImage, screenLocation.X - 16, screenLocation.Y - 4, DrawFrom.UpperLeftScreen);
                         }
                     }
