@@ -432,17 +432,17 @@ public class AIUnit : IAIData {
     }
 
     public void ReadStateAtAI(AIUnitUpdate unitUpdate) {
-       int num = unitUpdate.PlayerNumber;
-        if (num < 0) {
+       int playerNumber = unitUpdate.PlayerNumber;
+        if (playerNumber < 0) {
             // PlayerNumber indexes the players array and each planet's Units rollups, so a
             // negative number from the game is mapped to slot 8 rather than used as an index.
-            num = 8;
+            playerNumber = 8;
 
         }
         // Unit type data is reloaded only when the owner changes or the unit is not yet set up. A
         // type change under the same owner keeps the old UnitData.
-        if (this.PlayerNumber != num || this.Type == ForegroundObjectType.None || this.UnitData == null) {
-            this.PlayerNumber = num;
+        if (this.PlayerNumber != playerNumber || this.Type == ForegroundObjectType.None || this.UnitData == null) {
+            this.PlayerNumber = playerNumber;
             this.Type = unitUpdate.Type;
             // UnitData is looked up only when the owner slot exists. Otherwise it stays null,
             // which is logged at the end of the update.
@@ -594,42 +594,42 @@ public class AIUnit : IAIData {
             if (player == null) {
                 return;
             }
-            AIUnit obj = AILoop.Instance.TryGetAIUnit(this.FgObjectNumber);
+            AIUnit aiUnit = AILoop.Instance.TryGetAIUnit(this.FgObjectNumber);
             bool isNew = false;
-            if (obj == null) {
-                obj = new AIUnit(this.FgObjectNumber);
-                AILoop.Instance.globalUnitsInternal[this.FgObjectNumber] = obj;
-                AILoop.Instance.globalUnitsList.Add(obj);
+            if (aiUnit == null) {
+                aiUnit = new AIUnit(this.FgObjectNumber);
+                AILoop.Instance.globalUnitsInternal[this.FgObjectNumber] = aiUnit;
+                AILoop.Instance.globalUnitsList.Add(aiUnit);
 
                 isNew = true;
-            } else if (obj.PlayerNumber != player.PlayerNumber) {
+            } else if (aiUnit.PlayerNumber != player.PlayerNumber) {
                 // A captured unit: it leaves its old owner's lists and planet rollup as a removed
                 // unit does, and joins the new owner's below as a new one.
-                obj.PlanetNumber = -1;
-                AILoop.Instance.players[obj.PlayerNumber].RemoveShip(obj);
+                aiUnit.PlanetNumber = -1;
+                AILoop.Instance.players[aiUnit.PlayerNumber].RemoveShip(aiUnit);
                 isNew = true;
             }
-            AISubroutineType oldRoutine = obj.SubroutineType;
-            obj.ReadStateAtAI(this);
-            AISubroutineType newRoutine = obj.SubroutineType;
+            AISubroutineType oldRoutine = aiUnit.SubroutineType;
+            aiUnit.ReadStateAtAI(this);
+            AISubroutineType newRoutine = aiUnit.SubroutineType;
 
-            if (isNew && obj.PlayerNumber >= 0) {
+            if (isNew && aiUnit.PlayerNumber >= 0) {
                 // Initial missions are handed over once, to the first update that creates the
                 // unit. The entry is then removed, and the table is set to null once it is empty.
-                if (SpecialAISubroutineLogic.InitialMissionTable != null && SpecialAISubroutineLogic.InitialMissionTable.ContainsKey(obj.FGObjectNumber)) {
-                    obj.SubroutineMissions = SpecialAISubroutineLogic.InitialMissionTable[obj.FGObjectNumber];
-                    SpecialAISubroutineLogic.InitialMissionTable.Remove(obj.FGObjectNumber);
+                if (SpecialAISubroutineLogic.InitialMissionTable != null && SpecialAISubroutineLogic.InitialMissionTable.ContainsKey(aiUnit.FGObjectNumber)) {
+                    aiUnit.SubroutineMissions = SpecialAISubroutineLogic.InitialMissionTable[aiUnit.FGObjectNumber];
+                    SpecialAISubroutineLogic.InitialMissionTable.Remove(aiUnit.FGObjectNumber);
                     if (SpecialAISubroutineLogic.InitialMissionTable.Count <= 0) {
                         SpecialAISubroutineLogic.InitialMissionTable = null;
                     }
                 }
-                player.AddShip(obj);
+                player.AddShip(aiUnit);
             }
 
             // A changed subroutine makes the old missions meaningless, so they are cleared. New
             // units keep the missions just taken from the table.
-            if (!isNew && obj.SubroutineMissions != null && oldRoutine != newRoutine) {
-                obj.SubroutineMissions.Clear();
+            if (!isNew && aiUnit.SubroutineMissions != null && oldRoutine != newRoutine) {
+                aiUnit.SubroutineMissions.Clear();
             }
         }
     }
