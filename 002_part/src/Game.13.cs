@@ -456,9 +456,9 @@ public partial class Game{
 						nearAITerritory = false;
 						// High-tech planets skip only planets next to a computer player's home.
 						// The defence loop below skips planets next to any home planet.
-						foreach (Planet planet2 in currentPlanet.LinkedPlanets)
+						foreach (Planet linkedPlanet in currentPlanet.LinkedPlanets)
 						{
-							if (planet2.PlayerHomePlanet >= 8)
+							if (linkedPlanet.PlayerHomePlanet >= 8)
 							{
 								nearAITerritory = true;
 								break;
@@ -490,9 +490,9 @@ public partial class Game{
 							continue;
 
 						nearAITerritory = false;
-						foreach (Planet planet2 in currentPlanet.LinkedPlanets)
+						foreach (Planet linkedPlanet in currentPlanet.LinkedPlanets)
 						{
-							if (planet2.PlayerHomePlanet >= 0)
+							if (linkedPlanet.PlayerHomePlanet >= 0)
 							{
 								nearAITerritory = true;
 								break;
