@@ -1326,13 +1326,13 @@ namespace AIWar
                             Configuration.Randomize(myPlanets, mapRandom);
                             Configuration.Randomize(myPlanets, mapRandom);
                             Configuration.Randomize(myPlanets, mapRandom);
-                            int num = 0;
+                            int forceFieldsOnPlanet = 0;
 
                             foreach (Planet p in myPlanets)
                             {
                                 if (p.OrbitalCommandStation != null)
                                 {
-                                    num = mapRandom.Next(1, 3);
+                                    forceFieldsOnPlanet = mapRandom.Next(1, 3);
                                     switch (p.AIOriginalTechLevel)
                                     {
                                         case 1:
@@ -1354,7 +1354,7 @@ namespace AIWar
                                     // dropped.
                                     Dictionary<int, bool> usedIndices = new Dictionary<int, bool>();
                                     int tempRand = 0;
-                                    while (num-- > 0)
+                                    while (forceFieldsOnPlanet-- > 0)
                                     {
                                         if (p.CommandPosts.Count == 0)
                                             placement = p.OrbitalCommandStation.LocationCenter;
@@ -1405,13 +1405,13 @@ namespace AIWar
                             Configuration.Randomize(myPlanets, mapRandom);
                             Configuration.Randomize(myPlanets, mapRandom);
                             Configuration.Randomize(myPlanets, mapRandom);
-                            int num = 0;
+                            int turretsOnPlanet = 0;
 
                             foreach (Planet p in myPlanets)
                             {
                                 if (p.OrbitalCommandStation != null)
                                 {
-                                    num = mapRandom.Next(1, 3);
+                                    turretsOnPlanet = mapRandom.Next(1, 3);
                                     switch (p.AIOriginalTechLevel)
                                     {
                                         case 1:
@@ -1430,7 +1430,7 @@ namespace AIWar
                                     }
                                     Dictionary<int, bool> usedIndices = new Dictionary<int, bool>();
                                     int tempRand = 0;
-                                    while (num-- > 0)
+                                    while (turretsOnPlanet-- > 0)
                                     {
                                         if (p.CommandPosts.Count == 0)
                                             placement = p.OrbitalCommandStation.LocationCenter;
@@ -1755,7 +1755,7 @@ namespace AIWar
                             // forced back to 1. On each planet, original home planets add 3 and
                             // core planets add 1. For example, a turtle at difficulty 8 on a core
                             // planet places 3 + 1 = 4 posts at every wormhole.
-                            int num = 1;
+                            int basePostsPerWormhole = 1;
                             if (player.AIDifficulty >= 5)
                             {
                                 switch (player.AIType)
@@ -1765,7 +1765,7 @@ namespace AIWar
                                     case AIType.Technologist_Turtle:
                                     case AIType.ShieldNinny:
                                     case AIType.GravDriller:
-                                        num = 2;
+                                        basePostsPerWormhole = 2;
                                         break;
                                     default:
                                         break;
@@ -1773,7 +1773,7 @@ namespace AIWar
                             }
 
                             if (player.AIDifficulty >= 8)
-                                num++;
+                                basePostsPerWormhole++;
 
                             switch (player.AIType)
                             {
@@ -1784,7 +1784,7 @@ namespace AIWar
                                 case AIType.Experimentalist:
                                 case AIType.StarfleetCommander:
                                 case AIType.ZenithDescendant:
-                                    num = 1;
+                                    basePostsPerWormhole = 1;
                                     break;
                                 default:
                                     break;
@@ -1795,7 +1795,7 @@ namespace AIWar
                             {
                                 if (p.OrbitalCommandStation != null && p.ControllingPlayer == player.Number)
                                 {
-                                    dupe = num;
+                                    dupe = basePostsPerWormhole;
                                     if (p.WasOriginallyHomePlanet)
                                         dupe += 3;
                                     if (p.IsCoreAIPlanet)
