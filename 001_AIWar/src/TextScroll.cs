@@ -283,16 +283,15 @@ namespace AIWar
 				}
 				this.SkipCount = 0;
 			}
-			// Despite its name, this flag turns true while any item is still in range. The layout
-			// resets only when no item is.
-			bool allItemsDisappeared = false;
+			// The layout resets only when no item is.
+			bool anyItemStillInRange = false;
 			for ( int index = 0, count = items.Count; index < count; ++index )
 			{
 				TextScrollItem item = items[index];
 				// An item stays in range until its bottom edge is more than its own height above
 				// the top. For example, an item 20 high stays until Y drops below -40.
 				if ( item.Bounds.Y + item.Bounds.Height > -item.Bounds.Height )
-					allItemsDisappeared = true;
+					anyItemStillInRange = true;
 				// With a negative ScrollAmount the text moves down. Once the first item is below
 				// the control, the loop stops before moving any item this call.
 				if ( index == 0 && item.Bounds.Y > this.Height && ScrollAmount < 0 )
@@ -302,7 +301,7 @@ namespace AIWar
 			}
 			// When every item has gone, the first item goes back to Y 40 and the rest are stacked
 			// under it, so the scroll starts again.
-			if ( !allItemsDisappeared )
+			if ( !anyItemStillInRange )
 			{
 				this.startingPositionHasBeenSetAfterHeight = false;
 				this.Recalculate();
