@@ -273,20 +273,19 @@ public class LobbyPlayer : AbstractZenmevelWindow
 
     /// <summary>
     /// Host only: any lobby change un-readies everyone so nobody starts on settings they have not
-    /// seen. Despite its name, playersBesideHost counts every human including the host, so with
-    /// just the host nothing is cleared.
+    /// seen.
     /// </summary>
     public void ClearPlayerReadiness()
     {
         if (this.ShouldBeDrawnNextGUIFrame && Game.Instance.IsGameHost)
         {
-            int playersBesideHost = 0;
+            int humanPlayerCount = 0;
             foreach (Player player in Game.Instance.players)
             {
                 if (player.Type == PlayerType.Player)
-                    playersBesideHost++;
+                    humanPlayerCount++;
             }
-            if (playersBesideHost <= 1) //don't clear if there's only you as a player
+            if (humanPlayerCount <= 1) //don't clear if there's only you as a player
                 return;
 
             foreach (Player forPlayer in Game.Instance.players)
