@@ -216,7 +216,7 @@ public static class ShapeMoveFunctions {
         FInt cellSize = ((FInt)ParameterSet.UnitRadius) * FInt.FromParts(1, 500);
         FInt cellBorder = (FInt)ParameterSet.LengthBetweenDivisions;
         FInt ringsPerBorder = (FInt)ParameterSet.RingsPerDivision;
-        FInt arcInDegrees = ((FInt)ParameterSet.ArcAngleInDegrees*(Mat.PI / ((FInt)180)));
+        FInt arcInRadians = ((FInt)ParameterSet.ArcAngleInDegrees*(Mat.PI / ((FInt)180)));
         FInt segmentBorder = (FInt)ParameterSet.LengthBetweenSegments;
         FInt offset = (FInt)ParameterSet.RotationInDegrees*(Mat.PI / ((FInt)180));
         FInt ringCounter, segmentCounter;
@@ -226,12 +226,12 @@ public static class ShapeMoveFunctions {
             // Each ring is two cell sizes further out, plus a division gap after every
             // RingsPerDivision rings. cellSize is UnitRadius times 1.5.
             radiusInner = (cellRadius + (cellSize / sinQuarterPi)) + (cellSize * ((ringCounter * 2))) + (cellBorder * (ringCounter / ringsPerBorder));
-            angle = offset - (arcInDegrees / 2) + Mat.Asin(cellSize / radiusInner);
+            angle = offset - (arcInRadians / 2) + Mat.Asin(cellSize / radiusInner);
             // The number of segments comes from the angle each cell plus its gap takes up at this
             // radius, so outer rings hold more units.
-            FInt segments = (arcInDegrees / 2) / Mat.Asin(((cellSize * 2) + segmentBorder) / (radiusInner * 2));
+            FInt segments = (arcInRadians / 2) / Mat.Asin(((cellSize * 2) + segmentBorder) / (radiusInner * 2));
             for (segmentCounter=Mat.Zero;segmentCounter<segments;segmentCounter += Mat.One) {
-                FInt currAngle = angle + ((arcInDegrees * segmentCounter) / segments);
+                FInt currAngle = angle + ((arcInRadians * segmentCounter) / segments);
                 ListToFill.Add(ZenmevelPoint.Create((int)(radiusInner * Mat.Cos(currAngle)), (int)((Mat.Zero - radiusInner) * Mat.Sin(currAngle))));
             }
         }
@@ -248,7 +248,7 @@ public static class ShapeMoveFunctions {
         double cellSize = ParameterSet.UnitRadius + 2f;
         double cellBorder = (float)ParameterSet.LengthBetweenDivisions;
         double ringsPerBorder = (float)ParameterSet.RingsPerDivision;
-        double arcInDegrees = ((float)ParameterSet.ArcAngleInDegrees * (System.Math.PI / 180));
+        double arcInRadians = ((float)ParameterSet.ArcAngleInDegrees * (System.Math.PI / 180));
         double segmentBorder = (float)ParameterSet.LengthBetweenSegments;
         double offset = (float)ParameterSet.RotationInDegrees * (System.Math.PI / 180);
         double ringCounter;
@@ -258,10 +258,10 @@ public static class ShapeMoveFunctions {
 
         for (ringCounter = 0; ringCounter < ParameterSet.RingCount; ringCounter += 1) {
             radiusInner = (cellRadius + (cellSize / sinQuarterPi)) + (cellSize * ((ringCounter * 2))) + (cellBorder * (ringCounter / ringsPerBorder));
-            angle = offset - (arcInDegrees / 2) + System.Math.Asin(cellSize / radiusInner);
-            segments = (int)((arcInDegrees / 2) / System.Math.Asin(((cellSize * 2) + segmentBorder) / (radiusInner * 2)));
+            angle = offset - (arcInRadians / 2) + System.Math.Asin(cellSize / radiusInner);
+            segments = (int)((arcInRadians / 2) / System.Math.Asin(((cellSize * 2) + segmentBorder) / (radiusInner * 2)));
             for (segmentCounter = 0; segmentCounter < segments; segmentCounter++) {
-                double currAngle = angle + ((arcInDegrees * segmentCounter) / segments);
+                double currAngle = angle + ((arcInRadians * segmentCounter) / segments);
                 ListToFill.Add(ZenmevelPoint.Create((int)(radiusInner * System.Math.Cos(currAngle)), (int)((0 - radiusInner) * System.Math.Sin(currAngle))));
             }
         }
