@@ -205,9 +205,7 @@ namespace AIWar
             FInt unitRadius = (FInt)ParameterSet.UnitRadius * FInt.FromParts(1, 500);
             FInt lengthBetweenDivisions = (FInt)ParameterSet.LengthBetweenDivisions;
             FInt ringsPerDivision = (FInt)ParameterSet.RingsPerDivision;
-            // Despite the name this holds radians; later angle sums combine it with RotationInDegrees
-            // converted to radians.
-            FInt arcAngleInDegrees = (FInt)ParameterSet.ArcAngleInDegrees * (Mat.PI / (FInt)180);
+            FInt arcAngleInRadians = (FInt)ParameterSet.ArcAngleInDegrees * (Mat.PI / (FInt)180);
             FInt lengthBetweenSegments = (FInt)ParameterSet.LengthBetweenSegments;
             FInt rotationInDegrees = (FInt)ParameterSet.RotationInDegrees;
 
@@ -221,15 +219,15 @@ namespace AIWar
 
                 // The Asin term moves the first point in from the arc edge by one unit's angular
                 // half-width.
-                angleStart = rotationInDegrees * (Mat.PI / (FInt)180) - (arcAngleInDegrees / 2) + Mat.Asin(unitRadius / currentRadius);
+                angleStart = rotationInDegrees * (Mat.PI / (FInt)180) - (arcAngleInRadians / 2) + Mat.Asin(unitRadius / currentRadius);
 
                 // Point count is the arc divided by twice the half-angle one unit plus its gap
                 // subtends at this radius.
-                numberOfPoints = (FInt)((arcAngleInDegrees / 2 / (FInt)Mat.Asin((2 * unitRadius + lengthBetweenSegments) / (2 * currentRadius))));
+                numberOfPoints = (FInt)((arcAngleInRadians / 2 / (FInt)Mat.Asin((2 * unitRadius + lengthBetweenSegments) / (2 * currentRadius))));
 
                 for (currentPointI = Mat.Zero; currentPointI < numberOfPoints; currentPointI += Mat.One)
                 {
-                    currentRadians = (angleStart + (arcAngleInDegrees * currentPointI / numberOfPoints));
+                    currentRadians = (angleStart + (arcAngleInRadians * currentPointI / numberOfPoints));
 
                     // Y is negated so positive angles turn the other way on screen.
                     ListToFill.Add(ZenmevelPoint.Create((int)(currentRadius * Mat.Cos(currentRadians)), (int)((Mat.Zero - currentRadius) * Mat.Sin(currentRadians))));
@@ -252,7 +250,7 @@ namespace AIWar
             double unitRadius = ParameterSet.UnitRadius + 2f;//intentional fudge to make things display reliably
             double lengthBetweenDivisions = (float)ParameterSet.LengthBetweenDivisions;
             double ringsPerDivision = (float)ParameterSet.RingsPerDivision;
-            double arcAngleInDegrees = (float)ParameterSet.ArcAngleInDegrees * (Math.PI / 180);
+            double arcAngleInRadians = (float)ParameterSet.ArcAngleInDegrees * (Math.PI / 180);
             double lengthBetweenSegments = (float)ParameterSet.LengthBetweenSegments;
             double rotationInDegrees = (float)ParameterSet.RotationInDegrees;
 
@@ -262,14 +260,14 @@ namespace AIWar
             {
                 currentRadius = innerRadius + (unitRadius / mathStatic) + (unitRadius * (2 * currentRing)) + (lengthBetweenDivisions * (currentRing / ringsPerDivision));
 
-                angleStart = rotationInDegrees * (Math.PI / 180) - (arcAngleInDegrees / 2) + Math.Asin(unitRadius / currentRadius);
+                angleStart = rotationInDegrees * (Math.PI / 180) - (arcAngleInRadians / 2) + Math.Asin(unitRadius / currentRadius);
 
-                numberOfPoints = (int)(arcAngleInDegrees / 2 / Math.Asin((2 * unitRadius + lengthBetweenSegments) / (2 * currentRadius)));
+                numberOfPoints = (int)(arcAngleInRadians / 2 / Math.Asin((2 * unitRadius + lengthBetweenSegments) / (2 * currentRadius)));
 
                 for (t = 0; t < numberOfPoints; t++)
                 {
                     currentPointI = (double)t;
-                    currentRadians = (angleStart + (arcAngleInDegrees * currentPointI / numberOfPoints));
+                    currentRadians = (angleStart + (arcAngleInRadians * currentPointI / numberOfPoints));
 
                     ListToFill.Add(ZenmevelPoint.Create((int)(currentRadius * Math.Cos(currentRadians)), (int)(-currentRadius * Math.Sin(currentRadians))));
                 }
