@@ -90,13 +90,13 @@ public partial class Game {
                 CurrentPlanet.Render( renderer );
                 var allUnitsLists = CurrentPlanet.AllUnitLists;
                 var playersUnits = CurrentPlanet.Units[ LocalPlayerNumber ];
-                bool renderUnits = ActiveKeyBinds[ (int)KeyBind.ShowRanges ];
-                bool clipToGameplay = ActiveKeyBinds[ (int)KeyBind.SuppressShowRangesFilter ];
+                bool showRanges = ActiveKeyBinds[ (int)KeyBind.ShowRanges ];
+                bool suppressShowRangesFilter = ActiveKeyBinds[ (int)KeyBind.SuppressShowRangesFilter ];
                 List<ForegroundObject> fgList = null;
                 ForegroundObject fg = null;
                 #region Render unit attack ranges
                 ForegroundObject.ResetAttackRangeData();
-                if ( renderUnits ) {
+                if ( showRanges ) {
                     ApplyZoomTransform();
                     bool isShipPlacemntMode = this.InputMode == InputMode.ShipPlacement;
                     fg = null;
@@ -285,7 +285,7 @@ public partial class Game {
                 if ( renderer.IsFarZoom )
                     this.RenderOtherMoving( true );
                 #region attack range for vision far zoom mode
-                if ( renderUnits && Instance.currentVis == FoWVisibilityType.Normal ) {
+                if ( showRanges && Instance.currentVis == FoWVisibilityType.Normal ) {
                     ApplyNoZoomTransform();
                     fgList = null;
                     fg = null;
@@ -301,7 +301,7 @@ public partial class Game {
                             } else {
                                 if ( !fg.IsSelected
                                     && ( fg.ParentShip == null || !fg.ParentShip.IsSelected )
-                                    && !( clipToGameplay && !Player.AreSameTeam( LocalPlayerNumber, fg.PlayerNumber ) )
+                                    && !( suppressShowRangesFilter && !Player.AreSameTeam( LocalPlayerNumber, fg.PlayerNumber ) )
                                     && !fg.CursorIsOver
                                     )
                                     continue;
