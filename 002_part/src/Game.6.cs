@@ -258,8 +258,7 @@ public partial class Game
     /// </summary>
     public void ClearKeyDowns()
     {
-        // This assumes ActiveKeyBinds has at least 175 entries.
-        for (int i = 0; i < 175; i++)
+        for (int i = 0; i < (int)KeyBind.Length; i++)
         {
             ActiveKeyBinds[i] = false;
         }
