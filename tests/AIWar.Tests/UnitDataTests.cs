@@ -7,7 +7,7 @@ public class UnitDataTests
     /// <summary>
     /// The program's start builds the unit database from RuntimeData/UnitTypes.tsv. Every Unlock
     /// tech whose name, less "Unlock", is an object type unlocks that type, so the type has data;
-    /// so does each type that AIStartup places by name (AIStartup.cs and AIStartup.2.cs; its other
+    /// so does each type that AIStartup places by name (AIStartup.cs and AIStartup.StartingUnits.cs; its other
     /// placements draw from buy categories, which only hold types with data), so none of them is
     /// refused. The names it uses only as keys of what it has placed (ForceFieldGenerator,
     /// TachyonBeamEmitter, MineLayer, ArmoredGolem, UnusedCommandPostOld) or to compare with
