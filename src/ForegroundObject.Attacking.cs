@@ -153,14 +153,14 @@ public partial class ForegroundObject {
             }
         }
 
-        // Reflecting targets are ranked first only when this unit is not immune to reflection.
+        // Reflecting targets are ranked last when this unit is not immune to reflection.
         if (s1.UnitData.ReflectsIncomingAttacks ||
             s2.UnitData.ReflectsIncomingAttacks)
         {
             if (!UnitData.IsImmuneToShotReflection)
             {
-                if (s1.UnitData.ReflectsIncomingAttacks && !s2.UnitData.ReflectsIncomingAttacks) return -1;
-                if (s2.UnitData.ReflectsIncomingAttacks && !s1.UnitData.ReflectsIncomingAttacks) return 1;
+                if (!s1.UnitData.ReflectsIncomingAttacks && s2.UnitData.ReflectsIncomingAttacks) return -1;
+                if (!s2.UnitData.ReflectsIncomingAttacks && s1.UnitData.ReflectsIncomingAttacks) return 1;
             }
         }
         if (UnitData.PrioritizesEngineDamage)
