@@ -642,10 +642,10 @@ namespace AIWar.Windows
                         p.Reset(true);
                         p.Type = PlayerType.AI;
                     }
-                    LP.cboPlayer.Items.Clear();
                     // The current type is read before the list is refilled, so the selection
                     // survives a refill when that type is still offered.
                     Type = GetAIType(LP);
+                    LP.cboPlayer.Items.Clear();
                     FillPlayerSlot(LP.cboPlayer, true);
                     // If the previous type is gone, for example after its expansion was unchecked,
                     // the slot falls back to the last saved AI type.
