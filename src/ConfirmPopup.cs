@@ -129,20 +129,19 @@ public class ConfirmPopup : AbstractZenmevelWindow
         if (!ShouldBeDrawnNextGUIFrame)
             return;
 
-        // The callback runs before the dialog hides. If it calls Show again, that call returns
-        // early because the dialog is still showing.
+        // The dialog hides before the callback runs, so a Show from the callback opens again.
+        ShouldBeDrawnNextGUIFrame = false;
         if (this.ConfirmClickedDelegate != null)
             this.ConfirmClickedDelegate();
-        ShouldBeDrawnNextGUIFrame = false;
     }
     public void HandleCancelClick()
     {
         if (!ShouldBeDrawnNextGUIFrame)
             return;
 
+        ShouldBeDrawnNextGUIFrame = false;
         if (this.CancelClickedDelegate != null)
             this.CancelClickedDelegate();
-        ShouldBeDrawnNextGUIFrame = false;
     }
     #endregion
 }
