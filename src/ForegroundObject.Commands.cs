@@ -431,8 +431,8 @@ public partial class ForegroundObject
             return;
 
         ForegroundUnitType FGUT = Player.UnitTypes[PType];
-        // Only types whose auto-target level is None can become the preferred target type.
-        if ( FGUT.PlayerAutoTargetLevel != PlayerAutoTargetLevel.None )
+        // Types whose auto-target level is None cannot become the preferred target type.
+        if ( FGUT.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None )
             return;
 
         PreferredTargetType = PType;
