@@ -7,8 +7,8 @@ using Ionic.Zip;
 public static class ShapeMoveFunctions {
 
     /// <summary>
-    /// These are 60 points spread around the origin on rings spaced 4000 apart, with the origin
-    /// itself left out. They are filled once by the static constructor.
+    /// These are 4000 points of radius 60 spread around the origin on rings spaced 180 apart,
+    /// with the origin itself left out. They are filled once by the static constructor.
     /// </summary>
     public static readonly ZenmevelPoint[] WormholeExitOffsets;
     static ShapeMoveFunctions() {
