@@ -376,10 +376,9 @@ public partial class ForegroundObject { public void CheckIfIShouldStopChasing()
             if (this.UnitData.IsSelfDamaging && this.Health > 0 && damage > 0)
             {
                 Int32 selfDamage = damage;
-                // Self damage is limited to the target's remaining health. A weak target therefore
-                // costs the attacker less than the full damage.
-                if (selfDamage > ObjectToFireAt.Health)
-                    selfDamage = ObjectToFireAt.Health;
+                // Self damage is limited to the force field's remaining health, which the shot hits.
+                if (selfDamage > originalShield)
+                    selfDamage = originalShield;
                 this.SetHealth(this.Health - selfDamage, false);
                 // The attacker dies from its own shot. Score and the kill stat go to the target's
                 // owner, unless the target is a minor faction.

@@ -486,10 +486,10 @@ namespace AIWar
 					{
 						// the object does damage to itself equal to the damage it does to the target
 						int amtToSubtract = attackPowerAgainstThis;
-						// Self-damage is capped at the target's remaining health, so overkill does
-						// not hurt the firer more than the damage the target could take.
-						if (amtToSubtract > ObjectToFireAt.Health)
-							amtToSubtract = ObjectToFireAt.Health;
+						// Self-damage is capped at the force field's remaining health, so overkill
+						// does not hurt the firer more than the damage the field could take.
+						if (amtToSubtract > forceField.Health)
+							amtToSubtract = forceField.Health;
 						this.Health = this.Health - amtToSubtract;
 						if (this.Health <= 0)
 						{
