@@ -1446,13 +1446,19 @@ if ( Player.AIType == AIType.StarfleetCommander )
 							b1 = buyCategories[BuyCategory.TurretI].SubTypes;
 						if ( toRollup.EnemySnipers.Count > 0 && toRollup.CounterSnipers.Count < 20 )
 							b1 = buyCategories[BuyCategory.TurretCounterSniper].SubTypes;
-						while ( forcedBaron > 0 && b1.Count > 0 )
+						// Types that cannot be placed are noted, and once all of them are the loop ends.
+						List<ForegroundObjectType> cappedTurretTypes = new List<ForegroundObjectType>();
+						while ( forcedBaron > 0 && cappedTurretTypes.Count < b1.Count )
 						{
 							objType2 = b1[AILoop.Instance.AIRandom.Next( 0, b1.Count )];
 							if ( Player.UnitTypes.ContainsKey( objType2 ) && Player.UnitTypes[objType2].AIPerPlanetShipCap != -1 )
 							{
 								if ( Player.UnitTypes[objType2].AIPerPlanetShipCap == 0 )
+								{
+									if ( !cappedTurretTypes.Contains( objType2 ) )
+										cappedTurretTypes.Add( objType2 );
 									continue;
+								}
 								if ( !currentSpawnCountByType.ContainsKey( objType2 ) )
 								{
 									if ( ToPlanet.Units[Player.Number].ShipTypeCounts.ContainsKey( objType2 ) )
@@ -1465,7 +1471,11 @@ if ( Player.AIType == AIType.StarfleetCommander )
 								// A turret type at its per-planet cap is redrawn without lowering
 								// forcedBaron.
 								if ( currentSpawnCountByType[objType2] >= Player.UnitTypes[objType2].AIPerPlanetShipCap )
+								{
+									if ( !cappedTurretTypes.Contains( objType2 ) )
+										cappedTurretTypes.Add( objType2 );
 									continue;
+								}
 							}
 							--forcedBaron;
 							allObjects.Add( objType2 );
