@@ -739,9 +739,9 @@ if ( Player.AIType == AIType.StarfleetCommander )
 					}
 				}
 
-				// The roll must exceed spawnTurretChance, so a higher value means fewer turrets.
-				// For example, 35 gives a turret 64 times in 100 and 80 gives it 19 times in 100.
-				if ( turrets.Count > 0 && spawnTurretChance > 0 && rollup.MyTurrets.Count < currentTurretCap && turrets.Count > 0 && AILoop.Instance.AIRandom.Next( 0, 100 ) > spawnTurretChance )
+				// The roll must be below spawnTurretChance, so a higher value means more turrets.
+				// For example, 35 gives a turret 35 times in 100 and 80 gives it 80 times in 100.
+				if ( turrets.Count > 0 && spawnTurretChance > 0 && rollup.MyTurrets.Count < currentTurretCap && turrets.Count > 0 && AILoop.Instance.AIRandom.Next( 0, 100 ) < spawnTurretChance )
 				{
 					testAgainst = turrets[AILoop.Instance.AIRandom.Next( 0, turrets.Count )];
 					if ( Player.UnitTypes.ContainsKey( testAgainst ) && Player.UnitTypes[testAgainst].AIPerPlanetShipCap != -1 )
@@ -765,7 +765,7 @@ if ( Player.AIType == AIType.StarfleetCommander )
 					--currentTurretCap;
 				}
 
-				if ( mines.Count > 0 && spawnMineChance > 0 && rollup.MyMines.Count < mineCap && AILoop.Instance.AIRandom.Next( 0, 100 ) > spawnMineChance )
+				if ( mines.Count > 0 && spawnMineChance > 0 && rollup.MyMines.Count < mineCap && AILoop.Instance.AIRandom.Next( 0, 100 ) < spawnMineChance )
 				{ //no per-type cap/limit on mines
 					allObjects.Add( mines[AILoop.Instance.AIRandom.Next( 0, mines.Count )] );
 					--mineCap;
