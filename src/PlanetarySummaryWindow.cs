@@ -82,7 +82,7 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
             foreach (ForegroundObject unit in list)
               if ((unit.PlayerNumber == localPlayer && clickedItem.TotalMy > 0) //local player
                   ||
-                  ((unit.Player == null || unit.Player.Type == PlayerType.Player) &&
+                  (Player.AreSameTeam(unit.PlayerNumber, localPlayer) &&
                    clickedItem.TotalAllies > 0) //allies                  
                 )
                 if (unit.ActionStatus != ActionStatus.MinorFaction)
