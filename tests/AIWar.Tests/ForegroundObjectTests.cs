@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using Xunit;
 
@@ -217,5 +218,44 @@ public class ForegroundObjectTests
         mine.ObjectThatTriggeredAreaDamage = ship;
         mine.RemovalEventCleanup( true );
         Assert.Equal( 70, ship.Health );
+    }
+
+    // A fleet ship that shot reflection can hurt (a fighter, by the unit data) picks an ordinary
+    // enemy in range ahead of a Zenith mirror (ReflectsIncomingAttacks in the data) nearer to it.
+    [Fact]
+    public void AShipNotImmuneToReflectionTargetsAnOrdinaryEnemyBeforeAZenithMirror()
+    {
+        NewGameTests.RunInFreshProgram( PickATargetBesideAMirror );
+    }
+
+    private static void PickATargetBesideAMirror()
+    {
+        try
+        {
+            NewGameTests.StartProgram(); // it reads the unit data
+            TestWorld.Reset();
+            Game.Instance.players[0].Type = PlayerType.Player;
+            Game.Instance.players[0].Team = 2;
+            Game.Instance.players[1].Type = PlayerType.AI;
+            Game.Instance.players[1].Team = 1;
+            Planet planet = TestWorld.AddPlanet();
+            ForegroundObject mirror = TestWorld.AddUnit( 1, 1, ForegroundObjectType.ZenithMirror );
+            ForegroundObject enemy = TestWorld.AddUnit( 2, 1, ForegroundObjectType.Fighter );
+            ForegroundObject ship = TestWorld.AddUnit( 3, 0, ForegroundObjectType.Fighter );
+            Assert.True( mirror.UnitData.ReflectsIncomingAttacks && !ship.UnitData.IsImmuneToShotReflection );
+            mirror.SetPosition( 500, 0 );
+            enemy.SetPosition( 1000, 0 );
+            foreach ( ForegroundObject unit in new ForegroundObject[] { mirror, enemy, ship } )
+                unit.SetCurrentPlanet( planet, true, true );
+
+            typeof( ForegroundObject ).GetMethod( "UpdateTargetList", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( ship, null );
+            ship.SetBestObjectToKill();
+            Assert.Equal( 2, ship.BestObjectsToKillWorking.Count );
+            Assert.Equal( ForegroundObjectType.Fighter, ship.ObjectToKill.Type );
+        }
+        catch ( Exception e )
+        {
+            AppDomain.CurrentDomain.SetData( "failure", e.ToString() );
+        }
     }
 }
