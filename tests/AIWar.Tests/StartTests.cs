@@ -133,4 +133,33 @@ public class StartTests
         }
         Assert.Contains( "Window\t4,653 52x70", screen );
     }
+
+    // After the importer question, a question whose confirm callback asks a follow-up with Show:
+    // confirming the first leaves the follow-up showing, and confirming that runs its own callback.
+    [Fact]
+    public void AQuestionAskedFromAConfirmCallbackShowsAndItsConfirmRunsItsOwnCallback()
+    {
+        NewGameTests.RunInFreshProgram( AskAFollowUpFromAConfirmCallback );
+    }
+
+    private static void AskAFollowUpFromAConfirmCallback()
+    {
+        try
+        {
+            NewGameTests.StartProgram();
+            ConfirmPopup.Instance.HandleCancelClick();
+            bool followUpConfirmed = false;
+            ConfirmPopup.Instance.Show( "First", () => ConfirmPopup.Instance.Show( "FollowUp", () => followUpConfirmed = true, null ), null );
+            ConfirmPopup.Instance.HandleConfirmClick();
+            Assert.True( ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame );
+            Assert.Equal( "FollowUp", ConfirmPopup.Instance.Content );
+            ConfirmPopup.Instance.HandleConfirmClick();
+            Assert.True( followUpConfirmed );
+            Assert.False( ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame );
+        }
+        catch ( Exception e )
+        {
+            AppDomain.CurrentDomain.SetData( "failure", e.ToString() );
+        }
+    }
 }
