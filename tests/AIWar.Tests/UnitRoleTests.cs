@@ -222,4 +222,24 @@ public class UnitRoleTests
             Assert.Equal( target == fighter, command.ToBeRemoved );
         }
     }
+
+    // A direct attack order, sent as the program sends a right-click attack, makes the attacker
+    // prefer the type of the ordinary enemy ship it is ordered onto.
+    [Fact]
+    public void ADirectAttackOrderMakesTheAttackerPreferTheTargetsType()
+    {
+        TestWorld.Reset();
+        Planet planet = TestWorld.AddPlanet();
+        ForegroundObject attacker = Unit( 1, 0, planet, 0, null );
+        ForegroundObject target = TestWorld.AddUnit( 2, 8, ForegroundObjectType.Bomber );
+        target.SetCurrentPlanet( planet, false, true );
+        Game.Instance.players[0].UnitTypes[ForegroundObjectType.Bomber] = new ForegroundUnitType( ForegroundObjectType.Bomber, 0, false );
+
+        GameCommand command = GameCommand.Create( GameCommandType.SetAttackTarget, false );
+        command.Fill( "1", 2, 0, 0, -1, 0 );
+        command.Execute();
+        attacker.CheckExecCommands();
+        Assert.Same( target, attacker.ObjectToKill );
+        Assert.Equal( ForegroundObjectType.Bomber, attacker.PreferredTargetType );
+    }
 }
